@@ -1,0 +1,19 @@
+using System;
+
+namespace DevExpress.SolriNex.StructuralParser
+{
+    [Serializable]
+    abstract class LiteStatement : LiteSolidElement, IStatement
+    {
+        public override LanguageElementType ElementType { get { return LanguageElementType.Statement; } }
+
+        /// <summary>
+        /// Kept in bit 1 of the shared _ElementFlags field rather than in a field of its own.
+        /// </summary>
+        public bool HasDelimitedBlock
+        {
+            get { return LiteElementHelper.BitIsSet(_ElementFlags, 1); }
+            set { LiteElementHelper.ChangeBit(ref _ElementFlags, 1, value); }
+        }
+    }
+}

@@ -1,0 +1,64 @@
+//-------------------------------------------------------------
+// Class: LiteStructTypeParameterConstraintElement
+//   Represents a 'Struct Constraint' element.
+//-------------------------------------------------------------
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using DevExpress.SolriNex.Core;
+
+namespace DevExpress.SolriNex.StructuralParser
+{
+    /// <summary>
+    /// Struct constraint with no child nodes, so visiting, listing children and replacing children
+    /// all do nothing.
+    /// </summary>
+    [Serializable]
+    class LiteStructTypeParameterConstraintElement : LiteTypeParameterConstraintElement, IStructTypeParameterConstraint
+    {
+        public LiteStructTypeParameterConstraintElement():base()
+        {
+        }
+        
+        protected override void Accept(IElementVisitor visitor)
+        {
+        }
+        
+        protected override IEnumerable<IElement> GetAllChildren()
+        {
+            yield break;
+        }
+        
+        protected override void CloneDataFrom(DevExpress.SolriNex.Core.LiteElement source, DevExpress.SolriNex.Core.ElementCloneOptions options)
+        {
+            if (source == null)
+            {
+                // A null source leaves the clone with default values.
+                return;
+            }
+            base.CloneDataFrom(source, options);
+            // This node has no fields of its own, so both branches end after the base copy.
+            if (!(source is LiteStructTypeParameterConstraintElement))
+            {
+                return;
+            }
+        }
+
+        public override void ReplaceChild(DevExpress.SolriNex.Core.LiteElement oldElement, DevExpress.SolriNex.Core.LiteElement newElement)
+        {
+        }
+
+        // Necessary for proper cloning
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        public override DevExpress.SolriNex.Core.LiteElement Clone(DevExpress.SolriNex.Core.ElementCloneOptions options)
+        {
+            // Creating this exact type keeps StructTypeParameterConstraint on the copy.
+            LiteStructTypeParameterConstraintElement clone = new LiteStructTypeParameterConstraintElement();
+            clone.CloneDataFrom(this, options);
+            return clone;
+        }
+
+        public override LanguageElementType ElementType { get { return LanguageElementType.StructTypeParameterConstraint; } }
+        public override int ImageIndex { get { return 58; } }
+    }
+}

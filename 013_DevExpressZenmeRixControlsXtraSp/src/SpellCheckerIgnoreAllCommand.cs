@@ -1,0 +1,18 @@
+namespace DevExpress.ZenmeRix.Controls.XtraSpellChecker
+{
+	using Strategies;
+
+	public class SpellCheckerIgnoreAllCommand : SpellCheckerCommand
+	{
+		public SpellCheckerIgnoreAllCommand(TextOperationsManager operationsManager) : base(operationsManager)
+		{}
+
+
+		protected override void DoCommandCore()
+		{
+			// Ignores by Word alone, without a range, so it can cover every occurrence.
+			OperationsManager.IgnoreAll(Word);
+		}
+		public SpellCheckOperation Operation { get { return SpellCheckOperation.IgnoreAll; } }
+	}
+}

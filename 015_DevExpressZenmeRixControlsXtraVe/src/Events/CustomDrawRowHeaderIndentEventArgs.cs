@@ -1,0 +1,13 @@
+using System.Windows.Forms;
+using DevExpress.ZenmeRix.Controls.Utils.Drawing;
+using DevExpress.ZenmeRix.Controls.Localization;
+using DevExpress.ZenmeRix.Controls.XtraVerticalGrid.Rows;
+using DevExpress.ZenmeRix.Controls.XtraVerticalGrid.Painters;
+using DevExpress.ZenmeRix.Controls.XtraVerticalGrid.ViewInfo;
+using DevExpress.ZenmeRix.Controls.XtraVerticalGrid.Localization;
+namespace DevExpress.ZenmeRix.Controls.XtraVerticalGrid.Events {
+	/// <summary>
+	/// Lets handlers draw the indent area of a row header.
+	/// </summary>
+	public delegate void CustomDrawRowHeaderIndentEventHandler(object sender, CustomDrawRowHeaderIndentEventArgs e);
+}

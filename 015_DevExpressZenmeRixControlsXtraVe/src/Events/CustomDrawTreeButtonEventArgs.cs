@@ -1,0 +1,12 @@
+using DevExpress.ZenmeRix.Controls.XtraVerticalGrid.Rows;
+using DevExpress.ZenmeRix.Controls.Utils.Drawing;
+using DevExpress.ZenmeRix.Controls.XtraVerticalGrid.Painters;
+using DevExpress.ZenmeRix.Controls.XtraVerticalGrid.ViewInfo;
+using DevExpress.ZenmeRix.Controls.Localization;
+using DevExpress.ZenmeRix.Controls.XtraVerticalGrid.Localization;
+namespace DevExpress.ZenmeRix.Controls.XtraVerticalGrid.Events {
+	/// <summary>
+	/// Lets handlers draw the expand or collapse tree button.
+	/// </summary>
+	public delegate void CustomDrawTreeButtonEventHandler(object sender, CustomDrawTreeButtonEventArgs e);
+}

@@ -1,0 +1,9 @@
+using DevExpress.Utils;
+using DevExpress.ZenmeRix.Controls.Skins;
+using DevExpress.LookAndFeel;
+using DevExpress.ZenmeRix.Controls.Drawing;
+using DevExpress.ZenmeRix.Controls.ViewInfo;
+using DevExpress.ZenmeRix.Controls.XtraVerticalGrid;
+using DevExpress.ZenmeRix.Controls.XtraVerticalGrid.ViewInfo;
+using DevExpress.ZenmeRix.Controls.XtraVerticalGrid.Drawing;
+using DevExpress.ZenmeRix.Controls.Utils;

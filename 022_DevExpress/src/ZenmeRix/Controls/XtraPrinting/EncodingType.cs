@@ -1,0 +1,16 @@
+using System.ComponentModel;
+using DevExpress.ZenmeRix.Controls.Utils;
+using DevExpress.ZenmeRix.Controls.Utils.Design;
+namespace DevExpress.ZenmeRix.Controls.XtraPrinting {
+	[DevExpress.ZenmeRix.Controls.Utils.Design.ResourceFinderAttribute(typeof(DevExpress.ZenmeRix.Controls.Utils.ResFinder), "PropertyNamesRes")]
+	[TypeConverter(typeof(EnumTypeConverter))]
+	public enum EncodingType {
+		Default,
+		ASCII,
+		Unicode,
+		BigEndianUnicode,
+		UTF7,
+		UTF8,
+		UTF32
+	}
+}

@@ -1,0 +1,3 @@
+namespace DevExpress.ZenmeRix.Controls.XtraPrinting {
+	public delegate void ChangeEventHandler(object sender, ChangeEventArgs e);
+}

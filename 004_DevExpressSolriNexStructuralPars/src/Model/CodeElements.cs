@@ -1,0 +1,141 @@
+using System;
+
+namespace DevExpress.SolriNex.StructuralParser
+{
+	/// <summary>
+	/// An element of code (as opposed to markup or a file). Its attributes stand both in
+	/// Attributes and among its detail nodes.
+	/// </summary>
+	[Serializable]
+	public abstract class CodeElement : LanguageElement
+	{
+		AttributeCollection _Attributes;
+
+		public AttributeCollection Attributes
+		{
+			get
+			{
+				if (_Attributes == null)
+					_Attributes = new AttributeCollection();
+				return _Attributes;
+			}
+		}
+		public int AttributeCount { get { return _Attributes == null ? 0 : _Attributes.Count; } }
+
+		public void AddAttribute(Attribute attribute)
+		{
+			if (attribute == null)
+				return;
+			Attributes.Add(attribute);
+			AddDetailNode(attribute);
+		}
+		public void RemoveAttribute(Attribute attribute)
+		{
+			if (attribute == null || _Attributes == null)
+				return;
+			_Attributes.Remove(attribute);
+			RemoveDetailNode(attribute);
+		}
+		protected override void ChildReplaced(LanguageElement oldNode, LanguageElement newNode)
+		{
+			base.ChildReplaced(oldNode, newNode);
+			Attribute oldAttribute = oldNode as Attribute;
+			if (oldAttribute == null || _Attributes == null)
+				return;
+			int index = _Attributes.IndexOf(oldAttribute);
+			if (index < 0)
+				return;
+			if (newNode is Attribute)
+				_Attributes[index] = (Attribute)newNode;
+			else
+				_Attributes.RemoveAt(index);
+		}
+		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
+		{
+			if (source == null)
+				return;
+			base.CloneDataFrom(source, options);
+			CodeElement element = source as CodeElement;
+			if (element == null || element._Attributes == null)
+				return;
+			_Attributes = new AttributeCollection();
+			for (int i = 0; i < element._Attributes.Count; i++)
+			{
+				Attribute attribute = MapClonedChild(element, element._Attributes[i]);
+				if (attribute != null)
+					_Attributes.Add(attribute);
+			}
+		}
+	}
+
+	/// <summary>
+	/// An attribute applied to a code element: [Name(arguments)].
+	/// </summary>
+	[Serializable]
+	public class Attribute : LanguageElement
+	{
+		public Attribute()
+		{
+		}
+		public Attribute(string name)
+		{
+			Name = name;
+		}
+		public override LanguageElementType ElementType { get { return LanguageElementType.Attribute; } }
+		public NodeList Arguments { get { return DetailNodes; } }
+		public int ArgumentCount { get { return DetailNodeCount; } }
+		public void AddArgument(Expression argument)
+		{
+			AddDetailNode(argument);
+		}
+	}
+
+	/// <summary>
+	/// Base of every expression.
+	/// </summary>
+	[Serializable]
+	public abstract class Expression : LanguageElement
+	{
+		bool _IsStatement;
+
+		public bool IsStatement { get { return _IsStatement; } set { _IsStatement = value; } }
+
+		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
+		{
+			if (source == null)
+				return;
+			base.CloneDataFrom(source, options);
+			if (source is Expression)
+				_IsStatement = ((Expression)source)._IsStatement;
+		}
+	}
+
+	/// <summary>
+	/// Base of the statements.
+	/// </summary>
+	[Serializable]
+	public class Statement : CodeElement
+	{
+		public override LanguageElementType ElementType { get { return LanguageElementType.Statement; } }
+	}
+
+	/// <summary>
+	/// A file on disk. Its name is its full path.
+	/// </summary>
+	[Serializable]
+	public class DiskFile : LanguageElement
+	{
+		public DiskFile()
+		{
+		}
+		public DiskFile(string filePath)
+		{
+			Name = filePath;
+		}
+		public string FilePath
+		{
+			get { return Name; }
+			set { Name = value; }
+		}
+	}
+}

@@ -1,0 +1,334 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace DevExpress.SolriNex.StructuralParser
+{
+	/// <summary>
+	/// Root of every element. Clone makes an object of the same type (through its parameterless
+	/// constructor) and fills it with CloneDataFrom, which each subclass extends for its own data.
+	/// </summary>
+	[Serializable]
+	public abstract class BaseElement : ICloneable
+	{
+		public virtual BaseElement Clone(ElementCloneOptions options)
+		{
+			BaseElement clone = (BaseElement)Activator.CreateInstance(GetType(), true);
+			clone.CloneDataFrom(this, options);
+			return clone;
+		}
+		public BaseElement Clone()
+		{
+			return Clone(ElementCloneOptions.Default);
+		}
+		object ICloneable.Clone()
+		{
+			return Clone();
+		}
+		protected virtual void CloneDataFrom(BaseElement source, ElementCloneOptions options)
+		{
+		}
+	}
+
+	/// <summary>
+	/// A node of the full element tree: a name, a range and a name range, a parent, and two child
+	/// lists: Nodes (the body) and DetailNodes (headers such as attributes, parameters,
+	/// conditions). Children that a subclass names in a property (SetDetail, SetNode) are held in
+	/// these lists too, so a clone copies them with the lists and maps the properties across.
+	/// </summary>
+	[Serializable]
+	public abstract class LanguageElement : BaseElement
+	{
+		string _Name = String.Empty;
+		SourceRange _Range = SourceRange.Empty;
+		SourceRange _NameRange = SourceRange.Empty;
+		NodeList _Nodes;
+		NodeList _DetailNodes;
+		LanguageElement _Parent;
+		bool _IsFakeNode;
+
+		protected LanguageElement()
+		{
+		}
+
+		public virtual string Name
+		{
+			get { return _Name; }
+			set { _Name = value == null ? String.Empty : value; }
+		}
+		/// <summary>
+		/// The element's own instance, so a binding made through it moves the element's range.
+		/// </summary>
+		public virtual SourceRange Range
+		{
+			get { return _Range; }
+		}
+		public virtual SourceRange NameRange
+		{
+			get { return _NameRange; }
+			set { _NameRange = value == null ? SourceRange.Empty : value; }
+		}
+		public virtual LanguageElementType ElementType
+		{
+			get { return LanguageElementType.Unknown; }
+		}
+		public virtual bool IsFakeNode
+		{
+			get { return _IsFakeNode; }
+		}
+		public void SetFakeFlag(bool isFakeNode)
+		{
+			_IsFakeNode = isFakeNode;
+		}
+		public LanguageElement Parent
+		{
+			get { return _Parent; }
+		}
+		public NodeList Nodes
+		{
+			get
+			{
+				if (_Nodes == null)
+					_Nodes = new NodeList();
+				return _Nodes;
+			}
+		}
+		public NodeList DetailNodes
+		{
+			get
+			{
+				if (_DetailNodes == null)
+					_DetailNodes = new NodeList();
+				return _DetailNodes;
+			}
+		}
+		public int NodeCount { get { return _Nodes == null ? 0 : _Nodes.Count; } }
+		public int DetailNodeCount { get { return _DetailNodes == null ? 0 : _DetailNodes.Count; } }
+		public SourceFile FileNode
+		{
+			get
+			{
+				for (LanguageElement element = this; element != null; element = element._Parent)
+					if (element is SourceFile)
+						return (SourceFile)element;
+				return null;
+			}
+		}
+		public SourcePoint StartOffsetPoint { get { return _Range.Start; } }
+
+		public void SetRange(SourceRange range)
+		{
+			_Range = range == null ? SourceRange.Empty : range;
+		}
+		public virtual void SetParent(LanguageElement parent)
+		{
+			_Parent = parent;
+		}
+
+		#region Children
+		public void AddNode(LanguageElement node)
+		{
+			if (node == null)
+				return;
+			Nodes.Add(node);
+			node.SetParent(this);
+		}
+		public void AddNodes(ICollection nodes)
+		{
+			if (nodes == null)
+				return;
+			foreach (object node in nodes)
+				AddNode(node as LanguageElement);
+		}
+		public void InsertNode(int index, LanguageElement node)
+		{
+			if (node == null)
+				return;
+			Nodes.Insert(index, node);
+			node.SetParent(this);
+		}
+		public void RemoveNode(LanguageElement node)
+		{
+			if (node == null || _Nodes == null)
+				return;
+			_Nodes.Remove(node);
+			if (node._Parent == this)
+				node._Parent = null;
+		}
+		public void AddDetailNode(LanguageElement node)
+		{
+			if (node == null)
+				return;
+			DetailNodes.Add(node);
+			node.SetParent(this);
+		}
+		public void RemoveDetailNode(LanguageElement node)
+		{
+			if (node == null || _DetailNodes == null)
+				return;
+			_DetailNodes.Remove(node);
+			if (node._Parent == this)
+				node._Parent = null;
+		}
+		/// <summary>
+		/// Puts newNode in oldNode's place among the nodes. Returns false when oldNode is not one
+		/// of them.
+		/// </summary>
+		public bool ReplaceNode(LanguageElement oldNode, LanguageElement newNode)
+		{
+			return Replace(_Nodes, oldNode, newNode);
+		}
+		public bool ReplaceDetailNode(LanguageElement oldNode, LanguageElement newNode)
+		{
+			return Replace(_DetailNodes, oldNode, newNode);
+		}
+		bool Replace(NodeList list, LanguageElement oldNode, LanguageElement newNode)
+		{
+			if (list == null || oldNode == null)
+				return false;
+			int index = list.IndexOf(oldNode);
+			if (index < 0)
+				return false;
+			if (newNode == null)
+				list.RemoveAt(index);
+			else
+			{
+				list[index] = newNode;
+				newNode.SetParent(this);
+			}
+			if (oldNode._Parent == this)
+				oldNode._Parent = null;
+			ChildReplaced(oldNode, newNode);
+			return true;
+		}
+		/// <summary>
+		/// Lets a subclass move a property that named oldNode on to newNode.
+		/// </summary>
+		protected virtual void ChildReplaced(LanguageElement oldNode, LanguageElement newNode)
+		{
+		}
+		/// <summary>
+		/// Sets a child held in a property: the old one leaves the detail nodes, the new one joins
+		/// them.
+		/// </summary>
+		protected void SetDetail<T>(ref T field, T value) where T : LanguageElement
+		{
+			if (field == value)
+				return;
+			if (field != null)
+				RemoveDetailNode(field);
+			field = value;
+			if (value != null)
+				AddDetailNode(value);
+		}
+		/// <summary>
+		/// In a clone being filled from source: the copy of sourceChild among this element's
+		/// children (null when sourceChild is null).
+		/// </summary>
+		protected T MapClonedChild<T>(LanguageElement source, T sourceChild) where T : LanguageElement
+		{
+			if (sourceChild == null || source == null)
+				return null;
+			int index = source._DetailNodes == null ? -1 : source._DetailNodes.IndexOf(sourceChild);
+			if (index >= 0 && _DetailNodes != null && index < _DetailNodes.Count)
+				return _DetailNodes[index] as T;
+			index = source._Nodes == null ? -1 : source._Nodes.IndexOf(sourceChild);
+			if (index >= 0 && _Nodes != null && index < _Nodes.Count)
+				return _Nodes[index] as T;
+			return null;
+		}
+		#endregion
+
+		#region Walking
+		public LanguageElement GetParent(LanguageElementType type, params LanguageElementType[] types)
+		{
+			for (LanguageElement parent = _Parent; parent != null; parent = parent._Parent)
+			{
+				if (parent.ElementType == type)
+					return parent;
+				for (int i = 0; i < types.Length; i++)
+					if (parent.ElementType == types[i])
+						return parent;
+			}
+			return null;
+		}
+		public bool IsParentedBy(LanguageElement element)
+		{
+			for (LanguageElement parent = _Parent; parent != null; parent = parent._Parent)
+				if (parent == element)
+					return true;
+			return false;
+		}
+		public LanguageElement FindChildByName(string name)
+		{
+			foreach (LanguageElement child in Descendants)
+				if (child.Name == name)
+					return child;
+			return null;
+		}
+		/// <summary>
+		/// Every element below this one, depth first: each element's detail nodes, then its nodes.
+		/// </summary>
+		public IEnumerable<LanguageElement> Descendants
+		{
+			get
+			{
+				Stack<LanguageElement> pending = new Stack<LanguageElement>();
+				PushChildren(pending, this);
+				while (pending.Count > 0)
+				{
+					LanguageElement element = pending.Pop();
+					yield return element;
+					PushChildren(pending, element);
+				}
+			}
+		}
+		static void PushChildren(Stack<LanguageElement> pending, LanguageElement element)
+		{
+			for (int i = element.NodeCount - 1; i >= 0; i--)
+				if (element._Nodes[i] is LanguageElement)
+					pending.Push((LanguageElement)element._Nodes[i]);
+			for (int i = element.DetailNodeCount - 1; i >= 0; i--)
+				if (element._DetailNodes[i] is LanguageElement)
+					pending.Push((LanguageElement)element._DetailNodes[i]);
+		}
+		#endregion
+
+		/// <summary>
+		/// Copies the name, the ranges (as new instances) and the fake flag, and deep copies both
+		/// child lists; the copied children are parented to this element.
+		/// </summary>
+		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
+		{
+			if (source == null)
+				return;
+			base.CloneDataFrom(source, options);
+			LanguageElement element = source as LanguageElement;
+			if (element == null)
+				return;
+			_Name = element._Name;
+			_Range = element._Range.Clone();
+			_NameRange = element._NameRange.Clone();
+			_IsFakeNode = element._IsFakeNode;
+			_Nodes = element._Nodes == null ? null : element._Nodes.DeepClone(options);
+			_DetailNodes = element._DetailNodes == null ? null : element._DetailNodes.DeepClone(options);
+			SetParentOf(_Nodes);
+			SetParentOf(_DetailNodes);
+		}
+		void SetParentOf(NodeList list)
+		{
+			if (list == null)
+				return;
+			for (int i = 0; i < list.Count; i++)
+			{
+				LanguageElement child = list[i] as LanguageElement;
+				if (child != null)
+					child._Parent = this;
+			}
+		}
+		public override string ToString()
+		{
+			return Name;
+		}
+	}
+}

@@ -125,6 +125,64 @@ namespace DevExpress.SolriNex.StructuralParser
 			_Parent = parent;
 		}
 
+		#region Parsing
+		/// <summary>
+		/// Reads the element from the queued tokens. The base marks the element's start at the
+		/// current token (when it has none yet) and takes no token.
+		/// </summary>
+		public virtual void Parse(ParseData data)
+		{
+			if (data == null || data.CurrentToken == null)
+				return;
+			if (_Range.Start.IsEmpty)
+				SetStart(data.CurrentToken);
+		}
+		/// <summary>
+		/// Whether this element, once parsed, ends the element before it.
+		/// </summary>
+		public virtual bool CompletesPrevious
+		{
+			get { return false; }
+		}
+		/// <summary>
+		/// Whether the element, once parsed, becomes the context later elements go under (a
+		/// directive that opens a block, for example).
+		/// </summary>
+		protected virtual bool IsNewContext
+		{
+			get { return false; }
+		}
+		/// <summary>
+		/// Moves the element's end to the end of token, as parsing goes on.
+		/// </summary>
+		protected void MarkEndPosition(ParseData data, Token token)
+		{
+			SetEnd(token);
+		}
+		public virtual int GetImageIndex()
+		{
+			return -1;
+		}
+		public void SetStart(Token token)
+		{
+			if (token != null)
+				SetStart(token.Range.Start);
+		}
+		public void SetStart(SourcePoint start)
+		{
+			_Range.Start = start;
+		}
+		public void SetEnd(Token token)
+		{
+			if (token != null)
+				SetEnd(token.Range.End);
+		}
+		public void SetEnd(SourcePoint end)
+		{
+			_Range.End = end;
+		}
+		#endregion
+
 		#region Children
 		public void AddNode(LanguageElement node)
 		{

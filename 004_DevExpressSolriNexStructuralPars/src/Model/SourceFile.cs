@@ -10,6 +10,8 @@ namespace DevExpress.SolriNex.StructuralParser
 	[Serializable]
 	public class SourceFile : DiskFile, IEnumerable
 	{
+		RegionDirective _RegionRootNode;
+		CompilerDirective _CompilerDirectiveRootNode;
 		NodeList _TextStrings;
 
 		public SourceFile()
@@ -21,6 +23,36 @@ namespace DevExpress.SolriNex.StructuralParser
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.SourceFile; } }
 
+		/// <summary>
+		/// Root of the file's #region tree; the parser adds the regions under it.
+		/// </summary>
+		public RegionDirective RegionRootNode
+		{
+			get
+			{
+				if (_RegionRootNode == null)
+				{
+					_RegionRootNode = new RegionDirective();
+					_RegionRootNode.SetParent(this);
+				}
+				return _RegionRootNode;
+			}
+		}
+		/// <summary>
+		/// Root of the file's conditional-compilation directives.
+		/// </summary>
+		public CompilerDirective CompilerDirectiveRootNode
+		{
+			get
+			{
+				if (_CompilerDirectiveRootNode == null)
+				{
+					_CompilerDirectiveRootNode = new CompilerDirective();
+					_CompilerDirectiveRootNode.SetParent(this);
+				}
+				return _CompilerDirectiveRootNode;
+			}
+		}
 		/// <summary>
 		/// The string literals the parser met in the file.
 		/// </summary>

@@ -99,6 +99,10 @@ namespace DevExpress.SolriNex.StructuralParser
 		bool _IsStatement;
 
 		public bool IsStatement { get { return _IsStatement; } set { _IsStatement = value; } }
+		/// <summary>
+		/// Whether the expression may stand alone as a statement (a call, an assignment).
+		/// </summary>
+		public virtual bool CanBeStatement { get { return false; } }
 
 		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
 		{

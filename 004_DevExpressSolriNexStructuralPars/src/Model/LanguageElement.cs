@@ -172,6 +172,16 @@ namespace DevExpress.SolriNex.StructuralParser
 		{
 			_Range.Start = start;
 		}
+		public void SetStart(SourceRange range)
+		{
+			if (range != null)
+				SetStart(range.Start);
+		}
+		public void SetEnd(SourceRange range)
+		{
+			if (range != null)
+				SetEnd(range.End);
+		}
 		public void SetEnd(Token token)
 		{
 			if (token != null)

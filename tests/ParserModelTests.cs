@@ -74,29 +74,52 @@ namespace ZenmeRix.Tests
         }
 
         [Fact]
-        public void CloneCopiesTheSubtreeWithOwnRangesAndParents()
+        public void CloneCopiesTheSubtreeWithOwnRangesParentsAndMembers()
         {
-            Statement outer = new Statement();
-            outer.Name = "outer";
-            outer.SetRange(new SourceRange(1, 1, 5, 2));
-            Attribute attribute = new Attribute("A");
-            outer.AddAttribute(attribute);
-            Statement inner = new Statement();
-            inner.SetRange(new SourceRange(2, 1, 2, 9));
-            outer.AddNode(inner);
+            Namespace ns = new Namespace("N");
+            Class type = new Class("C");
+            type.SetRange(new SourceRange(2, 1, 9, 2));
+            type.PrimaryAncestorType = new TypeReferenceExpression("Base");
+            Attribute attribute = new Attribute("Serializable");
+            type.AddAttribute(attribute);
+            ns.AddNode(type);
+            Variable field = new Variable("int", "count");
+            type.AddNode(field);
+            Method method = new Method("int", "Sum");
+            method.AddParameter(new Param("int", "a"));
+            method.AddParameter(new Param("int", "b"));
+            Statement body = new Statement();
+            body.SetRange(new SourceRange(5, 3, 5, 20));
+            method.AddNode(body);
+            type.AddNode(method);
 
-            Statement clone = (Statement)outer.Clone(ElementCloneOptions.Default);
-            Assert.Equal("outer", clone.Name);
-            Assert.Equal(outer.Range, clone.Range);
-            Assert.NotSame(outer.Range, clone.Range);
-            Statement innerClone = (Statement)clone.Nodes[0];
-            Assert.NotSame(inner, innerClone);
-            Assert.Same(clone, innerClone.Parent);
-            Assert.Equal(inner.Range, innerClone.Range);
-            // the attribute list of the copy names the copied attribute, not the original
-            Assert.Same(clone.DetailNodes[0], clone.Attributes[0]);
-            Assert.NotSame(attribute, clone.Attributes[0]);
+            Class clone = (Class)type.Clone(ElementCloneOptions.Default);
             Assert.Null(clone.Parent);
+            Assert.Equal("C", clone.Name);
+            Assert.Equal(type.Range, clone.Range);
+            Assert.NotSame(type.Range, clone.Range);
+            // properties name the copied children, which are parented to the copy
+            Assert.Same(clone.DetailNodes[clone.DetailNodes.IndexOf(clone.PrimaryAncestorType)], clone.PrimaryAncestorType);
+            Assert.Equal("Base", clone.PrimaryAncestorType.Name);
+            Assert.NotSame(type.PrimaryAncestorType, clone.PrimaryAncestorType);
+            Assert.Same(clone, clone.Attributes[0].Parent);
+            Assert.NotSame(attribute, clone.Attributes[0]);
+            Method methodClone = (Method)clone.Nodes[1];
+            Assert.Equal("Sum", methodClone.Name);
+            Assert.Equal("int", methodClone.MemberType);
+            Assert.Equal(2, methodClone.ParameterCount);
+            Assert.Equal("b", methodClone.Parameters[1].Name);
+            Assert.Same(methodClone, methodClone.Parameters[1].Parent);
+            Assert.NotSame(method.Parameters[1], methodClone.Parameters[1]);
+            Assert.Equal(body.Range, ((Statement)methodClone.Nodes[0]).Range);
+            Assert.True(((Param)methodClone.Parameters[0]).IsLocal);
+            Assert.False(((Variable)clone.Nodes[0]).IsLocal);
+
+            // the copy is independent: changing it leaves the original alone
+            methodClone.Parameters[0].Name = "x";
+            Assert.Equal("a", method.Parameters[0].Name);
+            Assert.Equal("N.C", type.FullName);
+            Assert.Equal("C", clone.FullName);
         }
     }
 }

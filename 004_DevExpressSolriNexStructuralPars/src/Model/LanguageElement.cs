@@ -159,6 +159,26 @@ namespace DevExpress.SolriNex.StructuralParser
 		{
 			SetEnd(token);
 		}
+		/// <summary>
+		/// This element's own share of the maintenance complexity of the code it is in.
+		/// </summary>
+		protected virtual int ThisMaintenanceComplexity
+		{
+			get { return 0; }
+		}
+		/// <summary>
+		/// The maintenance complexity of this element and everything below it.
+		/// </summary>
+		public int MaintenanceComplexity
+		{
+			get
+			{
+				int result = ThisMaintenanceComplexity;
+				foreach (LanguageElement element in Descendants)
+					result += element.ThisMaintenanceComplexity;
+				return result;
+			}
+		}
 		public virtual int GetImageIndex()
 		{
 			return -1;

@@ -1,0 +1,690 @@
+using System;
+
+namespace DevExpress.SolriNex.StructuralParser
+{
+	public enum MemberVisibility
+	{
+		Illegal,
+		Private,
+		Protected,
+		Internal,
+		ProtectedInternal,
+		Public,
+		Local
+	}
+
+	[Flags]
+	public enum AccessSpecifiersFlags
+	{
+		None = 0,
+		Abstract = 1,
+		Const = 2,
+		ConstVolatile = 4,
+		Extern = 8,
+		New = 16,
+		Override = 32,
+		Partial = 64,
+		Sealed = 128,
+		Static = 256,
+		Virtual = 512,
+		Volatile = 1024
+	}
+
+	public enum ArgumentDirection
+	{
+		In,
+		Out,
+		Ref,
+		ParamArray,
+		ArgList
+	}
+
+	public enum MethodTypeEnum
+	{
+		Void,
+		Function,
+		Constructor,
+		Destructor,
+		Finalizer
+	}
+
+	/// <summary>
+	/// An element whose body may be written between block delimiters.
+	/// </summary>
+	[Serializable]
+	public abstract class DelimiterCapableBlock : CodeElement
+	{
+		bool _HasDelimitedBlock;
+
+		public virtual bool HasDelimitedBlock
+		{
+			get { return _HasDelimitedBlock; }
+			set { _HasDelimitedBlock = value; }
+		}
+		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
+		{
+			if (source == null)
+				return;
+			base.CloneDataFrom(source, options);
+			if (source is DelimiterCapableBlock)
+				_HasDelimitedBlock = ((DelimiterCapableBlock)source)._HasDelimitedBlock;
+		}
+	}
+
+	/// <summary>
+	/// A declaration with a visibility and access specifiers (static, virtual, ...).
+	/// </summary>
+	[Serializable]
+	public abstract class AccessSpecifiedElement : DelimiterCapableBlock
+	{
+		MemberVisibility _Visibility;
+		bool _IsDefaultVisibility = true;
+		AccessSpecifiersFlags _Specifiers;
+
+		public MemberVisibility Visibility { get { return _Visibility; } }
+		public bool IsDefaultVisibility { get { return _IsDefaultVisibility; } }
+		public void SetVisibility(MemberVisibility visibility)
+		{
+			_Visibility = visibility;
+			_IsDefaultVisibility = false;
+		}
+		public AccessSpecifiersFlags Specifiers { get { return _Specifiers; } set { _Specifiers = value; } }
+		bool Has(AccessSpecifiersFlags flag)
+		{
+			return (_Specifiers & flag) != 0;
+		}
+		void Set(AccessSpecifiersFlags flag, bool value)
+		{
+			if (value)
+				_Specifiers |= flag;
+			else
+				_Specifiers &= ~flag;
+		}
+		public bool IsAbstract { get { return Has(AccessSpecifiersFlags.Abstract); } set { Set(AccessSpecifiersFlags.Abstract, value); } }
+		public bool IsConst { get { return Has(AccessSpecifiersFlags.Const); } set { Set(AccessSpecifiersFlags.Const, value); } }
+		public bool IsConstVolatile { get { return Has(AccessSpecifiersFlags.ConstVolatile); } set { Set(AccessSpecifiersFlags.ConstVolatile, value); } }
+		public bool IsExtern { get { return Has(AccessSpecifiersFlags.Extern); } set { Set(AccessSpecifiersFlags.Extern, value); } }
+		public bool IsNew { get { return Has(AccessSpecifiersFlags.New); } set { Set(AccessSpecifiersFlags.New, value); } }
+		public bool IsOverride { get { return Has(AccessSpecifiersFlags.Override); } set { Set(AccessSpecifiersFlags.Override, value); } }
+		public bool IsPartial { get { return Has(AccessSpecifiersFlags.Partial); } set { Set(AccessSpecifiersFlags.Partial, value); } }
+		public bool IsSealed { get { return Has(AccessSpecifiersFlags.Sealed); } set { Set(AccessSpecifiersFlags.Sealed, value); } }
+		public bool IsStatic { get { return Has(AccessSpecifiersFlags.Static); } set { Set(AccessSpecifiersFlags.Static, value); } }
+		public bool IsVirtual { get { return Has(AccessSpecifiersFlags.Virtual); } set { Set(AccessSpecifiersFlags.Virtual, value); } }
+		public bool IsVolatile { get { return Has(AccessSpecifiersFlags.Volatile); } set { Set(AccessSpecifiersFlags.Volatile, value); } }
+
+		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
+		{
+			if (source == null)
+				return;
+			base.CloneDataFrom(source, options);
+			AccessSpecifiedElement element = source as AccessSpecifiedElement;
+			if (element == null)
+				return;
+			_Visibility = element._Visibility;
+			_IsDefaultVisibility = element._IsDefaultVisibility;
+			_Specifiers = element._Specifiers;
+		}
+	}
+
+	/// <summary>
+	/// A member: a type (MemberType and its reference) and, for methods, properties, events and
+	/// delegates, parameters. The type reference and the parameters are detail nodes.
+	/// </summary>
+	[Serializable]
+	public abstract class Member : AccessSpecifiedElement
+	{
+		string _MemberType = String.Empty;
+		TypeReferenceExpression _MemberTypeReference;
+		LanguageElementCollection _Parameters;
+
+		protected Member()
+		{
+		}
+		protected Member(string memberType, string name)
+		{
+			Name = name;
+			MemberType = memberType;
+		}
+		/// <summary>
+		/// The type as written; setting it also sets MemberTypeReference to a plain reference
+		/// to that name.
+		/// </summary>
+		public string MemberType
+		{
+			get { return _MemberTypeReference != null ? _MemberTypeReference.ToString() : _MemberType; }
+			set
+			{
+				_MemberType = value == null ? String.Empty : value;
+				MemberTypeReference = _MemberType.Length == 0 ? null : new TypeReferenceExpression(_MemberType);
+			}
+		}
+		public TypeReferenceExpression MemberTypeReference
+		{
+			get { return _MemberTypeReference; }
+			set { SetDetail(ref _MemberTypeReference, value); }
+		}
+		public LanguageElementCollection Parameters
+		{
+			get
+			{
+				if (_Parameters == null)
+					_Parameters = new LanguageElementCollection();
+				return _Parameters;
+			}
+		}
+		public int ParameterCount { get { return _Parameters == null ? 0 : _Parameters.Count; } }
+		public void AddParameter(Param parameter)
+		{
+			if (parameter == null)
+				return;
+			Parameters.Add(parameter);
+			AddDetailNode(parameter);
+		}
+		public void SetParameters(LanguageElementCollection parameters)
+		{
+			if (_Parameters != null)
+				for (int i = 0; i < _Parameters.Count; i++)
+					RemoveDetailNode(_Parameters[i]);
+			_Parameters = null;
+			if (parameters == null)
+				return;
+			for (int i = 0; i < parameters.Count; i++)
+			{
+				Param parameter = parameters[i] as Param;
+				if (parameter != null)
+					AddParameter(parameter);
+			}
+		}
+		protected override void ChildReplaced(LanguageElement oldNode, LanguageElement newNode)
+		{
+			base.ChildReplaced(oldNode, newNode);
+			if (oldNode == _MemberTypeReference)
+				_MemberTypeReference = newNode as TypeReferenceExpression;
+			if (_Parameters != null)
+			{
+				int index = _Parameters.IndexOf(oldNode);
+				if (index >= 0)
+					_Parameters[index] = newNode;
+			}
+		}
+		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
+		{
+			if (source == null)
+				return;
+			base.CloneDataFrom(source, options);
+			Member member = source as Member;
+			if (member == null)
+				return;
+			_MemberType = member._MemberType;
+			_MemberTypeReference = MapClonedChild(member, member._MemberTypeReference);
+			if (member._Parameters != null)
+			{
+				_Parameters = new LanguageElementCollection();
+				for (int i = 0; i < member._Parameters.Count; i++)
+					_Parameters.Add(MapClonedChild(member, member._Parameters[i]));
+			}
+		}
+	}
+
+	[Serializable]
+	public class Method : Member
+	{
+		MethodTypeEnum _MethodType;
+
+		public Method()
+		{
+		}
+		public Method(string name) : this(null, name)
+		{
+		}
+		/// <summary>
+		/// A method returning returnType (void when null or "void").
+		/// </summary>
+		public Method(string returnType, string name) : base(returnType, name)
+		{
+			_MethodType = returnType == null || returnType.Length == 0 || returnType == "void" ? MethodTypeEnum.Void : MethodTypeEnum.Function;
+		}
+		public override LanguageElementType ElementType { get { return LanguageElementType.Method; } }
+		public MethodTypeEnum MethodType { get { return _MethodType; } set { _MethodType = value; } }
+		public bool IsConstructor { get { return _MethodType == MethodTypeEnum.Constructor; } }
+		public bool IsDestructor { get { return _MethodType == MethodTypeEnum.Destructor || _MethodType == MethodTypeEnum.Finalizer; } }
+		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
+		{
+			if (source == null)
+				return;
+			base.CloneDataFrom(source, options);
+			if (source is Method)
+				_MethodType = ((Method)source)._MethodType;
+		}
+	}
+
+	/// <summary>
+	/// A variable, field or parameter.
+	/// </summary>
+	[Serializable]
+	public abstract class BaseVariable : Member
+	{
+		protected BaseVariable()
+		{
+		}
+		protected BaseVariable(string dataType, string name) : base(dataType, name)
+		{
+		}
+		/// <summary>
+		/// Declared inside a method or accessor rather than in a type.
+		/// </summary>
+		public bool IsLocal
+		{
+			get
+			{
+				for (LanguageElement parent = Parent; parent != null; parent = parent.Parent)
+				{
+					if (parent is Method || parent is Accessor)
+						return true;
+					if (parent is TypeDeclaration)
+						return false;
+				}
+				return false;
+			}
+		}
+	}
+
+	[Serializable]
+	public class Variable : BaseVariable
+	{
+		public Variable()
+		{
+		}
+		public Variable(string dataType, string name) : base(dataType, name)
+		{
+		}
+		public override LanguageElementType ElementType { get { return LanguageElementType.Variable; } }
+	}
+
+	/// <summary>
+	/// A variable with an initial value (a detail node).
+	/// </summary>
+	[Serializable]
+	public class InitializedValue : Variable
+	{
+		Expression _Expression;
+
+		public InitializedValue()
+		{
+		}
+		public InitializedValue(string dataType, string name) : base(dataType, name)
+		{
+		}
+		public Expression Expression
+		{
+			get { return _Expression; }
+			set { SetDetail(ref _Expression, value); }
+		}
+		protected override void ChildReplaced(LanguageElement oldNode, LanguageElement newNode)
+		{
+			base.ChildReplaced(oldNode, newNode);
+			if (oldNode == _Expression)
+				_Expression = newNode as Expression;
+		}
+		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
+		{
+			if (source == null)
+				return;
+			base.CloneDataFrom(source, options);
+			InitializedValue value = source as InitializedValue;
+			if (value != null)
+				_Expression = MapClonedChild(value, value._Expression);
+		}
+	}
+
+	[Serializable]
+	public class Const : InitializedValue
+	{
+		public Const()
+		{
+		}
+		public Const(string dataType, string name) : base(dataType, name)
+		{
+		}
+		public override LanguageElementType ElementType { get { return LanguageElementType.Const; } }
+		public Expression Value { get { return Expression; } set { Expression = value; } }
+	}
+
+	[Serializable]
+	public class Param : BaseVariable
+	{
+		ArgumentDirection _Direction;
+		Expression _DefaultValueExpression;
+
+		public Param()
+		{
+		}
+		public Param(string name)
+		{
+			Name = name;
+		}
+		public Param(string parameterType, string name) : base(parameterType, name)
+		{
+		}
+		public override LanguageElementType ElementType { get { return LanguageElementType.Parameter; } }
+		public ArgumentDirection Direction { get { return _Direction; } set { _Direction = value; } }
+		public string ParamType { get { return MemberType; } }
+		public bool IsOutParam { get { return _Direction == ArgumentDirection.Out; } }
+		public bool IsReferenceParam { get { return _Direction == ArgumentDirection.Ref; } }
+		public bool IsParamArray { get { return _Direction == ArgumentDirection.ParamArray; } }
+		public bool IsOptional { get { return _DefaultValueExpression != null; } }
+		public Expression DefaultValueExpression
+		{
+			get { return _DefaultValueExpression; }
+			set { SetDetail(ref _DefaultValueExpression, value); }
+		}
+		protected override void ChildReplaced(LanguageElement oldNode, LanguageElement newNode)
+		{
+			base.ChildReplaced(oldNode, newNode);
+			if (oldNode == _DefaultValueExpression)
+				_DefaultValueExpression = newNode as Expression;
+		}
+		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
+		{
+			if (source == null)
+				return;
+			base.CloneDataFrom(source, options);
+			Param param = source as Param;
+			if (param == null)
+				return;
+			_Direction = param._Direction;
+			_DefaultValueExpression = MapClonedChild(param, param._DefaultValueExpression);
+		}
+	}
+
+	/// <summary>
+	/// A property or event accessor; its statements are its nodes.
+	/// </summary>
+	[Serializable]
+	public abstract class Accessor : Member
+	{
+	}
+
+	[Serializable]
+	public class Get : Accessor
+	{
+		public Get()
+		{
+			Name = "get";
+		}
+		public override LanguageElementType ElementType { get { return LanguageElementType.PropertyAccessorGet; } }
+	}
+
+	[Serializable]
+	public class Set : Accessor
+	{
+		public Set()
+		{
+			Name = "set";
+		}
+		public override LanguageElementType ElementType { get { return LanguageElementType.PropertyAccessorSet; } }
+	}
+
+	/// <summary>
+	/// A property; its accessors are its nodes.
+	/// </summary>
+	[Serializable]
+	public class Property : Member
+	{
+		public Property()
+		{
+		}
+		public Property(string propertyType, string name) : base(propertyType, name)
+		{
+		}
+		public override LanguageElementType ElementType { get { return LanguageElementType.Property; } }
+		public Get Getter { get { return FindNode<Get>(); } }
+		public Set Setter { get { return FindNode<Set>(); } }
+		public bool IsIndexed { get { return ParameterCount > 0; } }
+		T FindNode<T>() where T : LanguageElement
+		{
+			for (int i = 0; i < NodeCount; i++)
+				if (Nodes[i] is T)
+					return (T)Nodes[i];
+			return null;
+		}
+	}
+
+	/// <summary>
+	/// A namespace; its types and nested namespaces are its nodes.
+	/// </summary>
+	[Serializable]
+	public class Namespace : CodeElement
+	{
+		public Namespace()
+		{
+		}
+		public Namespace(string name)
+		{
+			Name = name;
+		}
+		public override LanguageElementType ElementType { get { return LanguageElementType.Namespace; } }
+		/// <summary>
+		/// The dotted name including the enclosing namespaces.
+		/// </summary>
+		public string FullName
+		{
+			get
+			{
+				Namespace outer = GetParent(LanguageElementType.Namespace) as Namespace;
+				return outer == null ? Name : outer.FullName + "." + Name;
+			}
+		}
+	}
+
+	/// <summary>
+	/// "using Name;" or, with an alias, "using Alias = Name;".
+	/// </summary>
+	[Serializable]
+	public class NamespaceReference : CodeElement
+	{
+		string _AliasName;
+
+		public NamespaceReference()
+		{
+		}
+		public NamespaceReference(string name)
+		{
+			Name = name;
+		}
+		public NamespaceReference(string aliasName, string name) : this(name)
+		{
+			_AliasName = aliasName;
+		}
+		public override LanguageElementType ElementType { get { return LanguageElementType.NamespaceReference; } }
+		public bool IsAlias { get { return !String.IsNullOrEmpty(_AliasName); } }
+		public string AliasName { get { return _AliasName; } set { _AliasName = value; } }
+		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
+		{
+			if (source == null)
+				return;
+			base.CloneDataFrom(source, options);
+			if (source is NamespaceReference)
+				_AliasName = ((NamespaceReference)source)._AliasName;
+		}
+	}
+
+	/// <summary>
+	/// A type declaration; its members are its nodes, the ancestor references detail nodes.
+	/// </summary>
+	[Serializable]
+	public abstract class TypeDeclaration : AccessSpecifiedElement
+	{
+		TypeReferenceExpression _PrimaryAncestorType;
+		TypeReferenceExpressionCollection _SecondaryAncestorTypes;
+
+		protected TypeDeclaration()
+		{
+		}
+		protected TypeDeclaration(string name)
+		{
+			Name = name;
+		}
+		public TypeReferenceExpression PrimaryAncestorType
+		{
+			get { return _PrimaryAncestorType; }
+			set { SetDetail(ref _PrimaryAncestorType, value); }
+		}
+		public TypeReferenceExpressionCollection SecondaryAncestorTypes
+		{
+			get
+			{
+				if (_SecondaryAncestorTypes == null)
+					_SecondaryAncestorTypes = new TypeReferenceExpressionCollection();
+				return _SecondaryAncestorTypes;
+			}
+		}
+		public void AddSecondaryAncestorType(TypeReferenceExpression type)
+		{
+			if (type == null)
+				return;
+			SecondaryAncestorTypes.Add(type);
+			AddDetailNode(type);
+		}
+		/// <summary>
+		/// The dotted name including the enclosing namespaces and types.
+		/// </summary>
+		public string FullName
+		{
+			get
+			{
+				LanguageElement outer = GetParent(LanguageElementType.Namespace, LanguageElementType.Class, LanguageElementType.Struct, LanguageElementType.Interface, LanguageElementType.Module);
+				if (outer is Namespace)
+					return ((Namespace)outer).FullName + "." + Name;
+				if (outer is TypeDeclaration)
+					return ((TypeDeclaration)outer).FullName + "." + Name;
+				return Name;
+			}
+		}
+		protected override void ChildReplaced(LanguageElement oldNode, LanguageElement newNode)
+		{
+			base.ChildReplaced(oldNode, newNode);
+			if (oldNode == _PrimaryAncestorType)
+				_PrimaryAncestorType = newNode as TypeReferenceExpression;
+		}
+		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
+		{
+			if (source == null)
+				return;
+			base.CloneDataFrom(source, options);
+			TypeDeclaration type = source as TypeDeclaration;
+			if (type == null)
+				return;
+			_PrimaryAncestorType = MapClonedChild(type, type._PrimaryAncestorType);
+			if (type._SecondaryAncestorTypes != null)
+			{
+				_SecondaryAncestorTypes = new TypeReferenceExpressionCollection();
+				for (int i = 0; i < type._SecondaryAncestorTypes.Count; i++)
+					_SecondaryAncestorTypes.Add(MapClonedChild(type, type._SecondaryAncestorTypes[i]));
+			}
+		}
+	}
+
+	[Serializable]
+	public class Class : TypeDeclaration
+	{
+		public Class()
+		{
+		}
+		public Class(string name) : base(name)
+		{
+		}
+		public override LanguageElementType ElementType { get { return LanguageElementType.Class; } }
+	}
+
+	[Serializable]
+	public class Struct : TypeDeclaration
+	{
+		public Struct()
+		{
+		}
+		public Struct(string name) : base(name)
+		{
+		}
+		public override LanguageElementType ElementType { get { return LanguageElementType.Struct; } }
+	}
+
+	[Serializable]
+	public class Interface : TypeDeclaration
+	{
+		public Interface()
+		{
+		}
+		public Interface(string name) : base(name)
+		{
+		}
+		public override LanguageElementType ElementType { get { return LanguageElementType.Interface; } }
+	}
+
+	[Serializable]
+	public class Module : TypeDeclaration
+	{
+		public Module()
+		{
+		}
+		public Module(string name) : base(name)
+		{
+		}
+		public override LanguageElementType ElementType { get { return LanguageElementType.Module; } }
+	}
+
+	/// <summary>
+	/// An enum; its elements are its nodes.
+	/// </summary>
+	[Serializable]
+	public class Enumeration : TypeDeclaration
+	{
+		string _UnderlyingType = String.Empty;
+
+		public Enumeration()
+		{
+		}
+		public Enumeration(string name) : base(name)
+		{
+		}
+		public override LanguageElementType ElementType { get { return LanguageElementType.Enum; } }
+		public string UnderlyingType { get { return _UnderlyingType; } set { _UnderlyingType = value == null ? String.Empty : value; } }
+		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
+		{
+			if (source == null)
+				return;
+			base.CloneDataFrom(source, options);
+			if (source is Enumeration)
+				_UnderlyingType = ((Enumeration)source)._UnderlyingType;
+		}
+	}
+
+	[Serializable]
+	public class EnumElement : CodeElement
+	{
+		Expression _ValueExpression;
+
+		public EnumElement()
+		{
+		}
+		public EnumElement(string name)
+		{
+			Name = name;
+		}
+		public override LanguageElementType ElementType { get { return LanguageElementType.EnumElement; } }
+		public Expression ValueExpression
+		{
+			get { return _ValueExpression; }
+			set { SetDetail(ref _ValueExpression, value); }
+		}
+		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
+		{
+			if (source == null)
+				return;
+			base.CloneDataFrom(source, options);
+			EnumElement element = source as EnumElement;
+			if (element != null)
+				_ValueExpression = MapClonedChild(element, element._ValueExpression);
+		}
+	}
+}

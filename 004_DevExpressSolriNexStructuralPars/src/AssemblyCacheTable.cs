@@ -64,7 +64,7 @@ namespace DevExpress.SolriNex.StructuralParser
             this._References.Add(path, new AssemblyReferenceInfo(path, guid, lastWriteTime, lastFileSize));
         }
 
-        private void AddReferences(XmlNode root)
+        private void AddReferences(System.Xml.XmlNode root)
         {
             XmlNodeList referenceElements = root.SelectNodes("References/Reference");
             if (referenceElements == null)
@@ -101,12 +101,12 @@ namespace DevExpress.SolriNex.StructuralParser
             xmlRoot.AppendChild(versionInfoElement);
         }
 
-        private void LoadVersionInfo(XmlNode root)
+        private void LoadVersionInfo(System.Xml.XmlNode root)
         {            
             // -1 marks a table that is missing or unversioned, and such a table never passes
             // CacheVersionIsValid.
             this._CacheVersion = -1;
-            XmlNode versionInfoNode = root.SelectSingleNode(STR_VersionInfo);
+            System.Xml.XmlNode versionInfoNode = root.SelectSingleNode(STR_VersionInfo);
 
             if (versionInfoNode == null)
                 return;
@@ -139,7 +139,7 @@ namespace DevExpress.SolriNex.StructuralParser
                 doc.Load(stream);
             }
 
-            XmlNode root = doc.SelectSingleNode("Root");
+            System.Xml.XmlNode root = doc.SelectSingleNode("Root");
 
             this.LoadVersionInfo(root);
 

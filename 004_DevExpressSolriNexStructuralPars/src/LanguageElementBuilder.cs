@@ -85,7 +85,7 @@ namespace DevExpress.SolriNex.StructuralParser
 			return result;
 		}
 
-		static LanguageElement NewEvent(CodeElement codeEvent)
+		static LanguageElement NewEvent(EnvDTE.CodeElement codeEvent)
 		{
 			return new Event(codeEvent.Name);
 		}
@@ -111,7 +111,7 @@ namespace DevExpress.SolriNex.StructuralParser
 			// than parameters are skipped.
 			for (int i = 1; i <= count; ++i)
 			{
-				CodeElement element = elements.Item(i);
+				EnvDTE.CodeElement element = elements.Item(i);
 				if (element.Kind == vsCMElement.vsCMElementParameter)
 				{
 					CodeParameter param = (CodeParameter)element;
@@ -191,7 +191,7 @@ namespace DevExpress.SolriNex.StructuralParser
 			return result;
 		}
 
-		static LanguageElement CreateAppropriateLanguageElement(CodeElement element)
+		static LanguageElement CreateAppropriateLanguageElement(EnvDTE.CodeElement element)
 		{
 			switch (element.Kind)
 			{
@@ -225,26 +225,26 @@ namespace DevExpress.SolriNex.StructuralParser
 			return null;
 		}
 
-		static SourceRange GetSourceRange(CodeElement codeElement, vsCMPart part)
+		static SourceRange GetSourceRange(EnvDTE.CodeElement codeElement, vsCMPart part)
 		{
 			TextPoint start = codeElement.GetStartPoint(part);
 			TextPoint end = codeElement.GetEndPoint(part);
 			return new SourceRange(new SourcePoint(start), new SourcePoint(end));
 		}
 
-		static SourceRange GetSourceRange(CodeElement codeElement)
+		static SourceRange GetSourceRange(EnvDTE.CodeElement codeElement)
 		{
 			TextPoint start = codeElement.StartPoint;
 			TextPoint end = codeElement.EndPoint;
 			return new SourceRange(new SourcePoint(start), new SourcePoint(end));
 		}
 
-		static void SetCoordinates(LanguageElement target, CodeElement codeElement)
+		static void SetCoordinates(LanguageElement target, EnvDTE.CodeElement codeElement)
 		{
 			target.SetRange(GetSourceRange(codeElement));
 		}
 
-		static LanguageElement ToLanguageElement(CodeElement element)
+		static LanguageElement ToLanguageElement(EnvDTE.CodeElement element)
 		{
 			if (element == null)
 				return null;
@@ -258,12 +258,12 @@ namespace DevExpress.SolriNex.StructuralParser
 			return result;
 		}
 
-		static LanguageElement CreateFromCodeElement(CodeElement element)
+		static LanguageElement CreateFromCodeElement(EnvDTE.CodeElement element)
 		{
 			return CreateFromCodeElement(element, false);
 		}
 
-		static LanguageElement CreateFromCodeElement(CodeElement element, bool full)
+		static LanguageElement CreateFromCodeElement(EnvDTE.CodeElement element, bool full)
 		{
 			if (element == null)
 				return null;
@@ -280,7 +280,7 @@ namespace DevExpress.SolriNex.StructuralParser
 		/// Returns the namespace that contains the element. For a type this is its namespace; for
 		/// namespace "A.B.C" it is "A.B", and for a top-level "A" it is empty.
 		/// </summary>
-		static string GetNamespaceFullName(CodeElement element)
+		static string GetNamespaceFullName(EnvDTE.CodeElement element)
 		{
 			if (element == null)
 				return String.Empty;
@@ -302,7 +302,7 @@ namespace DevExpress.SolriNex.StructuralParser
 			return String.Empty;
 		}
 
-		static LanguageElement CodeElementToLanguageElement(LanguageElementCollection collector, CodeElement element)
+		static LanguageElement CodeElementToLanguageElement(LanguageElementCollection collector, EnvDTE.CodeElement element)
 		{
 			if (element == null)
 				return null;
@@ -314,7 +314,7 @@ namespace DevExpress.SolriNex.StructuralParser
 			return result;
 		}
 
-		static bool ElementsTypeMatch(LanguageElement element, CodeElement codeElement)
+		static bool ElementsTypeMatch(LanguageElement element, EnvDTE.CodeElement codeElement)
 		{
 			if (element == null || codeElement == null)
 				return false;
@@ -344,7 +344,7 @@ namespace DevExpress.SolriNex.StructuralParser
 			return false;
 		}
 
-		static bool CanBeOverloaded(CodeElement codeElement)
+		static bool CanBeOverloaded(EnvDTE.CodeElement codeElement)
 		{
 			if (codeElement == null)
 				return false;
@@ -386,7 +386,7 @@ namespace DevExpress.SolriNex.StructuralParser
 			return true;
 		}
 
-		static bool MethodsMatch(LanguageElement element, CodeElement codeElement)
+		static bool MethodsMatch(LanguageElement element, EnvDTE.CodeElement codeElement)
 		{
 			if (element == null || codeElement == null)
 				return false;
@@ -413,7 +413,7 @@ namespace DevExpress.SolriNex.StructuralParser
 			return memberType == codeMemberType;
 		}
 
-		static bool PropertiesMatch(LanguageElement element, CodeElement codeElement)
+		static bool PropertiesMatch(LanguageElement element, EnvDTE.CodeElement codeElement)
 		{
 			if (element == null || codeElement == null)
 				return false;
@@ -429,7 +429,7 @@ namespace DevExpress.SolriNex.StructuralParser
 			return memberType == codeMemberType;
 		}
 
-		static bool ReturnTypeAndParamsMatch(LanguageElement element, CodeElement codeElement)
+		static bool ReturnTypeAndParamsMatch(LanguageElement element, EnvDTE.CodeElement codeElement)
 		{
 			if (element == null || codeElement == null)
 				return false;
@@ -437,7 +437,7 @@ namespace DevExpress.SolriNex.StructuralParser
 				return MethodsMatch(element, codeElement);
 			return PropertiesMatch(element, codeElement);
 		}
-		static bool ElementsMatch(LanguageElement element, CodeElement codeElement)
+		static bool ElementsMatch(LanguageElement element, EnvDTE.CodeElement codeElement)
 		{
 			if (!ElementsTypeMatch(element, codeElement))
 				return false;
@@ -448,7 +448,7 @@ namespace DevExpress.SolriNex.StructuralParser
 			return ReturnTypeAndParamsMatch(element, codeElement);
 		}
 
-		static bool IsElementLoaded(LanguageElement parent, CodeElement codeElement)
+		static bool IsElementLoaded(LanguageElement parent, EnvDTE.CodeElement codeElement)
 		{
 			if (parent == null || codeElement == null)
 				return false;
@@ -470,7 +470,7 @@ namespace DevExpress.SolriNex.StructuralParser
 		/// <summary>
 		/// Null without a code model service, in which case BuildChildren adds nothing.
 		/// </summary>
-		static CodeElements GetMembers(CodeElement element)
+		static CodeElements GetMembers(EnvDTE.CodeElement element)
 		{
 			if (!ParserServices.HasCodeModelService)
 				return null;
@@ -488,19 +488,19 @@ namespace DevExpress.SolriNex.StructuralParser
 		}
 		#endregion
 
-		public static LanguageElement Build(CodeElement element)
+		public static LanguageElement Build(EnvDTE.CodeElement element)
 		{
 			return Build(element, false);
 		}
 
-		public static LanguageElement Build(CodeElement element, bool full)
+		public static LanguageElement Build(EnvDTE.CodeElement element, bool full)
 		{
 			if (element == null)
 				return null;
 			return CreateFromCodeElement(element, full);
 		}
 
-		public static LanguageElement Build(LanguageElementCollection collector, CodeElement element)
+		public static LanguageElement Build(LanguageElementCollection collector, EnvDTE.CodeElement element)
 		{
 			if (collector == null)
 				return null;
@@ -521,7 +521,7 @@ namespace DevExpress.SolriNex.StructuralParser
 			// Code model collections are 1-based. Null children and unsupported kinds are skipped.
 			for (int i = 1; i <= children.Count; ++i)
 			{
-				CodeElement child = children.Item(i);
+				EnvDTE.CodeElement child = children.Item(i);
 				if (child != null)
 				{
 					LanguageElement languageChild = null;
@@ -547,7 +547,7 @@ namespace DevExpress.SolriNex.StructuralParser
 				return;
 			for (int i = 1; i <= children.Count; ++i)
 			{
-				CodeElement child = children.Item(i);
+				EnvDTE.CodeElement child = children.Item(i);
 				if (child != null && !IsElementLoaded(element, child))
 				{
 					LanguageElement languageChild = ToLanguageElement(child);
@@ -557,12 +557,12 @@ namespace DevExpress.SolriNex.StructuralParser
 			}
 		}
 
-		public static void BuildChildren(LanguageElement parent, CodeElement element)
+		public static void BuildChildren(LanguageElement parent, EnvDTE.CodeElement element)
 		{
 			BuildChildren(parent, element, false);
 		}
 
-		public static void BuildChildren(LanguageElement parent, CodeElement element, bool full)
+		public static void BuildChildren(LanguageElement parent, EnvDTE.CodeElement element, bool full)
 		{
 			if (parent == null || element == null)
 				return;

@@ -208,7 +208,7 @@ namespace DevExpress.SolriNex.StructuralParser
 				if (pwt.IsParsing == false && pwt.HasFilesToParse == false)
 					break;
 
-				Thread.Sleep(stepTime);
+				System.Threading.Thread.Sleep(stepTime);
 				counted += stepTime;
 			}
 		}

@@ -687,4 +687,42 @@ namespace DevExpress.SolriNex.StructuralParser
 				_ValueExpression = MapClonedChild(element, element._ValueExpression);
 		}
 	}
+
+	/// <summary>
+	/// A delegate type: its return type and parameters as a member has them.
+	/// </summary>
+	[Serializable]
+	public class DelegateDefinition : Member
+	{
+		public DelegateDefinition()
+		{
+		}
+		public DelegateDefinition(string name)
+		{
+			Name = name;
+		}
+		public DelegateDefinition(string returnType, string name) : base(returnType, name)
+		{
+		}
+		public override LanguageElementType ElementType { get { return LanguageElementType.Delegate; } }
+	}
+
+	/// <summary>
+	/// An event; its accessors (add, remove, raise) are its nodes.
+	/// </summary>
+	[Serializable]
+	public class Event : Member
+	{
+		public Event()
+		{
+		}
+		public Event(string name)
+		{
+			Name = name;
+		}
+		public Event(string eventType, string name) : base(eventType, name)
+		{
+		}
+		public override LanguageElementType ElementType { get { return LanguageElementType.Event; } }
+	}
 }

@@ -1,0 +1,120 @@
+using System;
+
+namespace DevExpress.SolriNex.StructuralParser
+{
+	/// <summary>
+	/// What the model asks of the language support that the host loads.
+	/// </summary>
+	public interface ILanguageService
+	{
+		/// <summary>
+		/// The full name of a type written as typeName ("int" gives "System.Int32").
+		/// </summary>
+		string GetFullTypeName(string typeName);
+	}
+
+	/// <summary>
+	/// Reads the IDE's code model.
+	/// </summary>
+	public interface ICodeModelService
+	{
+		EnvDTE.CodeElements GetMembers(EnvDTE.CodeElement element);
+	}
+
+	/// <summary>
+	/// The services the host registers for the parser and the model.
+	/// </summary>
+	public static class ParserServices
+	{
+		static ILanguageService _LanguageService;
+		static ICodeModelService _CodeModelService;
+
+		public static ILanguageService LanguageService { get { return _LanguageService; } }
+		public static bool HasLanguageService { get { return _LanguageService != null; } }
+		public static ICodeModelService CodeModelService { get { return _CodeModelService; } }
+		public static bool HasCodeModelService { get { return _CodeModelService != null; } }
+
+		public static void RegisterLanguageService(ILanguageService service)
+		{
+			_LanguageService = service;
+		}
+		public static void RegisterCodeModelService(ICodeModelService service)
+		{
+			_CodeModelService = service;
+		}
+	}
+
+	/// <summary>
+	/// Helpers over the full model.
+	/// </summary>
+	public static class SourceModelUtils
+	{
+		/// <summary>
+		/// The first element named name, or null.
+		/// </summary>
+		public static LanguageElement FindElement(LanguageElementCollection elements, string name)
+		{
+			if (elements == null)
+				return null;
+			for (int i = 0; i < elements.Count; i++)
+				if (elements[i] != null && elements[i].Name == name)
+					return elements[i];
+			return null;
+		}
+		/// <summary>
+		/// The namespaces and types directly under element.
+		/// </summary>
+		public static LanguageElementCollection GetTypesOrNamespaces(LanguageElement element)
+		{
+			LanguageElementCollection result = new LanguageElementCollection();
+			if (element == null)
+				return result;
+			for (int i = 0; i < element.NodeCount; i++)
+			{
+				LanguageElement child = element.Nodes[i] as LanguageElement;
+				if (child is Namespace || child is TypeDeclaration || child is DelegateDefinition)
+					result.Add(child);
+			}
+			return result;
+		}
+		/// <summary>
+		/// The namespace named name among symbols, made and added when absent.
+		/// </summary>
+		public static Namespace RequestNamespace(LanguageElementCollection symbols, string name)
+		{
+			Namespace result = FindElement(symbols, name) as Namespace;
+			if (result != null)
+				return result;
+			result = new Namespace(name);
+			symbols.Add(result);
+			return result;
+		}
+		/// <summary>
+		/// Puts element into collector under the namespace path fullName ("A.B"), making the
+		/// namespaces that are missing; with no path it goes into collector itself.
+		/// </summary>
+		public static void PlaceElementToCollector(LanguageElementCollection collector, string fullName, LanguageElement element)
+		{
+			if (collector == null || element == null)
+				return;
+			if (String.IsNullOrEmpty(fullName))
+			{
+				collector.Add(element);
+				return;
+			}
+			string[] parts = fullName.Split('.');
+			Namespace current = RequestNamespace(collector, parts[0]);
+			for (int i = 1; i < parts.Length; i++)
+			{
+				Namespace next = FindElement(GetTypesOrNamespaces(current), parts[i]) as Namespace;
+				if (next == null)
+				{
+					next = new Namespace(parts[i]);
+					current.AddNode(next);
+				}
+				current = next;
+			}
+			current.AddNode(element);
+		}
+	}
+}

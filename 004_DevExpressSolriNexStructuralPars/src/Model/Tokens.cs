@@ -6,8 +6,10 @@ namespace DevExpress.SolriNex.StructuralParser
 {
 	/// <summary>
 	/// A token read from source: its kind (Type), its text (Value, EscapedValue) and its range.
-	/// The constants are the token kinds shared by the parsers; each parser adds its own above
-	/// LastSharedToken.
+	/// The constants are the token kinds shared by the parsers. The numbers the files name
+	/// themselves stay free for the language parsers: 47, 69, 98 and 131-134 are literals to
+	/// ExpressionParserBase, 151 and 153 comments to LanguageParserBase; ParseData reads 73 and 74
+	/// as the parentheses.
 	/// </summary>
 	[Serializable]
 	public class Token
@@ -26,7 +28,7 @@ namespace DevExpress.SolriNex.StructuralParser
 		public const int MINUS = 66;
 		public const int ASTERIX = 67;
 		public const int FORWARD_SLASH = 68;
-		public const int BITWISE_AND = 69;
+		public const int BITWISE_AND = 87;
 		public const int EQUAL = 70;
 		public const int NOT_EQUAL = 71;
 		public const int QUESTION = 72;
@@ -44,7 +46,6 @@ namespace DevExpress.SolriNex.StructuralParser
 		public const int DOUBLE_GREATER_THAN = 84;
 		public const int DOUBLE_QUESTION = 85;
 		public const int ASSIGN = 86;
-		public const int LastSharedToken = 99;
 
 		int _StartPosition;
 		int _EndPosition;

@@ -2,8 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using EnvDTE;
 using DevExpress.ZenmeRix.Win32;
-using DevExpress.ZenmeRix.Controls.XtraBars;
-using CRInterop = DevExpress.SolriNex.Interop.OLE;
+using CRInterop = Microsoft.VisualStudio.OLE.Interop;
 
 namespace DevExpress.ZenmeRix.Shell
 {

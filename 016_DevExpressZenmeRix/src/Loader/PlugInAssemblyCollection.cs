@@ -4,7 +4,6 @@ using System.Xml;
 using System.ComponentModel.Design;
 using DevExpress.SolriNex.Common;
 using DevExpress.SolriNex.Core;
-using DevExpress.SolriNex.VSCore;
 using DevExpress.ZenmeRix.Diagnostics.Loader;
 using DevExpress.ZenmeRix.Win32;
 

@@ -33,6 +33,14 @@ namespace DevExpress.ZenmeRix.Diagnostics.Loader
 		Method,
 		Success,
 		Failure,
-		Font
+		Font,
+		SpecialEvent,
+		RedArrowUp,
+		FileVer,
+		CloudVer,
+		SecurityError,
+		OptionsPage,
+		ToolWindow,
+		ViewPane
 	}
 }

@@ -333,16 +333,10 @@ namespace DevExpress.ZenmeRix.Loader
 				AssemblyTrademarkAttribute;
 			if (trademarkAttribute != null)
 				_AssemblyTrademark = trademarkAttribute.Trademark;
-			AssemblyCultureAttribute cultureAttribute =
-				GetCustomAttribute(typeof(AssemblyCultureAttribute)) as
-				AssemblyCultureAttribute;
-			if (cultureAttribute != null)
-				_AssemblyCulture = cultureAttribute.Culture;
-			AssemblyVersionAttribute versionAttribute =
-				GetCustomAttribute(typeof(AssemblyVersionAttribute)) as
-				AssemblyVersionAttribute;
-			if (versionAttribute != null)
-				_AssemblyVersion = versionAttribute.Version;
+			// Culture and version are part of the assembly's name, not attributes that reflection
+			// returns.
+			_AssemblyCulture = _Assembly.GetName().CultureInfo.Name;
+			_AssemblyVersion = _Assembly.GetName().Version.ToString();
 			
 			// As with the ZenmeRix fields, a missing assembly leaves the cache invalid, so the
 			// values are computed again once the assembly is loaded.
@@ -470,16 +464,23 @@ namespace DevExpress.ZenmeRix.Loader
 			switch (EvaluationStatus)
 			{
 				case EvaluationStatus.Expired:
-					_Loader.ExpiredAssemblies.Add(this);
+					AddToStatusList(_Loader.ExpiredAssemblies);
 					return false;
 				case EvaluationStatus.Future:
-					_Loader.FutureAssemblies.Add(this);
+					AddToStatusList(_Loader.FutureAssemblies);
 					return false;
 				case EvaluationStatus.Evaluation:
-					_Loader.EvaluationAssemblies.Add(this);
+					AddToStatusList(_Loader.EvaluationAssemblies);
 					break;
 			}
 			return true;
+		}
+		private void AddToStatusList(PlugInAssemblyCollection list)
+		{
+			// Adding sets the owner collection; the assembly stays owned by its plug-in list.
+			PlugInAssemblyCollection owner = _Collection;
+			list.Add(this);
+			_Collection = owner;
 		}
 		private bool IsPlugIn()
 		{
@@ -512,7 +513,7 @@ namespace DevExpress.ZenmeRix.Loader
 			// This is reached only when the evaluation window above does not include now. An
 			// expiration in the past is checked before a start in the future, so if both hold, the
 			// result is Expired.
-			if (ExpirationDate < DateTime.Now)
+			if (ExpirationDate != DateTime.MinValue && ExpirationDate < DateTime.Now)
 				return EvaluationStatus.Expired;
 			if (StartDate > DateTime.Now)
 				return EvaluationStatus.Future;
@@ -1493,7 +1494,7 @@ namespace DevExpress.ZenmeRix.Loader
 				// event can start the load on demand.
 				if (ExistsOnDisk && _RegisterDemandableItems)
 				{
-					foreach (DemandableItem demandableItem in DemandableItems[DemandType.EventRequest])
+					foreach (DemandableItem demandableItem in DemandableItems[DemandType.Event])
 					{
 						if (demandableItem.TriggersLoad)
 							_Loader.AddEventListener(demandableItem, this);

@@ -148,9 +148,8 @@ namespace DevExpress.ZenmeRix.Loader {
 			//иначе вызываем обработчик						
 			if(this._SynchronizingObject != null && this._SynchronizingObject.InvokeRequired )
 			{				
-				// Runs the handlers asynchronously on the owner's thread; the sender passed is the
-				// synchronizing object's delegate target, not this instance.
-				this._SynchronizingObject.BeginInvoke(this._EventHanler, new object[]{ EventArgs.Empty} );
+				// Runs the handlers asynchronously on the owner's thread, with this instance as sender.
+				this._SynchronizingObject.BeginInvoke(this._EventHanler, new object[]{ this, EventArgs.Empty} );
 			}
 			else
 			{

@@ -25,10 +25,15 @@ class Feedback : IFeedback {
     public void ClearSubTitle() {} public void ClearMessage() {} public void ClearProgress() {} public void UpdateProgress(int p, int m) {}
 }
 static class Host {
+    static bool reloaded;
     static int Main(string[] args) {
+        if (Array.IndexOf(args, ""sync"") >= 0) {
+            Control ui = new Control(); ui.CreateControl();
+            DevExpress.SolriNex.Core.SolriNex.Synchronization = ui;
+        }
         LoaderEngine loader = new LoaderEngine(new Feedback());
         DevExpress.SolriNex.Core.SolriNex.LoaderEngine = loader;
-        EventNexus.OptionsChanged += delegate { Console.WriteLine(""options reloaded""); };
+        EventNexus.OptionsChanged += delegate { Console.WriteLine(""options reloaded""); reloaded = true; };
         foreach (string arg in args) {
             string[] step = arg.Split(':');
             switch (step[0]) {
@@ -38,6 +43,20 @@ static class Host {
                 case ""event"": Console.WriteLine(""event "" + loader.DemandEvent(step[1])); break;
                 case ""list"": List(loader); break;
                 case ""unload"": loader.UnloadAll(); break;
+                case ""loadtype"": {
+                    string file = Path.Combine(ZenmeRixPaths.GetInstance().SettingsPreferredPath, Path.Combine(""Loader"", ""PlugIn User Data.ini""));
+                    File.WriteAllText(file, ""["" + step[1] + ""]\nLoadType="" + step[2] + ""\n"");
+                    break;
+                }
+                case ""pulse"": {
+                    // What another process's UnloadAll does: pulse the named event after storing its settings.
+                    System.Threading.Thread.Sleep(300);
+                    System.Threading.EventWaitHandle changed = new System.Threading.EventWaitHandle(false, System.Threading.EventResetMode.ManualReset, ""SolriNexSettingsLoaderChangedEvent"");
+                    DevExpress.SolriNex.Win32.NativeMethods.PulseEvent(changed.SafeWaitHandle);
+                    DateTime end = DateTime.Now.AddSeconds(5);
+                    while (!reloaded && DateTime.Now < end) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
+                    break;
+                }
             }
         }
         return 0;
@@ -184,6 +203,20 @@ static class Host {
                 string options = Path.Combine(settings, "Loader", "Options.ini");
                 File.WriteAllText(options, File.ReadAllText(options).Replace("LastZenmeRixVersion=3.2.3.0", "LastZenmeRixVersion=3.2.2.0"));
                 Assert.Contains("plugins Idle Loaded\n", RunHost(box, "start list unload"));
+            }
+        }
+
+        [Fact]
+        public void ChangeSignalledByAnotherLoaderReloadsOptionsOnTheUIThread()
+        {
+            string install, settings;
+            using (Sandbox box = NewMachine(out install, out settings))
+            {
+                Compile(Path.Combine(install, "SystemPlugIns", "Sys.dll"), PlugIn("Sys", Attribute("Sys", "Startup")));
+                RunHost(box, "start unload");
+                // The watcher thread hands the change to the UI thread, which reads the profiles again
+                // and finds the load type another process stored.
+                Assert.Contains("options reloaded\n", RunHost(box, "sync start loadtype:Sys:Idle pulse unload"));
             }
         }
 

@@ -16,7 +16,7 @@ namespace DevExpress.SolriNex.Diagnostics
 		readonly object _Lock = new object();
 		int _Indent;
 		int _UpdateLevel;
-		StringBuilder _Pending = new StringBuilder();
+		System.Collections.ArrayList _Pending = new System.Collections.ArrayList();
 
 		public Logger(string category)
 		{
@@ -34,10 +34,11 @@ namespace DevExpress.SolriNex.Diagnostics
 			{
 				if (_UpdateLevel > 0)
 					_UpdateLevel--;
-				if (_UpdateLevel == 0 && _Pending.Length > 0)
+				if (_UpdateLevel == 0)
 				{
-					Trace.Write(_Pending.ToString(), _Category);
-					_Pending.Length = 0;
+					foreach (string line in _Pending)
+						Trace.WriteLine(line, _Category);
+					_Pending.Clear();
 				}
 			}
 		}
@@ -83,7 +84,7 @@ namespace DevExpress.SolriNex.Diagnostics
 				line.Append('[').Append(kind).Append("] ");
 			line.Append(message);
 			if (_UpdateLevel > 0)
-				_Pending.Append(_Category).Append(": ").Append(line.ToString()).AppendLine();
+				_Pending.Add(line.ToString());
 			else
 				Trace.WriteLine(line.ToString(), _Category);
 		}

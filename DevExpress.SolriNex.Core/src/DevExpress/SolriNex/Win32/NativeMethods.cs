@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Threading;
 using Microsoft.Win32.SafeHandles;
 
@@ -27,22 +28,81 @@ namespace DevExpress.SolriNex.Win32
 			}
 		}
 
+		// A pulse wakes the threads waiting at that moment, once: the event stays set until they
+		// have woken, and threads that come to wait meanwhile wait for the reset. Named events are
+		// shared within this process only (under Mono), where one event has one handle value.
+		sealed class PulseState
+		{
+			public int Waiting;
+			public bool Pulsing;
+		}
+		static readonly Hashtable _States = new Hashtable();
+
+		static PulseState GetState(SafeWaitHandle handle)
+		{
+			IntPtr key = handle.DangerousGetHandle();
+			PulseState state = (PulseState)_States[key];
+			if (state == null)
+			{
+				state = new PulseState();
+				_States[key] = state;
+			}
+			return state;
+		}
+
 		/// <summary>Waits until the event is signalled or the time (ms) runs out: WAIT_OBJECT_0 or WAIT_TIMEOUT.</summary>
 		public static uint WaitForSingleObject(SafeWaitHandle handle, uint milliseconds)
 		{
 			int timeout = milliseconds == INFINITE ? Timeout.Infinite : (int)Math.Min(milliseconds, (uint)int.MaxValue);
-			return new BorrowedEvent(handle).WaitOne(timeout) ? WAIT_OBJECT_0 : WAIT_TIMEOUT;
+			PulseState state;
+			lock (_States)
+			{
+				state = GetState(handle);
+				while (state.Pulsing)
+					Monitor.Wait(_States);
+				state.Waiting++;
+			}
+			try
+			{
+				return new BorrowedEvent(handle).WaitOne(timeout) ? WAIT_OBJECT_0 : WAIT_TIMEOUT;
+			}
+			finally
+			{
+				lock (_States)
+				{
+					state.Waiting--;
+					Monitor.PulseAll(_States);
+				}
+			}
 		}
-		/// <summary>Signals the event so that the threads waiting on it wake, then resets it.</summary>
+		/// <summary>Sets the event until the threads waiting on it have woken, then resets it.</summary>
 		public static bool PulseEvent(SafeWaitHandle handle)
 		{
 			BorrowedEvent e = new BorrowedEvent(handle);
-			if (!e.Set())
-				return false;
-			// The waiters must get to run while the event is set: a reset right away can be seen
-			// before they wake.
-			Thread.Sleep(50);
-			return e.Reset();
+			PulseState state;
+			lock (_States)
+			{
+				state = GetState(handle);
+				state.Pulsing = true;
+			}
+			try
+			{
+				if (!e.Set())
+					return false;
+				DateTime end = DateTime.Now.AddSeconds(1);
+				lock (_States)
+					while (state.Waiting > 0 && DateTime.Now < end)
+						Monitor.Wait(_States, 50);
+				return e.Reset();
+			}
+			finally
+			{
+				lock (_States)
+				{
+					state.Pulsing = false;
+					Monitor.PulseAll(_States);
+				}
+			}
 		}
 	}
 }

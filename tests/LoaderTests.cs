@@ -151,10 +151,15 @@ static class Host {
         /// <summary>Writes the values of the loader's registry key: name, Mono type ("string", "int"), value, ...</summary>
         static void SetValues(Sandbox box, string hive, params string[] nameTypeValue)
         {
+            SetKeyValues(box, hive, Root, nameTypeValue);
+        }
+        static void SetKeyValues(Sandbox box, string hive, string key, params string[] nameTypeValue)
+        {
+            Directory.CreateDirectory(box.KeyFolder(hive, key));
             StringBuilder xml = new StringBuilder("<values>\n");
             for (int i = 0; i < nameTypeValue.Length; i += 3)
                 xml.AppendFormat("<value name=\"{0}\"\ntype=\"{1}\">{2}</value>\n", nameTypeValue[i], nameTypeValue[i + 1], nameTypeValue[i + 2]);
-            File.WriteAllText(Path.Combine(box.KeyFolder(hive, Root), "values.xml"), xml.Append("</values>\n").ToString());
+            File.WriteAllText(Path.Combine(box.KeyFolder(hive, key), "values.xml"), xml.Append("</values>\n").ToString());
         }
 
         [Fact]
@@ -245,6 +250,23 @@ static class Host {
                 Assert.DoesNotContain("plugins Plain", output);
                 // Listing an assembly by its evaluation status leaves it owned by its plug-in list.
                 Assert.Contains("unloaded left False\n", output);
+            }
+        }
+
+        [Fact]
+        public void ProductRestrictedAssemblyIsPostponedAndRefusedWhenOnlyItsProductsAreInstalled()
+        {
+            string install, settings;
+            using (Sandbox box = NewMachine(out install, out settings))
+            {
+                Compile(Path.Combine(install, "PlugIns", "Lite.dll"), PlugIn("Lite", Attribute("Lite", "Startup") +
+                    "\n[assembly: ZenmeRixProductRestriction(7, RestrictionType.Whitelist)]"));
+                Assert.Contains("create Lite\n", RunHost(box, "start unload"));
+
+                SetKeyValues(box, "LocalMachine", Root + @"\Products\Seven", "ID", "int", "7");
+                string output = RunHost(box, "start list unload");
+                Assert.DoesNotContain("create Lite", output);
+                Assert.Contains("plugins Lite Unloaded\n", output);
             }
         }
 

@@ -91,8 +91,7 @@ namespace DevExpress.ZenmeRix.Controls.Utils.Design {
 		protected class StyleComparer : IComparer {
 			int IComparer.Compare(object a, object b) {
 				ViewStyle va = a as ViewStyle, vb = b as ViewStyle;
-				// Equal references return 1 instead of 0.
-				if(va == vb) return 1;
+				if(va == vb) return 0;
 				return Comparer.Default.Compare(va.StyleName, vb.StyleName);
 			}
 		}

@@ -106,10 +106,10 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors {
 						// The select-all entry holds no number for Convert.ToInt32, so it is
 						// skipped here.
 						if(item.Value is ShowAllElement) continue;
-						// An entry is checked when any of its bits is set. For value 5, entries 1
-						// and 4 are checked and 2 is not; an entry of 3 would also be checked,
-						// since it shares bit 1.
-						if(UpdateCheckItem(item, (valInt & Convert.ToInt32(item.Value)) != 0)) showUpdatedF = true;
+						// An entry is checked when all of its bits are set. For value 5, entries 1
+						// and 4 are checked and 2 is not; an entry of 3 is not, since bit 2 is clear.
+						int itemValue = Convert.ToInt32(item.Value);
+						if(UpdateCheckItem(item, itemValue != 0 && (valInt & itemValue) == itemValue)) showUpdatedF = true;
 					}
 				}
 			} finally {

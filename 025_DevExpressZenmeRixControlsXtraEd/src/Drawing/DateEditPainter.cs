@@ -102,10 +102,9 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors.Drawing {
 				prop.ScrollButton = System.Windows.Forms.ScrollButton.Right;
 				ArrowPainter.DrawObject(prop);
 			}
-			// Right was set by the month-increment block; if that arrow is hidden, this one is
-			// still drawn pointing left.
 			if(args.ShowIncYear) {
 				prop.Bounds = args.IncYear;
+				prop.ScrollButton = System.Windows.Forms.ScrollButton.Right;
 				ArrowPainter.DrawObject(prop);
 			}
 		}

@@ -51,8 +51,11 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors.Repository {
 					this.separatorChar = source.SeparatorChar;
 					this.synchronizeEditValueWithCheckedItems = source.SynchronizeEditValueWithCheckedItems;
 					// The source's collection instance is taken over, so both items share one
-					// list; collectionChanged marks the list for rebuilding.
+					// list; collectionChanged marks the list for rebuilding, and later changes of
+					// the shared list mark it again.
+					this.items.ListChanged -= new ListChangedEventHandler(OnChangeList);
 					this.items = source.Items;
+					this.items.ListChanged += new ListChangedEventHandler(OnChangeList);
 					this.collectionChanged = true;
 					this.flags = source.flags;
 					this.showAllItemCaption = source.ShowAllItemCaption;

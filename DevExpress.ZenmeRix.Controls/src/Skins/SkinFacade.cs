@@ -32,12 +32,3 @@ namespace DevExpress.ZenmeRix.Controls.Skins {
 		}
 	}
 }
-namespace DevExpress.ZenmeRix.Controls.Skins.Info {
-	internal static class NamespaceMarker { }
-}
-namespace DevExpress.ZenmeRix.Controls.Utils.Printing {
-	internal static class NamespaceMarker { }
-}
-namespace DevExpress.ZenmeRix.Controls.Utils.Controls {
-	internal static class NamespaceMarker { }
-}

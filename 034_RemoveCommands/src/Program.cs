@@ -37,7 +37,7 @@ namespace RemoveCommands
       DTE dte = null;
       try
       {
-        Type visualStudioType = Type.GetTypeFromProgID(progId);
+        Type visualStudioType = ComActivation.ProgIDLookup.GetTypeFromProgID(progId);
         // Type.GetTypeFromProgID returns null for an unregistered ProgID, so the failure surfaces
         // here and lands in the catch below.
         dte = (DTE)Activator.CreateInstance(visualStudioType);      

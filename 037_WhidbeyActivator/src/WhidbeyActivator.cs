@@ -14,7 +14,7 @@ namespace WhidbeyActivator
 			object wObj = null;
 		
 			//Create the instance
-			Type wType = Type.GetTypeFromProgID(STR_VSProgID, false);
+			Type wType = ComActivation.ProgIDLookup.GetTypeFromProgID(STR_VSProgID, false);
 						
 			// If the ProgID is not registered then return null.
 			if (wType == null)

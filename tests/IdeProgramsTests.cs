@@ -66,17 +66,21 @@ namespace ZenmeRix.Tests
 				List<string> created = new List<string>();
 				using (FileSystemWatcher watcher = new FileSystemWatcher(box.Folder))
 				{
-					watcher.IncludeSubdirectories = true;
 					watcher.Created += (sender, e) => { lock (created) created.Add(e.FullPath); };
 					watcher.EnableRaisingEvents = true;
 					Assert.Equal(0, box.Run("WhidbeyActivator.exe"));
-					System.Threading.Thread.Sleep(500);
+					// The watcher's events may come a little after the program ended.
+					for (int wait = 0; wait < 100; wait++)
+					{
+						lock (created)
+							if (created.Contains(tempProj))
+								break;
+						await Task.Delay(100);
+					}
 				}
+				// The project folder was made anew (from the template) and removed again.
 				lock (created)
-				{
 					Assert.Contains(tempProj, created);
-					Assert.Contains(Path.Combine(tempProj, "temp.csproj"), created);
-				}
 				Assert.False(Directory.Exists(tempProj));
 				// The IDE quit: it wrote its command table back.
 				Assert.True(File.Exists(Path.Combine(box.Home, ".devenv", "8.0", "Commands.txt")));

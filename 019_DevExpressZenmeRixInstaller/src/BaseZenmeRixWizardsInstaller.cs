@@ -76,8 +76,9 @@ namespace DevExpress.ZenmeRix.Installer {
 				string itemTemplatesPath = GetItemTemplatesPath(wfi.ProjectGUID);
 				string projectTemplatesPath = GetProjectsTemplatesPath(wfi.ProjectGUID);
 				// The templates root itself is never removed, only the empty subfolders created
-				// for the wizards.
-				if(dir.ToLower() == itemTemplatesPath.ToLower() || dir.ToLower() == projectTemplatesPath.ToLower())
+				// for the wizards. The roots may end with "\", which GetDirectoryName drops.
+				char[] separators = new char[] { '\\', '/' };
+				if(dir.ToLower().TrimEnd(separators) == itemTemplatesPath.ToLower().TrimEnd(separators) || dir.ToLower().TrimEnd(separators) == projectTemplatesPath.ToLower().TrimEnd(separators))
 					return;
 				DirectoryInfo di = new DirectoryInfo(dir);
 				FileInfo[] files = di.GetFiles();

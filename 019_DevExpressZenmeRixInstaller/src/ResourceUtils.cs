@@ -31,9 +31,7 @@ namespace DevExpress.ZenmeRix.Installer {
 				string dir = Path.GetDirectoryName(path);
 				if(!Directory.Exists(dir))
 					Directory.CreateDirectory(dir);
-				// OpenOrCreate does not truncate, so a longer existing file keeps its trailing
-				// bytes.
-				using(FileStream fileStream = new FileStream(path, FileMode.OpenOrCreate, FileAccess.Write)) {
+				using(FileStream fileStream = new FileStream(path, FileMode.Create, FileAccess.Write)) {
 					int bytesRead = 0;
 					byte[] bytes = new byte[1024];
 					do {

@@ -11,7 +11,7 @@ namespace DevExpress.ZenmeRix.Installer {
 	/// through AddConfiguration gets Install, Uninstall or Rollback in turn, with currentCfg set to
 	/// it first.
 	/// </summary>
-	public class VSFeatureInstaller : Installer {
+	public class VSFeatureInstaller : System.Configuration.Install.Installer {
 		/// <summary>
 		/// Static, so every installer instance in the process shares one writer; it is opened
 		/// lazily in append mode.

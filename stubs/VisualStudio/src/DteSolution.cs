@@ -58,9 +58,9 @@ namespace VisualStudio
 			if (Exclusive)
 				Close(false);
 			string name = Path.GetFileNameWithoutExtension(ProjectName);
-			Directory.CreateDirectory(Destination);
 			using (ZipArchive zip = ZipFile.OpenRead(FileName))
 			{
+				Directory.CreateDirectory(Destination);
 				ZipArchiveEntry vstemplate = null;
 				foreach (ZipArchiveEntry entry in zip.Entries)
 					if (entry.Name.EndsWith(".vstemplate", StringComparison.OrdinalIgnoreCase))

@@ -2,7 +2,7 @@
 // 8.0 and 9.0 of the stand-in into the (emulated) registry like a COM server, and lays out their
 // install folders: HKCR\VisualStudio.DTE.x with its CLSID, HKCR\CLSID\{clsid}\InprocServer32 (Class,
 // CodeBase), HKLM Software\Microsoft\VisualStudio\x (InstallDir) and its Projects\{guid} template
-// folders, and the project templates under InstallDir\ProjectTemplates.
+// folders, and from 8.0 on the project templates (.vstemplate zips) under InstallDir\ProjectTemplates.
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -56,7 +56,8 @@ namespace VisualStudio
 				RegisterProjects(version, CSharpProjects, Path.Combine(folder, "VC#"), "CSharpProjectItems", "CSharpProjects");
 				RegisterProjects(version, VBProjects, Path.Combine(folder, "Vb7"), "VBProjectItems", "VBWizards");
 				Directory.CreateDirectory(installDir);
-				WriteProjectTemplates(assembly, Path.Combine(installDir, "ProjectTemplates"));
+				if (!version.StartsWith("7."))
+					WriteProjectTemplates(assembly, Path.Combine(installDir, "ProjectTemplates"));
 			}
 		}
 

@@ -1,0 +1,2 @@
+VSWIZARD 7.0
+Wizard=DevExpress.SolriNex.Wizards.SolriNexProjectWizard

@@ -1,0 +1,9 @@
+using DevExpress.SolriNex.Core;
+using DevExpress.SolriNex.PlugInCore;
+
+namespace $safeprojectname$
+{
+	public class PlugIn1 : ToolWindowPlugIn
+	{
+	}
+}

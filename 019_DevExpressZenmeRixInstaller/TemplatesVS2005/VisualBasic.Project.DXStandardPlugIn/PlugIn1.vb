@@ -1,0 +1,6 @@
+Imports DevExpress.SolriNex.Core
+Imports DevExpress.SolriNex.PlugInCore
+
+Public Class PlugIn1
+	Inherits StandardPlugIn
+End Class

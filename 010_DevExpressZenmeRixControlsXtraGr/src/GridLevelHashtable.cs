@@ -21,7 +21,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraGrid {
 			if(Contains(relationName)) {
 				// The same view under the same name is returned without registering it again.
 				if(this[relationName] == view) return view;
-				base[relationName] = null;
+				Remove(relationName);
 			}
 			// A view already bound to a grid control keeps it.
 			if(view.GridControl == null) view.SetGridControl(gridControl);

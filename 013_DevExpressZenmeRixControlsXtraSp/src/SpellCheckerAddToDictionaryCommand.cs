@@ -16,6 +16,6 @@ namespace DevExpress.ZenmeRix.Controls.XtraSpellChecker
 		{
 			OperationsManager.AddToDictionary(Word);
 		}
-		public SpellCheckOperation Operation { get { return SpellCheckOperation.AddToDictionary; } }
+		public override SpellCheckOperation Operation { get { return SpellCheckOperation.AddToDictionary; } }
 	}
 }

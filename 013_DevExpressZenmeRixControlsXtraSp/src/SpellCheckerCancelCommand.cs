@@ -16,6 +16,6 @@ namespace DevExpress.ZenmeRix.Controls.XtraSpellChecker
 			OperationsManager.Cancel();
 		}
 
-		public SpellCheckOperation Operation { get { return SpellCheckOperation.Cancel; } }
+		public override SpellCheckOperation Operation { get { return SpellCheckOperation.Cancel; } }
 	}
 }

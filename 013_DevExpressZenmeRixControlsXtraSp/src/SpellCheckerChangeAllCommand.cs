@@ -16,6 +16,6 @@ namespace DevExpress.ZenmeRix.Controls.XtraSpellChecker
 			OperationsManager.ChangeAll( Start, Finish, Suggestion );
 		}
 
-		public SpellCheckOperation Operation { get { return SpellCheckOperation.ChangeAll; } }
+		public override SpellCheckOperation Operation { get { return SpellCheckOperation.ChangeAll; } }
 	}
 }

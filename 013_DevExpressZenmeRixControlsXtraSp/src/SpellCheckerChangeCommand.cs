@@ -21,6 +21,6 @@ namespace DevExpress.ZenmeRix.Controls.XtraSpellChecker
 		protected override void InitializeOperationsManagerByCommand()
 		{
 		}
-		public SpellCheckOperation Operation { get { return SpellCheckOperation.Change; } }
+		public override SpellCheckOperation Operation { get { return SpellCheckOperation.Change; } }
 	}
 }

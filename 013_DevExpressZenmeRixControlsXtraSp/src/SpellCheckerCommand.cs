@@ -49,7 +49,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraSpellChecker
 		public virtual bool Enabled { get { return true; } }
 
 		[DXDescription("DevExpress.ZenmeRix.Controls.XtraSpellChecker.SpellCheckerCommand,Operation")]
-		public SpellCheckOperation Operation { get { return SpellCheckOperation.None; } }
+		public virtual SpellCheckOperation Operation { get { return SpellCheckOperation.None; } }
 
 		protected TextOperationsManager OperationsManager { get { return operationsManager; } }
 

@@ -17,6 +17,6 @@ namespace DevExpress.ZenmeRix.Controls.XtraSpellChecker
 			OperationsManager.DoCustomCommand();
 		}
 
-		public SpellCheckOperation Operation { get { return SpellCheckOperation.Custom; } }
+		public override SpellCheckOperation Operation { get { return SpellCheckOperation.Custom; } }
 	}
 }

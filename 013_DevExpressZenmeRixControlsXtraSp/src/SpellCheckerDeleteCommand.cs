@@ -16,6 +16,6 @@ namespace DevExpress.ZenmeRix.Controls.XtraSpellChecker
 			// Removes the Start to Finish range. Word and Suggestion are not used.
 			OperationsManager.Delete(Start, Finish);
 		}
-		public SpellCheckOperation Operation { get { return SpellCheckOperation.Delete; } }
+		public override SpellCheckOperation Operation { get { return SpellCheckOperation.Delete; } }
 	}
 }

@@ -13,6 +13,6 @@ namespace DevExpress.ZenmeRix.Controls.XtraSpellChecker
 			// Ignores by Word alone, without a range, so it can cover every occurrence.
 			OperationsManager.IgnoreAll(Word);
 		}
-		public SpellCheckOperation Operation { get { return SpellCheckOperation.IgnoreAll; } }
+		public override SpellCheckOperation Operation { get { return SpellCheckOperation.IgnoreAll; } }
 	}
 }

@@ -13,6 +13,6 @@ namespace DevExpress.ZenmeRix.Controls.XtraSpellChecker
 			OperationsManager.IgnoreOnce(Start, Finish, Word);
 		}
 
-		public SpellCheckOperation Operation { get { return SpellCheckOperation.Ignore; } }
+		public override SpellCheckOperation Operation { get { return SpellCheckOperation.Ignore; } }
 	}
 }

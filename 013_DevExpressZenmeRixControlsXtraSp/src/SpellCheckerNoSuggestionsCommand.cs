@@ -16,7 +16,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraSpellChecker
 		{
 		}
 
-		public SpellCheckOperation Operation { get { return SpellCheckOperation.Change; } }
+		public override SpellCheckOperation Operation { get { return SpellCheckOperation.Change; } }
 		public override bool Enabled { get { return false; } }
 	}
 }

@@ -15,6 +15,6 @@ namespace DevExpress.ZenmeRix.Controls.XtraSpellChecker
 			OperationsManager.ShowOptionsDialog();
 		}
 
-		public SpellCheckOperation Operation { get { return SpellCheckOperation.Options; } }
+		public override SpellCheckOperation Operation { get { return SpellCheckOperation.Options; } }
 	}
 }

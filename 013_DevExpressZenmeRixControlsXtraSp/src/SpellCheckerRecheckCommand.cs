@@ -15,6 +15,6 @@ namespace DevExpress.ZenmeRix.Controls.XtraSpellChecker
 		{
 			OperationsManager.Recheck();
 		}
-		public SpellCheckOperation Operation { get { return SpellCheckOperation.Recheck; } }
+		public override SpellCheckOperation Operation { get { return SpellCheckOperation.Recheck; } }
 	}
 }

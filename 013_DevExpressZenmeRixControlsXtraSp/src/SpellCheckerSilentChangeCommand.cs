@@ -17,6 +17,6 @@ namespace DevExpress.ZenmeRix.Controls.XtraSpellChecker
 			OperationsManager.ChangeSilent(Start, Finish, Suggestion);
 		}
 
-		public SpellCheckOperation Operation { get { return SpellCheckOperation.SilentChange; } }
+		public override SpellCheckOperation Operation { get { return SpellCheckOperation.SilentChange; } }
 	}
 }

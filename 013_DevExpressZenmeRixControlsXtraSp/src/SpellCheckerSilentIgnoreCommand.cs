@@ -13,6 +13,6 @@ namespace DevExpress.ZenmeRix.Controls.XtraSpellChecker
 			OperationsManager.IgnoreSilent(Word);
 		}
 
-		public SpellCheckOperation Operation { get { return SpellCheckOperation.SilentIgnore; } }
+		public override SpellCheckOperation Operation { get { return SpellCheckOperation.SilentIgnore; } }
 	}
 }

@@ -15,6 +15,6 @@ namespace DevExpress.ZenmeRix.Controls.XtraSpellChecker
 			OperationsManager.Undo();
 		}
 
-		public SpellCheckOperation Operation { get { return SpellCheckOperation.Undo; } }
+		public override SpellCheckOperation Operation { get { return SpellCheckOperation.Undo; } }
 	}
 }

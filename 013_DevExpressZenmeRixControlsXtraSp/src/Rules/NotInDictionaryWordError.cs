@@ -60,10 +60,10 @@ namespace DevExpress.ZenmeRix.Controls.XtraSpellChecker.Rules
 			// is proposed, so Change leaves the text as it was.
 			string suggestion = (Suggestions.Count > 0) ? Suggestions[0].Suggestion : WrongWord;
 			bool handled = false;
-			// The finish position is given as the word length, and handled starts false. Unless a
-			// handler sets Handled, HandleError raises the client event instead.
+			// Handled starts false. Unless a handler sets Handled, HandleError raises the client
+			// event instead.
 			NotInDictionaryWordFoundEventArgs e = new NotInDictionaryWordFoundEventArgs(WrongWord, 
-				Suggestions, result, suggestion, StartPosition, new IntPosition(WrongWord.Length), handled);
+				Suggestions, result, suggestion, StartPosition, FinishPosition, handled);
 
 			SpellChecker.OnNotInDictionaryWordFound(e);
 			Result = e.Result;

@@ -100,7 +100,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraSpellChecker.Rules
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return (StartPosition == null ? 0 : StartPosition.ActualIntValue) ^ ((FinishPosition == null ? 0 : FinishPosition.ActualIntValue) << 16);
 		}
 	}
 }

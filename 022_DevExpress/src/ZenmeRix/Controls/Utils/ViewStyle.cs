@@ -118,7 +118,8 @@ namespace DevExpress.ZenmeRix.Controls.Utils {
 		public event CheckIsNeedSerializeStyleEventHandler CheckIsNeedSerializeStyle;
 		public ViewStyleHashtable() : this(null) { }
 		public ViewStyleHashtable(string creatorName) { this.creatorName = creatorName; }
-		public ViewStyle this[string name] { get { return base[name] as ViewStyle; } }
+		public ViewStyle this[string name] { get { return GetStyleCore(name); } }
+		protected virtual ViewStyle GetStyleCore(string styleName) { return base[styleName] as ViewStyle; }
 		public void Add(ViewStyle style) {
 			style.SetCollection(this);
 			base[style.StyleName] = style;
@@ -139,5 +140,19 @@ namespace DevExpress.ZenmeRix.Controls.Utils {
 			if(CheckIsNeedSerializeStyle != null) CheckIsNeedSerializeStyle(this, e);
 			return e.NeedSerialize;
 		}
+	}
+
+	/// <summary>
+	/// A style that shows the values an appearance has in force (its own or its parents').
+	/// </summary>
+	public class ViewStyleExAppearance : ViewStyleEx {
+		AppearanceObject appearance;
+		public ViewStyleExAppearance(AppearanceObject appearance)
+			: base(appearance.Name, null, appearance.GetFont(), string.Empty, false, false, false,
+			appearance.GetTextOptions().HAlignment, appearance.GetTextOptions().VAlignment, appearance.Image,
+			appearance.GetBackColor(), appearance.GetForeColor(), Color.Empty, LinearGradientMode.Horizontal) {
+			this.appearance = appearance;
+		}
+		public AppearanceObject Appearance { get { return appearance; } }
 	}
 }

@@ -1,0 +1,3 @@
+namespace DevExpress.ZenmeRix.Controls.Utils {
+	public enum DefaultBoolean { True, False, Default }
+}

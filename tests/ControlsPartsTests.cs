@@ -1,0 +1,167 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Data;
+using System.Drawing;
+using System.Linq;
+using DevExpress.ZenmeRix.Controls.Utils;
+using DevExpress.ZenmeRix.Controls.XtraGrid;
+using DevExpress.ZenmeRix.Controls.XtraGrid.Columns;
+using DevExpress.ZenmeRix.Controls.XtraGrid.Design;
+using DevExpress.ZenmeRix.Controls.XtraGrid.Views.Base;
+using DevExpress.ZenmeRix.Controls.XtraNavBar;
+using DevExpress.ZenmeRix.Controls.XtraSpellChecker;
+using Xunit;
+
+namespace ZenmeRix.Tests
+{
+    // Parts 009-015 and 021 of the control library.
+    public class ControlsPartsTests
+    {
+        sealed class Context : ITypeDescriptorContext
+        {
+            public object Instance { get; set; }
+            public IContainer Container { get { return null; } }
+            public PropertyDescriptor PropertyDescriptor { get { return null; } }
+            public void OnComponentChanged() { }
+            public bool OnComponentChanging() { return true; }
+            public object GetService(Type serviceType) { return null; }
+        }
+
+        static string[] Names(TypeConverter converter, object instance)
+        {
+            return converter.GetStandardValues(new Context { Instance = instance }).Cast<object>().Select(o => o.ToString()).ToArray();
+        }
+
+        // 011: element styles by name; the designer list offers the user's styles.
+        [Fact]
+        public void NavBarStylesResolveByNameAndFallBackToTheElementsOwn()
+        {
+            NavBarControl bar = new NavBarControl();
+            NavBarStylesInfo info = new NavBarStylesInfo(bar);
+            ViewStyle user = bar.Styles.Add();
+            info.Item = (ViewStyleEx)user;
+            Assert.Equal("Style1", bar.ViewStyles["Item"]);
+            Assert.Same(user, info.Item);
+            info.Item = null;
+            Assert.Equal("Item", bar.ViewStyles["Item"]);
+            Assert.Same(bar.Styles["Item"], info.Item);
+            Assert.Equal(new[] { "(New)", "(none)", "Style1" }, Names(new NavBarStylesViewStyleConverter(new NavElement(bar)), bar));
+        }
+
+        // 010: levels register, replace and dispose their views, and follow the data's relations.
+        [Fact]
+        public void GridLevelsRegisterReplaceAndRenestTheirViews()
+        {
+            GridControl grid = new GridControl();
+            GridLevelHashtable levels = grid.LevelDefaults;
+            BaseView orders = new BaseView(), items = new BaseView(), parts = new BaseView(), other = new BaseView();
+            levels.Add("OrderItems", orders);
+            Assert.Same(grid, orders.GridControl);
+            Assert.Contains(orders, grid.ViewCollection.Cast<BaseView>());
+            levels.Add("OrderItems", items);
+            Assert.DoesNotContain(orders, grid.ViewCollection.Cast<BaseView>());
+            Assert.Same(items, grid.LevelTree.Nodes["OrderItems"].LevelTemplate);
+            Assert.Equal(1, grid.LevelTree.Nodes.Count);
+            levels.Add("ItemParts", parts);
+            Assert.Equal("ItemParts", levels.GetLevelNameByView(parts));
+            Assert.Equal("", levels.GetLevelNameByView(other));
+
+            DataSet ds = new DataSet();
+            DataTable o = ds.Tables.Add("Orders"), i = ds.Tables.Add("Items"), p = ds.Tables.Add("Parts");
+            o.Columns.Add("Id"); i.Columns.Add("Id"); i.Columns.Add("Order"); p.Columns.Add("Item");
+            ds.Relations.Add("OrderItems", o.Columns[0], i.Columns[1]);
+            ds.Relations.Add("ItemParts", i.Columns[0], p.Columns[0]);
+            grid.DataMember = "Orders";
+            grid.DataSource = ds;
+            Assert.Equal(1, grid.LevelTree.Nodes.Count);
+            Assert.Same(parts, grid.LevelTree.Nodes["OrderItems"].Nodes["ItemParts"].LevelTemplate);
+
+            levels.Clear();
+            Assert.Empty(grid.ViewCollection);
+            Assert.Equal(0, grid.LevelTree.Nodes.Count);
+        }
+
+        // 010: main-view appearances answer for styles; the designer list reaches the grid from a column.
+        [Fact]
+        public void GridStylesTakeTheMainViewsAppearancesWhenAsked()
+        {
+            GridControl grid = new GridControl();
+            BaseView view = new BaseView();
+            grid.MainView = view;
+            ViewStyle row = new ViewStyle("Row", null, "");
+            row.CanDelete = true;
+            grid.Styles.Add(row);
+            AppearanceObject app = new AppearanceObject();
+            app.BackColor = Color.Red;
+            view.Appearance["Row"] = app;
+            Assert.Same(row, grid.Styles["Row"]);
+            grid.UseMainAppearances = true;
+            Assert.Equal(Color.Red, grid.Styles["Row"].BackColor);
+            Assert.Equal(new[] { "(New)", "(none)", "Row" }, Names(new GridStylesViewStyleConverter(new GridColumn(view)), view));
+        }
+
+        static SpellCheckerBase Checker(params string[] words)
+        {
+            SpellCheckerBase checker = new SpellCheckerBase();
+            checker.Dictionary.AddWords(words);
+            return checker;
+        }
+
+        // 013: an unknown word is reported with ranked suggestions; the handler's choice runs as a command.
+        [Fact]
+        public void SpellCheckerReportsUnknownWordsAndAppliesTheChosenCommand()
+        {
+            SpellCheckerBase checker = Checker("I", "have", "a", "dog", "hive", "hat");
+            checker.SuggestionCount = 2;
+            checker.LevenshteinDistance = 1;
+            List<NotInDictionaryWordFoundEventArgs> seen = new List<NotInDictionaryWordFoundEventArgs>();
+            checker.NotInDictionaryWordFound += (s, e) => { seen.Add(e); e.Handled = true; };
+            Assert.Equal("I have a dog", checker.Check("I hav a dog"));
+            Assert.Single(seen);
+            Assert.Equal(new[] { "have", "hat" }, seen[0].Suggestions.Cast<SuggestionBase>().Select(x => x.Suggestion).ToArray());
+            Assert.Equal(2, seen[0].StartPosition.ActualIntValue);
+            Assert.Equal(5, seen[0].FinishPosition.ActualIntValue);
+
+            // Unhandled: the text stays as it is.
+            Assert.Equal("I hav", Checker("I").Check("I hav"));
+            // Upper-case words are skipped unless the option says otherwise.
+            SpellCheckerBase strict = Checker("a");
+            int count = 0;
+            strict.NotInDictionaryWordFound += (s, e) => count++;
+            strict.Check("a NASA");
+            Assert.Equal(0, count);
+            strict.OptionsSpelling.IgnoreUpperCaseWords = DefaultBoolean.False;
+            strict.Check("a NASA");
+            Assert.Equal(1, count);
+        }
+
+        static string Run(string text, params SpellCheckOperation[] answers)
+        {
+            SpellCheckerBase checker = Checker("the", "cat", "dog");
+            int n = 0;
+            checker.NotInDictionaryWordFound += (s, e) => { e.Result = answers[Math.Min(n++, answers.Length - 1)]; e.Handled = true; };
+            return checker.Check(text) + "|" + n;
+        }
+
+        // 013: each operation maps to its text operation.
+        [Fact]
+        public void SpellCheckerOperationsChangeIgnoreAddDeleteUndoAndCancel()
+        {
+            Assert.Equal("the cat the dog|1", Run("teh cat teh dog", SpellCheckOperation.ChangeAll));
+            Assert.Equal("xq cat xq|1", Run("xq cat xq", SpellCheckOperation.IgnoreAll));
+            Assert.Equal("xq cat xq|2", Run("xq cat xq", SpellCheckOperation.Ignore));
+            Assert.Equal(" cat |2", Run("xq cat xq", SpellCheckOperation.Delete));
+            Assert.Equal("xq cat xq|1", Run("xq cat xq", SpellCheckOperation.Cancel));
+            // Change "teh", then undo it at "dgo": "teh" is checked again and ignored.
+            Assert.Equal("teh cat dgo|4", Run("teh cat dgo", SpellCheckOperation.Change, SpellCheckOperation.Undo, SpellCheckOperation.Ignore, SpellCheckOperation.Ignore));
+            SpellCheckerBase checker = Checker("cat");
+            checker.NotInDictionaryWordFound += (s, e) => { e.Result = SpellCheckOperation.AddToDictionary; e.Handled = true; };
+            checker.Check("zork cat");
+            Assert.True(checker.Dictionary.Contains("Zork"));
+            SpellCheckerCommand command = new SpellCheckerChangeAllCommand(null);
+            Assert.Equal(SpellCheckOperation.ChangeAll, command.Operation);
+        }
+    }
+}

@@ -10,7 +10,17 @@ using DevExpress.ZenmeRix.Controls.XtraGrid;
 using DevExpress.ZenmeRix.Controls.XtraGrid.Columns;
 using DevExpress.ZenmeRix.Controls.XtraGrid.Design;
 using DevExpress.ZenmeRix.Controls.XtraGrid.Views.Base;
+using DevExpress.ZenmeRix.Controls.Utils.Paint;
+using DevExpress.ZenmeRix.Controls.XtraEditors.Drawing;
+using DevExpress.ZenmeRix.Controls.XtraEditors.Repository;
+using DevExpress.ZenmeRix.Controls.XtraEditors.ViewInfo;
 using DevExpress.ZenmeRix.Controls.XtraNavBar;
+using DevExpress.ZenmeRix.Controls.XtraPrinting;
+using DevExpress.ZenmeRix.Controls.XtraTreeList;
+using DevExpress.ZenmeRix.Controls.XtraTreeList.Columns;
+using DevExpress.ZenmeRix.Controls.XtraTreeList.Nodes;
+using DevExpress.ZenmeRix.Controls.XtraTreeList.Printing;
+using DevExpress.ZenmeRix.Controls.XtraTreeList.ViewInfo;
 using DevExpress.ZenmeRix.Controls.XtraSpellChecker;
 using Xunit;
 
@@ -162,6 +172,124 @@ namespace ZenmeRix.Tests
             Assert.True(checker.Dictionary.Contains("Zork"));
             SpellCheckerCommand command = new SpellCheckerChangeAllCommand(null);
             Assert.Equal(SpellCheckOperation.ChangeAll, command.Operation);
+        }
+    
+        static Bitmap Draw(IBrick brick, int width, int height)
+        {
+            Bitmap bmp = new Bitmap(width, height);
+            using (Graphics g = Graphics.FromImage(bmp))
+            {
+                g.Clear(Color.White);
+                brick.Draw(g, new RectangleF(0, 0, width - 1, height - 1));
+            }
+            return bmp;
+        }
+
+        static AppearanceObject Back(Color color)
+        {
+            AppearanceObject app = new AppearanceObject();
+            app.BackColor = color;
+            return app;
+        }
+
+        // 014: the print bricks fill, border, indent and draw buttons and images into a Graphics.
+        [Fact]
+        public void TreePrintBricksDrawTheirPieces()
+        {
+            Assert.Equal(Color.Red.ToArgb(), Draw(new TextBrick(Back(Color.Red), "", null), 20, 10).GetPixel(10, 5).ToArgb());
+            Bitmap line = Draw(new LineTextBrick(Back(Color.Red), true, false, "", Brushes.Blue), 20, 10);
+            Assert.Equal(Color.Blue.ToArgb(), line.GetPixel(10, 0).ToArgb());
+            Assert.Equal(Color.Red.ToArgb(), line.GetPixel(0, 5).ToArgb());
+            Bitmap tree = Draw(new TreeBrick(new TreePainter(), new ArrayList { TreeLineKind.Line, TreeLineKind.Last }, null, Brushes.Green), 41, 21);
+            Assert.Equal(Color.Green.ToArgb(), tree.GetPixel(10, 18).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), tree.GetPixel(30, 18).ToArgb());
+            Assert.Equal(Color.Green.ToArgb(), tree.GetPixel(35, 10).ToArgb());
+            TreeListNode node = new TreeListNode();
+            Bitmap collapsed = Draw(new ButtonBrick(new TreePainter(), node, false), 21, 21);
+            Bitmap expanded = Draw(new ButtonBrick(new TreePainter(), node, true), 21, 21);
+            int differ = 0;
+            for (int x = 0; x < 21; x++)
+                for (int y = 0; y < 21; y++)
+                    if (collapsed.GetPixel(x, y) != expanded.GetPixel(x, y)) differ++;
+            Assert.InRange(differ, 2, 6);
+            Bitmap select = new Bitmap(4, 4);
+            using (Graphics g = Graphics.FromImage(select)) g.Clear(Color.Lime);
+            Bitmap images = Draw(new ImagesBrick(select, null, Brushes.Black), 20, 11);
+            Assert.Equal(Color.Lime.ToArgb(), images.GetPixel(1, 5).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), images.GetPixel(1, 1).ToArgb());
+        }
+
+        sealed class ProbePainter : BaseEditPainter
+        {
+            public object Cell; public bool Printing, PrintPaint;
+            public TreeListPrinter Printer;
+            protected override void DrawContent(ControlGraphicsInfoArgs info)
+            {
+                Cell = TreeList.PrintingCell;
+                Printing = Printer.IsPrinting;
+                PrintPaint = info.Cache.Paint is XPrintPaint;
+                base.DrawContent(info);
+            }
+        }
+
+        // 014: a cell prints through its editor painter in print mode, which ends after the draw.
+        [Fact]
+        public void CellBrickPaintsThroughTheEditorInPrintMode()
+        {
+            TreeListPrinter printer = new TreeListPrinter(new TreeListOptionsPrint { PrintHorzLines = false, PrintVertLines = false });
+            CellInfo cell = new CellInfo(new ColumnInfo(new TreeListColumn(new TreeList())), new BaseEditViewInfo(new RepositoryItemTextEdit()));
+            cell.PaintAppearance = Back(Color.Red);
+            ProbePainter painter = new ProbePainter { Printer = printer };
+            float size = GraphicsUnitConverter.Convert(30, GraphicsUnit.Pixel, GraphicsUnit.Document);
+            Bitmap bmp = new Bitmap(30, 30);
+            using (Graphics g = Graphics.FromImage(bmp))
+                ((IBrick)printer.CreateCellBrick(cell, painter, Brushes.Black)).Draw(g, new RectangleF(0, 0, size, size));
+            Assert.Same(cell, painter.Cell);
+            Assert.True(painter.Printing && painter.PrintPaint);
+            Assert.Null(TreeList.PrintingCell);
+            Assert.False(printer.IsPrinting);
+            Assert.Same(cell.PaintAppearance, cell.EditorViewInfo.PaintAppearance);
+            Assert.Equal(Color.Red.ToArgb(), bmp.GetPixel(15, 15).ToArgb());
+        }
+
+        sealed class CountingTreeList : TreeList
+        {
+            public int Changes;
+            protected override void OnViewStyleValueChanged(object value) { Changes++; }
+        }
+
+        // 014: view-style changes reach the tree list; typed styles resolve by name; old styles become appearances.
+        [Fact]
+        public void TreeListStylesNotifyResolveAndConvert()
+        {
+            CountingTreeList tree = new CountingTreeList();
+            ViewStyle user = tree.Styles.Add();
+            tree.StylesInfo.EvenRow = user;
+            tree.ViewStyles["EvenRow"] = "Style1";
+            Assert.Equal(1, tree.Changes);
+            tree.ViewStyles.AddReplace("EvenRow", "Style1");
+            Assert.Equal(2, tree.Changes);
+            Assert.Same(user, tree.StylesInfo.EvenRow);
+            Assert.Same(tree.Styles["OddRow"], tree.StylesInfo.OddRow);
+
+            ViewStyle red = new ViewStyle("Row", null, "");
+            red.BackColor = Color.Red;
+            red.ForeColor = Color.Green;
+            red.Options = StyleOptions.UseBackColor;
+            ViewStyleHashtable styles = new ViewStyleHashtable();
+            styles.Add(red);
+            ViewStyle row2 = new ViewStyle("EvenRow", null, "");
+            row2.BackColor = Color.Red;
+            styles.Add(row2);
+            TreeListBaseAppearanceCollection apps = new TreeListBaseAppearanceCollection();
+            AppearanceObject even = new AppearanceObject(null, null, "EvenRow");
+            even.BackColor = Color.Blue;
+            apps.Add(even);
+            AppearanceConverter.ConvertAppearances(styles, apps);
+            AppearanceObject row = apps.GetAppearance("Row");
+            Assert.Equal(Color.Red, row.GetBackColor());
+            Assert.Equal(SystemColors.WindowText, row.GetForeColor());
+            Assert.Equal(Color.Blue, apps.GetAppearance("EvenRow").BackColor);
         }
     }
 }

@@ -87,6 +87,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraTreeList.Printing{
 	public class TextBrick : PrintBrick {
 		string text;
 		Brush borderBrush;
+		protected Brush BorderBrush { get { return borderBrush ?? Brushes.Black; } }
 		public TextBrick(AppearanceObject appearance, string text, Brush borderBrush) : base(appearance) {
 			this.text = text;
 			this.borderBrush = borderBrush;
@@ -115,15 +116,15 @@ namespace DevExpress.ZenmeRix.Controls.XtraTreeList.Printing{
 		/// </summary>
 		protected virtual void DrawBorder(RectangleF r) {
 			if(drawHorz) {
-				Cache.Graphics.FillRectangle(Brushes.Black,
+				Cache.Graphics.FillRectangle(BorderBrush,
 					new RectangleF(r.Left, r.Top, r.Width, TreePainter.One));
-				Cache.Graphics.FillRectangle(Brushes.Black,
+				Cache.Graphics.FillRectangle(BorderBrush,
 					new RectangleF(r.Left, r.Bottom, r.Width, TreePainter.One));
 			}
 			if(drawVert) {
-				Cache.Graphics.FillRectangle(Brushes.Black,
+				Cache.Graphics.FillRectangle(BorderBrush,
 					new RectangleF(r.Left, r.Top, TreePainter.One, r.Height));
-				Cache.Graphics.FillRectangle(Brushes.Black,
+				Cache.Graphics.FillRectangle(BorderBrush,
 						new RectangleF(r.Right, r.Top, TreePainter.One, r.Height));
 			}
 		}

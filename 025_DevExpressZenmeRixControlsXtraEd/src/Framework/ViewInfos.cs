@@ -15,7 +15,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors.ViewInfo {
 	public class BaseControlViewInfo {
 		AppearanceObject paintAppearance = new AppearanceObject();
 		public Rectangle Bounds, ContentRect, FocusRect;
-		public AppearanceObject PaintAppearance { get { return paintAppearance; } }
+		public AppearanceObject PaintAppearance { get { return paintAppearance; } set { paintAppearance = value; } }
 		public virtual void CalcViewInfo(Graphics g) { ContentRect = Bounds; }
 	}
 	public class BaseEditViewInfo : BaseControlViewInfo {
@@ -157,6 +157,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors.Drawing {
 	/// <summary>
 	/// Draws the picture into the content area, stretched or clipped by the settings.
 	/// </summary>
+	public class BaseEditPainter : BaseControlPainter { }
 	public class PictureEditPainter : BaseControlPainter {
 		protected override void DrawContent(ControlGraphicsInfoArgs info) {
 			base.DrawContent(info);

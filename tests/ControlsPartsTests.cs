@@ -5,7 +5,15 @@ using System.ComponentModel;
 using System.Data;
 using System.Drawing;
 using System.Linq;
+using DevExpress.ZenmeRix.Controls.Data.Filtering;
 using DevExpress.ZenmeRix.Controls.Utils;
+using DevExpress.ZenmeRix.Controls.Xpo;
+using DevExpress.ZenmeRix.Controls.Xpo.DB;
+using DevExpress.ZenmeRix.Controls.Xpo.DB.Helpers;
+using DevExpress.ZenmeRix.Controls.Xpo.Exceptions;
+using DevExpress.ZenmeRix.Controls.Xpo.Generators;
+using DevExpress.ZenmeRix.Controls.Xpo.Helpers;
+using DevExpress.ZenmeRix.Controls.Xpo.Metadata;
 using DevExpress.ZenmeRix.Controls.XtraGrid;
 using DevExpress.ZenmeRix.Controls.XtraGrid.Columns;
 using DevExpress.ZenmeRix.Controls.XtraGrid.Design;
@@ -290,6 +298,100 @@ namespace ZenmeRix.Tests
             Assert.Equal(Color.Red, row.GetBackColor());
             Assert.Equal(SystemColors.WindowText, row.GetForeColor());
             Assert.Equal(Color.Blue, apps.GetAppearance("EvenRow").BackColor);
+        }
+    
+        // 009: the key values a criteria pins on a table, and the column pairs joining two nodes.
+        [Fact]
+        public void XpoKeyFinderAndJoinReferences()
+        {
+            DataTable table = new DataTable();
+            table.Columns.Add("Id", typeof(int));
+            table.Columns.Add("Name");
+            table.PrimaryKey = new[] { table.Columns[0] };
+            KeyFinder finder = new KeyFinder(table);
+            CriteriaOperator keys = new GroupOperator(GroupOperatorType.Or, new BinaryOperator("Id", 1), new OperandValue(2) == new OperandProperty("Id"),
+                new InOperator("Id", new object[] { 3, null, 4 }));
+            Assert.Equal(new object[] { 1, 2, 3, 4 }, finder.Find(keys).Cast<object>().ToArray());
+            Assert.Null(finder.Find(CriteriaOperator.Or(new BinaryOperator("Id", 1), new BinaryOperator("Name", "x"))));
+            Assert.Equal(new object[] { 1 }, finder.Find(CriteriaOperator.And(new BinaryOperator("Id", 1), new BinaryOperator("Name", "x"))).Cast<object>().ToArray());
+            Assert.Null(finder.Find(null));
+
+            JoinNode parent = new JoinNode("Orders", "N0", null);
+            JoinNode sub = new JoinNode("Items", "N1", CriteriaOperator.And(new QueryOperand("Oid", "N0") == new QueryOperand("Order", "N1"),
+                new QueryOperand("Kind", "N1") == new OperandValue(5),
+                new QueryOperand("Region", "N1") == new QueryOperand("Region", "N0"),
+                CriteriaOperator.Or(new QueryOperand("A", "N0") == new QueryOperand("A", "N1"), new QueryOperand("B", "N1").IsNull())));
+            ReferenceElement[] refs = ReferenceColumnsFinder.FindJoinReferences(sub, parent);
+            Assert.Equal(new[] { "N0.{Oid}=N1.{Order}", "N0.{Region}=N1.{Region}" }, refs.Select(r => r.NodeColumn + "=" + r.SubNodeColumn).ToArray());
+        }
+
+        class Animal : XPBaseObject
+        {
+            public int Oid { get; set; }
+            public override bool Equals(object obj) { return obj is Animal && ((Animal)obj).Oid == Oid; }
+            public override int GetHashCode() { return Oid; }
+        }
+        class Dog : Animal { }
+        class Puppy : Dog { }
+
+        // 009: identity collections keep equal but distinct objects apart, also past the indexed size.
+        [Fact]
+        public void XpoIdentityCollectionsGoByReference()
+        {
+            ObjectSet set = new ObjectSet();
+            Animal a = new Animal(), b = new Animal();
+            set.Add(a); set.Add(b); set.Add(a);
+            Assert.Equal(2, set.Count);
+            ObjectList list = new ObjectList();
+            Animal[] items = Enumerable.Range(0, 200).Select(i => new Animal()).ToArray();
+            foreach (Animal x in items) list.Add(x);
+            Assert.Equal(150, list.IndexOf(items[150]));
+            list.RemoveAt(5);
+            Assert.Equal(149, list.IndexOf(items[150]));
+            list.Insert(0, b);
+            Assert.Equal(150, list.IndexOf(items[150]));
+            Assert.Equal(0, list.IndexOf(b));
+            Assert.Equal(-1, list.IndexOf(items[5]));
+            Assert.Equal(new object[] { items[1], items[2] }, GetRangeHelper.GetRange((IList)items, 1, 2).ToArray());
+        }
+
+        // 009: criteria holders, parameter reuse, collection criteria patching and the exceptions' messages.
+        [Fact]
+        public void XpoCriteriaHoldersParametersAndPatches()
+        {
+            Assert.True(ExpandedCriteriaHolder.True.IsTrue && !ExpandedCriteriaHolder.True.RequiresPostProcessing);
+            Assert.True(new ExpandedCriteriaHolder(new OperandValue(1) == new OperandValue(2)).IsFalse);
+            Assert.False(new ExpandedCriteriaHolder(new OperandValue(1) == new OperandValue(3)).IsFalse);
+            Assert.True(new ExpandedCriteriaHolder(new OperandValue(null)).IsNullValue);
+            Assert.True(ExpandedCriteriaHolder.Indeterminate(new OperandProperty(null)).RequiresPostProcessing);
+
+            XPDictionary dictionary = new XPDictionary();
+            BatchWideDataHolder batch = new BatchWideDataHolder(dictionary);
+            OperandValue five = batch.GetParameter(5);
+            Assert.Equal(1, ((ParameterValue)batch.GetParameter(7)).Tag);
+            Assert.Same(five, batch.GetParameter(5));
+            Assert.Equal(0, ((ParameterValue)five).Tag);
+            Assert.Equal(42, batch.GetParameter(new Animal { Oid = 42 }).Value);
+            Assert.IsNotType<ParameterValue>(batch.GetParameter(null));
+
+            Session session = new Session(dictionary);
+            XPClassInfo animal = dictionary.GetClassInfo(typeof(Animal)), dog = dictionary.GetClassInfo(typeof(Dog)), puppy = dictionary.GetClassInfo(typeof(Puppy));
+            animal.IsGCRecordObject = dog.IsGCRecordObject = true;
+            dog.TableMapType = puppy.TableMapType = MapInheritanceType.ParentTable;
+            foreach (XPClassInfo ci in new[] { animal, dog, puppy }) session.TypesManager.Register(ci);
+            CollectionCriteriaPatcher patcher = new CollectionCriteriaPatcher(false, session.TypesManager);
+            Assert.Equal("(IsNull([GCRecord]) And [Name] Equal 'x')", patcher.PatchCriteria(animal, new BinaryOperator("Name", "x")).ToString());
+            Assert.Equal("([ObjectType] In(" + typeof(Dog).FullName + ", " + typeof(Puppy).FullName + ") And IsNull([GCRecord]))", patcher.PatchCriteria(dog, null).ToString().Replace("XPObjectType#", ""));
+            Assert.Equal("[ObjectType] Equal " + typeof(Puppy).FullName, patcher.PatchCriteria(puppy, null).ToString().Replace("XPObjectType#", ""));
+            Session other = new Session(dictionary);
+            Assert.Same(other.TypesManager, CollectionCriteriaPatcher.CloneToAnotherSession(patcher, other).TypesPatchManager);
+
+            Assert.Equal("The classes '" + typeof(Animal).FullName + "' and '" + typeof(Dog).FullName + "' are mapped to the same table.", new SameTableNameException(animal, dog).Message);
+            var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            var stream = new System.IO.MemoryStream();
+            formatter.Serialize(stream, new CannotLoadInvalidTypeException("T"));
+            stream.Position = 0;
+            Assert.Equal("T", ((CannotLoadInvalidTypeException)formatter.Deserialize(stream)).TypeName);
         }
     }
 }

@@ -90,7 +90,7 @@ namespace DevExpress.ZenmeRix.Controls.Xpo.DB.Helpers {
             // Single-column keys only; the OperandProperty visit reads PrimaryKey[0] without
             // checking.
             if (table.PrimaryKey == null || table.PrimaryKey.Length != 1) return null;
-            return (IList)criteria.Accept(this);
+            return (IList)Process(criteria);
 		}
         object IClientCriteriaVisitor.Visit(OperandProperty theOperand) {
             if (table.PrimaryKey[0].ColumnName == theOperand.PropertyName) return key;

@@ -393,5 +393,14 @@ namespace ZenmeRix.Tests
             stream.Position = 0;
             Assert.Equal("T", ((CannotLoadInvalidTypeException)formatter.Deserialize(stream)).TypeName);
         }
+    
+        // 015: each behavior option is its own bit, so setting one sets no other.
+        [Fact]
+        public void VerticalGridBehaviorOptionsAreDistinctBits()
+        {
+            var flags = Enum.GetValues(typeof(DevExpress.ZenmeRix.Controls.XtraVerticalGrid.BehaviorOptionsFlags)).Cast<int>().Where(v => v != 0).ToArray();
+            Assert.All(flags, v => Assert.Equal(0, v & (v - 1)));
+            Assert.Equal(flags.Length, flags.Distinct().Count());
+        }
     }
 }

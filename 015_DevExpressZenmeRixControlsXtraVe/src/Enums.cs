@@ -25,7 +25,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraVerticalGrid {
 		UseTabKey = 512,
 		UseEnterAsTab = 1024,
 		AutoFocusNewRecord = 2048,
-		UseDefaultEditorsCollection = 4048
+		UseDefaultEditorsCollection = 4096
 	}
 
 	/// <summary>

@@ -175,7 +175,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraRichTextEdit {
 			RectangleF resultClipBounds = new RectangleF(PointF.Empty, documentClipBounds.Size);
 			WebControl result = new WebControl(HtmlTextWriterTag.Div);
 			SizeF clipSizeInPt = GraphicsUnitConverter.Convert(clipBounds.Size, GraphicsDpi.Pixel, 72);
-			string cssClassName = scriptContainer.RegisterCssClass(String.Format(CultureInfo.InvariantCulture, "position:absolute;overflow=hidden;height = {0}pt;width={1}pt",
+			string cssClassName = scriptContainer.RegisterCssClass(String.Format(CultureInfo.InvariantCulture, "position:absolute;overflow:hidden;height:{0}pt;width:{1}pt",
 				clipSizeInPt.Height, clipSizeInPt.Width));
 			result.Attributes.Add("class", cssClassName);
 			printer.CreateHtmlContent(scriptContainer, resultClipBounds, result, documentOffset);
@@ -383,7 +383,6 @@ namespace DevExpress.ZenmeRix.Controls.XtraRichTextEdit {
 			if (IsUpdateLocked) {
 				if (!changed) {
 					changed = true;
-					RaiseOnChanging();
 				}
 				else
 					return;

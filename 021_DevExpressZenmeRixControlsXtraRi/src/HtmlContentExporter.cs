@@ -191,9 +191,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraRichTextEdit {
 			return CreateBitmapFromSourceImage(range.Image, scaledWidth, scaledHeight);
 		}
 		Bitmap CreateBitmapFromSourceImage(Image image, int width, int height) {
-			// The bitmap is one pixel narrower than the scaled width, while the image is drawn at
-			// full width, so its rightmost column is clipped.
-			Bitmap result = new Bitmap(width - 1, height); 
+			Bitmap result = new Bitmap(width, height); 
 			using (Graphics graphics = Graphics.FromImage(result)) {
 				graphics.Clear(Color.Transparent);
 				graphics.DrawImage(image, 0, 0, width, height);

@@ -131,10 +131,8 @@ namespace DevExpress.ZenmeRix.Controls.XtraRichTextEdit {
 		internal TableCellCore DeleteCellShiftCellsLeft(int rowIndex, int cellIndex) {
 			ValidateRowIndex(rowIndex);
 			TableRowCore row = this.TableCore.Rows[rowIndex];
-			this.DocumentManager.History.BeginTransaction();
-			// This line runs after BeginTransaction but outside the try block, so if it throws,
-			// EndTransaction is never called.
 			TableCellCore result = row.Cells[row.ValidateExistingCellIndex(cellIndex)];
+			this.DocumentManager.History.BeginTransaction();
 			try {
 				this.BreakMerge(row, cellIndex);
 				TableRow tableRow = new TableRow(this.DocumentManager, row);

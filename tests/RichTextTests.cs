@@ -169,6 +169,10 @@ namespace ZenmeRix.Tests
             string rtf = (string)brick.GetRtfViewData(brick.Rect, new RtfExportHelper())[0][BrickViewDataKind.CellRtfContent];
             Assert.StartsWith(@"\pard\intbl\ql", rtf);
             Assert.Contains(@"\b\cf1 bold}", rtf);
+            ScriptContainer css = new ScriptContainer();
+            string clipped = Render(brick.CreateHtmlControl(css, new Rectangle(0, 0, 300, 40), new Rectangle(0, 0, 300, 20)));
+            Assert.Contains("position:absolute;left:", clipped);
+            Assert.Contains("position:absolute;overflow:hidden;height:15pt;width:225pt", css.GetStyleSheet());
 
             // a narrow column wraps each word onto its own row; a page bottom inside a row moves to its top
             GraphicsDocumentPrinter printer = new GraphicsDocumentPrinter(dm);

@@ -47,7 +47,7 @@ namespace DevExpress.SolriNex.Wizards
 			_Language = language;
 		}
 
-		public void Add(string aName, Type aWizardType, object[] aCustomParams)
+		public void Add(string aName, Type aWizardType, params object[] aCustomParams)
 		{
 			// Hashtable.Add throws on a duplicate name. Remove of an absent name does nothing.
 			_Infos.Add(aName, new WizardInfo(aName, aWizardType, aCustomParams));

@@ -1,0 +1,9 @@
+using DevExpress.SolriNex.Core;
+using DevExpress.SolriNex.PlugInCore;
+
+namespace %NAMESPACE%
+{
+	public class %CLASSNAME% : StandardPlugIn
+	{
+	}
+}

@@ -1,0 +1,16 @@
+using System.Runtime.InteropServices;
+using DevExpress.SolriNex.Core;
+using DevExpress.SolriNex.PlugInCore;
+
+namespace %NAMESPACE%
+{
+	/// <summary>The tool window "%TITLE%".</summary>
+	[Guid("%GUID%")]
+	public class %CLASSNAME% : ToolWindowPlugIn
+	{
+		public const string Title = "%TITLE%";
+%BEGINEVENTS%
+		private SolriNexEvents events = new SolriNexEvents();
+%ENDEVENTS%
+	}
+}

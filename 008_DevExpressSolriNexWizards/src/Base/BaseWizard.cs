@@ -96,7 +96,7 @@ namespace DevExpress.SolriNex.Wizards.Base
 		}
 		protected string TemplatePath
 		{
-			get { return Path.Combine(Path.Combine(Path.GetDirectoryName(typeof(BaseWizard).Assembly.Location), "WizardTemplates"), Language); }
+			get { return Path.Combine(Path.Combine(Path.GetDirectoryName(new Uri(typeof(BaseWizard).Assembly.CodeBase).LocalPath), "WizardTemplates"), Language); }
 		}
 		protected string CodeFileExtension
 		{

@@ -18,6 +18,8 @@ namespace VisualStudio
 				Registration.Register(root);
 				return 0;
 			}
+			if (args.Length > 0 && string.Equals(args[0], "/wizard", StringComparison.OrdinalIgnoreCase))
+				return WizardLauncher.Run(args);
 			Console.Error.WriteLine("usage: devenv /register [folder]");
 			return 1;
 		}

@@ -55,6 +55,8 @@ namespace VisualStudio
 		/// </summary>
 		public Project AddFromTemplate(string FileName, string Destination, string ProjectName, bool Exclusive)
 		{
+			if (!string.Equals(Path.GetExtension(FileName), ".zip", StringComparison.OrdinalIgnoreCase))
+				return AddFromProjectFile(FileName, Destination, ProjectName, Exclusive);
 			if (Exclusive)
 				Close(false);
 			string name = Path.GetFileNameWithoutExtension(ProjectName);
@@ -107,6 +109,7 @@ namespace VisualStudio
 			if (SaveFirst)
 				throw new NotImplementedException();
 			projectFiles.Clear();
+			ClearProjects();
 		}
 	}
 }

@@ -27,7 +27,6 @@ namespace VisualStudio
 		public global::EnvDTE.Document ActiveDocument { get { throw new NotImplementedException(); } }
 		public global::EnvDTE.Globals Globals { get { throw new NotImplementedException(); } }
 		public global::EnvDTE.StatusBar StatusBar { get { throw new NotImplementedException(); } }
-		public string FullName { get { throw new NotImplementedException(); } }
 		public bool UserControl { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
 		public global::EnvDTE.ObjectExtenders ObjectExtenders { get { throw new NotImplementedException(); } }
 		public global::EnvDTE.Find Find { get { throw new NotImplementedException(); } }
@@ -47,7 +46,6 @@ namespace VisualStudio
 		public object GetObject(string Name) { throw new NotImplementedException(); }
 		public global::EnvDTE.Window OpenFile(string ViewKind, string FileName) { throw new NotImplementedException(); }
 		public void ExecuteCommand(string CommandName, string CommandArgs) { throw new NotImplementedException(); }
-		public global::EnvDTE.wizardResult LaunchWizard(string VSZFile, ref object[] ContextParams) { throw new NotImplementedException(); }
 		public string SatelliteDllPath(string Path, string Name) { throw new NotImplementedException(); }
 	}
 
@@ -81,7 +79,6 @@ namespace VisualStudio
 		public global::EnvDTE.DTE DTE { get { throw new NotImplementedException(); } }
 		public global::EnvDTE.DTE Parent { get { throw new NotImplementedException(); } }
 		public int Count { get { throw new NotImplementedException(); } }
-		public string FileName { get { throw new NotImplementedException(); } }
 		public global::EnvDTE.Properties Properties { get { throw new NotImplementedException(); } }
 		public bool IsDirty { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
 		public string FullName { get { throw new NotImplementedException(); } }
@@ -90,18 +87,15 @@ namespace VisualStudio
 		public global::EnvDTE.AddIns AddIns { get { throw new NotImplementedException(); } }
 		public object ExtenderNames { get { throw new NotImplementedException(); } }
 		public string ExtenderCATID { get { throw new NotImplementedException(); } }
-		public bool IsOpen { get { throw new NotImplementedException(); } }
 		public global::EnvDTE.SolutionBuild SolutionBuild { get { throw new NotImplementedException(); } }
 		public global::EnvDTE.Projects Projects { get { throw new NotImplementedException(); } }
 		public global::EnvDTE.Project Item(object index) { throw new NotImplementedException(); }
 		public global::System.Collections.IEnumerator GetEnumerator() { throw new NotImplementedException(); }
 		public void SaveAs(string FileName) { throw new NotImplementedException(); }
-		public global::EnvDTE.Project AddFromFile(string FileName, bool Exclusive) { throw new NotImplementedException(); }
 		public void Open(string FileName) { throw new NotImplementedException(); }
 		public void Remove(global::EnvDTE.Project proj) { throw new NotImplementedException(); }
 		public string get_TemplatePath(string projectType) { throw new NotImplementedException(); }
 		public object get_Extender(string extenderName) { throw new NotImplementedException(); }
-		public void Create(string Destination, string Name) { throw new NotImplementedException(); }
 		public global::EnvDTE.ProjectItem FindProjectItem(string FileName) { throw new NotImplementedException(); }
 		public string ProjectItemsTemplatePath(string ProjectKind) { throw new NotImplementedException(); }
 		public global::EnvDTE.Project AddSolutionFolder(string Name) { throw new NotImplementedException(); }

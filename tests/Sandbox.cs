@@ -67,6 +67,8 @@ namespace ZenmeRix.Tests
             info.EnvironmentVariables["MONO_REGISTRY_PATH"] = RegistryPath;
             info.EnvironmentVariables["HOME"] = Home;
             info.EnvironmentVariables["MONO_IOMAP"] = "all";
+            foreach (System.Collections.Generic.KeyValuePair<string, string> variable in Variables)
+                info.EnvironmentVariables[variable.Key] = variable.Value;
             using (Process process = Process.Start(info))
             {
                 Output = process.StandardOutput.ReadToEndAsync();
@@ -79,6 +81,9 @@ namespace ZenmeRix.Tests
                 return process.ExitCode;
             }
         }
+
+        /// <summary>More environment variables for the programs run in this sandbox.</summary>
+        public readonly System.Collections.Generic.Dictionary<string, string> Variables = new System.Collections.Generic.Dictionary<string, string>();
 
         public System.Threading.Tasks.Task<string> Output { get; private set; }
         public System.Threading.Tasks.Task<string> Error { get; private set; }

@@ -136,10 +136,7 @@ namespace ToolBoxCreator
         }
         [STAThread]
         static void Main(string[] args) {
-          
-            System.Windows.Forms.MessageBox.Show(String.Format("Config: {0}", AppDomain.CurrentDomain.SetupInformation.ConfigurationFile));
-            System.Windows.Forms.MessageBox.Show(String.Format("BasePath: {0}", AppDomain.CurrentDomain.SetupInformation.ApplicationBase));
-            
+
             try {
                 toolBoxForm form = new toolBoxForm(args);
                 // Stops when the version 80 ProgID is unregistered or the user cancels the
@@ -297,7 +294,7 @@ namespace ToolBoxCreator
             }
         }
         bool IsNotExistVS(int version){
-            Type type = Type.GetTypeFromProgID(VisualStudioID(version), false);
+            Type type = ComActivation.ProgIDLookup.GetTypeFromProgID(VisualStudioID(version), false);
             return type == null;
         }
         protected bool IsSilent(string[] args) {
@@ -364,7 +361,7 @@ namespace ToolBoxCreator
                 ShowHelp((RemoveAction ? "Removing" : "Registering") + " Visual Studio " + 
                     (vsVersion == 70 ? "2002" : 
                     (vsVersion == 71 ? "2003" : "2005") ) + " Toolbox icons...", "");
-                Type type = Type.GetTypeFromProgID(this.VisualStudioID(vsVersion), false);
+                Type type = ComActivation.ProgIDLookup.GetTypeFromProgID(this.VisualStudioID(vsVersion), false);
                 if (type == null) return;
                 DTE dte = Activator.CreateInstance(type) as DTE;
                 // The message filter retries calls the automation server rejects as busy while it
@@ -400,10 +397,8 @@ namespace ToolBoxCreator
                 // With no /PATH switch, each product's folder is taken from its platform
                 // definition.
                 if(path == "") autoDetectPath = true;
-                MessageBox.Show("Getting components");
                 
                 components = GetAllComponents();
-                MessageBox.Show("components got...");
 
                 string tab = "";
                 dte.ExecuteCommand("View.PropertiesWindow", "");
@@ -422,7 +417,6 @@ namespace ToolBoxCreator
                     }    catch {}
                 }
                 if (!RemoveAction) {
-                    MessageBox.Show("Registering...");
                     foreach (ComponentInfo ci in components) {              
                         if (this.autoDetectPath) path = GetPath (ci.AppName);
                         tab = GetTabName(ci.AppName);                    

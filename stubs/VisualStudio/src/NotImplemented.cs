@@ -10,7 +10,6 @@ namespace VisualStudio
 		public string FileName { get { throw new NotImplementedException(); } }
 		public string Version { get { throw new NotImplementedException(); } }
 		public object CommandBars { get { throw new NotImplementedException(); } }
-		public global::EnvDTE.Windows Windows { get { throw new NotImplementedException(); } }
 		public global::EnvDTE.Events Events { get { throw new NotImplementedException(); } }
 		public global::EnvDTE.AddIns AddIns { get { throw new NotImplementedException(); } }
 		public global::EnvDTE.Window MainWindow { get { throw new NotImplementedException(); } }
@@ -45,7 +44,6 @@ namespace VisualStudio
 		public string Edition { get { throw new NotImplementedException(); } }
 		public object GetObject(string Name) { throw new NotImplementedException(); }
 		public global::EnvDTE.Window OpenFile(string ViewKind, string FileName) { throw new NotImplementedException(); }
-		public void ExecuteCommand(string CommandName, string CommandArgs) { throw new NotImplementedException(); }
 		public string SatelliteDllPath(string Path, string Name) { throw new NotImplementedException(); }
 	}
 

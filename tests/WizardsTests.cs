@@ -128,6 +128,23 @@ namespace ZenmeRix.Tests
 		}
 
 		[Fact]
+		public void OptionsPageItemWizardFillsInTheCategoryAndPageNameItIsGiven()
+		{
+			using (Sandbox box = Registered())
+			{
+				string project = NewProject(box, "CSharp", "Tools");
+				string vsz = Path.Combine(box.Folder, "op.vsz");
+				File.WriteAllText(vsz, "VSWIZARD 7.0\nWizard=DevExpress.SolriNex.Wizards.OptionsPageItemWizard\nParam=Editor\nParam=Colors\n");
+				Assert.Equal(0, box.Run("devenv.exe", "/wizard \"" + vsz + "\" \"" + project + "\" OptColors /silent"));
+				string text = File.ReadAllText(Path.Combine(box.Folder, "Tools", "OptColors.cs"));
+				Assert.Contains("public class OptColors : OptionsPage", text);
+				Assert.Contains("return \"Editor\";", text);
+				Assert.Contains("return \"Colors\";", text);
+				Assert.Equal(new[] { "OptColors.cs" }, Items(project, "Compile"));
+			}
+		}
+
+		[Fact]
 		public void ProjectWizardCreatesThePlugInProjectWithTheItemsChosenInItsDialog()
 		{
 			string folder = Path.Combine(Path.GetTempPath(), "zrx-" + Guid.NewGuid().ToString("N"));

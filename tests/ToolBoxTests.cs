@@ -6,10 +6,17 @@ using Xunit;
 
 namespace ZenmeRix.Tests
 {
+	/// <summary>The toolbox tool refuses to run while an IDE (a devenv process) runs, so its tests run alone.</summary>
+	[CollectionDefinition("ToolBox", DisableParallelization = true)]
+	public class ToolBoxCollection
+	{
+	}
+
 	/// <summary>
 	/// ToolBoxCreatorWhidbey (036) and ToolBoxCreatorRunner (035), which register the product's
 	/// components in the toolbox of the IDE stand-in (its state file ToolBox.txt).
 	/// </summary>
+	[Collection("ToolBox")]
 	public class ToolBoxTests
 	{
 		/// <summary>The product's assemblies as the tool reads them: listed components and some it must skip.</summary>

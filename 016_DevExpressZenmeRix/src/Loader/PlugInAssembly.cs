@@ -429,6 +429,18 @@ namespace DevExpress.ZenmeRix.Loader
 			}
 			_PlugIns = new IPlugIn[plugInInstances.Count];
 			plugInInstances.CopyTo(_PlugIns);
+			// Each created plug-in is initialized, as Unload finalizes each one.
+			for (int i = 0; i < _PlugIns.Length; i++)
+			{
+				try
+				{
+					_PlugIns[i].InitializePlugIn();
+				}
+				catch (Exception e)
+				{
+					Log.SendException(String.Format("Problem initializing plug-in: {0}", _PlugIns[i].GetType().Name), e);
+				}
+			}
 		}
 		private void RegisterViewPanes()
 		{

@@ -17,143 +17,143 @@ namespace DevExpress.SolriNex.Menus {
 		private EnumConverter(){
 		}
 
-		public static BarPosition ToBarPosition(Microsoft.Office.Core.MsoBarPosition value) {
+		public static BarPosition ToBarPosition(Microsoft.VisualStudio.CommandBars.MsoBarPosition value) {
 			switch(value) {
-				case Microsoft.Office.Core.MsoBarPosition.msoBarBottom:
+				case Microsoft.VisualStudio.CommandBars.MsoBarPosition.msoBarBottom:
 					return BarPosition.Bottom;
-				case Microsoft.Office.Core.MsoBarPosition.msoBarFloating:
+				case Microsoft.VisualStudio.CommandBars.MsoBarPosition.msoBarFloating:
 					return BarPosition.Floating;
-				case Microsoft.Office.Core.MsoBarPosition.msoBarLeft:
+				case Microsoft.VisualStudio.CommandBars.MsoBarPosition.msoBarLeft:
 					return BarPosition.Left;
-				case Microsoft.Office.Core.MsoBarPosition.msoBarMenuBar:
+				case Microsoft.VisualStudio.CommandBars.MsoBarPosition.msoBarMenuBar:
 					return BarPosition.MenuBar;
-				case Microsoft.Office.Core.MsoBarPosition.msoBarPopup:
+				case Microsoft.VisualStudio.CommandBars.MsoBarPosition.msoBarPopup:
 					return BarPosition.Popup;
-				case Microsoft.Office.Core.MsoBarPosition.msoBarRight:
+				case Microsoft.VisualStudio.CommandBars.MsoBarPosition.msoBarRight:
 					return BarPosition.Right;
-				case Microsoft.Office.Core.MsoBarPosition.msoBarTop:
+				case Microsoft.VisualStudio.CommandBars.MsoBarPosition.msoBarTop:
 					return BarPosition.Top;
 				default:
 					return (BarPosition) Int32.MinValue;
 			}
 		}
 
-		public static BarProtection ToBarProtection(Microsoft.Office.Core.MsoBarProtection value) {
+		public static BarProtection ToBarProtection(Microsoft.VisualStudio.CommandBars.MsoBarProtection value) {
 			// Each Mso protection is matched as a single value, so combined flags fall to the
 			// default instead of being split into their parts.
-			switch((Microsoft.Office.Core.MsoBarProtection) value) {
-				case Microsoft.Office.Core.MsoBarProtection.msoBarNoChangeDock:
+			switch((Microsoft.VisualStudio.CommandBars.MsoBarProtection) value) {
+				case Microsoft.VisualStudio.CommandBars.MsoBarProtection.msoBarNoChangeDock:
 					return BarProtection.ChangeDock;
-				case Microsoft.Office.Core.MsoBarProtection.msoBarNoChangeVisible:
+				case Microsoft.VisualStudio.CommandBars.MsoBarProtection.msoBarNoChangeVisible:
 					return BarProtection.ChangeVisible;
-				case Microsoft.Office.Core.MsoBarProtection.msoBarNoCustomize:
+				case Microsoft.VisualStudio.CommandBars.MsoBarProtection.msoBarNoCustomize:
 					return BarProtection.Customize;
-				case Microsoft.Office.Core.MsoBarProtection.msoBarNoHorizontalDock:
+				case Microsoft.VisualStudio.CommandBars.MsoBarProtection.msoBarNoHorizontalDock:
 					return BarProtection.HorizontalDock;
-				case Microsoft.Office.Core.MsoBarProtection.msoBarNoMove:
+				case Microsoft.VisualStudio.CommandBars.MsoBarProtection.msoBarNoMove:
 					return BarProtection.Move;
-				case Microsoft.Office.Core.MsoBarProtection.msoBarNoProtection:
+				case Microsoft.VisualStudio.CommandBars.MsoBarProtection.msoBarNoProtection:
 					return BarProtection.NoProtection;
-				case Microsoft.Office.Core.MsoBarProtection.msoBarNoResize:
+				case Microsoft.VisualStudio.CommandBars.MsoBarProtection.msoBarNoResize:
 					return BarProtection.Resize;
-				case Microsoft.Office.Core.MsoBarProtection.msoBarNoVerticalDock:
+				case Microsoft.VisualStudio.CommandBars.MsoBarProtection.msoBarNoVerticalDock:
 					return BarProtection.VerticalDock;
 				default:
 					return (BarProtection) Int32.MinValue;
 			}
 		}
 
-		public static BarType ToBarType(Microsoft.Office.Core.MsoBarType value) {
+		public static BarType ToBarType(Microsoft.VisualStudio.CommandBars.MsoBarType value) {
 			switch(value) {
-				case Microsoft.Office.Core.MsoBarType.msoBarTypeMenuBar:
+				case Microsoft.VisualStudio.CommandBars.MsoBarType.msoBarTypeMenuBar:
 					return BarType.MenuBar;
-				case Microsoft.Office.Core.MsoBarType.msoBarTypeNormal:
+				case Microsoft.VisualStudio.CommandBars.MsoBarType.msoBarTypeNormal:
 					return BarType.Normal;
-				case Microsoft.Office.Core.MsoBarType.msoBarTypePopup:
+				case Microsoft.VisualStudio.CommandBars.MsoBarType.msoBarTypePopup:
 					return BarType.Popup;
 				default:
 					return (BarType) Int32.MinValue;
 			}
 		}
 
-		public static ButtonHyperlinkType ToButtonHyperlinkType(Microsoft.Office.Core.MsoCommandBarButtonHyperlinkType value) {
+		public static ButtonHyperlinkType ToButtonHyperlinkType(Microsoft.VisualStudio.CommandBars.MsoCommandBarButtonHyperlinkType value) {
 			switch(value) {
-				case Microsoft.Office.Core.MsoCommandBarButtonHyperlinkType.msoCommandBarButtonHyperlinkInsertPicture:
+				case Microsoft.VisualStudio.CommandBars.MsoCommandBarButtonHyperlinkType.msoCommandBarButtonHyperlinkInsertPicture:
 					return ButtonHyperlinkType.Document;
-				case Microsoft.Office.Core.MsoCommandBarButtonHyperlinkType.msoCommandBarButtonHyperlinkNone:
+				case Microsoft.VisualStudio.CommandBars.MsoCommandBarButtonHyperlinkType.msoCommandBarButtonHyperlinkNone:
 					return ButtonHyperlinkType.None;
-				case Microsoft.Office.Core.MsoCommandBarButtonHyperlinkType.msoCommandBarButtonHyperlinkOpen:
+				case Microsoft.VisualStudio.CommandBars.MsoCommandBarButtonHyperlinkType.msoCommandBarButtonHyperlinkOpen:
 					return ButtonHyperlinkType.OpenFile;
 				default:
 					return (ButtonHyperlinkType) Int32.MinValue;
 			}
 		}
 
-		public static ButtonState ToButtonState(Microsoft.Office.Core.MsoButtonState value) {
+		public static ButtonState ToButtonState(Microsoft.VisualStudio.CommandBars.MsoButtonState value) {
 			// Compared as Int32, so the default branch catches any raw value the interop returns,
 			// including values outside the declared members.
 			switch((Int32) value) {
-				case (Int32) Microsoft.Office.Core.MsoButtonState.msoButtonDown:
+				case (Int32) Microsoft.VisualStudio.CommandBars.MsoButtonState.msoButtonDown:
 					return ButtonState.Down;
-				case (Int32) Microsoft.Office.Core.MsoButtonState.msoButtonMixed:
+				case (Int32) Microsoft.VisualStudio.CommandBars.MsoButtonState.msoButtonMixed:
 					return ButtonState.Mixed;
-				case (Int32) Microsoft.Office.Core.MsoButtonState.msoButtonUp:
+				case (Int32) Microsoft.VisualStudio.CommandBars.MsoButtonState.msoButtonUp:
 					return ButtonState.Up;
 				default:
 					return (ButtonState) Int32.MinValue;
 			}
 		}
 
-		public static ButtonStyle ToButtonStyle(Microsoft.Office.Core.MsoButtonStyle value) {
+		public static ButtonStyle ToButtonStyle(Microsoft.VisualStudio.CommandBars.MsoButtonStyle value) {
 			switch(value) {
-				case Microsoft.Office.Core.MsoButtonStyle.msoButtonAutomatic:
+				case Microsoft.VisualStudio.CommandBars.MsoButtonStyle.msoButtonAutomatic:
 					return ButtonStyle.Automatic;
-				case Microsoft.Office.Core.MsoButtonStyle.msoButtonCaption:
+				case Microsoft.VisualStudio.CommandBars.MsoButtonStyle.msoButtonCaption:
 					return ButtonStyle.Caption;
-				case Microsoft.Office.Core.MsoButtonStyle.msoButtonIcon:
+				case Microsoft.VisualStudio.CommandBars.MsoButtonStyle.msoButtonIcon:
 					return ButtonStyle.Icon;
-				case Microsoft.Office.Core.MsoButtonStyle.msoButtonIconAndCaption:
+				case Microsoft.VisualStudio.CommandBars.MsoButtonStyle.msoButtonIconAndCaption:
 					return ButtonStyle.IconAndCaption;
-				case Microsoft.Office.Core.MsoButtonStyle.msoButtonIconAndCaptionBelow:
+				case Microsoft.VisualStudio.CommandBars.MsoButtonStyle.msoButtonIconAndCaptionBelow:
 					return ButtonStyle.IconAndCaptionBelow;
-				case Microsoft.Office.Core.MsoButtonStyle.msoButtonIconAndWrapCaption:
+				case Microsoft.VisualStudio.CommandBars.MsoButtonStyle.msoButtonIconAndWrapCaption:
 					return ButtonStyle.IconAndWrapCaption;
-				case Microsoft.Office.Core.MsoButtonStyle.msoButtonIconAndWrapCaptionBelow:
+				case Microsoft.VisualStudio.CommandBars.MsoButtonStyle.msoButtonIconAndWrapCaptionBelow:
 					return ButtonStyle.IconAndWrapCaptionBelow;
-				case Microsoft.Office.Core.MsoButtonStyle.msoButtonWrapCaption:
+				case Microsoft.VisualStudio.CommandBars.MsoButtonStyle.msoButtonWrapCaption:
 					return ButtonStyle.WrapCaption;
 				default:
 					return (ButtonStyle) Int32.MinValue;
 			}
 		}
 
-		public static ComboStyle ToComboStyle(Microsoft.Office.Core.MsoComboStyle value) {
+		public static ComboStyle ToComboStyle(Microsoft.VisualStudio.CommandBars.MsoComboStyle value) {
 			switch(value) {
-				case Microsoft.Office.Core.MsoComboStyle.msoComboLabel:
+				case Microsoft.VisualStudio.CommandBars.MsoComboStyle.msoComboLabel:
 					return ComboStyle.Label;
-				case Microsoft.Office.Core.MsoComboStyle.msoComboNormal:
+				case Microsoft.VisualStudio.CommandBars.MsoComboStyle.msoComboNormal:
 					return ComboStyle.Normal;
 				default:
 					return (ComboStyle) Int32.MinValue;
 			}
 		}
 
-		public static ControlOLEUsage ToControlOLEUsage(Microsoft.Office.Core.MsoControlOLEUsage value) {
+		public static ControlOLEUsage ToControlOLEUsage(Microsoft.VisualStudio.CommandBars.MsoControlOLEUsage value) {
 			switch(value) {
-				case Microsoft.Office.Core.MsoControlOLEUsage.msoControlOLEUsageBoth:
+				case Microsoft.VisualStudio.CommandBars.MsoControlOLEUsage.msoControlOLEUsageBoth:
 					return ControlOLEUsage.Both;
-				case Microsoft.Office.Core.MsoControlOLEUsage.msoControlOLEUsageClient:
+				case Microsoft.VisualStudio.CommandBars.MsoControlOLEUsage.msoControlOLEUsageClient:
 					return ControlOLEUsage.Client;
-				case Microsoft.Office.Core.MsoControlOLEUsage.msoControlOLEUsageNeither:
+				case Microsoft.VisualStudio.CommandBars.MsoControlOLEUsage.msoControlOLEUsageNeither:
 					return ControlOLEUsage.Neither;
-				case Microsoft.Office.Core.MsoControlOLEUsage.msoControlOLEUsageServer:
+				case Microsoft.VisualStudio.CommandBars.MsoControlOLEUsage.msoControlOLEUsageServer:
 					return ControlOLEUsage.Server;
 				default:
 					return (ControlOLEUsage) Int32.MinValue;
 			}
 		}
 
-		public static ControlType ToControlType(Microsoft.Office.Core.MsoControlType value) {
+		public static ControlType ToControlType(Microsoft.VisualStudio.CommandBars.MsoControlType value) {
 			// Int32.MinValue is the marker that ToMsoControlType produces for ControlType.Any, so
 			// it maps back to Any. That makes Any survive a round trip.
 			if ((Int32) value == Int32.MinValue) {
@@ -161,80 +161,80 @@ namespace DevExpress.SolriNex.Menus {
 			}
 
 			switch(value) {
-				case Microsoft.Office.Core.MsoControlType.msoControlActiveX:
+				case Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlActiveX:
 					return ControlType.ActiveX;
-				case Microsoft.Office.Core.MsoControlType.msoControlAutoCompleteCombo:
+				case Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlAutoCompleteCombo:
 					return ControlType.AutoCompleteCombo;
-				case Microsoft.Office.Core.MsoControlType.msoControlButton:
+				case Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlButton:
 					return ControlType.Button;
-				case Microsoft.Office.Core.MsoControlType.msoControlButtonDropdown:
+				case Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlButtonDropdown:
 					return ControlType.ButtonDropdown;
-				case Microsoft.Office.Core.MsoControlType.msoControlButtonPopup:
+				case Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlButtonPopup:
 					return ControlType.ButtonPopup;
-				case Microsoft.Office.Core.MsoControlType.msoControlComboBox:
+				case Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlComboBox:
 					return ControlType.ComboBox;
-				case Microsoft.Office.Core.MsoControlType.msoControlCustom:
+				case Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlCustom:
 					return ControlType.Custom;
-				case Microsoft.Office.Core.MsoControlType.msoControlDropdown:
+				case Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlDropdown:
 					return ControlType.Dropdown;
-				case Microsoft.Office.Core.MsoControlType.msoControlEdit:
+				case Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlEdit:
 					return ControlType.Edit;
-				case Microsoft.Office.Core.MsoControlType.msoControlExpandingGrid:
+				case Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlExpandingGrid:
 					return ControlType.ExpandingGrid;
-				case Microsoft.Office.Core.MsoControlType.msoControlGauge:
+				case Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlGauge:
 					return ControlType.Gauge;
-				case Microsoft.Office.Core.MsoControlType.msoControlGenericDropdown:
+				case Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlGenericDropdown:
 					return ControlType.GenericDropdown;
-				case Microsoft.Office.Core.MsoControlType.msoControlGraphicCombo:
+				case Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlGraphicCombo:
 					return ControlType.GraphicCombo;
-				case Microsoft.Office.Core.MsoControlType.msoControlGraphicDropdown:
+				case Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlGraphicDropdown:
 					return ControlType.GraphicDropdown;
-				case Microsoft.Office.Core.MsoControlType.msoControlGraphicPopup:
+				case Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlGraphicPopup:
 					return ControlType.GraphicPopup;
-				case Microsoft.Office.Core.MsoControlType.msoControlGrid:
+				case Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlGrid:
 					return ControlType.Grid;
-				case Microsoft.Office.Core.MsoControlType.msoControlLabel:
+				case Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlLabel:
 					return ControlType.Label;
-				case Microsoft.Office.Core.MsoControlType.msoControlLabelEx:
+				case Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlLabelEx:
 					return ControlType.LabelEx;
-				case Microsoft.Office.Core.MsoControlType.msoControlOCXDropdown:
+				case Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlOCXDropdown:
 					return ControlType.OCXDropdown;
-				case Microsoft.Office.Core.MsoControlType.msoControlPane:
+				case Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlPane:
 					return ControlType.Pane;
-				case Microsoft.Office.Core.MsoControlType.msoControlPopup:
+				case Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlPopup:
 					return ControlType.Popup;
-				case Microsoft.Office.Core.MsoControlType.msoControlSpinner:
+				case Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlSpinner:
 					return ControlType.Spinner;
-				case Microsoft.Office.Core.MsoControlType.msoControlSplitButtonMRUPopup:
+				case Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlSplitButtonMRUPopup:
 					return ControlType.SplitButtonMRUPopup;
-				case Microsoft.Office.Core.MsoControlType.msoControlSplitButtonPopup:
+				case Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlSplitButtonPopup:
 					return ControlType.SplitButtonPopup;
-				case Microsoft.Office.Core.MsoControlType.msoControlSplitDropdown:
+				case Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlSplitDropdown:
 					return ControlType.SplitDropdown;
-				case Microsoft.Office.Core.MsoControlType.msoControlSplitExpandingGrid:
+				case Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlSplitExpandingGrid:
 					return ControlType.SplitExpandingGrid;
-				case Microsoft.Office.Core.MsoControlType.msoControlWorkPane:
+				case Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlWorkPane:
 					return ControlType.WorkPane;
 				default:
 					return (ControlType) Int32.MinValue;
 			}
 		}
 
-		public static OLEMenuGroup ToOLEMenuGroup(Microsoft.Office.Core.MsoOLEMenuGroup value) {
+		public static OLEMenuGroup ToOLEMenuGroup(Microsoft.VisualStudio.CommandBars.MsoOLEMenuGroup value) {
 			switch((Int32) value) {
-				case (Int32) Microsoft.Office.Core.MsoOLEMenuGroup.msoOLEMenuGroupContainer:
+				case (Int32) Microsoft.VisualStudio.CommandBars.MsoOLEMenuGroup.msoOLEMenuGroupContainer:
 					return OLEMenuGroup.Container;
-				case (Int32) Microsoft.Office.Core.MsoOLEMenuGroup.msoOLEMenuGroupEdit:
+				case (Int32) Microsoft.VisualStudio.CommandBars.MsoOLEMenuGroup.msoOLEMenuGroupEdit:
 					return OLEMenuGroup.Edit;
-				case (Int32) Microsoft.Office.Core.MsoOLEMenuGroup.msoOLEMenuGroupFile:
+				case (Int32) Microsoft.VisualStudio.CommandBars.MsoOLEMenuGroup.msoOLEMenuGroupFile:
 					return OLEMenuGroup.File;
-				case (Int32) Microsoft.Office.Core.MsoOLEMenuGroup.msoOLEMenuGroupHelp:
+				case (Int32) Microsoft.VisualStudio.CommandBars.MsoOLEMenuGroup.msoOLEMenuGroupHelp:
 					return OLEMenuGroup.Help;
-				case (Int32) Microsoft.Office.Core.MsoOLEMenuGroup.msoOLEMenuGroupNone:
+				case (Int32) Microsoft.VisualStudio.CommandBars.MsoOLEMenuGroup.msoOLEMenuGroupNone:
 					return OLEMenuGroup.None;
-				case (Int32) Microsoft.Office.Core.MsoOLEMenuGroup.msoOLEMenuGroupObject:
+				case (Int32) Microsoft.VisualStudio.CommandBars.MsoOLEMenuGroup.msoOLEMenuGroupObject:
 					return OLEMenuGroup.Object;
-				case (Int32) Microsoft.Office.Core.MsoOLEMenuGroup.msoOLEMenuGroupWindow:
+				case (Int32) Microsoft.VisualStudio.CommandBars.MsoOLEMenuGroup.msoOLEMenuGroupWindow:
 					return OLEMenuGroup.Window;
 				default:
 					return (OLEMenuGroup) Int32.MinValue;
@@ -242,142 +242,142 @@ namespace DevExpress.SolriNex.Menus {
 		}
 
 		[System.CLSCompliant(false)]
-		public static Microsoft.Office.Core.MsoBarPosition ToMsoBarPosition(BarPosition value) {
+		public static Microsoft.VisualStudio.CommandBars.MsoBarPosition ToMsoBarPosition(BarPosition value) {
 			switch(value) {
 				case BarPosition.Bottom:
-					return Microsoft.Office.Core.MsoBarPosition.msoBarBottom;
+					return Microsoft.VisualStudio.CommandBars.MsoBarPosition.msoBarBottom;
 				case BarPosition.Floating:
-					return Microsoft.Office.Core.MsoBarPosition.msoBarFloating;
+					return Microsoft.VisualStudio.CommandBars.MsoBarPosition.msoBarFloating;
 				case BarPosition.Left:
-					return Microsoft.Office.Core.MsoBarPosition.msoBarLeft;
+					return Microsoft.VisualStudio.CommandBars.MsoBarPosition.msoBarLeft;
 				case BarPosition.MenuBar:
-					return Microsoft.Office.Core.MsoBarPosition.msoBarMenuBar;
+					return Microsoft.VisualStudio.CommandBars.MsoBarPosition.msoBarMenuBar;
 				case BarPosition.Popup:
-					return Microsoft.Office.Core.MsoBarPosition.msoBarPopup;
+					return Microsoft.VisualStudio.CommandBars.MsoBarPosition.msoBarPopup;
 				case BarPosition.Right:
-					return Microsoft.Office.Core.MsoBarPosition.msoBarRight;
+					return Microsoft.VisualStudio.CommandBars.MsoBarPosition.msoBarRight;
 				case BarPosition.Top:
-					return Microsoft.Office.Core.MsoBarPosition.msoBarTop;
+					return Microsoft.VisualStudio.CommandBars.MsoBarPosition.msoBarTop;
 				default:
-					return (Microsoft.Office.Core.MsoBarPosition) Int32.MinValue;
+					return (Microsoft.VisualStudio.CommandBars.MsoBarPosition) Int32.MinValue;
 			}
 		}
 
 		[System.CLSCompliant(false)]
-		public static Microsoft.Office.Core.MsoBarProtection ToMsoBarProtection(BarProtection value) {
+		public static Microsoft.VisualStudio.CommandBars.MsoBarProtection ToMsoBarProtection(BarProtection value) {
 			switch(value) {
 				case BarProtection.ChangeDock:
-					return Microsoft.Office.Core.MsoBarProtection.msoBarNoChangeDock;
+					return Microsoft.VisualStudio.CommandBars.MsoBarProtection.msoBarNoChangeDock;
 				case BarProtection.ChangeVisible:
-					return Microsoft.Office.Core.MsoBarProtection.msoBarNoChangeVisible;
+					return Microsoft.VisualStudio.CommandBars.MsoBarProtection.msoBarNoChangeVisible;
 				case BarProtection.Customize:
-					return Microsoft.Office.Core.MsoBarProtection.msoBarNoCustomize;
+					return Microsoft.VisualStudio.CommandBars.MsoBarProtection.msoBarNoCustomize;
 				case BarProtection.HorizontalDock:
-					return Microsoft.Office.Core.MsoBarProtection.msoBarNoHorizontalDock;
+					return Microsoft.VisualStudio.CommandBars.MsoBarProtection.msoBarNoHorizontalDock;
 				case BarProtection.Move:
-					return Microsoft.Office.Core.MsoBarProtection.msoBarNoMove;
+					return Microsoft.VisualStudio.CommandBars.MsoBarProtection.msoBarNoMove;
 				case BarProtection.NoProtection:
-					return Microsoft.Office.Core.MsoBarProtection.msoBarNoProtection;
+					return Microsoft.VisualStudio.CommandBars.MsoBarProtection.msoBarNoProtection;
 				case BarProtection.Resize:
-					return Microsoft.Office.Core.MsoBarProtection.msoBarNoResize;
+					return Microsoft.VisualStudio.CommandBars.MsoBarProtection.msoBarNoResize;
 				case BarProtection.VerticalDock:
-					return Microsoft.Office.Core.MsoBarProtection.msoBarNoVerticalDock;
+					return Microsoft.VisualStudio.CommandBars.MsoBarProtection.msoBarNoVerticalDock;
 				default:
-					return (Microsoft.Office.Core.MsoBarProtection) Int32.MinValue;
+					return (Microsoft.VisualStudio.CommandBars.MsoBarProtection) Int32.MinValue;
 			}
 		}
 
 		[System.CLSCompliant(false)]
-		public static Microsoft.Office.Core.MsoBarType ToMsoBarType(BarType value) {
+		public static Microsoft.VisualStudio.CommandBars.MsoBarType ToMsoBarType(BarType value) {
 			switch(value) {
 				case BarType.MenuBar:
-					return Microsoft.Office.Core.MsoBarType.msoBarTypeMenuBar;
+					return Microsoft.VisualStudio.CommandBars.MsoBarType.msoBarTypeMenuBar;
 				case BarType.Normal:
-					return Microsoft.Office.Core.MsoBarType.msoBarTypeNormal;
+					return Microsoft.VisualStudio.CommandBars.MsoBarType.msoBarTypeNormal;
 				case BarType.Popup:
-					return Microsoft.Office.Core.MsoBarType.msoBarTypePopup;
+					return Microsoft.VisualStudio.CommandBars.MsoBarType.msoBarTypePopup;
 				default:
-					return (Microsoft.Office.Core.MsoBarType) Int32.MinValue;
+					return (Microsoft.VisualStudio.CommandBars.MsoBarType) Int32.MinValue;
 			}
 		}
 
 		[System.CLSCompliant(false)]
-		public static Microsoft.Office.Core.MsoCommandBarButtonHyperlinkType ToMsoCommandBarButtonHyperlinkType(ButtonHyperlinkType value) {
+		public static Microsoft.VisualStudio.CommandBars.MsoCommandBarButtonHyperlinkType ToMsoCommandBarButtonHyperlinkType(ButtonHyperlinkType value) {
 			switch(value) {
 				case ButtonHyperlinkType.Document:
-					return Microsoft.Office.Core.MsoCommandBarButtonHyperlinkType.msoCommandBarButtonHyperlinkInsertPicture;
+					return Microsoft.VisualStudio.CommandBars.MsoCommandBarButtonHyperlinkType.msoCommandBarButtonHyperlinkInsertPicture;
 				case ButtonHyperlinkType.None:
-					return Microsoft.Office.Core.MsoCommandBarButtonHyperlinkType.msoCommandBarButtonHyperlinkNone;
+					return Microsoft.VisualStudio.CommandBars.MsoCommandBarButtonHyperlinkType.msoCommandBarButtonHyperlinkNone;
 				case ButtonHyperlinkType.OpenFile:
-					return Microsoft.Office.Core.MsoCommandBarButtonHyperlinkType.msoCommandBarButtonHyperlinkOpen;
+					return Microsoft.VisualStudio.CommandBars.MsoCommandBarButtonHyperlinkType.msoCommandBarButtonHyperlinkOpen;
 				default:
-					return (Microsoft.Office.Core.MsoCommandBarButtonHyperlinkType) Int32.MinValue;
+					return (Microsoft.VisualStudio.CommandBars.MsoCommandBarButtonHyperlinkType) Int32.MinValue;
 			}
 		}
 
 		[System.CLSCompliant(false)]
-		public static Microsoft.Office.Core.MsoButtonState ToMsoButtonState(ButtonState value) {
+		public static Microsoft.VisualStudio.CommandBars.MsoButtonState ToMsoButtonState(ButtonState value) {
 			switch(value) {
 				case ButtonState.Down:
-					return Microsoft.Office.Core.MsoButtonState.msoButtonDown;
+					return Microsoft.VisualStudio.CommandBars.MsoButtonState.msoButtonDown;
 				case ButtonState.Mixed:
-					return Microsoft.Office.Core.MsoButtonState.msoButtonMixed;
+					return Microsoft.VisualStudio.CommandBars.MsoButtonState.msoButtonMixed;
 				case ButtonState.Up:
-					return Microsoft.Office.Core.MsoButtonState.msoButtonUp;
+					return Microsoft.VisualStudio.CommandBars.MsoButtonState.msoButtonUp;
 				default:
-					return (Microsoft.Office.Core.MsoButtonState) Int32.MinValue;
+					return (Microsoft.VisualStudio.CommandBars.MsoButtonState) Int32.MinValue;
 			}
 		}
 
 		[System.CLSCompliant(false)]
-		public static Microsoft.Office.Core.MsoButtonStyle ToMsoButtonStyle(ButtonStyle value) {
+		public static Microsoft.VisualStudio.CommandBars.MsoButtonStyle ToMsoButtonStyle(ButtonStyle value) {
 			switch(value) {
 				case ButtonStyle.Automatic:
-					return Microsoft.Office.Core.MsoButtonStyle.msoButtonAutomatic;
+					return Microsoft.VisualStudio.CommandBars.MsoButtonStyle.msoButtonAutomatic;
 				case ButtonStyle.Caption:
-					return Microsoft.Office.Core.MsoButtonStyle.msoButtonCaption;
+					return Microsoft.VisualStudio.CommandBars.MsoButtonStyle.msoButtonCaption;
 				case ButtonStyle.Icon:
-					return Microsoft.Office.Core.MsoButtonStyle.msoButtonIcon;
+					return Microsoft.VisualStudio.CommandBars.MsoButtonStyle.msoButtonIcon;
 				case ButtonStyle.IconAndCaption:
-					return Microsoft.Office.Core.MsoButtonStyle.msoButtonIconAndCaption;
+					return Microsoft.VisualStudio.CommandBars.MsoButtonStyle.msoButtonIconAndCaption;
 				case ButtonStyle.IconAndCaptionBelow:
-					return Microsoft.Office.Core.MsoButtonStyle.msoButtonIconAndCaptionBelow;
+					return Microsoft.VisualStudio.CommandBars.MsoButtonStyle.msoButtonIconAndCaptionBelow;
 				case ButtonStyle.IconAndWrapCaption:
-					return Microsoft.Office.Core.MsoButtonStyle.msoButtonIconAndWrapCaption;
+					return Microsoft.VisualStudio.CommandBars.MsoButtonStyle.msoButtonIconAndWrapCaption;
 				case ButtonStyle.IconAndWrapCaptionBelow:
-					return Microsoft.Office.Core.MsoButtonStyle.msoButtonIconAndWrapCaptionBelow;
+					return Microsoft.VisualStudio.CommandBars.MsoButtonStyle.msoButtonIconAndWrapCaptionBelow;
 				case ButtonStyle.WrapCaption:
-					return Microsoft.Office.Core.MsoButtonStyle.msoButtonWrapCaption;
+					return Microsoft.VisualStudio.CommandBars.MsoButtonStyle.msoButtonWrapCaption;
 				default:
-					return (Microsoft.Office.Core.MsoButtonStyle) Int32.MinValue;
+					return (Microsoft.VisualStudio.CommandBars.MsoButtonStyle) Int32.MinValue;
 			}
 		}
 
 		[System.CLSCompliant(false)]
-		public static Microsoft.Office.Core.MsoComboStyle ToMsoComboStyle(ComboStyle value) {
+		public static Microsoft.VisualStudio.CommandBars.MsoComboStyle ToMsoComboStyle(ComboStyle value) {
 			switch(value) {
 				case ComboStyle.Label:
-					return Microsoft.Office.Core.MsoComboStyle.msoComboLabel;
+					return Microsoft.VisualStudio.CommandBars.MsoComboStyle.msoComboLabel;
 				case ComboStyle.Normal:
-					return Microsoft.Office.Core.MsoComboStyle.msoComboNormal;
+					return Microsoft.VisualStudio.CommandBars.MsoComboStyle.msoComboNormal;
 				default:
-					return (Microsoft.Office.Core.MsoComboStyle) Int32.MinValue;
+					return (Microsoft.VisualStudio.CommandBars.MsoComboStyle) Int32.MinValue;
 			}
 		}
 
 		[System.CLSCompliant(false)]
-		public static Microsoft.Office.Core.MsoControlOLEUsage ToMsoControlOLEUsage(ControlOLEUsage value) {
+		public static Microsoft.VisualStudio.CommandBars.MsoControlOLEUsage ToMsoControlOLEUsage(ControlOLEUsage value) {
 			switch(value) {
 				case ControlOLEUsage.Both:
-					return Microsoft.Office.Core.MsoControlOLEUsage.msoControlOLEUsageBoth;
+					return Microsoft.VisualStudio.CommandBars.MsoControlOLEUsage.msoControlOLEUsageBoth;
 				case ControlOLEUsage.Client:
-					return Microsoft.Office.Core.MsoControlOLEUsage.msoControlOLEUsageClient;
+					return Microsoft.VisualStudio.CommandBars.MsoControlOLEUsage.msoControlOLEUsageClient;
 				case ControlOLEUsage.Neither:
-					return Microsoft.Office.Core.MsoControlOLEUsage.msoControlOLEUsageNeither;
+					return Microsoft.VisualStudio.CommandBars.MsoControlOLEUsage.msoControlOLEUsageNeither;
 				case ControlOLEUsage.Server:
-					return Microsoft.Office.Core.MsoControlOLEUsage.msoControlOLEUsageServer;
+					return Microsoft.VisualStudio.CommandBars.MsoControlOLEUsage.msoControlOLEUsageServer;
 				default:
-					return (Microsoft.Office.Core.MsoControlOLEUsage) Int32.MinValue;
+					return (Microsoft.VisualStudio.CommandBars.MsoControlOLEUsage) Int32.MinValue;
 			}
 		}
 
@@ -387,88 +387,88 @@ namespace DevExpress.SolriNex.Menus {
 		/// comparison.
 		/// </summary>
 		[System.CLSCompliant(false)]
-		public static Microsoft.Office.Core.MsoControlType ToMsoControlType(ControlType value) {
+		public static Microsoft.VisualStudio.CommandBars.MsoControlType ToMsoControlType(ControlType value) {
 			switch(value) {
 				case ControlType.ActiveX:
-					return Microsoft.Office.Core.MsoControlType.msoControlActiveX;
+					return Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlActiveX;
 				case ControlType.AutoCompleteCombo:
-					return Microsoft.Office.Core.MsoControlType.msoControlAutoCompleteCombo;
+					return Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlAutoCompleteCombo;
 				case ControlType.Button:
-					return Microsoft.Office.Core.MsoControlType.msoControlButton;
+					return Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlButton;
 				case ControlType.ButtonDropdown:
-					return Microsoft.Office.Core.MsoControlType.msoControlButtonDropdown;
+					return Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlButtonDropdown;
 				case ControlType.ButtonPopup:
-					return Microsoft.Office.Core.MsoControlType.msoControlButtonPopup;
+					return Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlButtonPopup;
 				case ControlType.ComboBox:
-					return Microsoft.Office.Core.MsoControlType.msoControlComboBox;
+					return Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlComboBox;
 				case ControlType.Custom:
-					return Microsoft.Office.Core.MsoControlType.msoControlCustom;
+					return Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlCustom;
 				case ControlType.Dropdown:
-					return Microsoft.Office.Core.MsoControlType.msoControlDropdown;
+					return Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlDropdown;
 				case ControlType.Edit:
-					return Microsoft.Office.Core.MsoControlType.msoControlEdit;
+					return Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlEdit;
 				case ControlType.ExpandingGrid:
-					return Microsoft.Office.Core.MsoControlType.msoControlExpandingGrid;
+					return Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlExpandingGrid;
 				case ControlType.Gauge:
-					return Microsoft.Office.Core.MsoControlType.msoControlGauge;
+					return Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlGauge;
 				case ControlType.GenericDropdown:
-					return Microsoft.Office.Core.MsoControlType.msoControlGenericDropdown;
+					return Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlGenericDropdown;
 				case ControlType.GraphicCombo:
-					return Microsoft.Office.Core.MsoControlType.msoControlGraphicCombo;
+					return Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlGraphicCombo;
 				case ControlType.GraphicDropdown:
-					return Microsoft.Office.Core.MsoControlType.msoControlGraphicDropdown;
+					return Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlGraphicDropdown;
 				case ControlType.GraphicPopup:
-					return Microsoft.Office.Core.MsoControlType.msoControlGraphicPopup;
+					return Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlGraphicPopup;
 				case ControlType.Grid:
-					return Microsoft.Office.Core.MsoControlType.msoControlGrid;
+					return Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlGrid;
 				case ControlType.Label:
-					return Microsoft.Office.Core.MsoControlType.msoControlLabel;
+					return Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlLabel;
 				case ControlType.LabelEx:
-					return Microsoft.Office.Core.MsoControlType.msoControlLabelEx;
+					return Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlLabelEx;
 				case ControlType.OCXDropdown:
-					return Microsoft.Office.Core.MsoControlType.msoControlOCXDropdown;
+					return Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlOCXDropdown;
 				case ControlType.Pane:
-					return Microsoft.Office.Core.MsoControlType.msoControlPane;
+					return Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlPane;
 				case ControlType.Popup:
-					return Microsoft.Office.Core.MsoControlType.msoControlPopup;
+					return Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlPopup;
 				case ControlType.Spinner:
-					return Microsoft.Office.Core.MsoControlType.msoControlSpinner;
+					return Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlSpinner;
 				case ControlType.SplitButtonMRUPopup:
-					return Microsoft.Office.Core.MsoControlType.msoControlSplitButtonMRUPopup;
+					return Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlSplitButtonMRUPopup;
 				case ControlType.SplitButtonPopup:
-					return Microsoft.Office.Core.MsoControlType.msoControlSplitButtonPopup;
+					return Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlSplitButtonPopup;
 				case ControlType.SplitDropdown:
-					return Microsoft.Office.Core.MsoControlType.msoControlSplitDropdown;
+					return Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlSplitDropdown;
 				case ControlType.SplitExpandingGrid:
-					return Microsoft.Office.Core.MsoControlType.msoControlSplitExpandingGrid;
+					return Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlSplitExpandingGrid;
 				case ControlType.WorkPane:
-					return Microsoft.Office.Core.MsoControlType.msoControlWorkPane;
+					return Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlWorkPane;
 				default:
 					// Int32.MinValue is the unmapped marker that ToControlType reads back as
 					// ControlType.Any.
-					return (Microsoft.Office.Core.MsoControlType) Int32.MinValue;
+					return (Microsoft.VisualStudio.CommandBars.MsoControlType) Int32.MinValue;
 			}
 		}
 
 		[System.CLSCompliant(false)]
-		public static Microsoft.Office.Core.MsoOLEMenuGroup ToMsoOLEMenuGroup(OLEMenuGroup value) {
+		public static Microsoft.VisualStudio.CommandBars.MsoOLEMenuGroup ToMsoOLEMenuGroup(OLEMenuGroup value) {
 			switch(value) {
 				case OLEMenuGroup.Container:
-					return Microsoft.Office.Core.MsoOLEMenuGroup.msoOLEMenuGroupContainer;
+					return Microsoft.VisualStudio.CommandBars.MsoOLEMenuGroup.msoOLEMenuGroupContainer;
 				case OLEMenuGroup.Edit:
-					return Microsoft.Office.Core.MsoOLEMenuGroup.msoOLEMenuGroupEdit;
+					return Microsoft.VisualStudio.CommandBars.MsoOLEMenuGroup.msoOLEMenuGroupEdit;
 				case OLEMenuGroup.File:
-					return Microsoft.Office.Core.MsoOLEMenuGroup.msoOLEMenuGroupFile;
+					return Microsoft.VisualStudio.CommandBars.MsoOLEMenuGroup.msoOLEMenuGroupFile;
 				case OLEMenuGroup.Help:
-					return Microsoft.Office.Core.MsoOLEMenuGroup.msoOLEMenuGroupHelp;
+					return Microsoft.VisualStudio.CommandBars.MsoOLEMenuGroup.msoOLEMenuGroupHelp;
 				case OLEMenuGroup.None:
-					return Microsoft.Office.Core.MsoOLEMenuGroup.msoOLEMenuGroupNone;
+					return Microsoft.VisualStudio.CommandBars.MsoOLEMenuGroup.msoOLEMenuGroupNone;
 				case OLEMenuGroup.Object:
-					return Microsoft.Office.Core.MsoOLEMenuGroup.msoOLEMenuGroupObject;
+					return Microsoft.VisualStudio.CommandBars.MsoOLEMenuGroup.msoOLEMenuGroupObject;
 				case OLEMenuGroup.Window:
-					return Microsoft.Office.Core.MsoOLEMenuGroup.msoOLEMenuGroupWindow;
+					return Microsoft.VisualStudio.CommandBars.MsoOLEMenuGroup.msoOLEMenuGroupWindow;
 				default:
-					return (Microsoft.Office.Core.MsoOLEMenuGroup) Int32.MinValue;
+					return (Microsoft.VisualStudio.CommandBars.MsoOLEMenuGroup) Int32.MinValue;
 			}
 		}
 

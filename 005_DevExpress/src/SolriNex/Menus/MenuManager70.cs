@@ -12,7 +12,7 @@ namespace DevExpress.SolriNex.Menus {
 	/// reaching the bar.
 	/// </summary>
 	public class MenuBar70 : MenuBar {
-		private Microsoft.Office.Core.CommandBar _Bar;
+		private Microsoft.VisualStudio.CommandBars.CommandBar _Bar;
 
 		/// <summary>
 		/// Looks up the bar by name in the manager's CommandBars collection. A lookup failure is
@@ -39,7 +39,7 @@ namespace DevExpress.SolriNex.Menus {
 		/// <summary>
 		/// Wraps a bar the caller already holds, with no lookup and so no logging path.
 		/// </summary>
-		internal MenuBar70(Microsoft.Office.Core.CommandBar bar) {
+		internal MenuBar70(Microsoft.VisualStudio.CommandBars.CommandBar bar) {
 			if (bar == null) {
 				throw new ArgumentNullException("bar");
 			}
@@ -71,7 +71,7 @@ namespace DevExpress.SolriNex.Menus {
 		/// Throws ObjectDisposedException when no bar is held, instead of letting a null reach COM
 		/// calls.
 		/// </summary>
-		internal Microsoft.Office.Core.CommandBar Bar {
+		internal Microsoft.VisualStudio.CommandBars.CommandBar Bar {
 			get {
 				if (this._Bar == null) {
 					throw new ObjectDisposedException("Bar");
@@ -87,19 +87,19 @@ namespace DevExpress.SolriNex.Menus {
 		/// specific type, popups of other types are neither matched nor descended into, because the
 		/// type test wraps both branches. The caption comparison is exact and case-sensitive.
 		/// </summary>
-		private IMenuControl FindByCaption(Microsoft.Office.Core.CommandBar bar, ControlType type, String caption, Boolean recursive) {
+		private IMenuControl FindByCaption(Microsoft.VisualStudio.CommandBars.CommandBar bar, ControlType type, String caption, Boolean recursive) {
 			IMenuControl control = null;
-			Microsoft.Office.Core.CommandBarControls controls = bar.Controls;
+			Microsoft.VisualStudio.CommandBars.CommandBarControls controls = bar.Controls;
 
 			for (Int32 i = 1; i <= controls.Count; i++) {
-				Microsoft.Office.Core.CommandBarControl item = controls[i];
+				Microsoft.VisualStudio.CommandBars.CommandBarControl item = controls[i];
 
 				if ((type == ControlType.Any) || ((item.Type == EnumConverter.ToMsoControlType(type)))) {
 					if (item.Caption == caption) {
 						control = VSCore.Manager.Menus.GetControl(item);
 						break;
-					} else if (recursive && (item is Microsoft.Office.Core.CommandBarPopup)) {
-						control = this.FindByCaption(((Microsoft.Office.Core.CommandBarPopup) item).CommandBar, type, caption, recursive);
+					} else if (recursive && (item is Microsoft.VisualStudio.CommandBars.CommandBarPopup)) {
+						control = this.FindByCaption(((Microsoft.VisualStudio.CommandBars.CommandBarPopup) item).CommandBar, type, caption, recursive);
 						if (control != null)
 							break;
 					}
@@ -141,13 +141,13 @@ namespace DevExpress.SolriNex.Menus {
 		public override void ShowPopup(Int32 x, Int32 y) {
 			// Only popup-positioned bars can be shown as popups, and any other bar is silently
 			// ignored.
-			if (this.Bar.Position == Microsoft.Office.Core.MsoBarPosition.msoBarPopup) {
+			if (this.Bar.Position == Microsoft.VisualStudio.CommandBars.MsoBarPosition.msoBarPopup) {
 				this.Bar.ShowPopup(x, y);
 			}
 		}
 
 		public override void ShowPopup() {
-			if (this.Bar.Position == Microsoft.Office.Core.MsoBarPosition.msoBarPopup) {
+			if (this.Bar.Position == Microsoft.VisualStudio.CommandBars.MsoBarPosition.msoBarPopup) {
 				// Type.Missing leaves x and y unset, so the COM call picks the popup location
 				// itself.
 				this.Bar.ShowPopup(System.Type.Missing, System.Type.Missing);
@@ -322,7 +322,7 @@ namespace DevExpress.SolriNex.Menus {
 			Object typeMissing = System.Type.Missing;
 			Object typeIsTemporary = true;
 
-			Microsoft.Office.Core.CommandBarControl item = this.Bar.Controls.Add(typeConverted, typeMissing, typeMissing, typeMissing, typeIsTemporary);
+			Microsoft.VisualStudio.CommandBars.CommandBarControl item = this.Bar.Controls.Add(typeConverted, typeMissing, typeMissing, typeMissing, typeIsTemporary);
 			return VSCore.Manager.Menus.GetControl(item);
 		}
 
@@ -335,7 +335,7 @@ namespace DevExpress.SolriNex.Menus {
 			Object typeIsVisible = System.Type.Missing;
 			Object typeRecursive = recursive;
 
-			Microsoft.Office.Core.CommandBarControl item = this.Bar.FindControl(typeConverted, typeMissing, typeTag, typeIsVisible, typeRecursive);
+			Microsoft.VisualStudio.CommandBars.CommandBarControl item = this.Bar.FindControl(typeConverted, typeMissing, typeTag, typeIsVisible, typeRecursive);
 			if (item != null) {
 				return VSCore.Manager.Menus.GetControl(item);
 			}
@@ -357,7 +357,7 @@ namespace DevExpress.SolriNex.Menus {
 		/// placed before the current last one.
 		/// </summary>
 		public override IMenuControl Insert(Int32 index, ControlType type) {
-			Microsoft.Office.Core.CommandBarControls items = this.Bar.Controls;
+			Microsoft.VisualStudio.CommandBars.CommandBarControls items = this.Bar.Controls;
 
 			if ((index < 0) || (index >= items.Count)) {
 				throw new ArgumentOutOfRangeException("index", index, String.Format("index is out of range. Valid values are 0 to {0}", items.Count - 1));
@@ -370,19 +370,19 @@ namespace DevExpress.SolriNex.Menus {
 			Object typeIndex = index;
 			Object typeIsTemporary = true;
 
-			Microsoft.Office.Core.CommandBarControl item = items.Add(typeConverted, typeMissing, typeMissing, typeIndex, typeIsTemporary);
+			Microsoft.VisualStudio.CommandBars.CommandBarControl item = items.Add(typeConverted, typeMissing, typeMissing, typeIndex, typeIsTemporary);
 			return VSCore.Manager.Menus.GetControl(item);
 		}
 
 		public override void RemoveAt(Int32 index) {
-			Microsoft.Office.Core.CommandBarControls items = this.Bar.Controls;
+			Microsoft.VisualStudio.CommandBars.CommandBarControls items = this.Bar.Controls;
 
 			if ((index < 0) || (index >= items.Count)) {
 				throw new ArgumentOutOfRangeException("index", index, String.Format("index is out of range. Valid values are 0 to {0}", items.Count - 1));
 			}
 
 			index++;
-			Microsoft.Office.Core.CommandBarControl item = items[index];
+			Microsoft.VisualStudio.CommandBars.CommandBarControl item = items[index];
 			// Passing false to Delete removes the control permanently rather than temporarily.
 			item.Delete(false);
 		}
@@ -395,14 +395,14 @@ namespace DevExpress.SolriNex.Menus {
 
 		public override IMenuControl this[Int32 index] {
 			get {
-				Microsoft.Office.Core.CommandBarControls items = this.Bar.Controls;
+				Microsoft.VisualStudio.CommandBars.CommandBarControls items = this.Bar.Controls;
 
 				if ((index < 0) || (index >= items.Count)) {
 					throw new ArgumentOutOfRangeException("index", index, String.Format("index is out of range. Valid values are 0 to {0}", items.Count - 1));
 				}
 				
 				index++;
-				Microsoft.Office.Core.CommandBarControl item = items[index];
+				Microsoft.VisualStudio.CommandBars.CommandBarControl item = items[index];
 				return VSCore.Manager.Menus.GetControl(item);
 			}
 		}
@@ -413,10 +413,10 @@ namespace DevExpress.SolriNex.Menus {
 		/// removing controls during enumeration shifts which items are visited.
 		/// </summary>
 		private class MenuControlEnumerator : IEnumerator {
-			private Microsoft.Office.Core.CommandBarControls _Controls;
+			private Microsoft.VisualStudio.CommandBars.CommandBarControls _Controls;
 			private Int32 _Index;
 
-			public MenuControlEnumerator(Microsoft.Office.Core.CommandBarControls controls) {
+			public MenuControlEnumerator(Microsoft.VisualStudio.CommandBars.CommandBarControls controls) {
 				this._Controls = controls;
 				this._Index = 0;
 			}
@@ -437,7 +437,7 @@ namespace DevExpress.SolriNex.Menus {
 						throw new InvalidOperationException();
 					}
 
-					Microsoft.Office.Core.CommandBarControl item = this._Controls[this._Index];
+					Microsoft.VisualStudio.CommandBars.CommandBarControl item = this._Controls[this._Index];
 					return VSCore.Manager.Menus.GetControl(item);
 				}
 			}
@@ -448,9 +448,9 @@ namespace DevExpress.SolriNex.Menus {
 	/// Resolves the standard menus and context menus by their command bar names in the environment.
 	/// </summary>
 	public class MenuBarFinder70 : MenuBarFinder {
-		private Microsoft.Office.Core.CommandBars _CommandBars;
+		private Microsoft.VisualStudio.CommandBars.CommandBars _CommandBars;
 
-		public MenuBarFinder70(Microsoft.Office.Core.CommandBars bars) {
+		public MenuBarFinder70(Microsoft.VisualStudio.CommandBars.CommandBars bars) {
 			if (bars == null) {
 				throw new ArgumentNullException("bars");
 			}
@@ -458,7 +458,7 @@ namespace DevExpress.SolriNex.Menus {
 			this._CommandBars = bars;
 		}
 
-		private Microsoft.Office.Core.CommandBars CommandBars {
+		private Microsoft.VisualStudio.CommandBars.CommandBars CommandBars {
 			get {
 				return this._CommandBars;
 			}

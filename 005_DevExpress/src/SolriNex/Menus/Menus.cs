@@ -10,7 +10,7 @@ using Microsoft.Win32;
 using Microsoft.VisualStudio;
 using EnvDTE;
 using Log=DevExpress.SolriNex.Diagnostics.Menus.Log;
-using MsoOLEMenuGroup=Microsoft.Office.Core.MsoOLEMenuGroup;
+using MsoOLEMenuGroup=Microsoft.VisualStudio.CommandBars.MsoOLEMenuGroup;
 
 namespace DevExpress.SolriNex.Menus
 {
@@ -20,14 +20,14 @@ namespace DevExpress.SolriNex.Menus
 	/// </summary>
 	public class MenuBars70:MenuBars
 	{
-		Microsoft.Office.Core.CommandBars _CommandBars = null;
-		internal MenuBars70(Microsoft.Office.Core.CommandBars bars)
+		Microsoft.VisualStudio.CommandBars.CommandBars _CommandBars = null;
+		internal MenuBars70(Microsoft.VisualStudio.CommandBars.CommandBars bars)
 		{
 			if (bars == null)
 				throw new ArgumentNullException("bars");
 			this._CommandBars = bars;
 		}
-		Microsoft.Office.Core.CommandBars CommandBars
+		Microsoft.VisualStudio.CommandBars.CommandBars CommandBars
 		{
 			get
 			{
@@ -40,7 +40,7 @@ namespace DevExpress.SolriNex.Menus
 		/// Depth-first search of a bar and every popup sub-bar beneath it; returns the first bar
 		/// whose Id matches, or null when none does.
 		/// </summary>
-		Microsoft.Office.Core.CommandBar SearchBarForID(Microsoft.Office.Core.CommandBar bar, int id)
+		Microsoft.VisualStudio.CommandBars.CommandBar SearchBarForID(Microsoft.VisualStudio.CommandBars.CommandBar bar, int id)
 		{
 			if (bar.Id == id)
 				return bar;
@@ -48,10 +48,10 @@ namespace DevExpress.SolriNex.Menus
 			// CommandBar.Controls is 1-based, so the loop runs from 1 to Count inclusive.
 			for (int i = 1;i<=bar.Controls.Count;i++)
 			{
-				Microsoft.Office.Core.CommandBarControl ctrl = bar.Controls[i];
-				if (ctrl is Microsoft.Office.Core.CommandBarPopup)
+				Microsoft.VisualStudio.CommandBars.CommandBarControl ctrl = bar.Controls[i];
+				if (ctrl is Microsoft.VisualStudio.CommandBars.CommandBarPopup)
 				{
-					Microsoft.Office.Core.CommandBar control = SearchBarForID(((Microsoft.Office.Core.CommandBarPopup) ctrl).CommandBar, id);
+					Microsoft.VisualStudio.CommandBars.CommandBar control = SearchBarForID(((Microsoft.VisualStudio.CommandBars.CommandBarPopup) ctrl).CommandBar, id);
 					if (control != null)
 						return control;
 				}
@@ -73,7 +73,7 @@ namespace DevExpress.SolriNex.Menus
 			object Position=EnumConverter.ToMsoBarPosition(position);
 			// True asks the host to create a menu bar rather than a toolbar.
 			object MenuBar=true;
-			Microsoft.Office.Core.CommandBar bar = null;
+			Microsoft.VisualStudio.CommandBars.CommandBar bar = null;
 			try
 			{
 				bar = CommandBars.Add(Name, Temporary, Position, MenuBar);
@@ -98,7 +98,7 @@ namespace DevExpress.SolriNex.Menus
 			object Temporary=Type.Missing;
 			object Position=Type.Missing;
 			object MenuBar=true;
-			Microsoft.Office.Core.CommandBar bar = null;
+			Microsoft.VisualStudio.CommandBars.CommandBar bar = null;
 			try
 			{
 				bar = CommandBars.Add(Name, Temporary, Position, MenuBar);
@@ -118,10 +118,10 @@ namespace DevExpress.SolriNex.Menus
 		/// </summary>
 		public override bool Exists(string name)
 		{
-			Microsoft.Office.Core.CommandBar bar;
+			Microsoft.VisualStudio.CommandBars.CommandBar bar;
 			try
 			{
-				bar = ((Microsoft.Office.Core._CommandBars)this.CommandBars)[name];
+				bar = ((Microsoft.VisualStudio.CommandBars._CommandBars)this.CommandBars)[name];
 			}
 			catch
 			{
@@ -137,7 +137,7 @@ namespace DevExpress.SolriNex.Menus
 		{
 			for (int i = 1;i<=this.CommandBars.Count;i++)
 			{
-				Microsoft.Office.Core.CommandBar bar = SearchBarForID(((Microsoft.Office.Core._CommandBars)this.CommandBars)[i], id);
+				Microsoft.VisualStudio.CommandBars.CommandBar bar = SearchBarForID(((Microsoft.VisualStudio.CommandBars._CommandBars)this.CommandBars)[i], id);
 				if (bar != null)
 					return Manager.Menus.GetBar(bar);
 			}
@@ -145,11 +145,11 @@ namespace DevExpress.SolriNex.Menus
 		}
 		public override void ReleaseFocus()
 		{
-			( (Microsoft.Office.Core._CommandBars)this.CommandBars).ReleaseFocus();
+			( (Microsoft.VisualStudio.CommandBars._CommandBars)this.CommandBars).ReleaseFocus();
 		}
 		public override int Count
 		{
-			get {return ((Microsoft.Office.Core._CommandBars)this.CommandBars).Count;}
+			get {return ((Microsoft.VisualStudio.CommandBars._CommandBars)this.CommandBars).Count;}
 		}
 		/// <summary>
 		/// Callers pass 0-based indexes; the host collection is 1-based. For example, index 0 reads
@@ -160,10 +160,10 @@ namespace DevExpress.SolriNex.Menus
 			get
 			{
 				index ++;
-				Microsoft.Office.Core.CommandBar bar;
+				Microsoft.VisualStudio.CommandBars.CommandBar bar;
 				try
 				{
-					bar = ((Microsoft.Office.Core._CommandBars)this.CommandBars)[index];
+					bar = ((Microsoft.VisualStudio.CommandBars._CommandBars)this.CommandBars)[index];
 				}
 				catch (Exception x)
 				{
@@ -183,10 +183,10 @@ namespace DevExpress.SolriNex.Menus
 		{
 			get
 			{
-				Microsoft.Office.Core.CommandBar bar;
+				Microsoft.VisualStudio.CommandBars.CommandBar bar;
 				try
 				{
-					bar = ((Microsoft.Office.Core._CommandBars)this.CommandBars)[name];
+					bar = ((Microsoft.VisualStudio.CommandBars._CommandBars)this.CommandBars)[name];
 				}
 				catch (Exception x)
 				{
@@ -206,8 +206,8 @@ namespace DevExpress.SolriNex.Menus
 	/// </summary>
 	public class MenuControl70:MenuControl
 	{
-		Microsoft.Office.Core.CommandBarControl _Control = null;
-		internal MenuControl70(Microsoft.Office.Core.CommandBarControl control)
+		Microsoft.VisualStudio.CommandBars.CommandBarControl _Control = null;
+		internal MenuControl70(Microsoft.VisualStudio.CommandBars.CommandBarControl control)
 		{
 			if (control == null)
 				throw new ArgumentNullException("control");
@@ -237,7 +237,7 @@ namespace DevExpress.SolriNex.Menus
 				}
 			}
 		}
-		internal Microsoft.Office.Core.CommandBarControl Control
+		internal Microsoft.VisualStudio.CommandBars.CommandBarControl Control
 		{
 			get
 			{
@@ -467,7 +467,7 @@ namespace DevExpress.SolriNex.Menus
 		MenuButtonClickEventHandler _Click;
 		MenuButtonClickEventArgs _ClickArgs;
 		bool _ClickHooked;
-		internal MenuButton70(Microsoft.Office.Core.CommandBarButton button)
+		internal MenuButton70(Microsoft.VisualStudio.CommandBars.CommandBarButton button)
 			:base(button)
 		{
 		}
@@ -475,7 +475,7 @@ namespace DevExpress.SolriNex.Menus
 		/// A single host event can reach several wrappers, so only clicks whose InstanceId matches
 		/// this button are forwarded.
 		/// </summary>
-		private void ehClick(Microsoft.Office.Core.CommandBarButton Ctrl, ref bool CancelDefault)
+		private void ehClick(Microsoft.VisualStudio.CommandBars.CommandBarButton Ctrl, ref bool CancelDefault)
 		{
 			if (this._Click == null)
 				return;
@@ -497,7 +497,7 @@ namespace DevExpress.SolriNex.Menus
 		/// Picture type 1 is read as a bitmap handle and type 3 as an icon handle; any other type
 		/// gives null.
 		/// </summary>
-		private Bitmap GetBitmapFromIPictureDisp(stdole.IPictureDisp pic)
+		private Bitmap GetBitmapFromIPictureDisp(stdole.Picture pic)
 		{
 			Bitmap bitmap = null;
 			if (pic.Type == 1)
@@ -538,9 +538,9 @@ namespace DevExpress.SolriNex.Menus
 			this.UnhookClickIfNeeded();
 			base.DeleteControl();
 		}
-		internal Microsoft.Office.Core.CommandBarButton Button
+		internal Microsoft.VisualStudio.CommandBars.CommandBarButton Button
 		{
-			get {return (Microsoft.Office.Core.CommandBarButton) this.Control;}
+			get {return (Microsoft.VisualStudio.CommandBars.CommandBarButton) this.Control;}
 		}
 		public void CopyFace()
 		{
@@ -652,14 +652,14 @@ namespace DevExpress.SolriNex.Menus
 		bool _ChangeHooked;
 		MenuComboBoxEventHandler _Change;
 		MenuComboBoxEventArgs _ChangeArgs;
-		internal MenuComboBox70(Microsoft.Office.Core.CommandBarComboBox comboBox)
+		internal MenuComboBox70(Microsoft.VisualStudio.CommandBars.CommandBarComboBox comboBox)
 			:base(comboBox)
 		{
 		}
 		/// <summary>
 		/// Reuses one args object per combo box, filled before the handlers run and cleared after.
 		/// </summary>
-		private void ehChange(Microsoft.Office.Core.CommandBarComboBox Ctrl)
+		private void ehChange(Microsoft.VisualStudio.CommandBars.CommandBarComboBox Ctrl)
 		{
 			if (this._Change != null)
 			{
@@ -687,9 +687,9 @@ namespace DevExpress.SolriNex.Menus
 			this.UnhookChangeIfNeeded();
 			base.DeleteControl();
 		}
-		internal Microsoft.Office.Core.CommandBarComboBox ComboBox
+		internal Microsoft.VisualStudio.CommandBars.CommandBarComboBox ComboBox
 		{
-			get {return (Microsoft.Office.Core.CommandBarComboBox) this.Control;}
+			get {return (Microsoft.VisualStudio.CommandBars.CommandBarComboBox) this.Control;}
 		}
 		/// <summary>
 		/// Takes a 0-based index and hands the host a 1-based one. The overload without an index
@@ -823,7 +823,7 @@ namespace DevExpress.SolriNex.Menus
 	{
 		EnvDTE.AddIn _AddIn;
 		EnvDTE.DTE _DTE;
-		Microsoft.Office.Core.CommandBars _CommandBars = null;
+		Microsoft.VisualStudio.CommandBars.CommandBars _CommandBars = null;
 		MenuBars _Bars;
 		private void ehEditorIdle(EditorIdleEventArgs ea)
 		{
@@ -837,7 +837,7 @@ namespace DevExpress.SolriNex.Menus
 				throw new ArgumentNullException("applicationObject");
 			this._AddIn = addInInstance;
 			this._DTE = applicationObject;
-			this._CommandBars = applicationObject.CommandBars;
+			this._CommandBars = (Microsoft.VisualStudio.CommandBars.CommandBars) applicationObject.CommandBars;
 			EventNexus.EditorIdle += new EditorIdleEventHandler(this.ehEditorIdle);
 		}
 		/// <summary>
@@ -854,7 +854,7 @@ namespace DevExpress.SolriNex.Menus
 			this._AddIn = null;
 		}
 
-		internal Microsoft.Office.Core.CommandBars CommandBars
+		internal Microsoft.VisualStudio.CommandBars.CommandBars CommandBars
 		{
 			get {return this._CommandBars;}
 		}
@@ -871,22 +871,22 @@ namespace DevExpress.SolriNex.Menus
 		{
 			if (ctrl == null)
 				throw new ArgumentNullException("ctrl");
-			Microsoft.Office.Core.CommandBarControl cb = ctrl as Microsoft.Office.Core.CommandBarControl;
+			Microsoft.VisualStudio.CommandBars.CommandBarControl cb = ctrl as Microsoft.VisualStudio.CommandBars.CommandBarControl;
 			if (cb == null)
-				throw new ArgumentException("ctrl must implement Microsoft.Office.Core.CommandBarControl", "ctrl");
+				throw new ArgumentException("ctrl must implement Microsoft.VisualStudio.CommandBars.CommandBarControl", "ctrl");
 			switch (cb.Type)
 			{
-				case Microsoft.Office.Core.MsoControlType.msoControlButton:
-					return new MenuButton70((Microsoft.Office.Core.CommandBarButton) cb);
-				case Microsoft.Office.Core.MsoControlType.msoControlDropdown:
-				case Microsoft.Office.Core.MsoControlType.msoControlComboBox:
-					return new MenuComboBox70((Microsoft.Office.Core.CommandBarComboBox) cb);
-				case Microsoft.Office.Core.MsoControlType.msoControlPopup:
-				case Microsoft.Office.Core.MsoControlType.msoControlGraphicPopup:
-				case Microsoft.Office.Core.MsoControlType.msoControlButtonPopup:
-				case Microsoft.Office.Core.MsoControlType.msoControlSplitButtonPopup:
-				case Microsoft.Office.Core.MsoControlType.msoControlSplitButtonMRUPopup:
-					return new MenuPopup70((Microsoft.Office.Core.CommandBarPopup) cb);
+				case Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlButton:
+					return new MenuButton70((Microsoft.VisualStudio.CommandBars.CommandBarButton) cb);
+				case Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlDropdown:
+				case Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlComboBox:
+					return new MenuComboBox70((Microsoft.VisualStudio.CommandBars.CommandBarComboBox) cb);
+				case Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlPopup:
+				case Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlGraphicPopup:
+				case Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlButtonPopup:
+				case Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlSplitButtonPopup:
+				case Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlSplitButtonMRUPopup:
+					return new MenuPopup70((Microsoft.VisualStudio.CommandBars.CommandBarPopup) cb);
 			}
 			return new MenuControl70(cb);
 		}
@@ -906,9 +906,9 @@ namespace DevExpress.SolriNex.Menus
 		{
 			if (bar == null)
 				throw new ArgumentNullException("bar");
-			Microsoft.Office.Core.CommandBar cb = bar as Microsoft.Office.Core.CommandBar;
+			Microsoft.VisualStudio.CommandBars.CommandBar cb = bar as Microsoft.VisualStudio.CommandBars.CommandBar;
 			if (cb == null)
-				throw new ArgumentException("bar must implement Microsoft.Office.Core.CommandBar", "bar");
+				throw new ArgumentException("bar must implement Microsoft.VisualStudio.CommandBars.CommandBar", "bar");
 			MenuBar result = this.FindObject(cb.InstanceId) as MenuBar;
 			if (result == null)
 				result = new MenuBar70(cb);
@@ -921,9 +921,9 @@ namespace DevExpress.SolriNex.Menus
 		{
 			if (ctrl == null)
 				throw new ArgumentNullException("ctrl");
-			Microsoft.Office.Core.CommandBarControl cb = ctrl as Microsoft.Office.Core.CommandBarControl;
+			Microsoft.VisualStudio.CommandBars.CommandBarControl cb = ctrl as Microsoft.VisualStudio.CommandBars.CommandBarControl;
 			if (cb == null)
-				throw new ArgumentException("ctrl must implement Microsoft.Office.Core.CommandBarControl", "ctrl");
+				throw new ArgumentException("ctrl must implement Microsoft.VisualStudio.CommandBars.CommandBarControl", "ctrl");
 			IMenuControl result = this.FindObject(cb.InstanceId) as MenuControl;
 			if (result == null)
 				result = this.CreateControl(cb);
@@ -946,7 +946,7 @@ namespace DevExpress.SolriNex.Menus
 
 	public class MenuPopup70:MenuControl70, IMenuPopup
 	{
-		internal MenuPopup70(Microsoft.Office.Core.CommandBarPopup popup)
+		internal MenuPopup70(Microsoft.VisualStudio.CommandBars.CommandBarPopup popup)
 			:base(popup)
 		{
 		}
@@ -958,9 +958,9 @@ namespace DevExpress.SolriNex.Menus
 			this.Bar.Delete();
 			base.DeleteControl();
 		}
-		internal Microsoft.Office.Core.CommandBarPopup Popup
+		internal Microsoft.VisualStudio.CommandBars.CommandBarPopup Popup
 		{
-			get {return (Microsoft.Office.Core.CommandBarPopup) this.Control;}
+			get {return (Microsoft.VisualStudio.CommandBars.CommandBarPopup) this.Control;}
 		}
 		/// <summary>
 		/// Returns null when the popup has no sub-bar.
@@ -969,7 +969,7 @@ namespace DevExpress.SolriNex.Menus
 		{
 			get
 			{
-				Microsoft.Office.Core.CommandBar popup = this.Popup.CommandBar;
+				Microsoft.VisualStudio.CommandBars.CommandBar popup = this.Popup.CommandBar;
 				if (popup == null)
 					return null;
 				else

@@ -18,7 +18,7 @@ namespace DevExpress.ZenmeRix.VCProjectInfo {
         VCProjectEngineEvents GetVCProjectEngineEvents() {
             if(_Dte == null)
                 return null;
-            Projects prjs = _Dte.GetObject("VCProjects") as Projects;
+            EnvDTE.Projects prjs = _Dte.GetObject("VCProjects") as EnvDTE.Projects;
             if(prjs == null)
                 return null;
             Property engineProperty = prjs.Properties.Item("VCProjectEngine");

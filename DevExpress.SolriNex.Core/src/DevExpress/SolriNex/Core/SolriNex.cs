@@ -64,7 +64,7 @@ namespace DevExpress.SolriNex.Core
 	}
 
 	/// <summary>The tool window types the loader registered.</summary>
-	public class ToolWindowServices
+	public partial class ToolWindowServices
 	{
 		ArrayList _Types = new ArrayList();
 

@@ -9,7 +9,7 @@ namespace DevExpress.SolriNex.Win32
 	/// The kernel32 event calls, written in managed code: kernel32 is absent under Mono on Linux.
 	/// The handle stays owned by the caller's EventWaitHandle; the wrappers here never close it.
 	/// </summary>
-	public sealed class NativeMethods
+	public sealed partial class NativeMethods
 	{
 		private NativeMethods() { }
 

@@ -75,3 +75,22 @@ namespace VisualStudio
 	[ComVisible(true), Guid("6a1e0b37-3f4c-4d7e-9b41-70a5c0de9000"), ProgId("VisualStudio.DTE.9.0")]
 	public class Dte90 : Dte { public Dte90() : base("9.0") {} }
 }
+
+namespace VisualStudio
+{
+	public partial class Dte
+	{
+		/// <summary>The IDE of that version ("7.0", "7.1", "8.0", "9.0"); null for another.</summary>
+		public static Dte Create(string version)
+		{
+			switch (version)
+			{
+				case "7.0": return new Dte70();
+				case "7.1": return new Dte71();
+				case "8.0": return new Dte80();
+				case "9.0": return new Dte90();
+			}
+			return null;
+		}
+	}
+}

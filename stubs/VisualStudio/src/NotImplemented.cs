@@ -6,15 +6,9 @@ namespace VisualStudio
 {
 	public partial class Dte
 	{
-		public string Name { get { throw new NotImplementedException(); } }
 		public string FileName { get { throw new NotImplementedException(); } }
-		public string Version { get { throw new NotImplementedException(); } }
-		public object CommandBars { get { throw new NotImplementedException(); } }
-		public global::EnvDTE.Windows Windows { get { throw new NotImplementedException(); } }
 		public global::EnvDTE.Events Events { get { throw new NotImplementedException(); } }
 		public global::EnvDTE.AddIns AddIns { get { throw new NotImplementedException(); } }
-		public global::EnvDTE.Window MainWindow { get { throw new NotImplementedException(); } }
-		public global::EnvDTE.Window ActiveWindow { get { throw new NotImplementedException(); } }
 		public global::EnvDTE.vsDisplay DisplayMode { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
 		public global::EnvDTE.Properties get_Properties(string Category, string Page) { throw new NotImplementedException(); }
 		public global::EnvDTE.SelectedItems SelectedItems { get { throw new NotImplementedException(); } }
@@ -23,8 +17,6 @@ namespace VisualStudio
 		public global::EnvDTE.DTE DTE { get { throw new NotImplementedException(); } }
 		public int LocaleID { get { throw new NotImplementedException(); } }
 		public global::EnvDTE.WindowConfigurations WindowConfigurations { get { throw new NotImplementedException(); } }
-		public global::EnvDTE.Documents Documents { get { throw new NotImplementedException(); } }
-		public global::EnvDTE.Document ActiveDocument { get { throw new NotImplementedException(); } }
 		public global::EnvDTE.Globals Globals { get { throw new NotImplementedException(); } }
 		public global::EnvDTE.StatusBar StatusBar { get { throw new NotImplementedException(); } }
 		public string FullName { get { throw new NotImplementedException(); } }
@@ -46,7 +38,6 @@ namespace VisualStudio
 		public string Edition { get { throw new NotImplementedException(); } }
 		public object GetObject(string Name) { throw new NotImplementedException(); }
 		public global::EnvDTE.Window OpenFile(string ViewKind, string FileName) { throw new NotImplementedException(); }
-		public void ExecuteCommand(string CommandName, string CommandArgs) { throw new NotImplementedException(); }
 		public global::EnvDTE.wizardResult LaunchWizard(string VSZFile, ref object[] ContextParams) { throw new NotImplementedException(); }
 		public string SatelliteDllPath(string Path, string Name) { throw new NotImplementedException(); }
 	}
@@ -58,8 +49,6 @@ namespace VisualStudio
 		public int Count { get { throw new NotImplementedException(); } }
 		public void Add(string Guid, int ID, ref object Control) { throw new NotImplementedException(); }
 		public void Raise(string Guid, int ID, ref object CustomIn, ref object CustomOut) { throw new NotImplementedException(); }
-		public void CommandInfo(object CommandBarControl, out string Guid, out int ID) { throw new NotImplementedException(); }
-		public global::EnvDTE.Command Item(object index, int ID) { throw new NotImplementedException(); }
 		public object AddCommandBar(string Name, global::EnvDTE.vsCommandBarType Type, object CommandBarParent, int Position) { throw new NotImplementedException(); }
 		public void RemoveCommandBar(object CommandBar) { throw new NotImplementedException(); }
 	}
@@ -68,12 +57,8 @@ namespace VisualStudio
 	{
 		public global::EnvDTE.Commands Collection { get { throw new NotImplementedException(); } }
 		public global::EnvDTE.DTE DTE { get { throw new NotImplementedException(); } }
-		public string Guid { get { throw new NotImplementedException(); } }
-		public int ID { get { throw new NotImplementedException(); } }
-		public bool IsAvailable { get { throw new NotImplementedException(); } }
 		public object Bindings { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
 		public string LocalizedName { get { throw new NotImplementedException(); } }
-		public object AddControl(object Owner, int Position) { throw new NotImplementedException(); }
 	}
 
 	public partial class DteSolution

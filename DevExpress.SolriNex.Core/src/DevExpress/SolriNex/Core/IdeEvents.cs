@@ -88,3 +88,35 @@ namespace DevExpress.SolriNex.Core
 		}
 	}
 }
+
+namespace DevExpress.SolriNex.Core
+{
+	/// <summary>The add-in's Refactor command: handlers (the refactoring providers) list the
+	/// refactorings available at the caret in Available and apply the one named, setting Applied.</summary>
+	public class RefactorCommandEventArgs : EventArgs
+	{
+		readonly string _Name;
+		readonly System.Collections.ArrayList _Available = new System.Collections.ArrayList();
+		bool _Applied;
+		public RefactorCommandEventArgs(string name)
+		{
+			_Name = name;
+		}
+		/// <summary>The refactoring to apply; null or empty to list those available.</summary>
+		public string Name { get { return _Name; } }
+		public System.Collections.ArrayList Available { get { return _Available; } }
+		public bool Applied { get { return _Applied; } set { _Applied = value; } }
+	}
+	public delegate void RefactorCommandEventHandler(RefactorCommandEventArgs ea);
+
+	public sealed partial class EventNexus
+	{
+		public static event RefactorCommandEventHandler RefactorCommand;
+		public static void OnRefactorCommand(RefactorCommandEventArgs ea)
+		{
+			RefactorCommandEventHandler handler = RefactorCommand;
+			if (handler != null)
+				handler(ea);
+		}
+	}
+}

@@ -30,6 +30,9 @@ using DevExpress.ZenmeRix.Controls.XtraTreeList.Nodes;
 using DevExpress.ZenmeRix.Controls.XtraTreeList.Printing;
 using DevExpress.ZenmeRix.Controls.XtraTreeList.ViewInfo;
 using DevExpress.ZenmeRix.Controls.XtraSpellChecker;
+using DevExpress.ZenmeRix.Controls.XtraVerticalGrid;
+using DevExpress.ZenmeRix.Controls.XtraVerticalGrid.Rows;
+using VGridViewInfo = DevExpress.ZenmeRix.Controls.XtraVerticalGrid.ViewInfo;
 using Xunit;
 
 namespace ZenmeRix.Tests
@@ -394,6 +397,140 @@ namespace ZenmeRix.Tests
             Assert.Equal("T", ((CannotLoadInvalidTypeException)formatter.Deserialize(stream)).TypeName);
         }
     
+        class Span
+        {
+            public int From { get; set; }
+            public int To { get; set; }
+        }
+
+        static VGridControlBase SpanGrid(out MultiEditorRow row)
+        {
+            VGridControlBase grid = new VGridControlBase();
+            grid.Bounds = new Rectangle(0, 0, 400, 100);
+            grid.DataSource = new[] { new Span { From = 1, To = 2 }, new Span { From = 3, To = 4 }, new Span { From = 5, To = 6 } };
+            row = new MultiEditorRow();
+            row.PropertiesCollection.Add(new MultiEditorRowProperties { FieldName = "From", Caption = "From", CellWidth = 100 });
+            row.PropertiesCollection.Add(new MultiEditorRowProperties { FieldName = "To", Caption = "To and beyond", CellWidth = 300 });
+            grid.Rows.Add(row);
+            grid.LayoutChanged();
+            return grid;
+        }
+
+        // 015: a multi-editor row shares its header and each record's value among its cells, with a
+        // 1-pixel separator between them that hit testing widens to 4 pixels.
+        [Fact]
+        public void VerticalGridMultiEditorRowLaysOutCellsAndHitsSeparators()
+        {
+            MultiEditorRow row;
+            VGridControlBase grid = SpanGrid(out row);
+            var vi = (VGridViewInfo.MultiEditorRowViewInfo)grid.ViewInfo.RowsViewInfo[0];
+            var captions = vi.HeaderInfo.CaptionsInfo.Cast<VGridViewInfo.RowCaptionInfo>().ToArray();
+            Assert.Equal(new[] { 49, 50 }, captions.Select(c => c.CaptionRect.Width).ToArray());
+            Assert.Equal(2, grid.ViewInfo.VisibleValuesCount);
+            Assert.Equal(new[] { 24, 75, 24, 75 }, vi.ValuesInfo.Select(v => v.Bounds.Width).ToArray());
+            Assert.Equal(new object[] { 1, 2, 3, 4 }, vi.ValuesInfo.Select(v => v.EditorViewInfo.EditValue).ToArray());
+            int y = vi.RowRect.Y + 2;
+
+            VGridHitTest ht = grid.CalcHitInfo(new Point(48, y));
+            Assert.Equal(HitInfoTypeEnum.MultiEditorCellSeparator, ht.HitInfoType);
+            Assert.Same(captions[0], ht.CaptionInfo);
+            Assert.Equal(HitInfoTypeEnum.HeaderCell, grid.CalcHitInfo(new Point(46, y)).HitInfoType);
+            ht = grid.CalcHitInfo(new Point(227, y));
+            Assert.Equal(HitInfoTypeEnum.MultiEditorCellSeparator, ht.HitInfoType);
+            Assert.Equal(1, ht.ValueInfo.RecordIndex);
+            Assert.Equal(0, ht.ValueInfo.RowCellIndex);
+            ht = grid.CalcHitInfo(new Point(250, y));
+            Assert.Equal(HitInfoTypeEnum.ValueCell, ht.HitInfoType);
+            Assert.Equal(1, ht.ValueInfo.RowCellIndex);
+
+            // scrolled by one record, the line between header and values still comes first
+            grid.LeftVisibleRecord = 1;
+            grid.LayoutChanged();
+            vi = (VGridViewInfo.MultiEditorRowViewInfo)grid.ViewInfo.RowsViewInfo[0];
+            Assert.Equal(new object[] { 3, 4, 5, 6 }, vi.ValuesInfo.Select(v => v.EditorViewInfo.EditValue).ToArray());
+            Assert.Equal(new[] { 100, 201, 302 }, vi.LinesInfo.Cast<Rectangle>().Select(r => r.X).ToArray());
+        }
+
+        // 015: best fit widens the header to the captions and stores each cell's width back; a
+        // string separator takes its text's width.
+        [Fact]
+        public void VerticalGridBestFitSavesCaptionWidths()
+        {
+            MultiEditorRow row;
+            VGridControlBase grid = SpanGrid(out row);
+            row.SeparatorKind = SeparatorKind.String;
+            row.SeparatorString = "..";
+            grid.BestFit();
+            Assert.False(grid.BestFiting);
+            var vi = (VGridViewInfo.MultiEditorRowViewInfo)grid.ViewInfo.RowsViewInfo[0];
+            var captions = vi.HeaderInfo.CaptionsInfo.Cast<VGridViewInfo.RowCaptionInfo>().ToArray();
+            Assert.Equal(captions.Select(c => c.CaptionRect.Width).ToArray(), new[] { row.PropertiesCollection[0].Width, row.PropertiesCollection[1].Width });
+            Assert.True(row.PropertiesCollection[1].Width > row.PropertiesCollection[0].Width);
+            int gap = captions[1].CaptionRect.Left - captions[0].CaptionRect.Right;
+            Assert.True(gap > 4);
+            Assert.Equal(grid.RowHeaderWidth, captions[1].CaptionRect.Right);
+            VGridHitTest ht = grid.CalcHitInfo(new Point(captions[0].CaptionRect.Right + gap / 2, vi.RowRect.Y + 2));
+            Assert.Equal(HitInfoTypeEnum.MultiEditorCellSeparator, ht.HitInfoType);
+        }
+
+        // 015: value cells combine their appearances (read-only, focused, disabled); the resource
+        // cache builds line brushes and sizes once per update; tooltips tell cells apart; old row
+        // styles move into the rows' appearances.
+        [Fact]
+        public void VerticalGridAppearancesResourcesTooltipsAndStyles()
+        {
+            MultiEditorRow row;
+            VGridControlBase grid = SpanGrid(out row);
+            grid.Appearance.RecordValue.BackColor = Color.White;
+            grid.Appearance.ReadOnlyRecordValue.BackColor = Color.Gray;
+            grid.Appearance.FocusedRecord.BackColor = Color.Navy;
+            grid.Appearance.DisabledRecordValue.ForeColor = Color.Silver;
+            row.PropertiesCollection[1].ReadOnly = true;
+            grid.FocusedRow = row;
+            grid.FocusedRecord = 1;
+            grid.Appearance.HorzLine.BackColor = Color.Red;
+            grid.Appearance.HorzLine.BackColor2 = Color.Blue;
+            grid.Appearance.VertLine.BackColor = Color.Green;
+            grid.ImageList = new System.Windows.Forms.ImageList { ImageSize = new Size(20, 20) };
+            grid.OptionsView.ShowHorzLines = false;
+            grid.LayoutChanged();
+            var vi = (VGridViewInfo.MultiEditorRowViewInfo)grid.ViewInfo.RowsViewInfo[0];
+            Assert.Equal(new[] { Color.White, Color.Gray, Color.Navy, Color.Gray }, vi.ValuesInfo.Select(v => v.Style.BackColor).ToArray());
+
+            VGridViewInfo.VGridResourceCache rc = grid.ViewInfo.RC;
+            Assert.IsType<System.Drawing.Drawing2D.HatchBrush>(rc.RowHorzLineBrush);
+            Assert.Equal(Color.Green, ((SolidBrush)rc.RowVertLineBrush).Color);
+            Assert.Equal(0, rc.HorzLineWidth);
+            Assert.Equal(new Size(20, 20), rc.imageSize);
+            Assert.Equal(9, rc.GetExpandCollapseButtonHeight(row));
+            row.TreeButtonType = TreeButtonType.ExplorerBarButton;
+            Assert.Equal(18, rc.GetExpandCollapseButtonHeight(row));
+            Brush brush = rc.RowVertLineBrush;
+            rc.CheckUpdate(grid);
+            Assert.Same(brush, rc.RowVertLineBrush);
+
+            row.Enabled = false;
+            grid.LayoutChanged();
+            vi = (VGridViewInfo.MultiEditorRowViewInfo)grid.ViewInfo.RowsViewInfo[0];
+            Assert.Equal(Color.Silver, vi.ValuesInfo[0].Style.ForeColor);
+
+            var tip = new VGridViewInfo.VGridCellToolTipInfo(1, row, "cell");
+            var same = new VGridViewInfo.VGridCellToolTipInfo(1, row, new string("cell".ToCharArray()));
+            Assert.Equal(tip, same);
+            Assert.Equal(tip.GetHashCode(), same.GetHashCode());
+            Assert.NotEqual(tip, new VGridViewInfo.VGridCellToolTipInfo(1, new MultiEditorRow(), "cell"));
+            Assert.NotEqual(tip, new VGridViewInfo.VGridCellToolTipInfo(2, row, "cell"));
+
+            ViewStyle hot = new ViewStyle("Hot", null, "");
+            hot.BackColor = Color.Orange;
+            grid.Styles.Add(hot);
+            row.StyleName = "Hot";
+            MultiEditorRow loose = new MultiEditorRow { StyleName = "Hot" };
+            grid.ConvertStylesToAppearances();
+            Assert.Equal(Color.Orange, row.Appearance.BackColor);
+            Assert.Equal(Color.Empty, loose.Appearance.BackColor);
+        }
+
         // 015: each behavior option is its own bit, so setting one sets no other.
         [Fact]
         public void VerticalGridBehaviorOptionsAreDistinctBits()

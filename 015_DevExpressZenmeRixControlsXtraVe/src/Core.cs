@@ -5,6 +5,7 @@ using DevExpress.ZenmeRix.Controls.Utils;
 using DevExpress.ZenmeRix.Controls.Utils.Drawing;
 using DevExpress.ZenmeRix.Controls.XtraEditors.Repository;
 using DevExpress.ZenmeRix.Controls.XtraVerticalGrid.Rows;
+using DevExpress.ZenmeRix.Controls.XtraVerticalGrid.ViewInfo;
 
 namespace DevExpress.ZenmeRix.Controls.XtraVerticalGrid {
 	/// <summary>
@@ -26,18 +27,81 @@ namespace DevExpress.ZenmeRix.Controls.XtraVerticalGrid.Rows {
 	public class RowProperties {
 		string fieldName = string.Empty, caption = string.Empty;
 		RepositoryItem rowEdit;
+		bool readOnly;
 		public string FieldName { get { return fieldName; } set { fieldName = value; } }
 		public string Caption { get { return caption; } set { caption = value; } }
 		public RepositoryItem RowEdit { get { return rowEdit; } set { rowEdit = value; } }
+		public bool ReadOnly { get { return readOnly; } set { readOnly = value; } }
+		public virtual bool DrawReadOnly { get { return ReadOnly; } }
 	}
 	/// <summary>
 	/// A row of the vertical grid.
 	/// </summary>
 	public class BaseRow {
 		RowProperties properties;
+		internal VGridControlBase grid;
+		string styleName = string.Empty;
+		AppearanceObject appearance = new AppearanceObject();
+		TreeButtonType treeButtonType = TreeButtonType.TreeViewButton;
+		bool enabled = true;
+		RowOptions options = RowOptions.CanMoved | RowOptions.CanResized | RowOptions.CanSorted | RowOptions.CanFiltered | RowOptions.CanFocused
+			| RowOptions.ShowInCustomizationForm | RowOptions.CanMovedToCustomizationForm | RowOptions.DblClickExpanding;
 		public BaseRow() : this(new RowProperties()) { }
 		public BaseRow(RowProperties properties) { this.properties = properties; }
-		public RowProperties Properties { get { return properties; } }
+		public virtual RowProperties Properties { get { return properties; } }
+		public VGridControlBase Grid { get { return grid; } }
+		public string StyleName { get { return styleName; } set { styleName = value ?? string.Empty; } }
+		public AppearanceObject Appearance { get { return appearance; } }
+		public TreeButtonType TreeButtonType { get { return treeButtonType; } set { treeButtonType = value; } }
+		public bool Enabled { get { return enabled; } set { enabled = value; } }
+		public RowOptions Options { get { return options; } set { options = value; } }
+		public virtual EditorRowHeaderInfo CreateHeaderInfo() { return new EditorRowHeaderInfo(this); }
+		public virtual BaseRowViewInfo CreateViewInfo() { return new EditorRowViewInfo(this); }
+	}
+	/// <summary>
+	/// One of the cells of a multi-editor row: Width sizes its caption, CellWidth its values.
+	/// </summary>
+	public class MultiEditorRowProperties : RowProperties {
+		internal MultiEditorRow sink;
+		int width = 100, cellWidth = 100;
+		public int Width { get { return width; } set { width = Math.Max(1, value); } }
+		public int CellWidth { get { return cellWidth; } set { cellWidth = Math.Max(1, value); } }
+		public MultiEditorRow Row { get { return sink; } }
+		/// <summary>
+		/// Stores a width found by the layout (best fit).
+		/// </summary>
+		internal void SetWidth(int value) { width = Math.Max(1, value); }
+	}
+	public class MultiEditorRowPropertiesCollection : CollectionBase {
+		MultiEditorRow row;
+		public MultiEditorRowPropertiesCollection(MultiEditorRow row) { this.row = row; }
+		public MultiEditorRowProperties this[int index] { get { return (MultiEditorRowProperties)List[index]; } }
+		public int Add(MultiEditorRowProperties properties) {
+			properties.sink = row;
+			return List.Add(properties);
+		}
+	}
+	/// <summary>
+	/// A row showing several editors side by side, split by separators.
+	/// </summary>
+	public class MultiEditorRow : BaseRow {
+		MultiEditorRowPropertiesCollection propertiesCollection;
+		SeparatorKind separatorKind = SeparatorKind.VertLine;
+		string separatorString = string.Empty;
+		public MultiEditorRow() : base(null) { propertiesCollection = new MultiEditorRowPropertiesCollection(this); }
+		public MultiEditorRowPropertiesCollection PropertiesCollection { get { return propertiesCollection; } }
+		public int RowPropertiesCount { get { return propertiesCollection.Count; } }
+		public override RowProperties Properties { get { return RowPropertiesCount == 0 ? null : propertiesCollection[0]; } }
+		public SeparatorKind SeparatorKind { get { return separatorKind; } set { separatorKind = value; } }
+		public string SeparatorString { get { return separatorString; } set { separatorString = value ?? string.Empty; } }
+		public override EditorRowHeaderInfo CreateHeaderInfo() { return new MultiEditorRowHeaderInfo(this); }
+		public override BaseRowViewInfo CreateViewInfo() { return new MultiEditorRowViewInfo(this); }
+	}
+	/// <summary>
+	/// Work done on each row of a grid (VGridControlBase.DoRowOperation).
+	/// </summary>
+	public abstract class RowOperation {
+		public abstract void Execute(BaseRow row);
 	}
 }
 namespace DevExpress.ZenmeRix.Controls.XtraVerticalGrid.Blending {

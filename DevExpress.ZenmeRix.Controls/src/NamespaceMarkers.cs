@@ -21,3 +21,4 @@ namespace DevExpress.ZenmeRix.Controls.XtraVerticalGrid.Painters { internal stat
 namespace DevExpress.ZenmeRix.Controls.XtraVerticalGrid.Data { internal static class NamespaceMarker { } }
 namespace DevExpress.ZenmeRix.Controls.XtraVerticalGrid.Scrolling { internal static class NamespaceMarker { } }
 namespace DevExpress.ZenmeRix.Controls.XtraVerticalGrid.Drawing { internal static class NamespaceMarker { } }
+namespace DevExpress.ZenmeRix.Controls.XtraVerticalGrid.Editors { internal static class NamespaceMarker { } }

@@ -17,7 +17,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraVerticalGrid.Rows {
 	/// type means no filter.
 	/// </summary>
 	public enum RowFilterType { None, Custom, Value }
-	public enum SeparatorKind {  VertLine, String }
+	public enum SeparatorKind {  VertLine, String, None }
 	/// <summary>
 	/// None is zero, so a default sort order leaves rows unsorted.
 	/// </summary>

@@ -48,7 +48,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraVerticalGrid.ViewInfo {
 					}
 					AddSeparatorRects(SeparatorRects, HeaderInfo.separatorInfo.SeparatorKind, ref rects);
 				}
-				AddRectValueLines(args.Bounds, vi, i == (vi.isPrinting ? 0 : FirstVisibleRecordIndex), i == vi.VisibleValuesCount - 1, nextRow);
+				AddRectValueLines(args.Bounds, vi, i == 0, i == vi.VisibleValuesCount - 1, nextRow);
 			}
 		}
 		RowProperties GetRowProperties(int index) {

@@ -20,6 +20,8 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors.ViewInfo {
 	}
 	public class BaseEditViewInfo : BaseControlViewInfo {
 		RepositoryItem item;
+		public object EditValue;
+		public string ErrorIconText;
 		public BaseEditViewInfo(RepositoryItem item) { this.item = item; }
 		public RepositoryItem Item { get { return item; } }
 		public override void CalcViewInfo(Graphics g) {

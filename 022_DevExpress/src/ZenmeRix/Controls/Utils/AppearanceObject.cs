@@ -44,6 +44,7 @@ namespace DevExpress.ZenmeRix.Controls.Utils {
 		string name;
 		AppearanceOptions options;
 		TextOptions textOptions = new TextOptions();
+		Color backColor2 = Color.Empty;
 		Color backColor = Color.Empty, foreColor = Color.Empty, borderColor = Color.Empty;
 		Font font;
 		Image image;
@@ -51,6 +52,12 @@ namespace DevExpress.ZenmeRix.Controls.Utils {
 
 		public AppearanceObject() : this(null, null, string.Empty) { }
 		public AppearanceObject(AppearanceObject parentAppearance) : this(null, parentAppearance, string.Empty) { }
+		/// <summary>
+		/// A flat mix of two appearances: what main uses wins, the rest comes from defaultAppearance.
+		/// </summary>
+		public AppearanceObject(AppearanceObject main, AppearanceObject defaultAppearance) : this(null, null, string.Empty) {
+			AppearanceHelper.Combine(this, new AppearanceObject[] { main, defaultAppearance });
+		}
 		public AppearanceObject(IAppearanceOwner owner, AppearanceObject parentAppearance, string name) {
 			this.owner = owner;
 			this.parentAppearance = parentAppearance;
@@ -67,6 +74,7 @@ namespace DevExpress.ZenmeRix.Controls.Utils {
 		public TextOptions TextOptions { get { return textOptions; } }
 
 		public Color BackColor { get { return backColor; } set { if(backColor == value) return; backColor = value; SetUse(optUseBackColor, value != Color.Empty); } }
+		public Color BackColor2 { get { return backColor2; } set { if(backColor2 == value) return; backColor2 = value; OnChanged(); } }
 		public Color ForeColor { get { return foreColor; } set { if(foreColor == value) return; foreColor = value; SetUse(optUseForeColor, value != Color.Empty); } }
 		public Color BorderColor { get { return borderColor; } set { if(borderColor == value) return; borderColor = value; SetUse(optUseBorderColor, value != Color.Empty); } }
 		public Font Font { get { return font ?? DefaultFont; } set { if(font == value) return; font = value; SetUse(optUseFont, value != null); } }
@@ -109,6 +117,7 @@ namespace DevExpress.ZenmeRix.Controls.Utils {
 			options.BeginUpdate();
 			try {
 				backColor = source.backColor;
+				backColor2 = source.backColor2;
 				foreColor = source.foreColor;
 				borderColor = source.borderColor;
 				font = source.font;

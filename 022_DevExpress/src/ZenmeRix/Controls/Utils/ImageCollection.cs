@@ -17,5 +17,14 @@ namespace DevExpress.ZenmeRix.Controls.Utils {
 		ImageCollectionImages images = new ImageCollectionImages();
 		public Size ImageSize { get { return imageSize; } set { imageSize = value; } }
 		public ImageCollectionImages Images { get { return images; } }
+		/// <summary>
+		/// The image size of an ImageList or ImageCollection; anything else has no images.
+		/// </summary>
+		public static Size GetImageListSize(object images) {
+			System.Windows.Forms.ImageList list = images as System.Windows.Forms.ImageList;
+			if(list != null) return list.ImageSize;
+			ImageCollection collection = images as ImageCollection;
+			return collection == null ? Size.Empty : collection.ImageSize;
+		}
 	}
 }

@@ -23,6 +23,7 @@ namespace DevExpress.ZenmeRix.Controls.Utils.Drawing {
 	}
 	public class ObjectPainter {
 		public virtual void DrawObject(ObjectInfoArgs e) { }
+		public virtual Rectangle CalcObjectMinBounds(ObjectInfoArgs e) { return e.Bounds; }
 		/// <summary>
 		/// Draws e with the painter on the given cache.
 		/// </summary>

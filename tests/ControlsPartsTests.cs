@@ -531,6 +531,156 @@ namespace ZenmeRix.Tests
             Assert.Equal(Color.Empty, loose.Appearance.BackColor);
         }
 
+        class Person : XPBaseObject
+        {
+            public Person() { }
+            public Person(Session session) : base(session) { }
+            public int Oid { get; set; }
+            public string Name { get; set; }
+            [Association("PersonPets", typeof(Pet)), Aggregated]
+            public XPCollection Pets { get { return GetCollection("Pets"); } }
+        }
+        class Pet : XPBaseObject
+        {
+            string name;
+            public int Oid { get; set; }
+            public string Name { get { return name; } set { string old = name; name = value; OnChanged("Name", old, value); } }
+            public int Age { get; set; }
+            [Association("PersonPets")]
+            public Person Owner { get; set; }
+        }
+        sealed class ChangeLog : IObjectChange
+        {
+            public List<string> Names = new List<string>();
+            public void OnObjectChanged(object sender, ObjectChangeEventArgs e) { Names.Add((string)e.NewValue); }
+        }
+
+        static Session PetStore(out XPClassInfo pets, out Pet[] all)
+        {
+            XPDictionary dictionary = new XPDictionary();
+            Session session = new Session(dictionary);
+            pets = dictionary.GetClassInfo(typeof(Pet));
+            pets.IsGCRecordObject = true;
+            all = new[] { new Pet { Oid = 1, Name = "Rex", Age = 3 }, new Pet { Oid = 2, Name = "bo", Age = 5 }, new Pet { Oid = 3, Name = "Kit", Age = 3 }, new Pet { Oid = 4, Name = "Ace", Age = 3 } };
+            foreach (Pet p in all) session.Save(p);
+            session.Delete(all[2]);
+            return session;
+        }
+
+        // 009: an update statement writes every given field but the key, as parameters, on the
+        // row the key and the caller's criteria pick.
+        [Fact]
+        public void XpoUpdateStatementsTakeParameters()
+        {
+            XPDictionary dictionary = new XPDictionary();
+            XPClassInfo pet = dictionary.GetClassInfo(typeof(Pet));
+            Pet rex = new Pet { Oid = 7, Name = "Rex", Age = 3 };
+            var props = new DevExpress.ZenmeRix.Controls.Xpo.Metadata.Helpers.MemberInfoCollection(pet, pet.GetMember("Oid"), pet.GetMember("Name"), pet.GetMember("Age"));
+            var update = (UpdateStatement)UpdateQueryGenerator.GenerateUpdate(dictionary, new BatchWideDataHolder(dictionary), rex, props, new BinaryOperator("Age", 3)).Single();
+            Assert.Equal(1, update.RecordsAffected);
+            Assert.Equal("Pet", update.Table.Name);
+            Assert.Equal(new[] { "N0.{Name}", "N0.{Age}" }, update.Operands.Select(o => o.ToString()).ToArray());
+            Assert.Equal(new object[] { "Rex", 3 }, update.Parameters.Select(p => p.Value).ToArray());
+            Assert.All(update.Parameters, p => Assert.IsType<ParameterValue>(p));
+            Assert.Equal("(N0.{Oid} Equal @p2=Int32#7 And N0.{Age} Equal @p1=Int32#3)", update.Condition.ToString());
+            Assert.Equal(3, props.Count);
+        }
+
+        // 009: a session answers queries from its objects in memory: deleted ones left out, sorted
+        // by a chain of columns (strings without case), cut at the top count.
+        [Fact]
+        public void XpoSessionSortsAndFiltersItsObjects()
+        {
+            XPClassInfo pets;
+            Pet[] all;
+            Session session = PetStore(out pets, out all);
+            SortingCollection sorting = new SortingCollection { new SortProperty("Age", SortingDirection.Ascending), new SortProperty("Name", SortingDirection.Descending) };
+            Assert.Equal(new[] { "Rex", "Ace", "bo" }, session.GetObjects(pets, null, sorting, 0, false, false).Cast<Pet>().Select(p => p.Name).ToArray());
+            sorting = new SortingCollection { new SortProperty("Name", SortingDirection.Ascending) };
+            Assert.Equal(new[] { "Ace", "bo" }, session.GetObjects(pets, null, sorting, 2, false, false).Cast<Pet>().Select(p => p.Name).ToArray());
+            Assert.Equal(4, session.GetObjects(pets, null, null, 0, true, false).Count);
+        }
+
+        // 009: a collection fills from its hint in memory (its criteria and the deleted filter both
+        // apply) or from a query, and hears of its objects' changes, strongly or weakly.
+        [Fact]
+        public void XpoCollectionHelperLoadsAndListens()
+        {
+            XPClassInfo pets;
+            Pet[] all;
+            Session session = PetStore(out pets, out all);
+            ChangeLog log = new ChangeLog();
+            XPCollectionHelper helper = new XPCollectionHelper(log) { Session = session, ObjInfo = pets };
+            helper.SetCriteria(new BinaryOperator("Age", 3));
+            helper.HintCollection = all.Take(3).ToArray();
+            Assert.Null(helper.BeginLoad(true));
+            Assert.Equal(new object[] { all[0] }, helper.ObjList.Cast<object>().ToArray());
+            all[0].Name = "Rexy";
+            helper.Remove(all[0]);
+            all[0].Name = "Rex";
+            Assert.Equal(new[] { "Rexy" }, log.Names);
+
+            session.CacheBehavior = CacheBehavior.Weak;
+            helper = new XPCollectionHelper(log) { Session = session, ObjInfo = pets };
+            helper.SetCriteria(new BinaryOperator("Age", 3));
+            ObjectsQuery query = helper.BeginLoad(true);
+            helper.EndLoad(session.GetObjects(query));
+            Assert.Equal(new object[] { all[0], all[3] }, helper.ObjList.Cast<object>().ToArray());
+            all[3].Name = "Ace!";
+            Assert.Equal(new[] { "Rexy", "Ace!" }, log.Names);
+        }
+
+        // 009: a one-to-many collection sets and clears the children's reference, saves the added
+        // ones, and inside a nested unit of work holds copies of the parent's children.
+        [Fact]
+        public void XpoOneToManyCollectionTracksAndNests()
+        {
+            XPClassInfo pets;
+            Pet[] all;
+            Session session = PetStore(out pets, out all);
+            Person ann = new Person(session) { Oid = 1, Name = "Ann" };
+            session.Save(ann);
+            Pet nib = new Pet { Oid = 5, Name = "Nib", Age = 1 };
+            ann.Pets.Add(all[0]);
+            ann.Pets.Add(all[1]);
+            ann.Pets.Add(nib);
+            Assert.Same(ann, nib.Owner);
+            ann.Pets.Remove(all[1]);
+            Assert.Null(all[1].Owner);
+            ann.Pets.Save();
+            Assert.False(session.IsNewObject(nib));
+            Assert.Equal(new[] { "Rex", "Nib" }, session.GetObjects(pets, new BinaryOperator("Owner", ann), null, 0, false, false).Cast<Pet>().Select(p => p.Name).ToArray());
+
+            NestedUnitOfWork nested = new NestedUnitOfWork(session);
+            Person nestedAnn = (Person)nested.GetNestedObject(ann);
+            Pet[] copies = nestedAnn.Pets.Cast<Pet>().ToArray();
+            Assert.Equal(new[] { "Rex", "Nib" }, copies.Select(p => p.Name).ToArray());
+            Assert.Same(all[0], nested.GetParentObject(copies[0]));
+            Assert.Same(nestedAnn, copies[0].Owner);
+        }
+
+        // 009: the hint for a criteria keeps only what changed classes cannot affect; when nothing
+        // is left, every stored object is a candidate.
+        [Fact]
+        public void XpoHintCollectionDropsWhatChangedClassesTouch()
+        {
+            XPClassInfo pets;
+            Pet[] all;
+            Session session = PetStore(out pets, out all);
+            XPClassInfo persons = session.Dictionary.GetClassInfo(typeof(Person));
+            all[0].Owner = new Person { Name = "Ann" };
+            CriteriaOperator annsRex = CriteriaOperator.And(new BinaryOperator("Name", "Rex"), new BinaryOperator("Owner.Name", "Ann"));
+            Pet rex2 = new Pet { Oid = 6, Name = "Rex" };
+            session.Save(rex2);
+            Func<ICollection, object[]> items = c => c.Cast<object>().ToArray();
+            Assert.Equal(new object[] { all[0] }, items(PersistentCriteriaInTransactionHintCriteriaGenerator.GetHintCollection(session, pets, new XPClassInfo[0], annsRex, false)));
+            Assert.Equal(new object[] { all[0], rex2 }, items(PersistentCriteriaInTransactionHintCriteriaGenerator.GetHintCollection(session, pets, new[] { persons }, annsRex, false)));
+            ICollection any = PersistentCriteriaInTransactionHintCriteriaGenerator.GetHintCollection(session, pets, new[] { persons }, CriteriaOperator.Or(new BinaryOperator("Name", "Rex"), new BinaryOperator("Owner.Name", "Ann")), false);
+            Assert.IsType<XPCursor>(any);
+            Assert.Equal(4, any.Count);
+            Assert.Empty(PersistentCriteriaInTransactionHintCriteriaGenerator.GetHintCollection(session, pets, new[] { persons }, ExpandedCriteriaHolder.AlwaysFalseCriteria, false));
+        }
+
         // 015: each behavior option is its own bit, so setting one sets no other.
         [Fact]
         public void VerticalGridBehaviorOptionsAreDistinctBits()

@@ -6,28 +6,6 @@ using DevExpress.ZenmeRix.Controls.Xpo.Metadata.Helpers;
 
 namespace DevExpress.ZenmeRix.Controls.Xpo {
 	/// <summary>
-	/// Base of persistent objects.
-	/// </summary>
-	public class XPBaseObject {
-		/// <summary>
-		/// The object's identity hash, whatever its own GetHashCode says.
-		/// </summary>
-		public int BaseGetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
-	}
-	/// <summary>
-	/// A unit of work with persistent objects (here: its metadata and object types).
-	/// </summary>
-	public class Session : IXPDictionaryProvider {
-		XPDictionary dictionary;
-		XPObjectTypesManager typesManager;
-		public Session(XPDictionary dictionary) {
-			this.dictionary = dictionary;
-			this.typesManager = new XPObjectTypesManager(dictionary);
-		}
-		public XPDictionary Dictionary { get { return dictionary; } }
-		public XPObjectTypesManager TypesManager { get { return typesManager; } }
-	}
-	/// <summary>
 	/// The persistence layer's messages by id.
 	/// </summary>
 	public static class Res {
@@ -110,10 +88,41 @@ namespace DevExpress.ZenmeRix.Controls.Xpo.Metadata {
 		/// <summary>
 		/// The key property: "Oid", else "Id".
 		/// </summary>
-		public PropertyInfo KeyProperty { get { return classType.GetProperty("Oid") ?? classType.GetProperty("Id"); } }
+		public XPMemberInfo KeyProperty { get { return GetMember("Oid") ?? GetMember("Id"); } }
 		public object GetId(object theObject) {
-			PropertyInfo key = KeyProperty;
-			return key == null ? null : key.GetValue(theObject, null);
+			XPMemberInfo key = KeyProperty;
+			return key == null ? null : key.GetValue(theObject);
+		}
+		public XPDictionary Dictionary { get { return dictionary; } }
+		/// <summary>
+		/// The uppermost persistent class holding the key; its table holds the ids.
+		/// </summary>
+		public XPClassInfo IdClass {
+			get {
+				XPClassInfo ci = this;
+				while(ci.BaseClass != null && ci.BaseClass.KeyProperty != null) ci = ci.BaseClass;
+				return ci;
+			}
+		}
+		Dictionary<string, XPMemberInfo> members;
+		/// <summary>
+		/// The public read-write properties and the collection properties of an association.
+		/// </summary>
+		public ICollection<XPMemberInfo> Members {
+			get {
+				if(members == null) {
+					members = new Dictionary<string, XPMemberInfo>();
+					foreach(PropertyInfo pi in classType.GetProperties(BindingFlags.Public | BindingFlags.Instance))
+						if(pi.GetIndexParameters().Length == 0 && (pi.GetSetMethod() != null || pi.IsDefined(typeof(AssociationAttribute), true)))
+							members[pi.Name] = new XPMemberInfo(this, pi);
+				}
+				return members.Values;
+			}
+		}
+		public XPMemberInfo GetMember(string name) {
+			XPMemberInfo res = null;
+			if(Members != null) members.TryGetValue(name, out res);
+			return res;
 		}
 		public override string ToString() { return FullName; }
 	}

@@ -107,7 +107,7 @@ namespace DevExpress.ZenmeRix.Controls.Xpo.Helpers {
 			if(Sorting != null && Sorting.Count > 0) return null;
 			CriteriaOperator pre = this.Criteria;
 			if(!SelectDeleted && InternalObjectClassInfo.IsGCRecordObject) {
-				pre = CriteriaOperator.And(new CriteriaOperator[] { new OperandProperty(GCRecordField.StaticName).IsNull() });
+				pre = CriteriaOperator.And(pre, new OperandProperty(GCRecordField.StaticName).IsNull());
 			}
 			return new XPCollection(Session, InternalObjectClassInfo, HintCollection, pre);
 		}

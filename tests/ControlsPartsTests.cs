@@ -30,6 +30,9 @@ using DevExpress.ZenmeRix.Controls.XtraTreeList.Nodes;
 using DevExpress.ZenmeRix.Controls.XtraTreeList.Printing;
 using DevExpress.ZenmeRix.Controls.XtraTreeList.ViewInfo;
 using DevExpress.ZenmeRix.Controls.XtraSpellChecker;
+using DevExpress.ZenmeRix.Controls.XtraVerticalGrid;
+using DevExpress.ZenmeRix.Controls.XtraVerticalGrid.Rows;
+using VGridViewInfo = DevExpress.ZenmeRix.Controls.XtraVerticalGrid.ViewInfo;
 using Xunit;
 
 namespace ZenmeRix.Tests
@@ -394,6 +397,290 @@ namespace ZenmeRix.Tests
             Assert.Equal("T", ((CannotLoadInvalidTypeException)formatter.Deserialize(stream)).TypeName);
         }
     
+        class Span
+        {
+            public int From { get; set; }
+            public int To { get; set; }
+        }
+
+        static VGridControlBase SpanGrid(out MultiEditorRow row)
+        {
+            VGridControlBase grid = new VGridControlBase();
+            grid.Bounds = new Rectangle(0, 0, 400, 100);
+            grid.DataSource = new[] { new Span { From = 1, To = 2 }, new Span { From = 3, To = 4 }, new Span { From = 5, To = 6 } };
+            row = new MultiEditorRow();
+            row.PropertiesCollection.Add(new MultiEditorRowProperties { FieldName = "From", Caption = "From", CellWidth = 100 });
+            row.PropertiesCollection.Add(new MultiEditorRowProperties { FieldName = "To", Caption = "To and beyond", CellWidth = 300 });
+            grid.Rows.Add(row);
+            grid.LayoutChanged();
+            return grid;
+        }
+
+        // 015: a multi-editor row shares its header and each record's value among its cells, with a
+        // 1-pixel separator between them that hit testing widens to 4 pixels.
+        [Fact]
+        public void VerticalGridMultiEditorRowLaysOutCellsAndHitsSeparators()
+        {
+            MultiEditorRow row;
+            VGridControlBase grid = SpanGrid(out row);
+            var vi = (VGridViewInfo.MultiEditorRowViewInfo)grid.ViewInfo.RowsViewInfo[0];
+            var captions = vi.HeaderInfo.CaptionsInfo.Cast<VGridViewInfo.RowCaptionInfo>().ToArray();
+            Assert.Equal(new[] { 49, 50 }, captions.Select(c => c.CaptionRect.Width).ToArray());
+            Assert.Equal(2, grid.ViewInfo.VisibleValuesCount);
+            Assert.Equal(new[] { 24, 75, 24, 75 }, vi.ValuesInfo.Select(v => v.Bounds.Width).ToArray());
+            Assert.Equal(new object[] { 1, 2, 3, 4 }, vi.ValuesInfo.Select(v => v.EditorViewInfo.EditValue).ToArray());
+            int y = vi.RowRect.Y + 2;
+
+            VGridHitTest ht = grid.CalcHitInfo(new Point(48, y));
+            Assert.Equal(HitInfoTypeEnum.MultiEditorCellSeparator, ht.HitInfoType);
+            Assert.Same(captions[0], ht.CaptionInfo);
+            Assert.Equal(HitInfoTypeEnum.HeaderCell, grid.CalcHitInfo(new Point(46, y)).HitInfoType);
+            ht = grid.CalcHitInfo(new Point(227, y));
+            Assert.Equal(HitInfoTypeEnum.MultiEditorCellSeparator, ht.HitInfoType);
+            Assert.Equal(1, ht.ValueInfo.RecordIndex);
+            Assert.Equal(0, ht.ValueInfo.RowCellIndex);
+            ht = grid.CalcHitInfo(new Point(250, y));
+            Assert.Equal(HitInfoTypeEnum.ValueCell, ht.HitInfoType);
+            Assert.Equal(1, ht.ValueInfo.RowCellIndex);
+
+            // scrolled by one record, the line between header and values still comes first
+            grid.LeftVisibleRecord = 1;
+            grid.LayoutChanged();
+            vi = (VGridViewInfo.MultiEditorRowViewInfo)grid.ViewInfo.RowsViewInfo[0];
+            Assert.Equal(new object[] { 3, 4, 5, 6 }, vi.ValuesInfo.Select(v => v.EditorViewInfo.EditValue).ToArray());
+            Assert.Equal(new[] { 100, 201, 302 }, vi.LinesInfo.Cast<Rectangle>().Select(r => r.X).ToArray());
+        }
+
+        // 015: best fit widens the header to the captions and stores each cell's width back; a
+        // string separator takes its text's width.
+        [Fact]
+        public void VerticalGridBestFitSavesCaptionWidths()
+        {
+            MultiEditorRow row;
+            VGridControlBase grid = SpanGrid(out row);
+            row.SeparatorKind = SeparatorKind.String;
+            row.SeparatorString = "..";
+            grid.BestFit();
+            Assert.False(grid.BestFiting);
+            var vi = (VGridViewInfo.MultiEditorRowViewInfo)grid.ViewInfo.RowsViewInfo[0];
+            var captions = vi.HeaderInfo.CaptionsInfo.Cast<VGridViewInfo.RowCaptionInfo>().ToArray();
+            Assert.Equal(captions.Select(c => c.CaptionRect.Width).ToArray(), new[] { row.PropertiesCollection[0].Width, row.PropertiesCollection[1].Width });
+            Assert.True(row.PropertiesCollection[1].Width > row.PropertiesCollection[0].Width);
+            int gap = captions[1].CaptionRect.Left - captions[0].CaptionRect.Right;
+            Assert.True(gap > 4);
+            Assert.Equal(grid.RowHeaderWidth, captions[1].CaptionRect.Right);
+            VGridHitTest ht = grid.CalcHitInfo(new Point(captions[0].CaptionRect.Right + gap / 2, vi.RowRect.Y + 2));
+            Assert.Equal(HitInfoTypeEnum.MultiEditorCellSeparator, ht.HitInfoType);
+        }
+
+        // 015: value cells combine their appearances (read-only, focused, disabled); the resource
+        // cache builds line brushes and sizes once per update; tooltips tell cells apart; old row
+        // styles move into the rows' appearances.
+        [Fact]
+        public void VerticalGridAppearancesResourcesTooltipsAndStyles()
+        {
+            MultiEditorRow row;
+            VGridControlBase grid = SpanGrid(out row);
+            grid.Appearance.RecordValue.BackColor = Color.White;
+            grid.Appearance.ReadOnlyRecordValue.BackColor = Color.Gray;
+            grid.Appearance.FocusedRecord.BackColor = Color.Navy;
+            grid.Appearance.DisabledRecordValue.ForeColor = Color.Silver;
+            row.PropertiesCollection[1].ReadOnly = true;
+            grid.FocusedRow = row;
+            grid.FocusedRecord = 1;
+            grid.Appearance.HorzLine.BackColor = Color.Red;
+            grid.Appearance.HorzLine.BackColor2 = Color.Blue;
+            grid.Appearance.VertLine.BackColor = Color.Green;
+            grid.ImageList = new System.Windows.Forms.ImageList { ImageSize = new Size(20, 20) };
+            grid.OptionsView.ShowHorzLines = false;
+            grid.LayoutChanged();
+            var vi = (VGridViewInfo.MultiEditorRowViewInfo)grid.ViewInfo.RowsViewInfo[0];
+            Assert.Equal(new[] { Color.White, Color.Gray, Color.Navy, Color.Gray }, vi.ValuesInfo.Select(v => v.Style.BackColor).ToArray());
+
+            VGridViewInfo.VGridResourceCache rc = grid.ViewInfo.RC;
+            Assert.IsType<System.Drawing.Drawing2D.HatchBrush>(rc.RowHorzLineBrush);
+            Assert.Equal(Color.Green, ((SolidBrush)rc.RowVertLineBrush).Color);
+            Assert.Equal(0, rc.HorzLineWidth);
+            Assert.Equal(new Size(20, 20), rc.imageSize);
+            Assert.Equal(9, rc.GetExpandCollapseButtonHeight(row));
+            row.TreeButtonType = TreeButtonType.ExplorerBarButton;
+            Assert.Equal(18, rc.GetExpandCollapseButtonHeight(row));
+            Brush brush = rc.RowVertLineBrush;
+            rc.CheckUpdate(grid);
+            Assert.Same(brush, rc.RowVertLineBrush);
+
+            row.Enabled = false;
+            grid.LayoutChanged();
+            vi = (VGridViewInfo.MultiEditorRowViewInfo)grid.ViewInfo.RowsViewInfo[0];
+            Assert.Equal(Color.Silver, vi.ValuesInfo[0].Style.ForeColor);
+
+            var tip = new VGridViewInfo.VGridCellToolTipInfo(1, row, "cell");
+            var same = new VGridViewInfo.VGridCellToolTipInfo(1, row, new string("cell".ToCharArray()));
+            Assert.Equal(tip, same);
+            Assert.Equal(tip.GetHashCode(), same.GetHashCode());
+            Assert.NotEqual(tip, new VGridViewInfo.VGridCellToolTipInfo(1, new MultiEditorRow(), "cell"));
+            Assert.NotEqual(tip, new VGridViewInfo.VGridCellToolTipInfo(2, row, "cell"));
+
+            ViewStyle hot = new ViewStyle("Hot", null, "");
+            hot.BackColor = Color.Orange;
+            grid.Styles.Add(hot);
+            row.StyleName = "Hot";
+            MultiEditorRow loose = new MultiEditorRow { StyleName = "Hot" };
+            grid.ConvertStylesToAppearances();
+            Assert.Equal(Color.Orange, row.Appearance.BackColor);
+            Assert.Equal(Color.Empty, loose.Appearance.BackColor);
+        }
+
+        class Person : XPBaseObject
+        {
+            public Person() { }
+            public Person(Session session) : base(session) { }
+            public int Oid { get; set; }
+            public string Name { get; set; }
+            [Association("PersonPets", typeof(Pet)), Aggregated]
+            public XPCollection Pets { get { return GetCollection("Pets"); } }
+        }
+        class Pet : XPBaseObject
+        {
+            string name;
+            public int Oid { get; set; }
+            public string Name { get { return name; } set { string old = name; name = value; OnChanged("Name", old, value); } }
+            public int Age { get; set; }
+            [Association("PersonPets")]
+            public Person Owner { get; set; }
+        }
+        sealed class ChangeLog : IObjectChange
+        {
+            public List<string> Names = new List<string>();
+            public void OnObjectChanged(object sender, ObjectChangeEventArgs e) { Names.Add((string)e.NewValue); }
+        }
+
+        static Session PetStore(out XPClassInfo pets, out Pet[] all)
+        {
+            XPDictionary dictionary = new XPDictionary();
+            Session session = new Session(dictionary);
+            pets = dictionary.GetClassInfo(typeof(Pet));
+            pets.IsGCRecordObject = true;
+            all = new[] { new Pet { Oid = 1, Name = "Rex", Age = 3 }, new Pet { Oid = 2, Name = "bo", Age = 5 }, new Pet { Oid = 3, Name = "Kit", Age = 3 }, new Pet { Oid = 4, Name = "Ace", Age = 3 } };
+            foreach (Pet p in all) session.Save(p);
+            session.Delete(all[2]);
+            return session;
+        }
+
+        // 009: an update statement writes every given field but the key, as parameters, on the
+        // row the key and the caller's criteria pick.
+        [Fact]
+        public void XpoUpdateStatementsTakeParameters()
+        {
+            XPDictionary dictionary = new XPDictionary();
+            XPClassInfo pet = dictionary.GetClassInfo(typeof(Pet));
+            Pet rex = new Pet { Oid = 7, Name = "Rex", Age = 3 };
+            var props = new DevExpress.ZenmeRix.Controls.Xpo.Metadata.Helpers.MemberInfoCollection(pet, pet.GetMember("Oid"), pet.GetMember("Name"), pet.GetMember("Age"));
+            var update = (UpdateStatement)UpdateQueryGenerator.GenerateUpdate(dictionary, new BatchWideDataHolder(dictionary), rex, props, new BinaryOperator("Age", 3)).Single();
+            Assert.Equal(1, update.RecordsAffected);
+            Assert.Equal("Pet", update.Table.Name);
+            Assert.Equal(new[] { "N0.{Name}", "N0.{Age}" }, update.Operands.Select(o => o.ToString()).ToArray());
+            Assert.Equal(new object[] { "Rex", 3 }, update.Parameters.Select(p => p.Value).ToArray());
+            Assert.All(update.Parameters, p => Assert.IsType<ParameterValue>(p));
+            Assert.Equal("(N0.{Oid} Equal @p2=Int32#7 And N0.{Age} Equal @p1=Int32#3)", update.Condition.ToString());
+            Assert.Equal(3, props.Count);
+        }
+
+        // 009: a session answers queries from its objects in memory: deleted ones left out, sorted
+        // by a chain of columns (strings without case), cut at the top count.
+        [Fact]
+        public void XpoSessionSortsAndFiltersItsObjects()
+        {
+            XPClassInfo pets;
+            Pet[] all;
+            Session session = PetStore(out pets, out all);
+            SortingCollection sorting = new SortingCollection { new SortProperty("Age", SortingDirection.Ascending), new SortProperty("Name", SortingDirection.Descending) };
+            Assert.Equal(new[] { "Rex", "Ace", "bo" }, session.GetObjects(pets, null, sorting, 0, false, false).Cast<Pet>().Select(p => p.Name).ToArray());
+            sorting = new SortingCollection { new SortProperty("Name", SortingDirection.Ascending) };
+            Assert.Equal(new[] { "Ace", "bo" }, session.GetObjects(pets, null, sorting, 2, false, false).Cast<Pet>().Select(p => p.Name).ToArray());
+            Assert.Equal(4, session.GetObjects(pets, null, null, 0, true, false).Count);
+        }
+
+        // 009: a collection fills from its hint in memory (its criteria and the deleted filter both
+        // apply) or from a query, and hears of its objects' changes, strongly or weakly.
+        [Fact]
+        public void XpoCollectionHelperLoadsAndListens()
+        {
+            XPClassInfo pets;
+            Pet[] all;
+            Session session = PetStore(out pets, out all);
+            ChangeLog log = new ChangeLog();
+            XPCollectionHelper helper = new XPCollectionHelper(log) { Session = session, ObjInfo = pets };
+            helper.SetCriteria(new BinaryOperator("Age", 3));
+            helper.HintCollection = all.Take(3).ToArray();
+            Assert.Null(helper.BeginLoad(true));
+            Assert.Equal(new object[] { all[0] }, helper.ObjList.Cast<object>().ToArray());
+            all[0].Name = "Rexy";
+            helper.Remove(all[0]);
+            all[0].Name = "Rex";
+            Assert.Equal(new[] { "Rexy" }, log.Names);
+
+            session.CacheBehavior = CacheBehavior.Weak;
+            helper = new XPCollectionHelper(log) { Session = session, ObjInfo = pets };
+            helper.SetCriteria(new BinaryOperator("Age", 3));
+            ObjectsQuery query = helper.BeginLoad(true);
+            helper.EndLoad(session.GetObjects(query));
+            Assert.Equal(new object[] { all[0], all[3] }, helper.ObjList.Cast<object>().ToArray());
+            all[3].Name = "Ace!";
+            Assert.Equal(new[] { "Rexy", "Ace!" }, log.Names);
+        }
+
+        // 009: a one-to-many collection sets and clears the children's reference, saves the added
+        // ones, and inside a nested unit of work holds copies of the parent's children.
+        [Fact]
+        public void XpoOneToManyCollectionTracksAndNests()
+        {
+            XPClassInfo pets;
+            Pet[] all;
+            Session session = PetStore(out pets, out all);
+            Person ann = new Person(session) { Oid = 1, Name = "Ann" };
+            session.Save(ann);
+            Pet nib = new Pet { Oid = 5, Name = "Nib", Age = 1 };
+            ann.Pets.Add(all[0]);
+            ann.Pets.Add(all[1]);
+            ann.Pets.Add(nib);
+            Assert.Same(ann, nib.Owner);
+            ann.Pets.Remove(all[1]);
+            Assert.Null(all[1].Owner);
+            ann.Pets.Save();
+            Assert.False(session.IsNewObject(nib));
+            Assert.Equal(new[] { "Rex", "Nib" }, session.GetObjects(pets, new BinaryOperator("Owner", ann), null, 0, false, false).Cast<Pet>().Select(p => p.Name).ToArray());
+
+            NestedUnitOfWork nested = new NestedUnitOfWork(session);
+            Person nestedAnn = (Person)nested.GetNestedObject(ann);
+            Pet[] copies = nestedAnn.Pets.Cast<Pet>().ToArray();
+            Assert.Equal(new[] { "Rex", "Nib" }, copies.Select(p => p.Name).ToArray());
+            Assert.Same(all[0], nested.GetParentObject(copies[0]));
+            Assert.Same(nestedAnn, copies[0].Owner);
+        }
+
+        // 009: the hint for a criteria keeps only what changed classes cannot affect; when nothing
+        // is left, every stored object is a candidate.
+        [Fact]
+        public void XpoHintCollectionDropsWhatChangedClassesTouch()
+        {
+            XPClassInfo pets;
+            Pet[] all;
+            Session session = PetStore(out pets, out all);
+            XPClassInfo persons = session.Dictionary.GetClassInfo(typeof(Person));
+            all[0].Owner = new Person { Name = "Ann" };
+            CriteriaOperator annsRex = CriteriaOperator.And(new BinaryOperator("Name", "Rex"), new BinaryOperator("Owner.Name", "Ann"));
+            Pet rex2 = new Pet { Oid = 6, Name = "Rex" };
+            session.Save(rex2);
+            Func<ICollection, object[]> items = c => c.Cast<object>().ToArray();
+            Assert.Equal(new object[] { all[0] }, items(PersistentCriteriaInTransactionHintCriteriaGenerator.GetHintCollection(session, pets, new XPClassInfo[0], annsRex, false)));
+            Assert.Equal(new object[] { all[0], rex2 }, items(PersistentCriteriaInTransactionHintCriteriaGenerator.GetHintCollection(session, pets, new[] { persons }, annsRex, false)));
+            ICollection any = PersistentCriteriaInTransactionHintCriteriaGenerator.GetHintCollection(session, pets, new[] { persons }, CriteriaOperator.Or(new BinaryOperator("Name", "Rex"), new BinaryOperator("Owner.Name", "Ann")), false);
+            Assert.IsType<XPCursor>(any);
+            Assert.Equal(4, any.Count);
+            Assert.Empty(PersistentCriteriaInTransactionHintCriteriaGenerator.GetHintCollection(session, pets, new[] { persons }, ExpandedCriteriaHolder.AlwaysFalseCriteria, false));
+        }
+
         // 015: each behavior option is its own bit, so setting one sets no other.
         [Fact]
         public void VerticalGridBehaviorOptionsAreDistinctBits()

@@ -90,7 +90,8 @@ namespace ZenmeRix.Tests
 				Assert.Equal(new[] { "DevExpress.SolriNex.Core", "DevExpress.SolriNex.VSCore", "DevExpress.SolriNex.PlugInCore",
 					"DevExpress.SolriNex.StructuralParser", "EnvDTE", "System", "System.Drawing", "System.Windows.Forms" }, Items(project, "Reference"));
 				// An assembly of the add-in's install folder is referenced by its path.
-				Assert.Equal(Sandbox.Bin("DevExpress.SolriNex.Core.dll"), (string)XDocument.Load(project).Descendants(MSBuild + "HintPath").Single());
+				Assert.Equal(new[] { Sandbox.Bin("DevExpress.SolriNex.Core.dll"), Sandbox.Bin("DevExpress.SolriNex.PlugInCore.dll") },
+					XDocument.Load(project).Descendants(MSBuild + "HintPath").Select(e => (string)e));
 
 				// A Basic project gets the Basic template, and the item's name clashing with a file is refused.
 				string vbProject = NewProject(box, "Basic", "VbTools");

@@ -10,7 +10,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraGrid {
 	/// The grid: its views, the level tree that says which view shows which master-detail relation,
 	/// and the style table.
 	/// </summary>
-	public class GridControl : Control {
+	public partial class GridControl : Control {
 		object dataSource;
 		string dataMember = string.Empty;
 		BaseView mainView;
@@ -26,7 +26,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraGrid {
 		/// <summary>
 		/// Setting the data source or member re-nests the levels after its master-detail relations.
 		/// </summary>
-		public object DataSource { get { return dataSource; } set { dataSource = value; levelDefaults.Convert(); } }
+		public object DataSource { get { return dataSource; } set { dataSource = value; levelDefaults.Convert(); OnDataSourceChanged(); } }
 		public string DataMember { get { return dataMember; } set { dataMember = value ?? string.Empty; levelDefaults.Convert(); } }
 		public ViewStyleHashtable Styles { get { return styles; } }
 		[Browsable(false)]
@@ -53,6 +53,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraGrid {
 	public class BaseViewCollection : CollectionBase {
 		public BaseView this[int index] { get { return (BaseView)List[index]; } }
 		public int Add(BaseView view) { return List.Add(view); }
+		public void AddRange(BaseView[] views) { foreach(BaseView view in views) if(!Contains(view)) Add(view); }
 		public void Remove(BaseView view) { if(List.Contains(view)) List.Remove(view); }
 		public bool Contains(BaseView view) { return List.Contains(view); }
 	}
@@ -198,7 +199,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraGrid.Views.Base {
 }
 namespace DevExpress.ZenmeRix.Controls.XtraGrid.Columns {
 	using DevExpress.ZenmeRix.Controls.XtraGrid.Views.Base;
-	public class GridColumn : Component {
+	public partial class GridColumn : Component {
 		BaseView view;
 		public GridColumn() { }
 		public GridColumn(BaseView view) { this.view = view; }

@@ -14,7 +14,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraTreeList {
 	/// the user's); ViewStyles maps an element's name to the name of the style it uses, and a change
 	/// there reaches OnViewStyleValueChanged.
 	/// </summary>
-	public class TreeList : Control {
+	public partial class TreeList : Control {
 		static CellInfo printingCell;
 		ViewStyleHashtable styles = new ViewStyleHashtable("TreeList");
 		StyleHashTable viewStyles;
@@ -127,13 +127,13 @@ namespace DevExpress.ZenmeRix.Controls.XtraTreeList {
 	}
 }
 namespace DevExpress.ZenmeRix.Controls.XtraTreeList.Nodes {
-	public class TreeListNode {
+	public partial class TreeListNode {
 		bool expanded;
 		public bool Expanded { get { return expanded; } set { expanded = value; } }
 	}
 }
 namespace DevExpress.ZenmeRix.Controls.XtraTreeList.Columns {
-	public class TreeListColumn {
+	public partial class TreeListColumn {
 		TreeList treeList;
 		public TreeListColumn(TreeList treeList) { this.treeList = treeList; }
 		public TreeList TreeList { get { return treeList; } }

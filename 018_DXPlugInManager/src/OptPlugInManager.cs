@@ -500,6 +500,7 @@ namespace DX_PlugInManager
             {
                 p_src_array[i] = LoadtypesSource.GetValue(i);
             }
+            cmbLoadType.Items.Clear();
             cmbLoadType.Items.AddRange(p_src_array);
 
             // The evaluation-status combo is filled the same way as the load-type combo.
@@ -509,6 +510,7 @@ namespace DX_PlugInManager
             {
                 p_src_array2[i] = EvaluationStatusSource.GetValue(i);
             }
+            cmbEvaluationStatus.Items.Clear();
             cmbEvaluationStatus.Items.AddRange(p_src_array2);
 
             ReLoadCollection();

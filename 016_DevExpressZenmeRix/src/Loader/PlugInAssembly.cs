@@ -505,8 +505,9 @@ namespace DevExpress.ZenmeRix.Loader
 		private EvaluationStatus GetEvaluationStatus()
 		{
 			// Only assemblies with a ZenmeRix or SolriNex assembly attribute have evaluation dates.
-			// Every other assembly is Unspecified and passes IsLoadablePlugIn.
-			if (!HasZenmeRixAssemblyAttribute(_Assembly))
+			// Every other assembly is Unspecified and passes IsLoadablePlugIn. An entry read from
+			// the profile (not loaded) has only the cached dates.
+			if (_Assembly != null && !HasZenmeRixAssemblyAttribute(_Assembly))
 				return EvaluationStatus.Unspecified;
 			if (ExpirationDate == DateTime.MinValue /* expiration undefined */
 				&&

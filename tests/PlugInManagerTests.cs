@@ -221,5 +221,41 @@ static class Host {
                 Assert.Contains("Load Assembly enabled\ncreate C\nrow|Assembly=C|Load State=Loaded\n", lists[1]);
             }
         }
+        [Fact]
+        public void TheIdeShowsAndHidesTheToolWindowThroughItsStaticMethods()
+        {
+            using (Sandbox box = new Sandbox())
+            {
+                string install = Path.Combine(box.Folder, "install");
+                Directory.CreateDirectory(Path.Combine(install, "PlugIns"));
+                string manager = Path.Combine(install, "SystemPlugIns", "DXPlugInManager.dll");
+                Directory.CreateDirectory(Path.GetDirectoryName(manager));
+                File.Copy(Sandbox.Bin("SystemPlugIns/DXPlugInManager.dll"), manager);
+                // A plug-in that calls ShowWindow or HideWindow when the add-in's command names it.
+                CompilerParameters options = new CompilerParameters(new[] { "System.dll", Sandbox.Bin("DevExpress.SolriNex.Core.dll"),
+                    Sandbox.Bin("Microsoft.VisualStudio.Interop.dll"), Sandbox.Bin("DevExpress.SolriNex.PlugInCore.dll"), "System.Windows.Forms.dll", manager }, Path.Combine(install, "SystemPlugIns", "Caller.dll"));
+                CompilerResults results = new CSharpCodeProvider().CompileAssemblyFromSource(options,
+                    "using System; using DevExpress.SolriNex.Common; using DevExpress.SolriNex.Core; using DX_PlugInManager;\n" +
+                    "[assembly: ZenmeRixAssembly(\"Caller\", ZenmeRixAssemblyType.ZenmeRixPlugIn, PlugInLoadType.Startup)]\n" +
+                    "public class CallerPlugIn : IPlugIn {\n" +
+                    "  public void InitializePlugIn() { EventNexus.RefactorCommand += Command; }\n" +
+                    "  public void FinalizePlugIn() { EventNexus.RefactorCommand -= Command; }\n" +
+                    "  static void Command(RefactorCommandEventArgs ea) {\n" +
+                    "    EnvDTE.Window w = ea.Name == \"show\" ? LoadAssemblyToolWindow.ShowWindow() : LoadAssemblyToolWindow.HideWindow();\n" +
+                    "    Console.WriteLine(ea.Name + \" \" + w.Caption + \" \" + w.Visible); ea.Applied = true; } }\n");
+                Assert.False(results.Errors.HasErrors, results.Errors.Count > 0 ? results.Errors[0].ToString() : "");
+                box.SetKey("LocalMachine", Root, "InstallPath", install);
+                box.SetKey("CurrentUser", Root, "SettingsPath", Path.Combine(box.Folder, "settings"));
+                string addins = Path.Combine(box.Home, ".config/Microsoft/MSEnvShared/Addins");
+                Directory.CreateDirectory(addins);
+                string addin = File.ReadAllText(Path.Combine(Sandbox.Root, "019_DevExpressZenmeRixInstaller/VSOrcas/DevExpressToolsOrcas.Addin"));
+                File.WriteAllText(Path.Combine(addins, "DevExpressToolsOrcas.Addin"), addin.Replace("[InstallDir]", Path.Combine(Sandbox.Root, "bin")));
+
+                int rc = box.Run("devenv.exe", "/command \"SolriNex.Refactor show\" /command \"SolriNex.Refactor hide\" /command \"SolriNex.Refactor show\"");
+                string output = box.Output.Result.Replace("\r", "");
+                Assert.True(rc == 0, output + box.Error.Result);
+                Assert.Contains("show Plug-in Manager True\nhide Plug-in Manager False\nshow Plug-in Manager True\n", output);
+            }
+        }
     }
 }

@@ -27,7 +27,7 @@ namespace DevExpress.SolriNex.StructuralParser
             SetActivatedType(type);
         }
 
-        protected override void CloneDataFrom(DevExpress.SolriNex.Core.LiteElement source, DevExpress.SolriNex.Core.ElementCloneOptions options)
+        protected override void CloneDataFrom(LiteElement source, ElementCloneOptions options)
         {
             // A null source leaves the clone with default values.
             if (source == null)
@@ -65,7 +65,7 @@ namespace DevExpress.SolriNex.StructuralParser
 
         // Necessary for proper cloning
         [EditorBrowsable(EditorBrowsableState.Never)]
-        public override DevExpress.SolriNex.Core.LiteElement Clone(DevExpress.SolriNex.Core.ElementCloneOptions options)
+        public override LiteElement Clone(ElementCloneOptions options)
         {
             LiteActivatedTypeParameterElement clone = new LiteActivatedTypeParameterElement();
             clone.CloneDataFrom(this, options);

@@ -60,13 +60,13 @@ namespace DevExpress.SolriNex.StructuralParser
 
         // Necessary for proper cloning
         [EditorBrowsable(EditorBrowsableState.Never)]
-        public override DevExpress.SolriNex.Core.LiteElement Clone(DevExpress.SolriNex.Core.ElementCloneOptions options)
+        public override LiteElement Clone(ElementCloneOptions options)
         {
             LiteArrayNameModifier clone = new LiteArrayNameModifier();
             clone.CloneDataFrom(this, options);
             return clone;
         }
-        protected override void CloneDataFrom(DevExpress.SolriNex.Core.LiteElement source, DevExpress.SolriNex.Core.ElementCloneOptions options)
+        protected override void CloneDataFrom(LiteElement source, ElementCloneOptions options)
         {
             if (source == null)
             {
@@ -89,7 +89,7 @@ namespace DevExpress.SolriNex.StructuralParser
             }
         }
 
-        public override void ReplaceChild(DevExpress.SolriNex.Core.LiteElement oldElement, DevExpress.SolriNex.Core.LiteElement newElement)
+        public override void ReplaceChild(LiteElement oldElement, LiteElement newElement)
         {
             // Elements not in the list are ignored. This read allocates an empty list if none
             // exists yet.

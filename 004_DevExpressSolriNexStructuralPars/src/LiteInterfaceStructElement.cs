@@ -25,7 +25,7 @@ namespace DevExpress.SolriNex.StructuralParser
 
         // Necessary for proper cloning
         [EditorBrowsable(EditorBrowsableState.Never)]
-        public override DevExpress.SolriNex.Core.LiteElement Clone(DevExpress.SolriNex.Core.ElementCloneOptions options)
+        public override LiteElement Clone(ElementCloneOptions options)
         {
             // Constructing this exact type keeps the InterfaceStruct kind on the copy, and
             // CloneDataFrom then copies the inherited data.

@@ -25,7 +25,7 @@ namespace DevExpress.SolriNex.StructuralParser
 
         // Necessary for proper cloning
         [EditorBrowsable(EditorBrowsableState.Never)]
-        public override DevExpress.SolriNex.Core.LiteElement Clone(DevExpress.SolriNex.Core.ElementCloneOptions options)
+        public override LiteElement Clone(ElementCloneOptions options)
         {
             // Building a LiteModuleElement keeps the Module kind on the copy; all its data comes
             // from CloneDataFrom.

@@ -48,7 +48,7 @@ namespace DevExpress.SolriNex.StructuralParser
             }
         }
 
-        protected override void CloneDataFrom(DevExpress.SolriNex.Core.LiteElement source, DevExpress.SolriNex.Core.ElementCloneOptions options)
+        protected override void CloneDataFrom(LiteElement source, ElementCloneOptions options)
         {
             if (source == null)
             {
@@ -82,7 +82,7 @@ namespace DevExpress.SolriNex.StructuralParser
             }
         }
 
-        public override void ReplaceChild(DevExpress.SolriNex.Core.LiteElement oldElement, DevExpress.SolriNex.Core.LiteElement newElement)
+        public override void ReplaceChild(LiteElement oldElement, LiteElement newElement)
         {
             // The match is by reference identity. A newElement that is not a
             // LiteTypeReferenceExpression becomes null through the cast and clears the reference.
@@ -94,7 +94,7 @@ namespace DevExpress.SolriNex.StructuralParser
 
         // Necessary for proper cloning
         [EditorBrowsable(EditorBrowsableState.Never)]
-        public override DevExpress.SolriNex.Core.LiteElement Clone(DevExpress.SolriNex.Core.ElementCloneOptions options)
+        public override LiteElement Clone(ElementCloneOptions options)
         {
             // Creating this exact type keeps NamedTypeParameterConstraint on the copy.
             LiteNamedTypeParameterConstraintElement clone = new LiteNamedTypeParameterConstraintElement();

@@ -25,7 +25,7 @@ namespace DevExpress.SolriNex.StructuralParser
 
         // Necessary for proper cloning
         [EditorBrowsable(EditorBrowsableState.Never)]
-        public override DevExpress.SolriNex.Core.LiteElement Clone(DevExpress.SolriNex.Core.ElementCloneOptions options)
+        public override LiteElement Clone(ElementCloneOptions options)
         {
             // Constructs LiteStructElement so the copy reports Struct. Each subclass overrides
             // Clone so its copy keeps its own kind.

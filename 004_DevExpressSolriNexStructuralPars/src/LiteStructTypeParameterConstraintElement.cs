@@ -29,7 +29,7 @@ namespace DevExpress.SolriNex.StructuralParser
             yield break;
         }
         
-        protected override void CloneDataFrom(DevExpress.SolriNex.Core.LiteElement source, DevExpress.SolriNex.Core.ElementCloneOptions options)
+        protected override void CloneDataFrom(LiteElement source, ElementCloneOptions options)
         {
             if (source == null)
             {
@@ -44,13 +44,13 @@ namespace DevExpress.SolriNex.StructuralParser
             }
         }
 
-        public override void ReplaceChild(DevExpress.SolriNex.Core.LiteElement oldElement, DevExpress.SolriNex.Core.LiteElement newElement)
+        public override void ReplaceChild(LiteElement oldElement, LiteElement newElement)
         {
         }
 
         // Necessary for proper cloning
         [EditorBrowsable(EditorBrowsableState.Never)]
-        public override DevExpress.SolriNex.Core.LiteElement Clone(DevExpress.SolriNex.Core.ElementCloneOptions options)
+        public override LiteElement Clone(ElementCloneOptions options)
         {
             // Creating this exact type keeps StructTypeParameterConstraint on the copy.
             LiteStructTypeParameterConstraintElement clone = new LiteStructTypeParameterConstraintElement();

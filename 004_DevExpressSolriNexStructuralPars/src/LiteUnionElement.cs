@@ -23,7 +23,7 @@ namespace DevExpress.SolriNex.StructuralParser
         }
 
         // Necessary for proper cloning
-        public override DevExpress.SolriNex.Core.LiteElement Clone(DevExpress.SolriNex.Core.ElementCloneOptions options)
+        public override LiteElement Clone(ElementCloneOptions options)
         {
             // Creating this subtype keeps the Union kind on the copy instead of a plain class.
             LiteUnionElement clone = new LiteUnionElement();

@@ -3,13 +3,23 @@ using System.Collections;
 
 namespace DevExpress.SolriNex.StructuralParser
 {
-	public enum ElementCloneOptions
+	/// <summary>
+	/// How a clone is made. Default gives a fresh set, so a caller may change it freely.
+	/// </summary>
+	[Serializable]
+	public class ElementCloneOptions
 	{
-		Default,
+		bool _KeepAsseccSpecifierTemplate;
+
+		public static ElementCloneOptions Default { get { return new ElementCloneOptions(); } }
 		/// <summary>
 		/// Keeps the access-specifier template of the source when a declaration is copied.
 		/// </summary>
-		KeepAsseccSpecifierTemplate
+		public bool KeepAsseccSpecifierTemplate
+		{
+			get { return _KeepAsseccSpecifierTemplate; }
+			set { _KeepAsseccSpecifierTemplate = value; }
+		}
 	}
 
 	/// <summary>

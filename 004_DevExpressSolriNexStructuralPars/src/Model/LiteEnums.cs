@@ -1,0 +1,81 @@
+using System;
+
+namespace DevExpress.SolriNex.StructuralParser
+{
+	/// <summary>
+	/// The type of a literal. Bool and Boolean name the same kind.
+	/// </summary>
+	public enum PrimitiveType
+	{
+		Unknown,
+		Void,
+		Boolean,
+		Bool = Boolean,
+		Byte,
+		SByte,
+		Char,
+		Int16,
+		UInt16,
+		Integer,
+		Int32 = Integer,
+		UInt32,
+		Int64,
+		UInt64,
+		Single,
+		Double,
+		Decimal,
+		DateTime,
+		String,
+		Object
+	}
+	public enum UnaryOperatorType
+	{
+		None,
+		Plus,
+		Minus,
+		LogicalInversion,
+		BitwiseNot,
+		PreIncrement,
+		PreDecrement,
+		PostIncrement,
+		PostDecrement,
+		Indirection,
+		AddressOf
+	}
+	[Flags]
+	public enum MethodFlags
+	{
+		None = 0,
+		IsClassOperator = 1,
+		IsImplicitCast = 2,
+		IsExplicitCast = 4
+	}
+	/// <summary>
+	/// The keyword of a C++ elaborated type specifier.
+	/// </summary>
+	public enum ElaboratedKind
+	{
+		None,
+		Class,
+		Struct,
+		Union,
+		Enum,
+		Typename
+	}
+	public enum TypeReferenceType
+	{
+		None,
+		Array,
+		Pointer,
+		Reference,
+		Managed,
+		Nullable
+	}
+	[Flags]
+	public enum LocalDeclarationFlags
+	{
+		None = 0,
+		Implicit = 1,
+		ReturnedValue = 2
+	}
+}

@@ -12,8 +12,8 @@ namespace DevExpress.SolriNex.StructuralParser
         /// </summary>
         public bool HasDelimitedBlock
         {
-            get { return LiteElementHelper.BitIsSet(_ElementFlags, 1); }
-            set { LiteElementHelper.ChangeBit(ref _ElementFlags, 1, value); }
+            get { return LiteElementHelper.BitIsSet(gn, 1); }
+            set { LiteElementHelper.ChangeBit(ref gn, 1, value); }
         }
     }
 }

@@ -36,9 +36,9 @@ namespace DevExpress.SolriNex.StructuralParser
 			_Attributes.Remove(attribute);
 			RemoveDetailNode(attribute);
 		}
-		protected override void ChildReplaced(LanguageElement oldNode, LanguageElement newNode)
+		protected override void ReplaceOwnedReference(LanguageElement oldNode, LanguageElement newNode)
 		{
-			base.ChildReplaced(oldNode, newNode);
+			base.ReplaceOwnedReference(oldNode, newNode);
 			Attribute oldAttribute = oldNode as Attribute;
 			if (oldAttribute == null || _Attributes == null)
 				return;
@@ -94,9 +94,19 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// Base of every expression.
 	/// </summary>
 	[Serializable]
-	public abstract class Expression : LanguageElement
+	public abstract class Expression : LanguageElement, IExpression
 	{
 		bool _IsStatement;
+
+		/// <summary>
+		/// What the expression refers to, as the resolver finds it; null without a resolver.
+		/// </summary>
+		public virtual IElement Resolve(ISourceTreeResolver resolver)
+		{
+			if (resolver == null)
+				return null;
+			return resolver.ResolveExpression(this);
+		}
 
 		public bool IsStatement { get { return _IsStatement; } set { _IsStatement = value; } }
 		/// <summary>

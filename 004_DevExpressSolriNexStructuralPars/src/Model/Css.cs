@@ -247,9 +247,9 @@ namespace DevExpress.SolriNex.StructuralParser
 				}
 			}
 		}
-		protected override void ChildReplaced(LanguageElement oldNode, LanguageElement newNode)
+		protected override void ReplaceOwnedReference(LanguageElement oldNode, LanguageElement newNode)
 		{
-			base.ChildReplaced(oldNode, newNode);
+			base.ReplaceOwnedReference(oldNode, newNode);
 			NodeList typed = oldNode is CssSelector ? (NodeList)_Selectors : _Properties;
 			if (typed == null)
 				return;

@@ -195,9 +195,9 @@ namespace DevExpress.SolriNex.StructuralParser
 					AddParameter(parameter);
 			}
 		}
-		protected override void ChildReplaced(LanguageElement oldNode, LanguageElement newNode)
+		protected override void ReplaceOwnedReference(LanguageElement oldNode, LanguageElement newNode)
 		{
-			base.ChildReplaced(oldNode, newNode);
+			base.ReplaceOwnedReference(oldNode, newNode);
 			if (oldNode == _MemberTypeReference)
 				_MemberTypeReference = newNode as TypeReferenceExpression;
 			if (_Parameters != null)
@@ -270,6 +270,24 @@ namespace DevExpress.SolriNex.StructuralParser
 		protected BaseVariable(string dataType, string name) : base(dataType, name)
 		{
 		}
+		bool _HasType = true;
+
+		/// <summary>
+		/// Whether the declaration writes its type; false for an implicitly typed variable.
+		/// </summary>
+		public bool HasType
+		{
+			get { return _HasType; }
+			set { _HasType = value; }
+		}
+		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
+		{
+			if (source == null)
+				return;
+			base.CloneDataFrom(source, options);
+			if (source is BaseVariable)
+				_HasType = ((BaseVariable)source)._HasType;
+		}
 		/// <summary>
 		/// Declared inside a method or accessor rather than in a type.
 		/// </summary>
@@ -299,6 +317,11 @@ namespace DevExpress.SolriNex.StructuralParser
 		{
 		}
 		public override LanguageElementType ElementType { get { return LanguageElementType.Variable; } }
+		/// <summary>
+		/// Whether the variable is initialized by creating an object ("Dim x As New T"). Plain
+		/// variables are not; InitializedVariable keeps it.
+		/// </summary>
+		public virtual bool IsObjectCreationInit { get { return false; } set { } }
 	}
 
 	/// <summary>
@@ -307,7 +330,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	[Serializable]
 	public class InitializedValue : Variable
 	{
-		Expression _Expression;
+		protected Expression _Expression;
 
 		public InitializedValue()
 		{
@@ -315,14 +338,18 @@ namespace DevExpress.SolriNex.StructuralParser
 		public InitializedValue(string dataType, string name) : base(dataType, name)
 		{
 		}
+		public InitializedValue(string dataType, string name, Expression expression) : base(dataType, name)
+		{
+			Expression = expression;
+		}
 		public Expression Expression
 		{
 			get { return _Expression; }
 			set { SetDetail(ref _Expression, value); }
 		}
-		protected override void ChildReplaced(LanguageElement oldNode, LanguageElement newNode)
+		protected override void ReplaceOwnedReference(LanguageElement oldNode, LanguageElement newNode)
 		{
-			base.ChildReplaced(oldNode, newNode);
+			base.ReplaceOwnedReference(oldNode, newNode);
 			if (oldNode == _Expression)
 				_Expression = newNode as Expression;
 		}
@@ -378,9 +405,9 @@ namespace DevExpress.SolriNex.StructuralParser
 			get { return _DefaultValueExpression; }
 			set { SetDetail(ref _DefaultValueExpression, value); }
 		}
-		protected override void ChildReplaced(LanguageElement oldNode, LanguageElement newNode)
+		protected override void ReplaceOwnedReference(LanguageElement oldNode, LanguageElement newNode)
 		{
-			base.ChildReplaced(oldNode, newNode);
+			base.ReplaceOwnedReference(oldNode, newNode);
 			if (oldNode == _DefaultValueExpression)
 				_DefaultValueExpression = newNode as Expression;
 		}
@@ -561,9 +588,9 @@ namespace DevExpress.SolriNex.StructuralParser
 				return Name;
 			}
 		}
-		protected override void ChildReplaced(LanguageElement oldNode, LanguageElement newNode)
+		protected override void ReplaceOwnedReference(LanguageElement oldNode, LanguageElement newNode)
 		{
-			base.ChildReplaced(oldNode, newNode);
+			base.ReplaceOwnedReference(oldNode, newNode);
 			if (oldNode == _PrimaryAncestorType)
 				_PrimaryAncestorType = newNode as TypeReferenceExpression;
 		}

@@ -174,9 +174,9 @@ namespace DevExpress.SolriNex.StructuralParser
 			}
 			return text;
 		}
-		protected override void ChildReplaced(LanguageElement oldNode, LanguageElement newNode)
+		protected override void ReplaceOwnedReference(LanguageElement oldNode, LanguageElement newNode)
 		{
-			base.ChildReplaced(oldNode, newNode);
+			base.ReplaceOwnedReference(oldNode, newNode);
 			if (oldNode == _Qualifier)
 				_Qualifier = newNode as Expression;
 		}
@@ -446,9 +446,9 @@ namespace DevExpress.SolriNex.StructuralParser
 				args[i] = _Arguments[i] == null ? String.Empty : _Arguments[i].ToString();
 			return (_Qualifier == null ? Name : _Qualifier.ToString()) + "(" + String.Join(", ", args) + ")";
 		}
-		protected override void ChildReplaced(LanguageElement oldNode, LanguageElement newNode)
+		protected override void ReplaceOwnedReference(LanguageElement oldNode, LanguageElement newNode)
 		{
-			base.ChildReplaced(oldNode, newNode);
+			base.ReplaceOwnedReference(oldNode, newNode);
 			if (oldNode == _Qualifier)
 				_Qualifier = newNode as Expression;
 			if (_Arguments != null)
@@ -522,9 +522,9 @@ namespace DevExpress.SolriNex.StructuralParser
 		{
 			return String.Format("{0} {1} {2}", _LeftSide, _OperatorText, _RightSide);
 		}
-		protected override void ChildReplaced(LanguageElement oldNode, LanguageElement newNode)
+		protected override void ReplaceOwnedReference(LanguageElement oldNode, LanguageElement newNode)
 		{
-			base.ChildReplaced(oldNode, newNode);
+			base.ReplaceOwnedReference(oldNode, newNode);
 			if (oldNode == _LeftSide)
 				_LeftSide = newNode as Expression;
 			else if (oldNode == _RightSide)
@@ -667,9 +667,9 @@ namespace DevExpress.SolriNex.StructuralParser
 			set { SetDetail(ref _Expression, value); }
 		}
 		public bool IsPostOperator { get { return _IsPostOperator; } }
-		protected override void ChildReplaced(LanguageElement oldNode, LanguageElement newNode)
+		protected override void ReplaceOwnedReference(LanguageElement oldNode, LanguageElement newNode)
 		{
-			base.ChildReplaced(oldNode, newNode);
+			base.ReplaceOwnedReference(oldNode, newNode);
 			if (oldNode == _Expression)
 				_Expression = newNode as Expression;
 		}
@@ -718,9 +718,9 @@ namespace DevExpress.SolriNex.StructuralParser
 			set { SetDetail(ref _RightSide, value); }
 		}
 		public AssignmentOperatorType AssignmentOperator { get { return _AssignmentOperator; } set { _AssignmentOperator = value; } }
-		protected override void ChildReplaced(LanguageElement oldNode, LanguageElement newNode)
+		protected override void ReplaceOwnedReference(LanguageElement oldNode, LanguageElement newNode)
 		{
-			base.ChildReplaced(oldNode, newNode);
+			base.ReplaceOwnedReference(oldNode, newNode);
 			if (oldNode == _LeftSide)
 				_LeftSide = newNode as Expression;
 			else if (oldNode == _RightSide)

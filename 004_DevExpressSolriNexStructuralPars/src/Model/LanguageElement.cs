@@ -37,9 +37,9 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// these lists too, so a clone copies them with the lists and maps the properties across.
 	/// </summary>
 	[Serializable]
-	public abstract class LanguageElement : BaseElement
+	public abstract class LanguageElement : BaseElement, IElement
 	{
-		string _Name = String.Empty;
+		protected string _Name = String.Empty;
 		SourceRange _Range = SourceRange.Empty;
 		SourceRange _NameRange = SourceRange.Empty;
 		NodeList _Nodes;
@@ -286,13 +286,13 @@ namespace DevExpress.SolriNex.StructuralParser
 			}
 			if (oldNode._Parent == this)
 				oldNode._Parent = null;
-			ChildReplaced(oldNode, newNode);
+			ReplaceOwnedReference(oldNode, newNode);
 			return true;
 		}
 		/// <summary>
 		/// Lets a subclass move a property that named oldNode on to newNode.
 		/// </summary>
-		protected virtual void ChildReplaced(LanguageElement oldNode, LanguageElement newNode)
+		protected virtual void ReplaceOwnedReference(LanguageElement oldNode, LanguageElement newNode)
 		{
 		}
 		/// <summary>
@@ -418,5 +418,201 @@ namespace DevExpress.SolriNex.StructuralParser
 		{
 			return Name;
 		}
+
+		#region IElement
+		/// <summary>
+		/// The names of the enclosing namespaces, types and members and this element's, joined by
+		/// dots ("N.C.M"). Files and projects add nothing.
+		/// </summary>
+		public virtual string FullName
+		{
+			get
+			{
+				string parentName = null;
+				for (LanguageElement parent = _Parent; parent != null; parent = parent._Parent)
+					if (parent is Namespace || parent is TypeDeclaration || parent is Member)
+					{
+						parentName = parent.FullName;
+						break;
+					}
+				if (String.IsNullOrEmpty(parentName))
+					return Name;
+				return parentName + "." + Name;
+			}
+		}
+		public string RootNamespaceFullName
+		{
+			get
+			{
+				IProjectElement project = Project;
+				if (project == null || !project.HasRootNamespace)
+					return FullName;
+				string fullName = FullName;
+				return String.IsNullOrEmpty(fullName) ? project.RootNamespace : project.RootNamespace + "." + fullName;
+			}
+		}
+		public IProjectElement Project
+		{
+			get
+			{
+				for (LanguageElement element = this; element != null; element = element._Parent)
+					if (element is IProjectElement)
+						return (IProjectElement)element;
+				return null;
+			}
+		}
+		public IAssemblyModel AssemblyModel
+		{
+			get
+			{
+				for (LanguageElement element = _Parent; element != null; element = element._Parent)
+					if (element is IAssemblyModel)
+						return (IAssemblyModel)element;
+				return null;
+			}
+		}
+		public bool InReferencedAssembly { get { return AssemblyModel != null; } }
+		/// <summary>
+		/// Detail nodes first, then nodes, as the lite model lists its children.
+		/// </summary>
+		public IEnumerable<IElement> AllChildren
+		{
+			get
+			{
+				for (int i = 0; i < DetailNodeCount; i++)
+					if (_DetailNodes[i] is IElement)
+						yield return (IElement)_DetailNodes[i];
+				for (int i = 0; i < NodeCount; i++)
+					if (_Nodes[i] is IElement)
+						yield return (IElement)_Nodes[i];
+			}
+		}
+		public IElementCollection Children
+		{
+			get
+			{
+				IElementCollection result = new IElementCollection();
+				foreach (IElement child in AllChildren)
+					result.Add(child);
+				return result;
+			}
+		}
+		void IElement.Accept(IElementVisitor visitor)
+		{
+			if (visitor == null)
+				return;
+			foreach (IElement child in AllChildren)
+				visitor.Visit(child);
+		}
+		IElement IElement.Clone()
+		{
+			return (IElement)Clone();
+		}
+		IElement IElement.Clone(ElementCloneOptions options)
+		{
+			return (IElement)Clone(options);
+		}
+		IElement IElement.GetParent(LanguageElementType type, params LanguageElementType[] types)
+		{
+			return GetParent(type, types);
+		}
+		IElement IElement.FindChildByName(string name)
+		{
+			return FindChildByName(name);
+		}
+		bool IElement.IsParentedBy(IElement element)
+		{
+			return IsParentedBy(element as LanguageElement);
+		}
+		IElement IElement.Parent { get { return _Parent; } }
+		LanguageElement IElement.ToLanguageElement()
+		{
+			return this;
+		}
+		/// <summary>
+		/// The declaration the source model finds for this element; null with no model loaded.
+		/// </summary>
+		public IElement GetDeclaration()
+		{
+			return ParserServices.HasSourceModelService ? ParserServices.SourceModelService.GetDeclaration(this) : null;
+		}
+		public IElement GetDeclaration(bool restore)
+		{
+			return ParserServices.HasSourceModelService ? ParserServices.SourceModelService.GetDeclaration(this, restore) : null;
+		}
+		/// <summary>
+		/// The references the refactoring service finds in the active solution; an expression
+		/// stands for its declaration.
+		/// </summary>
+		public IElementCollection FindAllReferences()
+		{
+			if (!ParserServices.HasSourceModelService || !ParserServices.HasRefactoringService)
+				return new IElementCollection();
+			IElement target = this is Expression ? GetDeclaration() : this;
+			return ParserServices.RefactoringService.FindAllReferences(ParserServices.SourceModelService.ActiveSolution, target);
+		}
+		public IElementCollection FindAllReferences(IElement scope)
+		{
+			if (!ParserServices.HasRefactoringService)
+				return new IElementCollection();
+			IElement target = this is Expression ? GetDeclaration() : this;
+			return ParserServices.RefactoringService.FindAllReferences(scope, target);
+		}
+		public ISourceFileCollection Files
+		{
+			get
+			{
+				LiteSourceFileCollection files = new LiteSourceFileCollection();
+				SourceFile file = FileNode;
+				if (file != null)
+					files.Add(file);
+				return files;
+			}
+		}
+		public ISourceFile FirstFile { get { return FileNode; } }
+		public TextRange FirstRange { get { return (TextRange)Range; } }
+		public TextRange FirstNameRange { get { return (TextRange)NameRange; } }
+		public ITextRangeCollection Ranges
+		{
+			get
+			{
+				TextRangeCollection ranges = new TextRangeCollection();
+				ranges.Add((TextRange)Range);
+				return ranges;
+			}
+		}
+		public ITextRangeCollection NameRanges
+		{
+			get
+			{
+				TextRangeCollection ranges = new TextRangeCollection();
+				ranges.Add((TextRange)NameRange);
+				return ranges;
+			}
+		}
+		public ITypeElement ParentType { get { return FindParent<ITypeElement>(); } }
+		public IEventElement ParentEvent { get { return FindParent<IEventElement>(); } }
+		public IMemberElement ParentMember { get { return FindParent<IMemberElement>(); } }
+		public IMethodElement ParentMethod { get { return FindParent<IMethodElement>(); } }
+		public IPropertyElement ParentProperty { get { return FindParent<IPropertyElement>(); } }
+		public INamespaceElement ParentNamespace { get { return FindParent<INamespaceElement>(); } }
+		public IElement ParentMethodOrAccessor
+		{
+			get
+			{
+				for (LanguageElement element = this; element != null; element = element._Parent)
+					if (element is Method || element is Accessor)
+						return element;
+				return null;
+			}
+		}
+		T FindParent<T>() where T : class
+		{
+			for (LanguageElement parent = _Parent; parent != null; parent = parent._Parent)
+				if (parent is T)
+					return (T)(object)parent;
+			return null;
+		}
+		#endregion
 	}
 }

@@ -79,3 +79,53 @@ namespace DevExpress.SolriNex.StructuralParser
 		ReturnedValue = 2
 	}
 }
+
+namespace DevExpress.SolriNex.StructuralParser
+{
+	public enum OrderingDirection
+	{
+		None,
+		Ascending,
+		Descending
+	}
+	/// <summary>
+	/// The axis of a Basic XML member reference.
+	/// </summary>
+	public enum XmlReferenceType
+	{
+		Element,
+		Attribute,
+		Descendant
+	}
+	public enum OptionState
+	{
+		On,
+		Off,
+		Binary,
+		Text
+	}
+	public enum OptionType
+	{
+		Explicit,
+		Strict,
+		Compare,
+		Infer
+	}
+	/// <summary>
+	/// What an attribute section applies to ("[assembly: ...]").
+	/// </summary>
+	public enum AttributeTargetType
+	{
+		None,
+		Assembly,
+		Module,
+		Type,
+		Method,
+		Field,
+		Property,
+		Event,
+		Param,
+		Return,
+		TypeVar
+	}
+}

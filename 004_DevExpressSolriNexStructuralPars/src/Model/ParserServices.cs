@@ -28,12 +28,38 @@ namespace DevExpress.SolriNex.StructuralParser
 	{
 		static ILanguageService _LanguageService;
 		static ICodeModelService _CodeModelService;
+		static ISourceModelService _SourceModelService;
+		static IRefactoringService _RefactoringService;
+		static ISourceTreeResolver _SourceTreeResolver;
 
 		public static ILanguageService LanguageService { get { return _LanguageService; } }
 		public static bool HasLanguageService { get { return _LanguageService != null; } }
 		public static ICodeModelService CodeModelService { get { return _CodeModelService; } }
 		public static bool HasCodeModelService { get { return _CodeModelService != null; } }
 
+		public static ISourceModelService SourceModelService { get { return _SourceModelService; } }
+		public static bool HasSourceModelService { get { return _SourceModelService != null; } }
+		public static IRefactoringService RefactoringService { get { return _RefactoringService; } }
+		public static bool HasRefactoringService { get { return _RefactoringService != null; } }
+		public static ISourceTreeResolver SourceTreeResolver { get { return _SourceTreeResolver; } }
+		public static bool HasSourceTreeResolver { get { return _SourceTreeResolver != null; } }
+
+		public static void RegisterSourceModelService(ISourceModelService service)
+		{
+			_SourceModelService = service;
+		}
+		public static void RegisterRefactoringService(IRefactoringService service)
+		{
+			_RefactoringService = service;
+		}
+		public static void RegisterSourceTreeResolver(ISourceTreeResolver resolver)
+		{
+			_SourceTreeResolver = resolver;
+		}
+		public static void UnregisterSourceTreeResolver()
+		{
+			_SourceTreeResolver = null;
+		}
 		public static void RegisterLanguageService(ILanguageService service)
 		{
 			_LanguageService = service;
@@ -49,6 +75,22 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// </summary>
 	public static class SourceModelUtils
 	{
+		/// <summary>
+		/// In clone, a copy of source being filled: the copy of sourceChild among clone's detail
+		/// nodes or nodes (at sourceChild's place in source), or null when it is not there.
+		/// </summary>
+		public static LanguageElement GetCloneFromNodes(LanguageElement clone, LanguageElement source, LanguageElement sourceChild)
+		{
+			if (clone == null || source == null || sourceChild == null)
+				return null;
+			int index = source.DetailNodes.IndexOf(sourceChild);
+			if (index >= 0 && index < clone.DetailNodeCount)
+				return clone.DetailNodes[index] as LanguageElement;
+			index = source.Nodes.IndexOf(sourceChild);
+			if (index >= 0 && index < clone.NodeCount)
+				return clone.Nodes[index] as LanguageElement;
+			return null;
+		}
 		/// <summary>
 		/// The first element named name, or null.
 		/// </summary>

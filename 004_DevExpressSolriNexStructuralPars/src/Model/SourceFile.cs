@@ -8,7 +8,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// The root of a parsed file. Enumerating it visits all of its descendants.
 	/// </summary>
 	[Serializable]
-	public class SourceFile : DiskFile, IEnumerable
+	public class SourceFile : DiskFile, IEnumerable, ISourceFile
 	{
 		RegionDirective _RegionRootNode;
 		CompilerDirective _CompilerDirectiveRootNode;
@@ -63,6 +63,30 @@ namespace DevExpress.SolriNex.StructuralParser
 				if (_TextStrings == null)
 					_TextStrings = new NodeList();
 				return _TextStrings;
+			}
+		}
+
+		string _AspPageBaseType;
+		SortedList _AssemblyList;
+
+		/// <summary>
+		/// The base type an ASP.NET page names in its Page directive; empty for other files.
+		/// </summary>
+		public string AspPageBaseType
+		{
+			get { return _AspPageBaseType == null ? String.Empty : _AspPageBaseType; }
+			set { _AspPageBaseType = value; }
+		}
+		/// <summary>
+		/// The assemblies the file registers (ASP.NET Register and Assembly directives), by name.
+		/// </summary>
+		public SortedList AssemblyList
+		{
+			get
+			{
+				if (_AssemblyList == null)
+					_AssemblyList = new SortedList();
+				return _AssemblyList;
 			}
 		}
 

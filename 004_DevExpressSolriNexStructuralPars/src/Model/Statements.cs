@@ -81,9 +81,9 @@ namespace DevExpress.SolriNex.StructuralParser
 			get { return _AddressExpression; }
 			set { SetDetail(ref _AddressExpression, value); }
 		}
-		protected override void ChildReplaced(LanguageElement oldNode, LanguageElement newNode)
+		protected override void ReplaceOwnedReference(LanguageElement oldNode, LanguageElement newNode)
 		{
-			base.ChildReplaced(oldNode, newNode);
+			base.ReplaceOwnedReference(oldNode, newNode);
 			if (oldNode == _Expression)
 				_Expression = newNode as Expression;
 			else if (oldNode == _AddressExpression)

@@ -11,7 +11,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	{
 		IExpression Expression { get; }
 	}
-	public interface IAliasDeclaration : IElement, ICloneable, IElementModifier
+	public interface IAliasDeclaration : IElement
 	{
 		string AliasName { get; }
 		IExpression Expression { get; }
@@ -42,7 +42,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	{
 		IExpressionCollection Initializers { get; }
 	}
-	public interface IArrayNameModifier : IElement, ICloneable, IElementModifier
+	public interface IArrayNameModifier : IElement
 	{
 		IExpressionCollection SizeInitializers { get; }
 	}
@@ -69,7 +69,7 @@ namespace DevExpress.SolriNex.StructuralParser
 		IExpression Expression { get; }
 		IExpression LeftSide { get; }
 	}
-	public interface IAttributeElement : IElement, ICloneable, IElementModifier
+	public interface IAttributeElement : IElement
 	{
 		IExpressionCollection Arguments { get; }
 		IExpression Qualifier { get; }
@@ -87,7 +87,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	public interface IBaseReferenceExpression : IElement
 	{
 	}
-	public interface IBaseVariable : IElement, ICloneable, IElementModifier
+	public interface IBaseVariable : IElement
 	{
 		bool IsAspxTag { get; }
 		bool IsField { get; }
@@ -344,7 +344,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	{
 		ICollection Modifiers { get; }
 	}
-	public interface IHasAttributes : IElement, ICloneable, IElementModifier
+	public interface IHasAttributes : IElement
 	{
 		IAttributeElementCollection Attributes { get; }
 	}
@@ -418,7 +418,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	{
 		object Type { get; }
 	}
-	public interface ILocalDeclaration : IElement, ICloneable, IElementModifier
+	public interface ILocalDeclaration : IElement
 	{
 		bool IsImplicit { get; }
 		bool IsReturnedValue { get; }
@@ -527,7 +527,7 @@ namespace DevExpress.SolriNex.StructuralParser
 		INamespaceElement this[int index] { get; }
 		int IndexOf(INamespaceElement e);
 	}
-	public interface INamespaceReference : IElement, ICloneable, IElementModifier
+	public interface INamespaceReference : IElement
 	{
 		IExpression Expression { get; }
 		bool IsAlias { get; }
@@ -561,7 +561,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	{
 		IExpressionCollection Initializers { get; }
 	}
-	public interface IParameterElement : IElement, ICloneable, IElementModifier
+	public interface IParameterElement : IElement
 	{
 		ArgumentDirection Direction { get; }
 		bool IsOptional { get; }
@@ -574,7 +574,7 @@ namespace DevExpress.SolriNex.StructuralParser
 		int IndexOf(IParameterElement e);
 		int Count { get; }
 	}
-	public interface IParameterModifier : IElement, ICloneable, IElementModifier
+	public interface IParameterModifier : IElement
 	{
 		void SetType(ITypeReferenceExpression type);
 	}
@@ -593,7 +593,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	public interface IProfilingTask
 	{
 	}
-	public interface IProjectElement
+	public interface IProjectElement : IElement
 	{
 		IElement FindByFullNameInsideAssemblies(string fullName, bool cache, bool caseSensitive);
 		ISourceFile FindDiskFile(ISourceFile file);
@@ -666,6 +666,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	}
 	public interface IRefactoringService
 	{
+		IElementCollection FindAllReferences(IElement scope, IElement element);
 	}
 	public interface IReferenceExpression : IGenericExpression
 	{
@@ -713,7 +714,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	public interface ISizeOfExpression : IExpression
 	{
 	}
-	public interface ISolutionElement
+	public interface ISolutionElement : IElement
 	{
 		IProjectElementCollection Projects { get; }
 		IResolvingCache ResolvingCache { get; }
@@ -735,6 +736,8 @@ namespace DevExpress.SolriNex.StructuralParser
 	}
 	public interface ISourceModelService
 	{
+		IElement GetDeclaration(IElement element);
+		IElement GetDeclaration(IElement element, bool restore);
 		ITypeElement[] GetAllBaseTypes(ITypeElement type);
 		IDecoupledStorage GetStorage(object p0, string page);
 		IDecoupledStorage GetStorage(object p0, string category, string page);
@@ -742,10 +745,50 @@ namespace DevExpress.SolriNex.StructuralParser
 		void OnBeforeCacheElementUpdate(string fileName);
 		void OnFarCacheChanged();
 		void OnFarCacheInSync();
-		object ActiveSolution { get; }
+		ISolutionElement ActiveSolution { get; }
 	}
 	public interface ISourceTreeResolver
 	{
+		IElement Resolve(IAddressOfExpression expression);
+		IElement Resolve(IAnonymousMethodExpression expression);
+		IElement Resolve(IArgumentDirectionExpression expression);
+		IElement Resolve(IArrayCreateExpression expression);
+		IElement Resolve(IArrayInitializerExpression expression);
+		IElement Resolve(IAssignmentExpression expression);
+		IElement Resolve(IBaseReferenceExpression expression);
+		IElement Resolve(IBinaryOperatorExpression expression);
+		IElement Resolve(ICheckedExpression expression);
+		IElement Resolve(IConditionalExpression expression);
+		IElement Resolve(IConditionalTypeCast expression);
+		IElement Resolve(IDefaultValueExpression expression);
+		IElement Resolve(IGetXmlNamespaceOperator expression);
+		IElement Resolve(IIndexerExpression expression);
+		IElement Resolve(IIsNotExpression expression);
+		IElement Resolve(ILambdaExpression expression);
+		IElement Resolve(ILogicalInversionExpression expression);
+		IElement Resolve(ILogicalOperationExpression expression);
+		IElement Resolve(IMemberAccessExpression expression);
+		IElement Resolve(IMemberInitializerExpression expression);
+		IElement Resolve(IMethodCallExpression expression);
+		IElement Resolve(IMethodReferenceExpression expression);
+		IElement Resolve(IObjectCreationExpression expression);
+		IElement Resolve(IParenthesizedExpression expression);
+		IElement Resolve(IPrimitiveExpression expression);
+		IElement Resolve(IQueryExpression expression);
+		IElement Resolve(IRelationalOperationExpression expression);
+		IElement Resolve(ISizeOfExpression expression);
+		IElement Resolve(IThisReferenceExpression expression);
+		IElement Resolve(ITypeCastExpression expression);
+		IElement Resolve(ITypeCheckExpression expression);
+		IElement Resolve(ITypeOfExpression expression);
+		IElement Resolve(ITypeOfIsExpression expression);
+		IElement Resolve(ITypeReferenceExpression expression);
+		IElement Resolve(IUnaryOperatorExpression expression);
+		IElement Resolve(IUncheckedExpression expression);
+		IElement Resolve(IXmlAttributeReferenceExpression expression);
+		IElement Resolve(IXmlElementReferenceExpression expression);
+		IElement Resolve(IXmlExpression expression);
+		IElement Resolve(IXmlNode expression);
 		void BeginResolve();
 		void EndResolve();
 		IElement FindFieldDeclaration(IElement element);
@@ -781,7 +824,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	public interface ISwitchStatement : IStatement
 	{
 	}
-	public interface ITemplateParameter
+	public interface ITemplateParameter : ITypeParameter
 	{
 		IExpression DefaultValue { get; }
 	}
@@ -864,7 +907,7 @@ namespace DevExpress.SolriNex.StructuralParser
 		int IndexOf(ITypeParameter t);
 		int Count { get; }
 	}
-	public interface ITypeParameterConstraint : IElement, ICloneable, IElementModifier
+	public interface ITypeParameterConstraint : IElement
 	{
 	}
 	public interface ITypeParameterConstraintCollection : IEnumerable
@@ -964,7 +1007,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	{
 		IParameterElementCollection Parameters { get; }
 	}
-	public interface IWithSource : IElement, ICloneable, IElementModifier
+	public interface IWithSource : IElement
 	{
 		IExpression Source { get; }
 	}
@@ -1039,7 +1082,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	public interface IXmlNamespaceReference : INamespaceReference
 	{
 	}
-	public interface IXmlNode : IElement, ICloneable, IElementModifier
+	public interface IXmlNode : IElement
 	{
 	}
 	public interface IXmlSequenceContentParticle : IXmlSequencedContentParticle

@@ -82,11 +82,62 @@ namespace DevExpress.SolriNex.StructuralParser
 			Name = name;
 		}
 		public override LanguageElementType ElementType { get { return LanguageElementType.Attribute; } }
-		public NodeList Arguments { get { return DetailNodes; } }
-		public int ArgumentCount { get { return DetailNodeCount; } }
+		ExpressionCollection _Arguments;
+		Expression _Qualifier;
+
+		/// <summary>
+		/// The arguments in order; they are detail nodes too.
+		/// </summary>
+		public ExpressionCollection Arguments
+		{
+			get
+			{
+				if (_Arguments == null)
+					_Arguments = new ExpressionCollection();
+				return _Arguments;
+			}
+		}
+		public int ArgumentCount { get { return _Arguments == null ? 0 : _Arguments.Count; } }
 		public void AddArgument(Expression argument)
 		{
+			if (argument == null)
+				return;
+			Arguments.Add(argument);
 			AddDetailNode(argument);
+		}
+		/// <summary>
+		/// The namespace or type written before the attribute's name ("System" in
+		/// "[System.Obsolete]"), a detail node, or null.
+		/// </summary>
+		public Expression Qualifier
+		{
+			get { return _Qualifier; }
+			set { SetDetail(ref _Qualifier, value); }
+		}
+		protected override void ReplaceOwnedReference(LanguageElement oldNode, LanguageElement newNode)
+		{
+			base.ReplaceOwnedReference(oldNode, newNode);
+			if (oldNode == _Qualifier)
+				_Qualifier = newNode as Expression;
+			if (_Arguments != null && _Arguments.IndexOf(oldNode) >= 0)
+			{
+				int index = _Arguments.IndexOf(oldNode);
+				if (newNode is Expression)
+					_Arguments[index] = (Expression)newNode;
+				else
+					_Arguments.RemoveAt(index);
+			}
+		}
+		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
+		{
+			if (source == null)
+				return;
+			base.CloneDataFrom(source, options);
+			Attribute attribute = source as Attribute;
+			if (attribute == null)
+				return;
+			_Qualifier = MapClonedChild(attribute, attribute._Qualifier);
+			_Arguments = MapClonedList(attribute, attribute._Arguments);
 		}
 	}
 
@@ -94,7 +145,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// Base of every expression.
 	/// </summary>
 	[Serializable]
-	public abstract class Expression : LanguageElement, IExpression
+	public abstract class Expression : CodeElement, IExpression
 	{
 		bool _IsStatement;
 

@@ -45,7 +45,19 @@ namespace DevExpress.SolriNex.StructuralParser
 		Function,
 		Constructor,
 		Destructor,
-		Finalizer
+		Finalizer,
+		Property,
+		Event
+	}
+	/// <summary>
+	/// Which constructor a constructor initializer calls: this class's (": this(...)") or the
+	/// ancestor's (": base(...)").
+	/// </summary>
+	public enum InitializerTarget
+	{
+		Unknown,
+		ThisClass,
+		Ancestor
 	}
 
 	/// <summary>
@@ -112,6 +124,38 @@ namespace DevExpress.SolriNex.StructuralParser
 		public bool IsVirtual { get { return Has(AccessSpecifiersFlags.Virtual); } set { Set(AccessSpecifiersFlags.Virtual, value); } }
 		public bool IsVolatile { get { return Has(AccessSpecifiersFlags.Volatile); } set { Set(AccessSpecifiersFlags.Volatile, value); } }
 
+		GenericModifier _GenericModifier;
+		Expression _NameQualifier;
+		bool _IsExplicitInterfaceMember;
+
+		/// <summary>
+		/// The "&lt;T, U&gt;" of a generic declaration (a detail node), or null.
+		/// </summary>
+		public GenericModifier GenericModifier
+		{
+			get { return _GenericModifier; }
+			set { SetDetail(ref _GenericModifier, value); }
+		}
+		public bool IsGeneric { get { return _GenericModifier != null && _GenericModifier.TypeParameters.Count > 0; } }
+		/// <summary>
+		/// The qualifier written before the name ("I" in "void I.M()", "C" in C++ "void C::M()"),
+		/// a detail node, or null.
+		/// </summary>
+		public Expression NameQualifier
+		{
+			get { return _NameQualifier; }
+			set { SetDetail(ref _NameQualifier, value); }
+		}
+		public bool IsExplicitInterfaceMember { get { return _IsExplicitInterfaceMember; } set { _IsExplicitInterfaceMember = value; } }
+
+		protected override void ReplaceOwnedReference(LanguageElement oldNode, LanguageElement newNode)
+		{
+			base.ReplaceOwnedReference(oldNode, newNode);
+			if (oldNode == _GenericModifier)
+				_GenericModifier = newNode as GenericModifier;
+			if (oldNode == _NameQualifier)
+				_NameQualifier = newNode as Expression;
+		}
 		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
 		{
 			if (source == null)
@@ -123,6 +167,9 @@ namespace DevExpress.SolriNex.StructuralParser
 			_Visibility = element._Visibility;
 			_IsDefaultVisibility = element._IsDefaultVisibility;
 			_Specifiers = element._Specifiers;
+			_IsExplicitInterfaceMember = element._IsExplicitInterfaceMember;
+			_GenericModifier = MapClonedChild(element, element._GenericModifier);
+			_NameQualifier = MapClonedChild(element, element._NameQualifier);
 		}
 	}
 
@@ -173,6 +220,47 @@ namespace DevExpress.SolriNex.StructuralParser
 			}
 		}
 		public int ParameterCount { get { return _Parameters == null ? 0 : _Parameters.Count; } }
+
+		ExpressionCollection _ImplementsExpressions;
+		ExpressionCollection _HandlesExpressions;
+		BaseVariable _ImplicitVariable;
+
+		/// <summary>
+		/// The members a Basic member names in "Implements I.M" (detail nodes), or null.
+		/// </summary>
+		public ExpressionCollection ImplementsExpressions { get { return _ImplementsExpressions; } }
+		/// <summary>
+		/// The events a Basic method names in "Handles x.E" (detail nodes), or null.
+		/// </summary>
+		public ExpressionCollection HandlesExpressions { get { return _HandlesExpressions; } }
+		public void AddImplementsExpression(Expression expression)
+		{
+			if (expression == null)
+				return;
+			if (_ImplementsExpressions == null)
+				_ImplementsExpressions = new ExpressionCollection();
+			_ImplementsExpressions.Add(expression);
+			AddDetailNode(expression);
+		}
+		public void AddHandlesExpression(Expression expression)
+		{
+			if (expression == null)
+				return;
+			if (_HandlesExpressions == null)
+				_HandlesExpressions = new ExpressionCollection();
+			_HandlesExpressions.Add(expression);
+			AddDetailNode(expression);
+		}
+		/// <summary>
+		/// The variable a member declares without writing it (a setter's "value", a Basic
+		/// function's return variable), a detail node, or null.
+		/// </summary>
+		public BaseVariable ImplicitVariable
+		{
+			get { return _ImplicitVariable; }
+			set { SetDetail(ref _ImplicitVariable, value); }
+		}
+		public bool HasImplicitVariable { get { return _ImplicitVariable != null; } }
 		public void AddParameter(Param parameter)
 		{
 			if (parameter == null)
@@ -200,6 +288,8 @@ namespace DevExpress.SolriNex.StructuralParser
 			base.ReplaceOwnedReference(oldNode, newNode);
 			if (oldNode == _MemberTypeReference)
 				_MemberTypeReference = newNode as TypeReferenceExpression;
+			if (oldNode == _ImplicitVariable)
+				_ImplicitVariable = newNode as BaseVariable;
 			if (_Parameters != null)
 			{
 				int index = _Parameters.IndexOf(oldNode);
@@ -217,6 +307,9 @@ namespace DevExpress.SolriNex.StructuralParser
 				return;
 			_MemberType = member._MemberType;
 			_MemberTypeReference = MapClonedChild(member, member._MemberTypeReference);
+			_ImplicitVariable = MapClonedChild(member, member._ImplicitVariable);
+			_ImplementsExpressions = MapClonedList(member, member._ImplementsExpressions);
+			_HandlesExpressions = MapClonedList(member, member._HandlesExpressions);
 			if (member._Parameters != null)
 			{
 				_Parameters = new LanguageElementCollection();
@@ -230,6 +323,42 @@ namespace DevExpress.SolriNex.StructuralParser
 	public class Method : Member
 	{
 		MethodTypeEnum _MethodType;
+		ConstructorInitializer _Initializer;
+		string _Lib;
+		string _Alias;
+		MethodFlags _Flags;
+		bool _IsMemberFunctionConst;
+
+		/// <summary>
+		/// A constructor's ": base(...)" or ": this(...)" (a detail node), or null.
+		/// </summary>
+		public ConstructorInitializer Initializer
+		{
+			get { return _Initializer; }
+			set { SetDetail(ref _Initializer, value); }
+		}
+		/// <summary>
+		/// The library and entry point of a Basic "Declare ... Lib "l" Alias "a"".
+		/// </summary>
+		public string Lib { get { return _Lib; } set { _Lib = value; } }
+		public string Alias { get { return _Alias; } set { _Alias = value; } }
+		public bool IsClassOperator { get { return (_Flags & MethodFlags.IsClassOperator) != 0; } set { SetFlag(MethodFlags.IsClassOperator, value); } }
+		public bool IsImplicitCast { get { return (_Flags & MethodFlags.IsImplicitCast) != 0; } set { SetFlag(MethodFlags.IsImplicitCast, value); } }
+		public bool IsExplicitCast { get { return (_Flags & MethodFlags.IsExplicitCast) != 0; } set { SetFlag(MethodFlags.IsExplicitCast, value); } }
+		void SetFlag(MethodFlags flag, bool value)
+		{
+			_Flags = value ? _Flags | flag : _Flags & ~flag;
+		}
+		/// <summary>
+		/// A C++ member function declared "const".
+		/// </summary>
+		public bool IsMemberFunctionConst { get { return _IsMemberFunctionConst; } set { _IsMemberFunctionConst = value; } }
+		protected override void ReplaceOwnedReference(LanguageElement oldNode, LanguageElement newNode)
+		{
+			base.ReplaceOwnedReference(oldNode, newNode);
+			if (oldNode == _Initializer)
+				_Initializer = newNode as ConstructorInitializer;
+		}
 
 		public Method()
 		{
@@ -253,8 +382,15 @@ namespace DevExpress.SolriNex.StructuralParser
 			if (source == null)
 				return;
 			base.CloneDataFrom(source, options);
-			if (source is Method)
-				_MethodType = ((Method)source)._MethodType;
+			Method method = source as Method;
+			if (method == null)
+				return;
+			_MethodType = method._MethodType;
+			_Lib = method._Lib;
+			_Alias = method._Alias;
+			_Flags = method._Flags;
+			_IsMemberFunctionConst = method._IsMemberFunctionConst;
+			_Initializer = MapClonedChild(method, method._Initializer);
 		}
 	}
 
@@ -262,7 +398,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// A variable, field or parameter.
 	/// </summary>
 	[Serializable]
-	public abstract class BaseVariable : Member
+	public abstract class BaseVariable : Member, IBaseVariable
 	{
 		protected BaseVariable()
 		{
@@ -280,13 +416,102 @@ namespace DevExpress.SolriNex.StructuralParser
 			get { return _HasType; }
 			set { _HasType = value; }
 		}
+		LocalDeclarationFlags _LocalFlags;
+		bool _IsTypeDef;
+		bool _IsFixedSizeBuffer;
+		bool _IsAspxTag;
+		bool _IsRunAtServer;
+		Expression _IterationExpression;
+		LanguageElementCollection _ArrayNameModifiers;
+
+		/// <summary>
+		/// An implicitly typed local ("var x", Basic's inferred "Dim x = ...").
+		/// </summary>
+		public bool IsImplicit
+		{
+			get { return (_LocalFlags & LocalDeclarationFlags.Implicit) != 0; }
+			set { _LocalFlags = value ? _LocalFlags | LocalDeclarationFlags.Implicit : _LocalFlags & ~LocalDeclarationFlags.Implicit; }
+		}
+		/// <summary>
+		/// The variable that holds a Basic function's return value.
+		/// </summary>
+		public bool IsReturnedValue
+		{
+			get { return (_LocalFlags & LocalDeclarationFlags.ReturnedValue) != 0; }
+			set { _LocalFlags = value ? _LocalFlags | LocalDeclarationFlags.ReturnedValue : _LocalFlags & ~LocalDeclarationFlags.ReturnedValue; }
+		}
+		/// <summary>
+		/// A C++ "typedef".
+		/// </summary>
+		public bool IsTypeDef { get { return _IsTypeDef; } set { _IsTypeDef = value; } }
+		/// <summary>
+		/// A "fixed T x[n]" buffer in an unsafe struct.
+		/// </summary>
+		public bool IsFixedSizeBuffer { get { return _IsFixedSizeBuffer; } set { _IsFixedSizeBuffer = value; } }
+		/// <summary>
+		/// A field a page declares through a server tag, and whether the tag runs at the server.
+		/// </summary>
+		public bool IsAspxTag { get { return _IsAspxTag; } set { _IsAspxTag = value; } }
+		public bool IsRunAtServer { get { return _IsRunAtServer; } set { _IsRunAtServer = value; } }
+		/// <summary>
+		/// The loop variable's step in Basic's "For ... Next x" form, or null.
+		/// </summary>
+		public Expression IterationExpression
+		{
+			get { return _IterationExpression; }
+			set { SetDetail(ref _IterationExpression, value); }
+		}
+		/// <summary>
+		/// The C++ "[n]" modifiers written on the name (detail nodes), or null.
+		/// </summary>
+		public LanguageElementCollection ArrayNameModifiers { get { return _ArrayNameModifiers; } }
+		public void AddArrayNameModifier(ArrayNameModifier modifier)
+		{
+			if (modifier == null)
+				return;
+			if (_ArrayNameModifiers == null)
+				_ArrayNameModifiers = new LanguageElementCollection();
+			_ArrayNameModifiers.Add(modifier);
+			AddDetailNode(modifier);
+		}
+		/// <summary>
+		/// Whether the variable is initialized by creating an object ("Dim x As New T"). Plain
+		/// variables are not; InitializedVariable keeps it.
+		/// </summary>
+		public virtual bool IsObjectCreationInit { get { return false; } set { } }
+		public bool IsParameter { get { return this is Param; } }
+		public bool IsField { get { return !IsLocal && !IsParameter && Parent is TypeDeclaration; } }
+		IExpression IBaseVariable.NameQualifier { get { return NameQualifier; } }
+
+		protected override void ReplaceOwnedReference(LanguageElement oldNode, LanguageElement newNode)
+		{
+			base.ReplaceOwnedReference(oldNode, newNode);
+			if (oldNode == _IterationExpression)
+				_IterationExpression = newNode as Expression;
+			if (_ArrayNameModifiers != null && _ArrayNameModifiers.IndexOf(oldNode) >= 0)
+				_ArrayNameModifiers[_ArrayNameModifiers.IndexOf(oldNode)] = newNode;
+		}
 		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
 		{
 			if (source == null)
 				return;
 			base.CloneDataFrom(source, options);
-			if (source is BaseVariable)
-				_HasType = ((BaseVariable)source)._HasType;
+			BaseVariable variable = source as BaseVariable;
+			if (variable == null)
+				return;
+			_HasType = variable._HasType;
+			_LocalFlags = variable._LocalFlags;
+			_IsTypeDef = variable._IsTypeDef;
+			_IsFixedSizeBuffer = variable._IsFixedSizeBuffer;
+			_IsAspxTag = variable._IsAspxTag;
+			_IsRunAtServer = variable._IsRunAtServer;
+			_IterationExpression = MapClonedChild(variable, variable._IterationExpression);
+			if (variable._ArrayNameModifiers != null)
+			{
+				_ArrayNameModifiers = new LanguageElementCollection();
+				for (int i = 0; i < variable._ArrayNameModifiers.Count; i++)
+					_ArrayNameModifiers.Add(MapClonedChild(variable, variable._ArrayNameModifiers[i]));
+			}
 		}
 		/// <summary>
 		/// Declared inside a method or accessor rather than in a type.
@@ -317,11 +542,6 @@ namespace DevExpress.SolriNex.StructuralParser
 		{
 		}
 		public override LanguageElementType ElementType { get { return LanguageElementType.Variable; } }
-		/// <summary>
-		/// Whether the variable is initialized by creating an object ("Dim x As New T"). Plain
-		/// variables are not; InitializedVariable keeps it.
-		/// </summary>
-		public virtual bool IsObjectCreationInit { get { return false; } set { } }
 	}
 
 	/// <summary>
@@ -467,6 +687,20 @@ namespace DevExpress.SolriNex.StructuralParser
 		public override LanguageElementType ElementType { get { return LanguageElementType.Property; } }
 		public Get Getter { get { return FindNode<Get>(); } }
 		public Set Setter { get { return FindNode<Set>(); } }
+		bool _IsAutoImplemented;
+
+		/// <summary>
+		/// "int P { get; set; }": the accessors have no bodies and the compiler keeps the value.
+		/// </summary>
+		public bool IsAutoImplemented { get { return _IsAutoImplemented; } set { _IsAutoImplemented = value; } }
+		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
+		{
+			if (source == null)
+				return;
+			base.CloneDataFrom(source, options);
+			if (source is Property)
+				_IsAutoImplemented = ((Property)source)._IsAutoImplemented;
+		}
 		public bool IsIndexed { get { return ParameterCount > 0; } }
 		T FindNode<T>() where T : LanguageElement
 		{
@@ -731,6 +965,20 @@ namespace DevExpress.SolriNex.StructuralParser
 		public DelegateDefinition(string returnType, string name) : base(returnType, name)
 		{
 		}
+		/// <summary>
+		/// The method prototypes declared in the delegate's body (C++/CLI), in order.
+		/// </summary>
+		public IElementCollection DelegateMethods
+		{
+			get
+			{
+				IElementCollection result = new IElementCollection();
+				for (int i = 0; i < NodeCount; i++)
+					if (Nodes[i] is MethodPrototype)
+						result.Add((IElement)Nodes[i]);
+				return result;
+			}
+		}
 		public override LanguageElementType ElementType { get { return LanguageElementType.Delegate; } }
 	}
 
@@ -749,6 +997,43 @@ namespace DevExpress.SolriNex.StructuralParser
 		}
 		public Event(string eventType, string name) : base(eventType, name)
 		{
+		}
+		Expression _Initializer;
+
+		/// <summary>
+		/// The accessors are the event's nodes.
+		/// </summary>
+		public EventAdd Adder { get { return FindAccessor<EventAdd>(); } }
+		public EventRemove Remover { get { return FindAccessor<EventRemove>(); } }
+		public EventRaise Raise { get { return FindAccessor<EventRaise>(); } }
+		T FindAccessor<T>() where T : LanguageElement
+		{
+			for (int i = 0; i < NodeCount; i++)
+				if (Nodes[i] is T)
+					return (T)Nodes[i];
+			return null;
+		}
+		/// <summary>
+		/// A field-like event's initial value (a detail node), or null.
+		/// </summary>
+		public Expression Initializer
+		{
+			get { return _Initializer; }
+			set { SetDetail(ref _Initializer, value); }
+		}
+		protected override void ReplaceOwnedReference(LanguageElement oldNode, LanguageElement newNode)
+		{
+			base.ReplaceOwnedReference(oldNode, newNode);
+			if (oldNode == _Initializer)
+				_Initializer = newNode as Expression;
+		}
+		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
+		{
+			if (source == null)
+				return;
+			base.CloneDataFrom(source, options);
+			if (source is Event)
+				_Initializer = MapClonedChild((Event)source, ((Event)source)._Initializer);
 		}
 		public override LanguageElementType ElementType { get { return LanguageElementType.Event; } }
 	}

@@ -162,6 +162,18 @@ namespace DevExpress.SolriNex.StructuralParser
 		public bool IsUnbound { get { return _IsUnbound; } set { _IsUnbound = value; } }
 		public bool IsGeneric { get { return TypeArity > 0; } }
 
+		Expression _NameQualifier;
+
+		/// <summary>
+		/// The qualifier as written before the name when it differs from Qualifier (C++ "A::"),
+		/// or null.
+		/// </summary>
+		public Expression NameQualifier
+		{
+			get { return _NameQualifier; }
+			set { _NameQualifier = value; }
+		}
+
 		public override string ToString()
 		{
 			string text = _Qualifier == null ? Name : _Qualifier.ToString() + "." + Name;
@@ -190,9 +202,12 @@ namespace DevExpress.SolriNex.StructuralParser
 				return;
 			_TypeArity = reference._TypeArity;
 			_IsUnbound = reference._IsUnbound;
+			_NameQualifier = reference._NameQualifier == reference._Qualifier ? null : MapClonedChild(reference, reference._NameQualifier);
 			_Qualifier = MapClonedChild(reference, reference._Qualifier);
 			if (_Qualifier == null && reference._Qualifier != null)
 				_Qualifier = (Expression)reference._Qualifier.Clone(options);
+			if (reference._NameQualifier != null && reference._NameQualifier == reference._Qualifier)
+				_NameQualifier = _Qualifier;
 			if (reference._TypeArguments != null)
 			{
 				_TypeArguments = new TypeReferenceExpressionCollection();
@@ -209,6 +224,12 @@ namespace DevExpress.SolriNex.StructuralParser
 	public class ElementReferenceExpression : ReferenceExpressionBase
 	{
 		bool _IsModified;
+		bool _IsMulOperator;
+
+		/// <summary>
+		/// C++ "*p": the reference is dereferenced.
+		/// </summary>
+		public bool IsMulOperator { get { return _IsMulOperator; } set { _IsMulOperator = value; } }
 
 		public ElementReferenceExpression()
 		{
@@ -242,7 +263,10 @@ namespace DevExpress.SolriNex.StructuralParser
 				return;
 			base.CloneDataFrom(source, options);
 			if (source is ElementReferenceExpression)
+			{
 				_IsModified = ((ElementReferenceExpression)source)._IsModified;
+				_IsMulOperator = ((ElementReferenceExpression)source)._IsMulOperator;
+			}
 		}
 	}
 
@@ -269,8 +293,22 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// "alias::" in front of a name.
 	/// </summary>
 	[Serializable]
-	public class QualifiedAliasExpression : ReferenceExpressionBase
+	public class QualifiedAliasExpression : ElementReferenceExpression
 	{
+		bool _IsGlobal;
+
+		/// <summary>
+		/// "global::", the alias of the global namespace.
+		/// </summary>
+		public bool IsGlobal { get { return _IsGlobal; } set { _IsGlobal = value; } }
+		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
+		{
+			if (source == null)
+				return;
+			base.CloneDataFrom(source, options);
+			if (source is QualifiedAliasExpression)
+				_IsGlobal = ((QualifiedAliasExpression)source)._IsGlobal;
+		}
 		public QualifiedAliasExpression()
 		{
 		}
@@ -360,6 +398,12 @@ namespace DevExpress.SolriNex.StructuralParser
 		public ExpressionCollection ArrayBounds { get { return _ArrayBounds; } }
 		public bool IsArrayType { get { return _Rank > 0; } }
 		public bool IsPointerType { get { return _IsPointer; } }
+		bool _IsReferenceType;
+
+		/// <summary>
+		/// A C++ reference ("T&amp;") or tracking reference ("T%").
+		/// </summary>
+		public bool IsReferenceType { get { return _IsReferenceType; } set { _IsReferenceType = value; } }
 		public bool IsNullable { get { return _IsNullable; } }
 
 		public override string ToString()
@@ -385,6 +429,7 @@ namespace DevExpress.SolriNex.StructuralParser
 				return;
 			_Rank = type._Rank;
 			_IsPointer = type._IsPointer;
+			_IsReferenceType = type._IsReferenceType;
 			_IsNullable = type._IsNullable;
 			_BaseType = MapClonedChild(type, type._BaseType);
 			if (type._ArrayBounds != null)
@@ -558,6 +603,33 @@ namespace DevExpress.SolriNex.StructuralParser
 		}
 		public override LanguageElementType ElementType { get { return LanguageElementType.LogicalOperation; } }
 		public LogicalOperator LogicalOperator { get { return _LogicalOperator; } set { _LogicalOperator = value; } }
+		/// <summary>
+		/// The binary operator a logical operator is written with ("&amp;&amp;" is BooleanAnd).
+		/// </summary>
+		public static BinaryOperatorType GetBinaryOperatorType(LogicalOperator op)
+		{
+			switch (op)
+			{
+				case LogicalOperator.And: return BinaryOperatorType.BitwiseAnd;
+				case LogicalOperator.Or: return BinaryOperatorType.BitwiseOr;
+				case LogicalOperator.ExclusiveOr: return BinaryOperatorType.ExclusiveOr;
+				case LogicalOperator.ShortCircuitAnd: return BinaryOperatorType.BooleanAnd;
+				case LogicalOperator.ShortCircuitOr: return BinaryOperatorType.BooleanOr;
+			}
+			return BinaryOperatorType.None;
+		}
+		public static LogicalOperator GetLogicalOperatorType(BinaryOperatorType op)
+		{
+			switch (op)
+			{
+				case BinaryOperatorType.BitwiseAnd: return LogicalOperator.And;
+				case BinaryOperatorType.BitwiseOr: return LogicalOperator.Or;
+				case BinaryOperatorType.ExclusiveOr: return LogicalOperator.ExclusiveOr;
+				case BinaryOperatorType.BooleanAnd: return LogicalOperator.ShortCircuitAnd;
+				case BinaryOperatorType.BooleanOr: return LogicalOperator.ShortCircuitOr;
+			}
+			return LogicalOperator.None;
+		}
 		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
 		{
 			if (source == null)
@@ -581,6 +653,32 @@ namespace DevExpress.SolriNex.StructuralParser
 		}
 		public override LanguageElementType ElementType { get { return LanguageElementType.RelationalOperation; } }
 		public RelationalOperator RelationalOperator { get { return _RelationalOperator; } set { _RelationalOperator = value; } }
+		public static BinaryOperatorType GetBinaryOperatorType(RelationalOperator op)
+		{
+			switch (op)
+			{
+				case RelationalOperator.Equality: return BinaryOperatorType.Equality;
+				case RelationalOperator.Inequality: return BinaryOperatorType.Inequality;
+				case RelationalOperator.LessThan: return BinaryOperatorType.LessThan;
+				case RelationalOperator.GreaterThan: return BinaryOperatorType.GreaterThan;
+				case RelationalOperator.LessOrEqual: return BinaryOperatorType.LessOrEqual;
+				case RelationalOperator.GreaterOrEqual: return BinaryOperatorType.GreaterOrEqual;
+			}
+			return BinaryOperatorType.None;
+		}
+		public static RelationalOperator GetRelationalOperatorType(BinaryOperatorType op)
+		{
+			switch (op)
+			{
+				case BinaryOperatorType.Equality: return RelationalOperator.Equality;
+				case BinaryOperatorType.Inequality: return RelationalOperator.Inequality;
+				case BinaryOperatorType.LessThan: return RelationalOperator.LessThan;
+				case BinaryOperatorType.GreaterThan: return RelationalOperator.GreaterThan;
+				case BinaryOperatorType.LessOrEqual: return RelationalOperator.LessOrEqual;
+				case BinaryOperatorType.GreaterOrEqual: return RelationalOperator.GreaterOrEqual;
+			}
+			return RelationalOperator.None;
+		}
 		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
 		{
 			if (source == null)
@@ -619,6 +717,20 @@ namespace DevExpress.SolriNex.StructuralParser
 		{
 		}
 		public override LanguageElementType ElementType { get { return LanguageElementType.ConditionalTypeCast; } }
+		bool _IsIfOperator;
+
+		/// <summary>
+		/// Written as Basic's "If(a, b)" rather than "a ?? b".
+		/// </summary>
+		public bool IsIfOperator { get { return _IsIfOperator; } set { _IsIfOperator = value; } }
+		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
+		{
+			if (source == null)
+				return;
+			base.CloneDataFrom(source, options);
+			if (source is ConditionalTypeCast)
+				_IsIfOperator = ((ConditionalTypeCast)source)._IsIfOperator;
+		}
 	}
 
 	/// <summary>

@@ -313,6 +313,19 @@ namespace DevExpress.SolriNex.StructuralParser
 		/// In a clone being filled from source: the copy of sourceChild among this element's
 		/// children (null when sourceChild is null).
 		/// </summary>
+		protected ExpressionCollection MapClonedList(LanguageElement source, ExpressionCollection sourceList)
+		{
+			if (sourceList == null)
+				return null;
+			ExpressionCollection result = new ExpressionCollection();
+			for (int i = 0; i < sourceList.Count; i++)
+			{
+				Expression child = MapClonedChild(source, sourceList[i]);
+				if (child != null)
+					result.Add(child);
+			}
+			return result;
+		}
 		protected T MapClonedChild<T>(LanguageElement source, T sourceChild) where T : LanguageElement
 		{
 			if (sourceChild == null || source == null)

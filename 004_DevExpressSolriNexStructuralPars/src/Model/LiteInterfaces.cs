@@ -32,9 +32,9 @@ namespace DevExpress.SolriNex.StructuralParser
 		ArgumentDirection Direction { get; }
 		IExpression Expression { get; }
 	}
-	public interface IArrayCreateExpression
+	public interface IArrayCreateExpression : IExpression
 	{
-		IExpression BaseType { get; }
+		ITypeReferenceExpression BaseType { get; }
 		IExpressionCollection Dimensions { get; }
 		IArrayInitializerExpression Initializer { get; }
 	}
@@ -60,9 +60,11 @@ namespace DevExpress.SolriNex.StructuralParser
 		void CompleteElementIfNeeded(IElement element);
 		IElement FindElementByFullName(string fullName, bool caseSensitive);
 	}
-	public interface IAssignmentExpression
+	public interface IAssignmentExpression : IExpression
 	{
-		object LeftSide { get; }
+		IExpression LeftSide { get; }
+		IExpression RightSide { get; }
+		AssignmentOperatorType AssignmentOperator { get; }
 	}
 	public interface IAssignmentStatement
 	{
@@ -80,9 +82,10 @@ namespace DevExpress.SolriNex.StructuralParser
 		int IndexOf(IAttributeElement e);
 		int Count { get; }
 	}
-	public interface IAttributeVariableInitializer
+	public interface IAttributeVariableInitializer : IExpression
 	{
-		object LeftSide { get; }
+		IExpression LeftSide { get; }
+		IExpression RightSide { get; }
 	}
 	public interface IBaseReferenceExpression : IElement
 	{
@@ -153,14 +156,14 @@ namespace DevExpress.SolriNex.StructuralParser
 		IExpression FalseExpression { get; }
 		IExpression TrueExpression { get; }
 	}
-	public interface IConditionalTypeCast
+	public interface IConditionalTypeCast : IBinaryOperatorExpression
 	{
 		IExpression RightSide { get; }
 	}
 	public interface IConstructorInitializerElement : IElement
 	{
 		IExpressionCollection Arguments { get; }
-		IExpression Target { get; }
+		InitializerTarget Target { get; }
 	}
 	public interface IContinueStatement
 	{
@@ -261,7 +264,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	public interface IElseIfStatement : IIfStatement
 	{
 	}
-	public interface IElseStatement : IElement
+	public interface IElseStatement : IStatement
 	{
 	}
 	public interface IEnumElement : IMemberElement
@@ -270,7 +273,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	public interface IEnumerationElement : ITypeElement
 	{
 	}
-	public interface IEqualsExpression : IElement
+	public interface IEqualsExpression : IExpression
 	{
 	}
 	public interface IEventElement : IElement, IMemberElement
@@ -288,7 +291,7 @@ namespace DevExpress.SolriNex.StructuralParser
 		int IndexOf(IExpression e);
 		int Count { get; }
 	}
-	public interface IExtensionMethodParam
+	public interface IExtensionMethodParam : IElement
 	{
 	}
 	public interface IExternDeclaration : IElement
@@ -370,7 +373,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	public interface IIfOperatorExpression : IConditionalExpression
 	{
 	}
-	public interface IIfStatement : IElement
+	public interface IIfStatement : IStatement
 	{
 	}
 	public interface IImplicitVariable
@@ -414,9 +417,8 @@ namespace DevExpress.SolriNex.StructuralParser
 	{
 		IParameterElementCollection Parameters { get; }
 	}
-	public interface ILambdaImplicitlyTypedParam
+	public interface ILambdaImplicitlyTypedParam : IParameterElement
 	{
-		object Type { get; }
 	}
 	public interface ILocalDeclaration : IElement
 	{
@@ -430,7 +432,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	{
 		IExpression Expression { get; }
 	}
-	public interface ILogicalOperationExpression : IElement
+	public interface ILogicalOperationExpression : IBinaryOperatorExpression
 	{
 		IExpression LeftSide { get; }
 	}
@@ -476,7 +478,7 @@ namespace DevExpress.SolriNex.StructuralParser
 		IExpressionCollection Arguments { get; }
 		IExpression Source { get; }
 	}
-	public interface IMethodElement : IMemberElement
+	public interface IMethodElement : IMemberElement, IGenericElement
 	{
 		bool IsExtensionMethod();
 		IExpressionCollection HandlesExpressions { get; }
@@ -496,7 +498,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	public interface IMethodGroupElement : IMemberElement
 	{
 	}
-	public interface IMethodPrototypeElement : IHasType
+	public interface IMethodPrototypeElement : IMethodElement
 	{
 	}
 	public interface IMethodReferenceExpression : IReferenceExpression
@@ -548,20 +550,20 @@ namespace DevExpress.SolriNex.StructuralParser
 	public interface INewTypeParameterConstraint : ITypeParameterConstraint
 	{
 	}
-	public interface INullCoalescingExpression : IElement
+	public interface INullCoalescingExpression : IBinaryOperatorExpression
 	{
 	}
 	public interface IObjectCreationExpression : IElement
 	{
 		IExpressionCollection Arguments { get; }
 		IObjectInitializerExpression ObjectInitializer { get; }
-		object ObjectType { get; }
+		ITypeReferenceExpression ObjectType { get; }
 	}
 	public interface IObjectInitializerExpression : IExpression
 	{
 		IExpressionCollection Initializers { get; }
 	}
-	public interface IParameterElement : IElement
+	public interface IParameterElement : IBaseVariable
 	{
 		ArgumentDirection Direction { get; }
 		bool IsOptional { get; }
@@ -643,9 +645,9 @@ namespace DevExpress.SolriNex.StructuralParser
 	public interface IQualifiedElementReferenceExpression : IElementReferenceExpression
 	{
 	}
-	public interface IQueryExpression
+	public interface IQueryExpression : IExpression
 	{
-		object Translation { get; }
+		IExpression Translation { get; }
 	}
 	public interface IQueryExpressionBase
 	{
@@ -675,7 +677,7 @@ namespace DevExpress.SolriNex.StructuralParser
 		IExpression NameQualifier { get; }
 		IExpression Source { get; }
 	}
-	public interface IRelationalOperationExpression : IElement
+	public interface IRelationalOperationExpression : IBinaryOperatorExpression
 	{
 	}
 	public interface IRemoveHandlerStatement : IElement
@@ -842,10 +844,10 @@ namespace DevExpress.SolriNex.StructuralParser
 		IExpression Target { get; }
 		ITypeReferenceExpression TypeReference { get; }
 	}
-	public interface ITypeCheckExpression : IElement
+	public interface ITypeCheckExpression : IBinaryOperatorExpression
 	{
 	}
-	public interface ITypeElement : IMemberElement
+	public interface ITypeElement : IMemberElement, IGenericElement
 	{
 		bool DescendsFrom(string fullTypeName);
 		bool DescendsFrom(ITypeElement type);
@@ -1098,6 +1100,39 @@ namespace DevExpress.SolriNex.StructuralParser
 	{
 	}
 	public interface IYieldStatement : IFlowBreakStatement
+	{
+	}
+	public interface IAggregateExpression : IExpression
+	{
+	}
+	public interface IFromExpression : IExpression
+	{
+	}
+	public interface IGroupByExpression : IExpression
+	{
+	}
+	public interface IIntoExpression : IExpression
+	{
+	}
+	public interface IJoinIntoExpression : IExpression
+	{
+	}
+	public interface ILetExpression : IExpression
+	{
+	}
+	public interface IOrderByExpression : IExpression
+	{
+	}
+	public interface IOrderingExpression : IExpression
+	{
+	}
+	public interface IReDimExpression : IExpression
+	{
+	}
+	public interface ISelectExpression : IExpression
+	{
+	}
+	public interface IWhereExpression : IExpression
 	{
 	}
 }

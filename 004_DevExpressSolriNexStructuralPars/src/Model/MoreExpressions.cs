@@ -2685,7 +2685,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// C++ "struct S" used as a type.
 	/// </summary>
 	[Serializable]
-	public class ElaboratedTypeReference : CodeElement
+	public class ElaboratedTypeReference : TypeReferenceExpression
 	{
 		Expression _SourceExpression;
 		ElaboratedKind _ElaboratedKind;

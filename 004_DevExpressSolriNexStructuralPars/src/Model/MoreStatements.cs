@@ -197,7 +197,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// A call written as a statement (Basic "Call m(a)"); Name is the method.
 	/// </summary>
 	[Serializable]
-	public class MethodCall : Statement
+	public class MethodCall : ParentingStatement
 	{
 		Expression _Qualifier;
 		ExpressionCollection _Arguments;
@@ -1039,73 +1039,14 @@ namespace DevExpress.SolriNex.StructuralParser
 	}
 
 	/// <summary>
-	/// An event's add, remove or raise block; ImplicitVariable is its "value".
+	/// An event's add, remove or raise block; its "value" is the ImplicitVariable, its parameters Parameters.
 	/// </summary>
 	[Serializable]
 	public abstract class EventAccessor : Accessor
 	{
-		BaseVariable _ImplicitVariable;
-		LanguageElementCollection _Parameters;
 
 		public EventAccessor()
 		{
-		}
-		public BaseVariable ImplicitVariable
-		{
-			get { return _ImplicitVariable; }
-			set { SetDetail(ref _ImplicitVariable, value); }
-		}
-		public LanguageElementCollection Parameters
-		{
-			get
-			{
-				if (_Parameters == null)
-					_Parameters = new LanguageElementCollection();
-				return _Parameters;
-			}
-		}
-		public void AddParameter(LanguageElement item)
-		{
-			if (item == null)
-				return;
-			Parameters.Add(item);
-			AddDetailNode(item);
-		}
-		public bool HasImplicitVariable { get { return _ImplicitVariable != null; } }
-		protected override void ReplaceOwnedReference(LanguageElement oldNode, LanguageElement newNode)
-		{
-			base.ReplaceOwnedReference(oldNode, newNode);
-			if (oldNode == _ImplicitVariable)
-				_ImplicitVariable = newNode as BaseVariable;
-			if (_Parameters != null && _Parameters.IndexOf(oldNode) >= 0)
-			{
-				int index = _Parameters.IndexOf(oldNode);
-				if (newNode is LanguageElement)
-					_Parameters[index] = (LanguageElement)newNode;
-				else
-					_Parameters.RemoveAt(index);
-			}
-		}
-		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
-		{
-			if (source == null)
-				return;
-			base.CloneDataFrom(source, options);
-			EventAccessor element = source as EventAccessor;
-			if (element == null)
-				return;
-			_ImplicitVariable = MapClonedChild(element, element._ImplicitVariable);
-			_Parameters = null;
-			if (element._Parameters != null)
-			{
-				_Parameters = new LanguageElementCollection();
-				for (int i = 0; i < element._Parameters.Count; i++)
-				{
-					LanguageElement item = MapClonedChild(element, element._Parameters[i] as LanguageElement);
-					if (item != null)
-						_Parameters.Add(item);
-				}
-			}
 		}
 	}
 
@@ -1461,18 +1402,13 @@ namespace DevExpress.SolriNex.StructuralParser
 	[Serializable]
 	public class ConstructorInitializer : CodeElement
 	{
-		Expression _Target;
 		ExpressionCollection _Arguments;
+		InitializerTarget _Target;
 
 		public ConstructorInitializer()
 		{
 		}
 		public override LanguageElementType ElementType { get { return LanguageElementType.ConstructorInitializer; } }
-		public Expression Target
-		{
-			get { return _Target; }
-			set { SetDetail(ref _Target, value); }
-		}
 		public ExpressionCollection Arguments
 		{
 			get
@@ -1489,11 +1425,10 @@ namespace DevExpress.SolriNex.StructuralParser
 			Arguments.Add(item);
 			AddDetailNode(item);
 		}
+		public InitializerTarget Target { get { return _Target; } set { _Target = value; } }
 		protected override void ReplaceOwnedReference(LanguageElement oldNode, LanguageElement newNode)
 		{
 			base.ReplaceOwnedReference(oldNode, newNode);
-			if (oldNode == _Target)
-				_Target = newNode as Expression;
 			if (_Arguments != null && _Arguments.IndexOf(oldNode) >= 0)
 			{
 				int index = _Arguments.IndexOf(oldNode);
@@ -1511,7 +1446,7 @@ namespace DevExpress.SolriNex.StructuralParser
 			ConstructorInitializer element = source as ConstructorInitializer;
 			if (element == null)
 				return;
-			_Target = MapClonedChild(element, element._Target);
+			_Target = element._Target;
 			_Arguments = null;
 			if (element._Arguments != null)
 			{
@@ -1815,48 +1750,5 @@ namespace DevExpress.SolriNex.StructuralParser
 		{
 		}
 		public override LanguageElementType ElementType { get { return LanguageElementType.AspCodeEmbedding; } }
-	}
-}
-
-namespace DevExpress.SolriNex.StructuralParser
-{
-	[Serializable]
-	public class TypeParameterCollection : LanguageElementCollectionBase
-	{
-		public int Add(TypeParameter parameter)
-		{
-			return base.Add(parameter);
-		}
-		public new TypeParameter this[int index]
-		{
-			get { return (TypeParameter)base[index]; }
-			set { base[index] = value; }
-		}
-	}
-	[Serializable]
-	public class TypeParameterConstraintCollection : LanguageElementCollectionBase
-	{
-		public int Add(TypeParameterConstraint constraint)
-		{
-			return base.Add(constraint);
-		}
-		public new TypeParameterConstraint this[int index]
-		{
-			get { return (TypeParameterConstraint)base[index]; }
-			set { base[index] = value; }
-		}
-	}
-	[Serializable]
-	public class HtmlAttributeCollection : LanguageElementCollectionBase
-	{
-		public int Add(HtmlAttribute attribute)
-		{
-			return base.Add(attribute);
-		}
-		public new HtmlAttribute this[int index]
-		{
-			get { return (HtmlAttribute)base[index]; }
-			set { base[index] = value; }
-		}
 	}
 }

@@ -11,6 +11,20 @@ namespace DevExpress.SolriNex.StructuralParser
 		/// The full name of a type written as typeName ("int" gives "System.Int32").
 		/// </summary>
 		string GetFullTypeName(string typeName);
+		/// <summary>
+		/// Whether method is an extension method in the language (C# "this" parameter, Basic
+		/// Extension attribute).
+		/// </summary>
+		bool IsExtensionMethod(IMethodElement method);
+		/// <summary>
+		/// Whether the language of the active project is C++.
+		/// </summary>
+		bool IsCPlusPlus { get; }
+		/// <summary>
+		/// The text of a member overriding member, in the language, optionally calling the base
+		/// member, with code before and after the call.
+		/// </summary>
+		string GetOverrideCode(IMemberElement member, bool callBase, string codeBefore, string codeAfter);
 	}
 
 	/// <summary>
@@ -75,6 +89,65 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// </summary>
 	public static class SourceModelUtils
 	{
+		/// <summary>
+		/// The text of a member overriding member, as the language writes it; empty when no
+		/// language is loaded.
+		/// </summary>
+		public static string GetOverrideCode(IMemberElement member, bool callBase, string codeBefore, string codeAfter)
+		{
+			if (member == null || !ParserServices.HasLanguageService)
+				return String.Empty;
+			return ParserServices.LanguageService.GetOverrideCode(member, callBase, codeBefore, codeAfter);
+		}
+		/// <summary>
+		/// Whether method carries the WebMethod attribute (an ASP.NET web service method).
+		/// </summary>
+		public static bool IsWebMethod(IElement method)
+		{
+			IHasAttributes withAttributes = method as IHasAttributes;
+			if (withAttributes == null || withAttributes.Attributes == null)
+				return false;
+			for (int i = 0; i < withAttributes.Attributes.Count; i++)
+			{
+				IAttributeElement attribute = withAttributes.Attributes[i];
+				if (attribute == null)
+					continue;
+				string name = attribute.Name;
+				int dot = name.LastIndexOf('.');
+				if (dot >= 0)
+					name = name.Substring(dot + 1);
+				if (name == "WebMethod" || name == "WebMethodAttribute")
+					return true;
+			}
+			return false;
+		}
+		/// <summary>
+		/// The element type of an array, pointer or reference type, or null for another type.
+		/// </summary>
+		public static ITypeReferenceExpression GetInnerType(ITypeReferenceExpression type)
+		{
+			if (type == null || !type.HasElementType)
+				return null;
+			return type.BaseType;
+		}
+		/// <summary>
+		/// The file that stands for file in the project model: the page of a generated code file.
+		/// A parsed file that nothing generated is its own file, so this gives null and callers
+		/// keep file.
+		/// </summary>
+		public static SourceFile GetSourceFileProxy(SourceFile file)
+		{
+			return null;
+		}
+		/// <summary>
+		/// Writes C++ "::" and "->" as ".", so a qualified name splits on dots alone.
+		/// </summary>
+		public static string ReplaceAccessOperators(string name)
+		{
+			if (String.IsNullOrEmpty(name))
+				return name;
+			return name.Replace("::", ".").Replace("->", ".");
+		}
 		/// <summary>
 		/// In clone, a copy of source being filled: the copy of sourceChild among clone's detail
 		/// nodes or nodes (at sourceChild's place in source), or null when it is not there.

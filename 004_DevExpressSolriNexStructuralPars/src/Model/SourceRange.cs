@@ -204,7 +204,7 @@ namespace DevExpress.SolriNex.StructuralParser
 		{
 			return new SourceRange(Start, End);
 		}
-		public static explicit operator TextRange(SourceRange range)
+		public static implicit operator TextRange(SourceRange range)
 		{
 			if (range == null)
 				return Empty;

@@ -6,18 +6,8 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// A statement whose body is a block of statements (its nodes).
 	/// </summary>
 	[Serializable]
-	public abstract class ParentingStatement : Statement
+	public abstract class ParentingStatement : DelimiterCapableBlock
 	{
-		bool _HasDelimitedBlock;
-
-		/// <summary>
-		/// Whether the body is written between braces (or the language's block delimiters).
-		/// </summary>
-		public bool HasDelimitedBlock
-		{
-			get { return _HasDelimitedBlock; }
-			set { _HasDelimitedBlock = value; }
-		}
 		/// <summary>
 		/// Takes the statement's head up to its block; the statement becomes the context its
 		/// body is parsed into.
@@ -29,19 +19,11 @@ namespace DevExpress.SolriNex.StructuralParser
 				return;
 			if (data.CurrentTokenMatches(Token.OPEN_BRACE))
 			{
-				_HasDelimitedBlock = true;
+				HasDelimitedBlock = true;
 				data.Dequeue();
 			}
 			if (data.Parser != null)
 				data.SetContext(this);
-		}
-		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
-		{
-			if (source == null)
-				return;
-			base.CloneDataFrom(source, options);
-			if (source is ParentingStatement)
-				_HasDelimitedBlock = ((ParentingStatement)source)._HasDelimitedBlock;
 		}
 	}
 

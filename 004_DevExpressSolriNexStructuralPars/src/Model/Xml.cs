@@ -31,7 +31,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// Base of the XML and DTD nodes.
 	/// </summary>
 	[Serializable]
-	public abstract class BaseXmlNode : LanguageElement
+	public abstract class BaseXmlNode : XmlNode
 	{
 		public virtual XmlNodeType XmlNodeType
 		{

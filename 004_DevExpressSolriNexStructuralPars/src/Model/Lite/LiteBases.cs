@@ -118,6 +118,13 @@ namespace DevExpress.SolriNex.StructuralParser
 		public BinaryOperatorType BinaryOperator { get { return _BinaryOperator; } set { _BinaryOperator = value; } }
 		public override LanguageElementType ElementType { get { return LanguageElementType.BinaryOperatorExpression; } }
 		public override int ImageIndex { get { return 18; } }
+		/// <summary>
+		/// Keeps the operator's range as the name range, in the file the node was located in.
+		/// </summary>
+		public void SetFirstNameRange(TextRange range)
+		{
+			AddLocation(FirstFile as SourceFile, FirstRange, range);
+		}
 	}
 	/// <summary>
 	/// A cast of target to a type: "(T)x".
@@ -330,18 +337,18 @@ namespace DevExpress.SolriNex.StructuralParser
 	[Serializable]
 	internal class LiteCaseStatement : LiteStatement, ICaseStatement
 	{
-		LiteExpression _Expression;
+		LiteElement _Expression;
 		IElementCollection _Children;
 		bool _IsDefault;
 
 		protected LiteCaseStatement()
 		{
 		}
-		public LiteCaseStatement(LiteExpression expression)
+		public LiteCaseStatement(LiteElement expression)
 		{
 			SetExpression(expression);
 		}
-		protected void SetExpression(LiteExpression value)
+		protected void SetExpression(LiteElement value)
 		{
 			_Expression = value;
 			if (value != null)
@@ -381,7 +388,7 @@ namespace DevExpress.SolriNex.StructuralParser
 				return;
 			_IsDefault = element._IsDefault;
 			if (element._Expression != null)
-				SetExpression(element._Expression.Clone(options) as LiteExpression);
+				SetExpression(element._Expression.Clone(options) as LiteElement);
 			if (element._Children != null)
 			{
 				_Children = element._Children.DeepClone(options) as IElementCollection;
@@ -394,7 +401,7 @@ namespace DevExpress.SolriNex.StructuralParser
 				return;
 			if (_Expression == oldElement)
 			{
-				SetExpression(newElement as LiteExpression);
+				SetExpression(newElement as LiteElement);
 				return;
 			}
 			if (LiteElementHelper.Contains(_Children, oldElement))
@@ -409,7 +416,7 @@ namespace DevExpress.SolriNex.StructuralParser
 			result.CloneDataFrom(this, options);
 			return result;
 		}
-		public IExpression Expression { get { return _Expression; } }
+		public IElement Expression { get { return _Expression; } }
 		public bool IsDefault { get { return _IsDefault; } set { _IsDefault = value; } }
 		public override LanguageElementType ElementType { get { return LanguageElementType.Case; } }
 		public override int ImageIndex { get { return -1; } }
@@ -549,6 +556,8 @@ namespace DevExpress.SolriNex.StructuralParser
 		public virtual IExpression BitFieldSize { get { return null; } }
 		public bool HasIterationExpression { get { return _IterationExpression != null; } }
 		IExpression IBaseVariable.NameQualifier { get { return _NameQualifier; } }
+		public LiteExpression NameQualifier { get { return _NameQualifier; } set { SetNameQualifier(value); } }
+		public LiteExpression IterationExpression { get { return _IterationExpression; } set { SetIterationExpression(value); } }
 		IExpression IVariableDeclarationStatement.IterationExpression { get { return _IterationExpression; } }
 		public bool IsLocal { get { return true; } }
 		public bool IsField { get { return false; } }
@@ -630,39 +639,14 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// A local constant and its value.
 	/// </summary>
 	[Serializable]
-	internal class LiteConstDeclarationStatement : LiteVariableDeclarationStatement
+	internal class LiteConstDeclarationStatement : LiteInitializedVariableStatement
 	{
-		LiteExpression _Value;
 
 		protected LiteConstDeclarationStatement()
 		{
 		}
-		public LiteConstDeclarationStatement(string variableName, LiteTypeReferenceExpression type, LiteExpression value) : base(variableName, type)
+		public LiteConstDeclarationStatement(string variableName, LiteTypeReferenceExpression type, LiteExpression value) : base(variableName, type, value)
 		{
-			SetValue(value);
-		}
-		protected void SetValue(LiteExpression value)
-		{
-			_Value = value;
-			if (value != null)
-				value.SetParent(this);
-		}
-		protected override void Accept(IElementVisitor visitor)
-		{
-			base.Accept(visitor);
-			if (_Value != null)
-				visitor.Visit(_Value);
-		}
-		IEnumerable<IElement> GetBaseChildren()
-		{
-			return base.GetAllChildren();
-		}
-		protected override IEnumerable<IElement> GetAllChildren()
-		{
-			foreach (IElement child in GetBaseChildren())
-				yield return child;
-			if (_Value != null)
-				yield return _Value;
 		}
 		protected override void CloneDataFrom(LiteElement source, ElementCloneOptions options)
 		{
@@ -672,19 +656,6 @@ namespace DevExpress.SolriNex.StructuralParser
 			LiteConstDeclarationStatement element = source as LiteConstDeclarationStatement;
 			if (element == null)
 				return;
-			if (element._Value != null)
-				SetValue(element._Value.Clone(options) as LiteExpression);
-		}
-		public override void ReplaceChild(LiteElement oldElement, LiteElement newElement)
-		{
-			if (oldElement == null)
-				return;
-			if (_Value == oldElement)
-			{
-				SetValue(newElement as LiteExpression);
-				return;
-			}
-			base.ReplaceChild(oldElement, newElement);
 		}
 		public override LiteElement Clone(ElementCloneOptions options)
 		{
@@ -694,7 +665,6 @@ namespace DevExpress.SolriNex.StructuralParser
 		}
 		public override LanguageElementType ElementType { get { return LanguageElementType.Const; } }
 		public override int ImageIndex { get { return -1; } }
-		public override IExpression Expression { get { return _Value; } }
 		public override bool IsConst { get { return true; } }
 	}
 	/// <summary>
@@ -703,19 +673,21 @@ namespace DevExpress.SolriNex.StructuralParser
 	[Serializable]
 	internal class LiteConstructorInitializerElement : LiteSolidElement, IConstructorInitializerElement
 	{
-		LiteExpression _Target;
+		LiteExpression _Outer;
 		LiteExpressionCollection _Arguments;
+		InitializerTarget _Target;
 
 		protected LiteConstructorInitializerElement()
 		{
 		}
-		public LiteConstructorInitializerElement(LiteExpression target)
+		public LiteConstructorInitializerElement(LiteExpression outer, InitializerTarget target)
 		{
-			SetTarget(target);
+			SetOuter(outer);
+			_Target = target;
 		}
-		protected void SetTarget(LiteExpression value)
+		protected void SetOuter(LiteExpression value)
 		{
-			_Target = value;
+			_Outer = value;
 			if (value != null)
 				value.SetParent(this);
 		}
@@ -730,15 +702,15 @@ namespace DevExpress.SolriNex.StructuralParser
 		}
 		protected override void Accept(IElementVisitor visitor)
 		{
-			if (_Target != null)
-				visitor.Visit(_Target);
+			if (_Outer != null)
+				visitor.Visit(_Outer);
 			if (_Arguments != null)
 				LiteModelUtils.VisitNodeList(_Arguments, visitor);
 		}
 		protected override IEnumerable<IElement> GetAllChildren()
 		{
-			if (_Target != null)
-				yield return _Target;
+			if (_Outer != null)
+				yield return _Outer;
 			if (_Arguments != null)
 				foreach (IElement child in _Arguments)
 					yield return child;
@@ -751,8 +723,9 @@ namespace DevExpress.SolriNex.StructuralParser
 			LiteConstructorInitializerElement element = source as LiteConstructorInitializerElement;
 			if (element == null)
 				return;
-			if (element._Target != null)
-				SetTarget(element._Target.Clone(options) as LiteExpression);
+			_Target = element._Target;
+			if (element._Outer != null)
+				SetOuter(element._Outer.Clone(options) as LiteExpression);
 			if (element._Arguments != null)
 			{
 				_Arguments = element._Arguments.DeepClone(options) as LiteExpressionCollection;
@@ -763,9 +736,9 @@ namespace DevExpress.SolriNex.StructuralParser
 		{
 			if (oldElement == null)
 				return;
-			if (_Target == oldElement)
+			if (_Outer == oldElement)
 			{
-				SetTarget(newElement as LiteExpression);
+				SetOuter(newElement as LiteExpression);
 				return;
 			}
 			if (LiteElementHelper.Contains(_Arguments, oldElement))
@@ -780,8 +753,8 @@ namespace DevExpress.SolriNex.StructuralParser
 			result.CloneDataFrom(this, options);
 			return result;
 		}
-		public IExpression Target { get { return _Target; } }
 		public IExpressionCollection Arguments { get { return _Arguments != null ? (IExpressionCollection)_Arguments : new LiteExpressionCollection(); } }
+		public InitializerTarget Target { get { return _Target; } set { _Target = value; } }
 		public override LanguageElementType ElementType { get { return LanguageElementType.ConstructorInitializer; } }
 		public override int ImageIndex { get { return -1; } }
 	}
@@ -789,7 +762,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// A C++ template parameter and its default.
 	/// </summary>
 	[Serializable]
-	internal class LiteTemplateParameterElement : LiteSolidElement
+	internal class LiteTemplateParameterElement : LiteSolidElement, ITypeParameter
 	{
 		LiteExpression _DefaultValue;
 		string _ParameterName;
@@ -851,5 +824,11 @@ namespace DevExpress.SolriNex.StructuralParser
 		public override LanguageElementType ElementType { get { return LanguageElementType.TemplateParameter; } }
 		public override int ImageIndex { get { return -1; } }
 		public override string Name { get { return _ParameterName == null ? String.Empty : _ParameterName; } set { _ParameterName = value; } }
+		/// <summary>
+		/// A template parameter is never activated and has no constraints.
+		/// </summary>
+		public ITypeReferenceExpression ActivatedType { get { return null; } }
+		public ITypeParameterConstraintCollection Constraints { get { return EmptyLiteElements.EmptyITypeParameterConstraintCollection; } }
+		public bool IsActivated { get { return false; } }
 	}
 }

@@ -8,7 +8,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// The list a lite node keeps its own children in.
 	/// </summary>
 	[Serializable]
-	internal class LiteElementCollection : NodeList
+	internal class LiteElementCollection : IElementCollection
 	{
 		public LiteElementCollection()
 		{

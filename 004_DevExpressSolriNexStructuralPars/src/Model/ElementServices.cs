@@ -1,0 +1,210 @@
+using System;
+using System.Text;
+
+namespace DevExpress.SolriNex.StructuralParser
+{
+	/// <summary>
+	/// The image indexes of element kinds in the shared element image list.
+	/// </summary>
+	public enum ElementIcon
+	{
+		Class = 0,
+		Attribute = 1,
+		Delegate = 2,
+		Event = 3,
+		Enum = 4,
+		Extern = 5,
+		Field = 6,
+		Interface = 7,
+		Method = 8,
+		Namespace = 9,
+		Struct = 10,
+		Property = 11,
+		ElaboratedType = 12
+	}
+	/// <summary>
+	/// The image indexes of library (metadata) elements and statements in the shared list.
+	/// </summary>
+	public enum MetaDataImages
+	{
+		Class = 0,
+		ControlFlowStatement = 20,
+		WithStatement = 21
+	}
+
+	/// <summary>
+	/// The element tests the model and the searchers share, as predicates and as filters.
+	/// </summary>
+	public static class ElementFilters
+	{
+		class PredicateFilter : IElementFilter, IElementCollectionFilter
+		{
+			readonly Predicate<IElement> _Test;
+
+			public PredicateFilter(Predicate<IElement> test)
+			{
+				_Test = test;
+			}
+			public bool Apply(IElement element)
+			{
+				return element != null && _Test(element);
+			}
+			public bool SkipChildren(IElement element)
+			{
+				return false;
+			}
+			public IElementCollection Apply(IElementCollection elements)
+			{
+				IElementCollection result = new IElementCollection();
+				if (elements == null)
+					return result;
+				for (int i = 0; i < elements.Count; i++)
+					if (Apply(elements[i]))
+						result.Add(elements[i]);
+				return result;
+			}
+		}
+
+		public static bool IsType(IElement element)
+		{
+			return element is ITypeElement;
+		}
+		public static bool IsNamespace(IElement element)
+		{
+			return element is INamespaceElement;
+		}
+		public static bool IsTypeOrNamespace(IElement element)
+		{
+			return IsType(element) || IsNamespace(element);
+		}
+		/// <summary>
+		/// A member of a type that is not itself a type.
+		/// </summary>
+		public static bool IsMember(IElement element)
+		{
+			return element is IMemberElement && !(element is ITypeElement);
+		}
+		public static bool IsNonPrivateMember(IElement element)
+		{
+			return IsMember(element) && ((IMemberElement)element).Visibility != MemberVisibility.Private;
+		}
+		public static bool IsExternMember(IElement element)
+		{
+			if (element is IMethodElement)
+				return ((IMethodElement)element).IsExtern;
+			if (element is IFieldElement)
+				return ((IFieldElement)element).IsExtern;
+			return false;
+		}
+		public static bool IsConstructor(IElement element)
+		{
+			return element is IMethodElement && ((IMethodElement)element).IsConstructor;
+		}
+		public static bool IsMethod(IElement element)
+		{
+			return element is IMethodElement;
+		}
+		public static bool IsProperty(IElement element)
+		{
+			return element is IPropertyElement;
+		}
+		public static bool IsEvent(IElement element)
+		{
+			return element is IEventElement;
+		}
+		public static bool IsField(IElement element)
+		{
+			return element is IFieldElement;
+		}
+		public static bool IsLocal(IElement element)
+		{
+			return element is IBaseVariable && ((IBaseVariable)element).IsLocal;
+		}
+
+		public static readonly IElementFilter Type = new PredicateFilter(IsType);
+		public static readonly IElementFilter Namespace = new PredicateFilter(IsNamespace);
+		public static readonly IElementFilter Member = new PredicateFilter(IsMember);
+		public static readonly IElementFilter Method = new PredicateFilter(IsMethod);
+		public static readonly IElementFilter Property = new PredicateFilter(IsProperty);
+		public static readonly IElementFilter Local = new PredicateFilter(IsLocal);
+		public static readonly PredicateFilterField Field = new PredicateFilterField();
+
+		/// <summary>
+		/// The field filter; it also filters a collection, as callers apply it to a scope's
+		/// children.
+		/// </summary>
+		public class PredicateFilterField : IElementFilter, IElementCollectionFilter
+		{
+			readonly PredicateFilter _Filter = new PredicateFilter(IsField);
+
+			public bool Apply(IElement element)
+			{
+				return _Filter.Apply(element);
+			}
+			public bool SkipChildren(IElement element)
+			{
+				return false;
+			}
+			public IElementCollection Apply(IElementCollection elements)
+			{
+				return _Filter.Apply(elements);
+			}
+		}
+	}
+
+	/// <summary>
+	/// The signature that tells overloads apart: the name, and for members with parameters
+	/// their types in brackets ("M(System.Int32,System.String)").
+	/// </summary>
+	public static class SignatureBuilder
+	{
+		public static string GetSignature(IElement element)
+		{
+			if (element == null)
+				return String.Empty;
+			IParameterElementCollection parameters = null;
+			if (element is IMethodElement)
+				parameters = ((IMethodElement)element).Parameters;
+			else if (element is IPropertyElement && element is IWithParameters)
+				parameters = ((IWithParameters)element).Parameters;
+			if (parameters == null)
+				return element.Name;
+			StringBuilder result = new StringBuilder(element.Name);
+			result.Append('(');
+			for (int i = 0; i < parameters.Count; i++)
+			{
+				if (i > 0)
+					result.Append(',');
+				IParameterElement parameter = parameters[i];
+				if (parameter != null && parameter.Type != null)
+					result.Append(parameter.Type.FullSignature);
+			}
+			result.Append(')');
+			return result.ToString();
+		}
+	}
+}
+
+namespace DevExpress.SolriNex.StructuralParser.CodeAnalysis
+{
+	/// <summary>
+	/// Compares type references: through the declarations the resolver finds, or by their
+	/// written signatures when there is no resolver or a type does not resolve.
+	/// </summary>
+	public static class TypeComparer
+	{
+		public static bool TypesAreEqual(ISourceTreeResolver resolver, ITypeReferenceExpression first, ITypeReferenceExpression second)
+		{
+			if (first == null || second == null)
+				return first == second;
+			if (resolver != null)
+			{
+				IElement firstDeclaration = resolver.ResolveType(first);
+				IElement secondDeclaration = resolver.ResolveType(second);
+				if (firstDeclaration != null && secondDeclaration != null)
+					return firstDeclaration == secondDeclaration || firstDeclaration.FullName == secondDeclaration.FullName;
+			}
+			return first.FullSignature == second.FullSignature;
+		}
+	}
+}

@@ -121,5 +121,26 @@ namespace ZenmeRix.Tests
             Assert.Equal("N.C", type.FullName);
             Assert.Equal("C", clone.FullName);
         }
+
+        [Fact]
+        public void CloneOfAUsingDeclarationNamesItsOwnCopyOfTheDeclaration()
+        {
+            // as a parser builds it: the declaration is held by the property and as a detail node
+            ElementReferenceExpression target = new ElementReferenceExpression("System");
+            UsingDeclaration declaration = new UsingDeclaration(target);
+            declaration.AddDetailNode(target);
+
+            UsingDeclaration clone = (UsingDeclaration)declaration.Clone(ElementCloneOptions.Default);
+            Assert.Equal("System", clone.Name);
+            Assert.NotSame(target, clone.Declaration);
+            Assert.Same(clone.DetailNodes[0], clone.Declaration);
+            Assert.Same(clone, clone.Declaration.Parent);
+
+            // replacing the copied child moves the property with it, and leaves the source alone
+            ElementReferenceExpression other = new ElementReferenceExpression("Other");
+            Assert.True(clone.ReplaceDetailNode(clone.Declaration, other));
+            Assert.Same(other, clone.Declaration);
+            Assert.Same(target, declaration.Declaration);
+        }
     }
 }

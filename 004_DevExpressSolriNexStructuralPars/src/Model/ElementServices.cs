@@ -208,3 +208,83 @@ namespace DevExpress.SolriNex.StructuralParser.CodeAnalysis
 		}
 	}
 }
+
+namespace DevExpress.SolriNex.StructuralParser
+{
+	/// <summary>
+	/// Compares the signatures of members with parameters.
+	/// </summary>
+	public static class SignatureHelper
+	{
+		public static bool IsParameterListEmpty(IWithParameters member)
+		{
+			return member == null || member.Parameters == null || member.Parameters.Count == 0;
+		}
+		public static bool SignaturesMatch(ISourceTreeResolver resolver, IWithParameters first, IWithParameters second)
+		{
+			return SignaturesMatch(resolver, first, second, false);
+		}
+		/// <summary>
+		/// Same name (without the interface an explicit member names, when asked), same number
+		/// of parameters, and parameters of the same types and directions in order.
+		/// </summary>
+		public static bool SignaturesMatch(ISourceTreeResolver resolver, IWithParameters first, IWithParameters second, bool ignoreInterfaceName)
+		{
+			if (first == null || second == null)
+				return false;
+			string firstName = first.Name;
+			string secondName = second.Name;
+			if (ignoreInterfaceName)
+			{
+				firstName = firstName.Substring(firstName.LastIndexOf('.') + 1);
+				secondName = secondName.Substring(secondName.LastIndexOf('.') + 1);
+			}
+			if (firstName != secondName)
+				return false;
+			int firstCount = first.Parameters == null ? 0 : first.Parameters.Count;
+			int secondCount = second.Parameters == null ? 0 : second.Parameters.Count;
+			if (firstCount != secondCount)
+				return false;
+			for (int i = 0; i < firstCount; i++)
+			{
+				IParameterElement firstParameter = first.Parameters[i];
+				IParameterElement secondParameter = second.Parameters[i];
+				if (firstParameter == null || secondParameter == null)
+					return false;
+				if (firstParameter.Direction != secondParameter.Direction)
+					return false;
+				if (!CodeAnalysis.TypeComparer.TypesAreEqual(resolver, firstParameter.Type, secondParameter.Type))
+					return false;
+			}
+			return true;
+		}
+	}
+
+	/// <summary>
+	/// Tests whether a declaration can be the one a reference means.
+	/// </summary>
+	public static class DeclarationTester
+	{
+		/// <summary>
+		/// A local is seen by a reference inside the block that declares it, after the
+		/// declaration; a parameter is seen in the whole member.
+		/// </summary>
+		public static bool IsSuitableForLocalReference(IElement local, IElement reference)
+		{
+			if (local == null || reference == null)
+				return false;
+			IElement scope = local.Parent;
+			if (scope == null || !reference.IsParentedBy(scope))
+				return false;
+			if (local is IParameterElement)
+				return true;
+			if (local.FirstFile != null && reference.FirstFile != null && local.FirstFile != reference.FirstFile)
+				return false;
+			SourcePoint declared = local.FirstNameRange.Start;
+			SourcePoint used = reference.FirstNameRange.Start;
+			if (declared.IsEmpty || used.IsEmpty)
+				return true;
+			return declared <= used;
+		}
+	}
+}

@@ -208,6 +208,7 @@ namespace DevExpress.SolriNex.StructuralParser
 		Continue,
 		ForEach,
 		Return,
-		UsingStatement
+		UsingStatement,
+		TemplateParameter
 	}
 }

@@ -129,3 +129,17 @@ namespace DevExpress.SolriNex.StructuralParser
 		TypeVar
 	}
 }
+
+namespace DevExpress.SolriNex.StructuralParser
+{
+	/// <summary>
+	/// Which conversions an argument may go through to match a parameter: none (identity),
+	/// implicit ones, or implicit ones including user-defined conversion operators.
+	/// </summary>
+	public enum TypeConversionMode
+	{
+		Identity,
+		Implicit,
+		ImplicitConversion
+	}
+}

@@ -76,7 +76,7 @@ namespace DevExpress.SolriNex.StructuralParser
 		IExpressionCollection Arguments { get; }
 		IExpression Qualifier { get; }
 	}
-	public interface IAttributeElementCollection : IEnumerable
+	public interface IAttributeElementCollection : ICollection
 	{
 		IAttributeElement this[int index] { get; }
 		int IndexOf(IAttributeElement e);
@@ -124,7 +124,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	public interface ICaseStatement
 	{
 	}
-	public interface ICaseStatementCollection : IEnumerable
+	public interface ICaseStatementCollection : ICollection
 	{
 		ICaseStatement this[int index] { get; }
 		int Count { get; }
@@ -285,7 +285,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	{
 		IElement Resolve(ISourceTreeResolver resolver);
 	}
-	public interface IExpressionCollection : IEnumerable
+	public interface IExpressionCollection : ICollection
 	{
 		IExpression this[int index] { get; }
 		int IndexOf(IExpression e);
@@ -362,7 +362,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	public interface IHtmlAttribute : IXmlAttribute
 	{
 	}
-	public interface IHtmlAttributeCollection : IEnumerable
+	public interface IHtmlAttributeCollection : ICollection
 	{
 		IHtmlAttribute this[int index] { get; }
 		int IndexOf(IHtmlAttribute e);
@@ -408,7 +408,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	public interface IJoinExpression
 	{
 	}
-	public interface IJoinExpressionCollection : IEnumerable
+	public interface IJoinExpressionCollection : ICollection
 	{
 		IJoinExpression this[int index] { get; }
 		int IndexOf(IJoinExpression e);
@@ -451,7 +451,7 @@ namespace DevExpress.SolriNex.StructuralParser
 		IExpression NameQualifier { get; }
 		MemberVisibility Visibility { get; }
 	}
-	public interface IMemberElementCollection : IEnumerable
+	public interface IMemberElementCollection : ICollection
 	{
 		IMemberElement this[int index] { get; }
 		IEnumerable<IElement> GetEnumerable();
@@ -478,7 +478,7 @@ namespace DevExpress.SolriNex.StructuralParser
 		IExpressionCollection Arguments { get; }
 		IExpression Source { get; }
 	}
-	public interface IMethodElement : IMemberElement, IGenericElement
+	public interface IMethodElement : IMemberElement, IGenericElement, IWithParameters
 	{
 		bool IsExtensionMethod();
 		IExpressionCollection HandlesExpressions { get; }
@@ -524,7 +524,7 @@ namespace DevExpress.SolriNex.StructuralParser
 		INamespaceElementCollection Namespaces { get; }
 		ITypeElementCollection Types { get; }
 	}
-	public interface INamespaceElementCollection : IEnumerable
+	public interface INamespaceElementCollection : ICollection
 	{
 		INamespaceElement this[int index] { get; }
 		int IndexOf(INamespaceElement e);
@@ -570,7 +570,7 @@ namespace DevExpress.SolriNex.StructuralParser
 		bool IsParamArray { get; }
 		ITypeReferenceExpression Type { get; }
 	}
-	public interface IParameterElementCollection : IEnumerable
+	public interface IParameterElementCollection : ICollection
 	{
 		IParameterElement this[int index] { get; }
 		int IndexOf(IParameterElement e);
@@ -627,12 +627,12 @@ namespace DevExpress.SolriNex.StructuralParser
 		string RootNamespace { get; }
 		ISolutionElement Solution { get; }
 	}
-	public interface IProjectElementCollection : IEnumerable
+	public interface IProjectElementCollection : ICollection
 	{
 		IProjectElement this[int index] { get; }
 		int IndexOf(IProjectElement e);
 	}
-	public interface IPropertyElement : IMemberElement
+	public interface IPropertyElement : IMemberElement, IWithParameters
 	{
 		IMethodElement GetMethod { get; }
 		bool IsIndexed { get; }
@@ -655,7 +655,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	public interface IQueryIdent
 	{
 	}
-	public interface IQueryIdentCollection : IEnumerable
+	public interface IQueryIdentCollection : ICollection
 	{
 		IQueryIdent this[int index] { get; }
 		int IndexOf(IQueryIdent e);
@@ -730,7 +730,7 @@ namespace DevExpress.SolriNex.StructuralParser
 		string AspPageBaseType { get; }
 		SortedList AssemblyList { get; }
 	}
-	public interface ISourceFileCollection : IEnumerable
+	public interface ISourceFileCollection : ICollection
 	{
 		ISourceFile this[int index] { get; }
 		int IndexOf(ISourceFile f);
@@ -878,7 +878,7 @@ namespace DevExpress.SolriNex.StructuralParser
 		ITypeReferenceExpressionCollection SecondaryAncestors { get; }
 		ITypeParameterCollection TypeParameters { get; }
 	}
-	public interface ITypeElementCollection : IEnumerable
+	public interface ITypeElementCollection : ICollection
 	{
 		ITypeElement this[int index] { get; }
 		int IndexOf(ITypeElement t);
@@ -902,7 +902,7 @@ namespace DevExpress.SolriNex.StructuralParser
 		ITypeParameterConstraintCollection Constraints { get; }
 		bool IsActivated { get; }
 	}
-	public interface ITypeParameterCollection : IEnumerable
+	public interface ITypeParameterCollection : ICollection
 	{
 		ITypeParameter this[int index] { get; }
 		ITypeParameter Find(string name);
@@ -912,7 +912,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	public interface ITypeParameterConstraint : IElement
 	{
 	}
-	public interface ITypeParameterConstraintCollection : IEnumerable
+	public interface ITypeParameterConstraintCollection : ICollection
 	{
 		ITypeParameterConstraint this[int index] { get; }
 		int IndexOf(ITypeParameterConstraint t);
@@ -943,7 +943,7 @@ namespace DevExpress.SolriNex.StructuralParser
 		int TypeArity { get; }
 		TypeReferenceType TypeReferenceType { get; }
 	}
-	public interface ITypeReferenceExpressionCollection : IEnumerable
+	public interface ITypeReferenceExpressionCollection : ICollection
 	{
 		ITypeReferenceExpression this[int index] { get; }
 		int IndexOf(ITypeReferenceExpression t);
@@ -997,7 +997,7 @@ namespace DevExpress.SolriNex.StructuralParser
 		IExpression IterationExpression { get; }
 		ITypeReferenceExpression Type { get; }
 	}
-	public interface IVariableDeclarationStatementCollection : IEnumerable
+	public interface IVariableDeclarationStatementCollection : ICollection
 	{
 		IVariableDeclarationStatement this[int index] { get; }
 		int Count { get; }
@@ -1005,7 +1005,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	public interface IWhileStatement
 	{
 	}
-	public interface IWithParameters : IExpression
+	public interface IWithParameters : IElement
 	{
 		IParameterElementCollection Parameters { get; }
 	}
@@ -1026,7 +1026,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	public interface IXmlAttributeDeclaration : IBaseXmlNode
 	{
 	}
-	public interface IXmlAttributeDeclarationCollection : IEnumerable
+	public interface IXmlAttributeDeclarationCollection : ICollection
 	{
 		IXmlAttributeDeclaration this[int index] { get; }
 		int IndexOf(IXmlAttributeDeclaration e);
@@ -1055,7 +1055,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	public interface IXmlContentParticle : IBaseXmlNode
 	{
 	}
-	public interface IXmlContentParticleCollection : IEnumerable
+	public interface IXmlContentParticleCollection : ICollection
 	{
 		IXmlContentParticle this[int index] { get; }
 		int IndexOf(IXmlContentParticle e);

@@ -317,3 +317,34 @@ namespace DevExpress.SolriNex.StructuralParser
 		public override LanguageElementType ElementType { get { return LanguageElementType.ClassTypeParameterConstraint; } }
 	}
 }
+
+namespace DevExpress.SolriNex.StructuralParser
+{
+	/// <summary>
+	/// A type reference that stands for the element it was made from; resolving it resolves at
+	/// that element.
+	/// </summary>
+	[Serializable]
+	public class TypeReferenceExpressionWrapper : TypeReferenceExpression, IHasResolvePoint
+	{
+		[NonSerialized]
+		IElement _ResolvePoint;
+
+		public TypeReferenceExpressionWrapper()
+		{
+		}
+		public TypeReferenceExpressionWrapper(IElement resolvePoint) : base(resolvePoint == null ? null : resolvePoint.Name)
+		{
+			_ResolvePoint = resolvePoint;
+		}
+		public IElement ResolvePoint { get { return _ResolvePoint; } set { _ResolvePoint = value; } }
+		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
+		{
+			if (source == null)
+				return;
+			base.CloneDataFrom(source, options);
+			if (source is TypeReferenceExpressionWrapper)
+				_ResolvePoint = ((TypeReferenceExpressionWrapper)source)._ResolvePoint;
+		}
+	}
+}

@@ -20,6 +20,25 @@ namespace DevExpress.SolriNex.StructuralParser
 		/// Whether the language of the active project is C++.
 		/// </summary>
 		bool IsCPlusPlus { get; }
+		bool IsCSharp { get; }
+		/// <summary>
+		/// Whether typeName is a keyword type of the language ("int", "Integer").
+		/// </summary>
+		bool IsBuiltInType(string typeName);
+		/// <summary>
+		/// The name the language writes for the full type name ("System.Int32" gives "int"),
+		/// in the active language or in the named one.
+		/// </summary>
+		string GetSimpleName(string fullTypeName);
+		string GetSimpleName(string fullTypeName, string language);
+		/// <summary>
+		/// Whether the language has members outside types (Basic modules, C++ globals).
+		/// </summary>
+		bool SupportsRootMembers();
+		/// <summary>
+		/// Whether the language's pointers are managed references (C++/CLI "^").
+		/// </summary>
+		bool HasManagedPointers();
 		/// <summary>
 		/// The text of a member overriding member, in the language, optionally calling the base
 		/// member, with code before and after the call.
@@ -142,6 +161,20 @@ namespace DevExpress.SolriNex.StructuralParser
 		/// <summary>
 		/// Writes C++ "::" and "->" as ".", so a qualified name splits on dots alone.
 		/// </summary>
+		/// <summary>
+		/// The name without the escape marks a language puts on keywords used as names ("@class",
+		/// "[Class]").
+		/// </summary>
+		public static string CleanUpName(string name)
+		{
+			if (String.IsNullOrEmpty(name))
+				return name;
+			if (name[0] == '@')
+				return name.Substring(1);
+			if (name.Length > 1 && name[0] == '[' && name[name.Length - 1] == ']')
+				return name.Substring(1, name.Length - 2);
+			return name;
+		}
 		public static string ReplaceAccessOperators(string name)
 		{
 			if (String.IsNullOrEmpty(name))

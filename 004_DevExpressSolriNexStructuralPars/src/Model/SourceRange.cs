@@ -204,6 +204,14 @@ namespace DevExpress.SolriNex.StructuralParser
 		{
 			return new SourceRange(Start, End);
 		}
+		public static bool operator ==(TextRange first, TextRange second)
+		{
+			return first.Start == second.Start && first.End == second.End;
+		}
+		public static bool operator !=(TextRange first, TextRange second)
+		{
+			return !(first == second);
+		}
 		public static implicit operator TextRange(SourceRange range)
 		{
 			if (range == null)

@@ -79,6 +79,19 @@ namespace DevExpress.SolriNex.StructuralParser
 			else
 				_TypeReferenceType = TypeReferenceType.None;
 		}
+		/// <summary>
+		/// Copies the flags of another lite or library reference.
+		/// </summary>
+		public void SetTypeProperties(ITypeReferenceExpression type)
+		{
+			if (type == null)
+				return;
+			_IsConst = type.IsConst;
+			_IsVolatile = type.IsVolatile;
+			_IsManaged = type.IsManaged;
+			_IsNullable = type.IsNullable;
+			_TypeReferenceType = type.TypeReferenceType;
+		}
 		public virtual void AddTypeArgument(ITypeReferenceExpression argument)
 		{
 		}
@@ -355,14 +368,77 @@ namespace DevExpress.SolriNex.StructuralParser
 		protected LitePointerTypeReferenceExpression()
 		{
 		}
+		TypeReferenceType _ReferenceType = TypeReferenceType.Pointer;
+
 		public LitePointerTypeReferenceExpression(LiteTypeReferenceExpression baseType) : base(baseType == null ? String.Empty : baseType.Name, baseType)
 		{
 		}
-		public override TypeReferenceType TypeReferenceType { get { return TypeReferenceType.Pointer; } }
-		public override bool IsPointerType { get { return true; } }
+		protected override void CloneDataFrom(LiteElement source, ElementCloneOptions options)
+		{
+			if (source == null)
+				return;
+			base.CloneDataFrom(source, options);
+			if (source is LitePointerTypeReferenceExpression)
+				_ReferenceType = ((LitePointerTypeReferenceExpression)source)._ReferenceType;
+		}
+		/// <summary>
+		/// A pointer ("T*", "T^") or a reference ("T&amp;", "T%").
+		/// </summary>
+		public TypeReferenceType ReferenceType { get { return _ReferenceType; } set { _ReferenceType = value; } }
+		public override TypeReferenceType TypeReferenceType { get { return _ReferenceType; } }
+		public override bool IsPointerType { get { return _ReferenceType == TypeReferenceType.Pointer; } }
 		public override string FullSignature
 		{
 			get { return (BaseType == null ? Name : BaseType.FullSignature) + "*"; }
+		}
+	}
+}
+
+namespace DevExpress.SolriNex.StructuralParser
+{
+	/// <summary>
+	/// A type reference that stands for the element it was made from: resolving it resolves
+	/// at that element (a library type used where a source reference is expected).
+	/// </summary>
+	[Serializable]
+	internal class LiteTypeReferenceExpressionWrapper : LiteTypeReferenceExpression, IHasResolvePoint
+	{
+		IElement _ResolvePoint;
+
+		public LiteTypeReferenceExpressionWrapper()
+		{
+		}
+		public LiteTypeReferenceExpressionWrapper(IElement resolvePoint) : base(resolvePoint == null ? null : resolvePoint.Name)
+		{
+			_ResolvePoint = resolvePoint;
+		}
+		protected override void CloneDataFrom(LiteElement source, ElementCloneOptions options)
+		{
+			if (source == null)
+				return;
+			base.CloneDataFrom(source, options);
+			if (source is LiteTypeReferenceExpressionWrapper)
+				_ResolvePoint = ((LiteTypeReferenceExpressionWrapper)source)._ResolvePoint;
+		}
+		public override LiteElement Clone(ElementCloneOptions options)
+		{
+			LiteTypeReferenceExpressionWrapper result = new LiteTypeReferenceExpressionWrapper();
+			result.CloneDataFrom(this, options);
+			return result;
+		}
+		public IElement ResolvePoint
+		{
+			get { return _ResolvePoint; }
+			set
+			{
+				_ResolvePoint = value;
+				if (value != null)
+					Name = value.Name;
+			}
+		}
+		public override string FullSignature
+		{
+			get { return _ResolvePoint == null ? base.FullSignature : _ResolvePoint.FullName; }
 		}
 	}
 }

@@ -1,0 +1,23 @@
+// Namespaces the first commit's files import but that hold no type of their own here.
+namespace DevExpress.ZenmeRix.Data.Async { internal static class NamespaceMarker { } }
+namespace DevExpress.ZenmeRix.Controls.Data { internal static class NamespaceMarker { } }
+namespace DevExpress.ZenmeRix.Controls.Native { internal static class NamespaceMarker { } }
+namespace DevExpress.ZenmeRix.Controls.ViewInfo { internal static class NamespaceMarker { } }
+namespace DevExpress.ZenmeRix.Controls.Painters { internal static class NamespaceMarker { } }
+namespace DevExpress.ZenmeRix.Controls.Utils.Drawing.Helpers { internal static class NamespaceMarker { } }
+namespace DevExpress.ZenmeRix.Controls.LookAndFeel.Helpers { internal static class NamespaceMarker { } }
+namespace DevExpress.ZenmeRix.Controls.XtraEditors.Internal { internal static class NamespaceMarker { } }
+namespace DevExpress.ZenmeRix.Controls.XtraEditors.Design { internal static class NamespaceMarker { } }
+namespace DevExpress.ZenmeRix.Controls.Skins.Info { internal static class NamespaceMarker { } }
+namespace DevExpress.ZenmeRix.Controls.Utils.Printing { internal static class NamespaceMarker { } }
+namespace DevExpress.ZenmeRix.Controls.Utils.Controls { internal static class NamespaceMarker { } }
+namespace DevExpress.ZenmeRix.Controls.Localization { internal static class NamespaceMarker { } }
+namespace DevExpress.ZenmeRix.Controls.Drawing { internal static class NamespaceMarker { } }
+namespace DevExpress.ZenmeRix.Controls.Data.Filtering.Helpers { internal static class NamespaceMarker { } }
+namespace DevExpress.Utils { internal static class NamespaceMarker { } }
+namespace DevExpress.LookAndFeel { internal static class NamespaceMarker { } }
+namespace DevExpress.ZenmeRix.Controls.XtraVerticalGrid.ViewInfo { internal static class NamespaceMarker { } }
+namespace DevExpress.ZenmeRix.Controls.XtraVerticalGrid.Painters { internal static class NamespaceMarker { } }
+namespace DevExpress.ZenmeRix.Controls.XtraVerticalGrid.Data { internal static class NamespaceMarker { } }
+namespace DevExpress.ZenmeRix.Controls.XtraVerticalGrid.Scrolling { internal static class NamespaceMarker { } }
+namespace DevExpress.ZenmeRix.Controls.XtraVerticalGrid.Drawing { internal static class NamespaceMarker { } }

@@ -208,6 +208,10 @@ namespace DevExpress.SolriNex.StructuralParser
 		Continue,
 		ForEach,
 		Return,
-		UsingStatement
+		UsingStatement,
+		HtmlScriptDefinition,
+		HtmlStyleDefinition,
+		UserControlDirective,
+		AspDirective
 	}
 }

@@ -1693,7 +1693,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// name="value" on a tag; InlineExpression is a "&lt;%= %&gt;" value.
 	/// </summary>
 	[Serializable]
-	public class HtmlAttribute : XmlNode
+	public partial class HtmlAttribute : XmlNode
 	{
 		Expression _InlineExpression;
 		string _Value;
@@ -1742,7 +1742,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// A tag; its attributes are detail nodes too, its content its nodes.
 	/// </summary>
 	[Serializable]
-	public class HtmlElement : XmlNode
+	public partial class HtmlElement : XmlNode
 	{
 		HtmlAttributeCollection _Attributes;
 
@@ -1790,6 +1790,7 @@ namespace DevExpress.SolriNex.StructuralParser
 			HtmlElement element = source as HtmlElement;
 			if (element == null)
 				return;
+			CopyTagDataFrom(element);
 			_Attributes = null;
 			if (element._Attributes != null)
 			{
@@ -1847,7 +1848,7 @@ namespace DevExpress.SolriNex.StructuralParser
 		}
 	}
 	[Serializable]
-	public class HtmlAttributeCollection : LanguageElementCollectionBase
+	public partial class HtmlAttributeCollection : LanguageElementCollectionBase
 	{
 		public int Add(HtmlAttribute attribute)
 		{

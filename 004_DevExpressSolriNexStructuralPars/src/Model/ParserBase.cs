@@ -32,7 +32,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// added to) and the region, directive and string contexts, reads tokens queue by queue
 	/// and lets the elements parse themselves from ParseData.
 	/// </summary>
-	public abstract class ParserBase
+	public abstract partial class ParserBase
 	{
 		LanguageElement _Context;
 		RegionDirective _RegionContext;

@@ -1,0 +1,35 @@
+using System;
+using DevExpress.SolriNex.StructuralParser;
+
+namespace DevExpress.SolriNex.Core
+{
+	public sealed partial class SolriNex
+	{
+		static readonly LanguageServices _Language = new LanguageServices();
+
+		public static LanguageServices Language { get { return _Language; } }
+	}
+
+	/// <summary>The languages' parsers and the generators that write elements back as text.</summary>
+	public class LanguageServices
+	{
+		/// <summary>The element as text of its own language (CSS, HTML or JavaScript).</summary>
+		public string GenerateElement(LanguageElement element)
+		{
+			return LanguageParsers.GenerateElement(element);
+		}
+		/// <summary>The element as text of the language with that id ("HTML", "CSS", "JavaScript").</summary>
+		public string GenerateElement(LanguageElement element, string languageID)
+		{
+			return LanguageParsers.GenerateElement(element, languageID);
+		}
+		public ParserBase GetParserFromLanguageID(string languageID)
+		{
+			return LanguageParsers.GetParserFromLanguageID(languageID);
+		}
+		public ParserBase GetParserFromFileExt(string ext)
+		{
+			return LanguageParsers.GetParserFromFileExt(ext);
+		}
+	}
+}

@@ -289,6 +289,11 @@ namespace ZenmeRix.Tests
             ServerControlElement button = Find<ServerControlElement>(file, "asp:Button");
             Assert.Equal("b", TextAt(text, button.Attributes["id"].ValueRange));
             Assert.Same(file, button.Parent);
+
+            // a directive closed with '>' ends where the next tag starts
+            SourceFile page = ParseText("HTML", "d.aspx", "<%@ Page Language=\"C#\" >\r\n<p>x</p>");
+            Assert.IsType<PageDirective>(page.Nodes[0]);
+            Assert.Equal("p", ((LanguageElement)page.Nodes[1]).Name);
         }
 
         [Fact]

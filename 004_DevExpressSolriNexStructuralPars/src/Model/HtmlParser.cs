@@ -163,6 +163,11 @@ namespace DevExpress.SolriNex.StructuralParser
 				}
 				while (!scanner.AtEnd && !Char.IsWhiteSpace(scanner.Current) && "=<>\"'/".IndexOf(scanner.Current) < 0 && !(directive && scanner.StartsWith("%>")))
 					scanner.Advance();
+				if (scanner.Position == startPosition)
+				{
+					scanner.Advance();		// a stray '>' in a directive
+					continue;
+				}
 				tokens.Enqueue(scanner.MakeToken(startPosition, start, ATTR_NAME, scanner.Substring(startPosition, scanner.Position)));
 			}
 		}

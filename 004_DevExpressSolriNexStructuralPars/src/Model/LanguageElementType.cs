@@ -209,6 +209,10 @@ namespace DevExpress.SolriNex.StructuralParser
 		ForEach,
 		Return,
 		UsingStatement,
-		TemplateParameter
+		TemplateParameter,
+		HtmlScriptDefinition,
+		HtmlStyleDefinition,
+		UserControlDirective,
+		AspDirective
 	}
 }

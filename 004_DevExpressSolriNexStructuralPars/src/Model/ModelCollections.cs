@@ -29,7 +29,7 @@ namespace DevExpress.SolriNex.StructuralParser
 		}
 	}
 	[Serializable]
-	public class HtmlAttributeCollection : LanguageElementCollectionBase
+	public partial class HtmlAttributeCollection : LanguageElementCollectionBase
 	{
 		public int Add(HtmlAttribute attribute)
 		{

@@ -1677,7 +1677,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// A tag; its attributes are detail nodes too, its content its nodes.
 	/// </summary>
 	[Serializable]
-	public class HtmlElement : XmlNode
+	public partial class HtmlElement : XmlNode
 	{
 		HtmlAttributeCollection _Attributes;
 
@@ -1725,6 +1725,7 @@ namespace DevExpress.SolriNex.StructuralParser
 			HtmlElement element = source as HtmlElement;
 			if (element == null)
 				return;
+			CopyTagDataFrom(element);
 			_Attributes = null;
 			if (element._Attributes != null)
 			{

@@ -106,8 +106,10 @@ namespace Refactor_ToggleViewState {
           return;
       } else
         elements.Add(active);
-      // Add new status after viewstate
-      foreach (LanguageElement element in elements) {
+      // Add new status after viewstate; the last element first, so that the edits leave the
+      // ranges of the elements before it in place
+      for (int i = elements.Count - 1; i >= 0; i--) {
+        LanguageElement element = elements[i];
         // A missing attribute counts as "false", so the first toggle on an element writes
         // EnableViewState="true".
         string existState = "false";
@@ -115,12 +117,10 @@ namespace Refactor_ToggleViewState {
         if (existViewState != null)
           existState = GetExistViewStateValue(existViewState);
         HtmlAttribute viewStateAttribute = GetViewStateAttribute(existState, element);
-        // The new attribute is inserted at the old one's start before the old one is deleted, so
-        // the old attribute's range is assumed to still point at its own text after the insert.
-        ApplyViewState(viewStateAttribute, existViewState, element, document);
-        // Remove viewstate
+        // The old attribute is deleted first; the new one then goes in at the old one's start.
         if (existViewState != null)
           RemoveViewState(existViewState, document);
+        ApplyViewState(viewStateAttribute, existViewState, element, document);
         // Formatting runs per element after both edits, so the inserted attribute gets its spacing
         // from the formatter rather than from the generated text.
         document.Format(element.Range);

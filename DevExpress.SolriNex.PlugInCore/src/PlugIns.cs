@@ -41,7 +41,7 @@ namespace DevExpress.SolriNex.PlugInCore
 
 	/// <summary>A plug-in component: the loader creates it when its assembly loads, then calls
 	/// InitializePlugIn, and FinalizePlugIn when it unloads.</summary>
-	public class StandardPlugIn : Component, IPlugIn, ISupportInitialize
+	public partial class StandardPlugIn : Component, IPlugIn, ISupportInitialize
 	{
 		public virtual void InitializePlugIn()
 		{

@@ -195,6 +195,7 @@ namespace VisualStudio
 		{
 			buffer.caretLine = Math.Max(1, Math.Min(line, buffer.LineCount));
 			buffer.caretColumn = Math.Max(1, column);
+			buffer.anchorLine = buffer.anchorColumn = 0;
 		}
 	}
 

@@ -81,6 +81,10 @@ namespace VisualStudio
 				case "file.saveall":
 					SaveAllCommand();
 					return;
+				case "edit.linedownextend":
+				case "edit.charrightextend":
+					ExtendSelectionCommand(CommandName.ToLowerInvariant() == "edit.linedownextend", args);
+					return;
 				case "file.exit":
 					exitRequested = true;
 					return;

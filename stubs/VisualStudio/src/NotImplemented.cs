@@ -73,11 +73,9 @@ namespace VisualStudio
 		public object ExtenderNames { get { throw new NotImplementedException(); } }
 		public string ExtenderCATID { get { throw new NotImplementedException(); } }
 		public global::EnvDTE.SolutionBuild SolutionBuild { get { throw new NotImplementedException(); } }
-		public global::EnvDTE.Projects Projects { get { throw new NotImplementedException(); } }
 		public global::EnvDTE.Project Item(object index) { throw new NotImplementedException(); }
 		public global::System.Collections.IEnumerator GetEnumerator() { throw new NotImplementedException(); }
 		public void SaveAs(string FileName) { throw new NotImplementedException(); }
-		public void Open(string FileName) { throw new NotImplementedException(); }
 		public void Remove(global::EnvDTE.Project proj) { throw new NotImplementedException(); }
 		public string get_TemplatePath(string projectType) { throw new NotImplementedException(); }
 		public object get_Extender(string extenderName) { throw new NotImplementedException(); }

@@ -3,7 +3,7 @@ using System.Collections;
 
 namespace DevExpress.SolriNex.Core
 {
-	public class OptionsChangedEventArgs : EventArgs
+	public partial class OptionsChangedEventArgs : EventArgs
 	{
 		Type[] _Pages;
 

@@ -11,7 +11,7 @@ namespace DevExpress.SolriNex.Core
 	}
 
 	/// <summary>The languages' parsers and the generators that write elements back as text.</summary>
-	public class LanguageServices
+	public partial class LanguageServices
 	{
 		/// <summary>The element as text of its own language (CSS, HTML or JavaScript).</summary>
 		public string GenerateElement(LanguageElement element)

@@ -42,7 +42,7 @@ namespace DevExpress.SolriNex.Core
 	public sealed partial class SolriNex
 	{
 		/// <summary>String helpers.</summary>
-		public static class StrUtil
+		public static partial class StrUtil
 		{
 			public static bool IsNullOrEmpty(string text)
 			{

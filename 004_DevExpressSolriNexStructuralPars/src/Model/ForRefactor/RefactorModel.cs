@@ -1,0 +1,60 @@
+using System;
+using System.Collections;
+using System.IO;
+
+namespace DevExpress.SolriNex.StructuralParser
+{
+	/// <summary>A document a file was parsed from, which its elements' ranges refer to.</summary>
+	public interface IDocument
+	{
+		string FileName { get; }
+		void DeleteText(SourceRange range);
+		SourceRange InsertText(SourcePoint point, string text);
+	}
+
+	public partial class SourceFile
+	{
+		[NonSerialized]
+		IDocument _Document;
+
+		/// <summary>The open document the file was parsed from; null for a file read from disk.</summary>
+		public IDocument Document { get { return _Document; } set { _Document = value; } }
+	}
+
+	public partial class HtmlElement
+	{
+		/// <summary>The project that holds the page.</summary>
+		public new ProjectElement Project { get { return base.Project as ProjectElement; } }
+	}
+
+	/// <summary>A range in a file.</summary>
+	public class FileSourceRange
+	{
+		readonly SourceFile _File;
+		readonly SourceRange _Range;
+
+		public FileSourceRange(SourceFile file, SourceRange range)
+		{
+			_File = file;
+			_Range = range;
+		}
+		public SourceFile File { get { return _File; } }
+		public SourceRange Range { get { return _Range; } }
+	}
+	public class FileSourceRangeCollection : CollectionBase
+	{
+		public int Add(FileSourceRange range)
+		{
+			return InnerList.Add(range);
+		}
+		public FileSourceRange this[int index] { get { return (FileSourceRange)InnerList[index]; } }
+	}
+	public class SourceRangeCollection : CollectionBase
+	{
+		public int Add(SourceRange range)
+		{
+			return InnerList.Add(range);
+		}
+		public SourceRange this[int index] { get { return (SourceRange)InnerList[index]; } }
+	}
+}

@@ -1,0 +1,83 @@
+using System;
+using System.IO;
+using System.Text;
+using Xunit;
+
+namespace ZenmeRix.Tests
+{
+    /// <summary>The refactoring plug-ins (026-033) as the IDE stand-in runs them: devenv loads the
+    /// add-in, which loads bin/PlugIns; the add-in's command SolriNex.Refactor applies the named
+    /// refactoring at the caret, File.SaveAll writes the documents back.</summary>
+    public class RefactoringTests
+    {
+        static Sandbox NewMachine()
+        {
+            Sandbox box = new Sandbox();
+            box.SetKey("CurrentUser", @"Software\ZenmeRix", "SettingsPath", Path.Combine(box.Folder, "settings"));
+            string addins = Path.Combine(box.Home, ".config/Microsoft/MSEnvShared/Addins");
+            Directory.CreateDirectory(addins);
+            string addin = File.ReadAllText(Path.Combine(Sandbox.Root, "019_DevExpressZenmeRixInstaller/VSOrcas/DevExpressToolsOrcas.Addin"));
+            File.WriteAllText(Path.Combine(addins, "DevExpressToolsOrcas.Addin"), addin.Replace("[InstallDir]", Path.Combine(Sandbox.Root, "bin")));
+            return box;
+        }
+
+        /// <summary>Writes the files (name, text; lines joined with "\n") into the sandbox.</summary>
+        static void Files(Sandbox box, params string[] namesAndTexts)
+        {
+            for (int i = 0; i < namesAndTexts.Length; i += 2)
+                File.WriteAllText(Path.Combine(box.Folder, namesAndTexts[i]), namesAndTexts[i + 1]);
+        }
+
+        /// <summary>A web project (project file and solution) holding the files.</summary>
+        static void Project(Sandbox box, params string[] files)
+        {
+            StringBuilder items = new StringBuilder();
+            foreach (string file in files)
+                items.Append("<Content Include=\"").Append(file).Append("\" />");
+            Files(box, "Web.csproj", "<Project xmlns=\"http://schemas.microsoft.com/developer/msbuild/2003\"><PropertyGroup><RootNamespace>Web</RootNamespace></PropertyGroup><ItemGroup>" + items + "</ItemGroup></Project>",
+                "Web.sln", "Microsoft Visual Studio Solution File, Format Version 9.00\r\nProject(\"{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}\") = \"Web\", \"Web.csproj\", \"{11111111-2222-3333-4444-555555555555}\"\r\nEndProject\r\n");
+        }
+
+        /// <summary>Runs devenv with the steps (each a /command) then File.SaveAll and File.Exit;
+        /// returns its output.</summary>
+        static string DevEnv(Sandbox box, string opening, params string[] commands)
+        {
+            StringBuilder arguments = new StringBuilder(opening);
+            foreach (string command in commands)
+                arguments.Append(" /command \"").Append(command).Append('"');
+            arguments.Append(" /command \"File.SaveAll\" /command \"File.Exit\"");
+            int rc = box.Run("devenv.exe", arguments.ToString(), 120000);
+            string output = box.Output.Result;
+            Assert.True(rc == 0, output + box.Error.Result);
+            return output;
+        }
+
+        static string Read(Sandbox box, string name)
+        {
+            return File.ReadAllText(Path.Combine(box.Folder, name)).Replace("\r\n", "\n");
+        }
+
+        [Fact]
+        public void ToggleViewStateAddsTheAttributeThenInvertsItAndTogglesAllControlsOfAForm()
+        {
+            using (Sandbox box = NewMachine())
+            {
+                Files(box, "page.aspx", "<%@ Page Language=\"C#\" %>\n<html><body>\n<form id=\"f\" runat=\"server\">\n" +
+                    "<asp:TextBox ID=\"t\" runat=\"server\" />\n<asp:Label ID=\"l\" runat=\"server\" EnableViewState=\"true\" /> <asp:Button ID=\"b\" runat=\"server\" />\n</form>\n</body></html>\n");
+                string output = DevEnv(box, "", "File.OpenFile page.aspx", "Edit.GoTo 4 5", "SolriNex.Refactor",
+                    "SolriNex.Refactor Toggle ViewState", "Edit.GoTo 5 5", "SolriNex.Refactor Toggle ViewState",
+                    "Edit.GoTo 3 3", "SolriNex.Refactor Toggle ViewState for All Controls");
+                Assert.Contains("Toggle ViewState" + Environment.NewLine, output);
+                Assert.Equal("<%@ Page Language=\"C#\" %>\n<html><body>\n<form id=\"f\" runat=\"server\">\n" +
+                    "<asp:TextBox ID=\"t\" runat=\"server\" EnableViewState=\"false\" />\n" +
+                    "<asp:Label ID=\"l\" runat=\"server\" EnableViewState=\"true\" /> <asp:Button ID=\"b\" runat=\"server\" EnableViewState=\"true\" />\n" +
+                    "</form>\n</body></html>\n", Read(box, "page.aspx"));
+                // A register directive never gets the attribute; the form's command needs a form tag.
+                Files(box, "page.aspx", "<%@ Register TagPrefix=\"x\" Namespace=\"N\" %>\n<p id=\"a\">x</p>\n");
+                output = DevEnv(box, "", "File.OpenFile page.aspx", "Edit.GoTo 1 6", "SolriNex.Refactor", "Edit.GoTo 2 3", "SolriNex.Refactor");
+                Assert.Contains("No refactoring is available here." + Environment.NewLine + "Toggle ViewState" + Environment.NewLine, output);
+                Assert.DoesNotContain("for All Controls", output);
+            }
+        }
+    }
+}

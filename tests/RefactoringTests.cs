@@ -79,5 +79,29 @@ namespace ZenmeRix.Tests
                 Assert.DoesNotContain("for All Controls", output);
             }
         }
+
+        [Fact]
+        public void ExtractScriptMovesAnInlineScriptIntoANewProjectFileThenIntoThatFileFromAnotherPage()
+        {
+            using (Sandbox box = NewMachine())
+            {
+                string page = "<html><head>\n<script type=\"text/javascript\">\nfunction f() { return 1; }\nvar x = f();\n</script>\n</head><body></body></html>\n";
+                Files(box, "a.aspx", page, "b.aspx", page, "c.aspx", "<script src=\"x.js\"></script>\n<script type=\"text/javascript\">\n// only a comment\n</script>\n");
+                Project(box, "a.aspx", "b.aspx", "c.aspx");
+                DevEnv(box, "Web.sln", "File.OpenFile a.aspx", "Edit.GoTo 2 3", "SolriNex.Refactor Extract Script");
+                string linked = "<html><head>\n<script type=\"text/javascript\" src=\"JavaScriptFile.js\"></script>\n</head><body></body></html>\n";
+                Assert.Equal(linked, Read(box, "a.aspx"));
+                Assert.Equal("function f() { return 1; }\nvar x = f();\n", Read(box, "JavaScriptFile.js"));
+                Assert.Contains("<Content Include=\"JavaScriptFile.js\" />", Read(box, "Web.csproj"));
+                // Now the project has a script file: the second page's block goes into it.
+                string output = DevEnv(box, "Web.sln", "File.OpenFile b.aspx", "Edit.GoTo 2 3", "SolriNex.Refactor",
+                    "SolriNex.Refactor Extract Script: JavaScriptFile.js", "File.OpenFile c.aspx", "Edit.GoTo 2 3", "SolriNex.Refactor", "Edit.GoTo 1 3", "SolriNex.Refactor");
+                Assert.Contains("Extract Script: Create new file..." + Environment.NewLine + "Extract Script: JavaScriptFile.js" + Environment.NewLine, output);
+                Assert.Equal(linked, Read(box, "b.aspx"));
+                Assert.Equal("function f() { return 1; }\nvar x = f();\n\nfunction f() { return 1; }\nvar x = f();\n", Read(box, "JavaScriptFile.js"));
+                // Neither a block of comments only nor a linked script is offered.
+                Assert.Contains("Extract Script: JavaScriptFile.js" + Environment.NewLine + "Toggle ViewState" + Environment.NewLine + "Toggle ViewState" + Environment.NewLine, output);
+            }
+        }
     }
 }

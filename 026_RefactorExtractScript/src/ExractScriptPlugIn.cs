@@ -135,7 +135,7 @@ namespace Refactor_ExtractScript
         void FillSubMenu(CheckContentAvailabilityEventArgs ea, LanguageElement activeElement) {
             // The submenu is built only when the project already has script files. Otherwise no
             // item is added, and Apply goes to the new-file path.
-            StringCollection scriptFiles = GetProjectScriptFiles(activeElement.Project);
+            StringCollection scriptFiles = GetProjectScriptFiles(activeElement.FileNode.Parent as ProjectElement);
             if (scriptFiles == null || scriptFiles.Count == 0)
                 return;
             ea.AddSubMenuItem(STR_CreateNewFile);

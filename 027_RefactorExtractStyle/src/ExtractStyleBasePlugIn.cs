@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Windows.Forms;
 using System.ComponentModel;
 using DevExpress.SolriNex.Core;
 using DevExpress.SolriNex.StructuralParser;

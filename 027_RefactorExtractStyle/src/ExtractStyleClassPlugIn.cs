@@ -1,5 +1,4 @@
 using System;
-using System.Windows.Forms;
 using System.ComponentModel;
 using DevExpress.SolriNex.Core;
 using DevExpress.SolriNex.StructuralParser;

@@ -602,3 +602,37 @@ namespace DevExpress.SolriNex.Core.Replacement
 		}
 	}
 }
+
+namespace DevExpress.SolriNex.Core
+{
+	/// <summary>Undo: a file the refactoring created (undone by deleting it).</summary>
+	public class CreatedFileUndoUnit
+	{
+		readonly string _FileName;
+		readonly string _Text;
+		public CreatedFileUndoUnit(string fileName, string text)
+		{
+			_FileName = fileName;
+			_Text = text;
+		}
+		public string FileName { get { return _FileName; } }
+		public void Undo()
+		{
+			if (System.IO.File.Exists(_FileName))
+				System.IO.File.Delete(_FileName);
+		}
+	}
+	/// <summary>Undo: a file the refactoring added to a project.</summary>
+	public class AddedProjectFileUndoUnit
+	{
+		readonly string _ProjectName;
+		readonly string _FileName;
+		public AddedProjectFileUndoUnit(string projectName, string fileName)
+		{
+			_ProjectName = projectName;
+			_FileName = fileName;
+		}
+		public string ProjectName { get { return _ProjectName; } }
+		public string FileName { get { return _FileName; } }
+	}
+}

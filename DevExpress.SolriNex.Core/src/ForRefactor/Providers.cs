@@ -182,7 +182,8 @@ namespace DevExpress.SolriNex.Core
 		}
 
 		/// <summary>The Refactor command: lists the providers available at the caret of the active
-		/// document, or applies the one named.</summary>
+		/// document (with their sub-menu items as "Name: item"), or applies the one named ("Name",
+		/// or "Name: item" for one of its sub-menu items).</summary>
 		static void RefactorCommand(RefactorCommandEventArgs ea)
 		{
 			TextDocument document = SolriNex.Documents.ActiveTextDocument;
@@ -192,20 +193,43 @@ namespace DevExpress.SolriNex.Core
 			{
 				if (ea.Applied)
 					return;
-				bool wanted = String.IsNullOrEmpty(ea.Name) || String.Compare(ea.Name, provider.ProviderName, StringComparison.OrdinalIgnoreCase) == 0;
-				if (!wanted)
+				string item = null;
+				if (!String.IsNullOrEmpty(ea.Name) && !provider.IsNamed(ea.Name, out item))
 					continue;
 				RefactoringContext context = new RefactoringContext(document);
-				if (!provider.IsAvailable(context))
+				CheckAvailabilityEventArgs check;
+				if (!provider.IsAvailable(context, out check))
 					continue;
 				if (String.IsNullOrEmpty(ea.Name))
-					ea.Available.Add(provider.ProviderName);
-				else
 				{
-					provider.ApplyAt(context);
-					ea.Applied = true;
+					ea.Available.Add(provider.ProviderName);
+					foreach (SubMenuItem subItem in check.SubMenuItems)
+						ea.Available.Add(provider.ProviderName + ": " + subItem.Caption);
+					continue;
 				}
+				SubMenuItem selected = check.SubMenuItems.Count > 0 ? (SubMenuItem)check.SubMenuItems[0] : null;
+				if (item != null)
+				{
+					selected = null;
+					foreach (SubMenuItem subItem in check.SubMenuItems)
+						if (subItem.Caption == item)
+							selected = subItem;
+					if (selected == null)
+						continue;
+				}
+				provider.ApplyAt(context, selected);
+				ea.Applied = true;
 			}
+		}
+		bool IsNamed(string name, out string item)
+		{
+			item = null;
+			if (String.Compare(name, ProviderName, StringComparison.OrdinalIgnoreCase) == 0)
+				return true;
+			if (name.Length <= ProviderName.Length || name[ProviderName.Length] != ':' || String.Compare(name, 0, ProviderName, 0, ProviderName.Length, StringComparison.OrdinalIgnoreCase) != 0)
+				return false;
+			item = name.Substring(ProviderName.Length + 1).Trim();
+			return true;
 		}
 
 		/// <summary>Whether the provider supports the language: with no handler it does.</summary>
@@ -217,22 +241,19 @@ namespace DevExpress.SolriNex.Core
 			LanguageSupported(ea);
 			return ea.Handled;
 		}
-		public bool IsAvailable(RefactoringContext context)
+		public bool IsAvailable(RefactoringContext context, out CheckAvailabilityEventArgs ea)
 		{
+			ea = new CheckAvailabilityEventArgs(context);
 			if (!IsLanguageSupported(context.ActiveLanguage) || CheckAvailability == null)
 				return false;
-			CheckAvailabilityEventArgs ea = new CheckAvailabilityEventArgs(context);
 			CheckAvailability(this, ea);
 			return ea.Available || ea.Availability != RefactoringAvailability.None && ea.Availability != RefactoringAvailability.Unavailable;
 		}
-		/// <summary>Applies the provider (its first sub-menu item, if it offers some) in a compound
-		/// action when AutoUndo is set.</summary>
-		public void ApplyAt(RefactoringContext context)
+		/// <summary>Applies the provider (with the sub-menu item chosen, if it offers some) in a
+		/// compound action when AutoUndo is set.</summary>
+		public void ApplyAt(RefactoringContext context, SubMenuItem item)
 		{
-			CheckAvailabilityEventArgs check = new CheckAvailabilityEventArgs(context);
-			if (CheckAvailability != null)
-				CheckAvailability(this, check);
-			ApplyRefactoringEventArgs ea = new ApplyRefactoringEventArgs(context, check.SubMenuItems.Count > 0 ? (SubMenuItem)check.SubMenuItems[0] : null);
+			ApplyRefactoringEventArgs ea = new ApplyRefactoringEventArgs(context, item);
 			DevExpress.ZenmeRix.TextBuffers.ICompoundAction action = AutoUndo ? SolriNex.TextBuffers.NewMultiFileCompoundAction(ProviderName) : null;
 			try
 			{

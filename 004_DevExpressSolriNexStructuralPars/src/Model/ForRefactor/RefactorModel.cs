@@ -24,7 +24,16 @@ namespace DevExpress.SolriNex.StructuralParser
 	public partial class HtmlElement
 	{
 		/// <summary>The project that holds the page.</summary>
-		public new ProjectElement Project { get { return base.Project as ProjectElement; } }
+		public new ProjectElement Project
+		{
+			get
+			{
+				for (LanguageElement element = Parent; element != null; element = element.Parent)
+					if (element is ProjectElement)
+						return (ProjectElement)element;
+				return null;
+			}
+		}
 	}
 
 	/// <summary>A range in a file.</summary>

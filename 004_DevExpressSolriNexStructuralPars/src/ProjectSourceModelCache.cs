@@ -8,6 +8,7 @@ using System.Reflection;
 using DevExpress.SolriNex.Common;
 using DevExpress.SolriNex.StructuralParser;
 using DevExpress.ZenmeRix.MetaData;
+using TextPoint = DevExpress.SolriNex.StructuralParser.SourcePoint;
 
 namespace DevExpress.SolriNex.StructuralParser
 {

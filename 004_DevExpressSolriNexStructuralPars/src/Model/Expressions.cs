@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace DevExpress.SolriNex.StructuralParser
 {
@@ -71,11 +72,29 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// <summary>
 	/// Interns the names the parsers keep, so equal names share one string.
 	/// </summary>
-	public static class GlobalStringStorage
+	public class GlobalStringStorage
 	{
+		static readonly Dictionary<string, string> _Pool = new Dictionary<string, string>();
+
 		public static string Intern(string value)
 		{
-			return value == null ? null : String.Intern(value);
+			if (value == null)
+				return null;
+			lock (_Pool)
+			{
+				string result;
+				if (!_Pool.TryGetValue(value, out result))
+					_Pool[value] = result = value;
+				return result;
+			}
+		}
+		/// <summary>
+		/// Drops the pooled names (the library models that shared them are gone).
+		/// </summary>
+		public void ClearStrings()
+		{
+			lock (_Pool)
+				_Pool.Clear();
 		}
 	}
 

@@ -599,6 +599,9 @@ namespace DevExpress.SolriNex.StructuralParser
 	{
 		IElement FindByFullNameInsideAssemblies(string fullName, bool cache, bool caseSensitive);
 		ISourceFile FindDiskFile(ISourceFile file);
+		ISourceFile FindDiskFile(string path);
+		FilteredSourceFile[] FilterDiskFiles(string name);
+		FilteredSourceFile[] FilterDiskFiles(System.Collections.Specialized.StringCollection names);
 		IElement FindElementByFullName(string fullName);
 		IElement FindElementByFullName(string fullName, bool searchInAssemblies, bool cache, bool caseSensitive);
 		IElement FindElementInsideDefaultNamespace(string name);
@@ -706,9 +709,9 @@ namespace DevExpress.SolriNex.StructuralParser
 	{
 		IElementCollection Search(IElement scope, IElement declaration, int count);
 		bool Supports(IElement declaration);
-		object ReferenceFound { get; set; }
-		object Start { get; set; }
-		object Stop { get; set; }
+		event FarReferenceFoundHandler ReferenceFound;
+		event FarStartHandler Start;
+		event FarStopHandler Stop;
 	}
 	public interface IShortInitializeExpression : IExpression
 	{

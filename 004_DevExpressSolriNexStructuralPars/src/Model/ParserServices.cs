@@ -5,7 +5,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// <summary>
 	/// What the model asks of the language support that the host loads.
 	/// </summary>
-	public interface ILanguageService
+	public partial interface ILanguageService
 	{
 		/// <summary>
 		/// The full name of a type written as typeName ("int" gives "System.Int32").
@@ -44,6 +44,43 @@ namespace DevExpress.SolriNex.StructuralParser
 		/// member, with code before and after the call.
 		/// </summary>
 		string GetOverrideCode(IMemberElement member, bool callBase, string codeBefore, string codeAfter);
+		ParserBase GetParserFromLanguageID(string languageID);
+		ParserBase GetParserFromFileExt(string ext);
+		/// <summary>
+		/// The extensions of the files the loaded parsers read, joined by ';' (".cs;.vb").
+		/// </summary>
+		string SupportedFileExtensions { get; }
+		/// <summary>
+		/// The id of the language element is written in.
+		/// </summary>
+		string GetLanguageID(IElement element);
+		bool IsBuiltInType(string typeName, string languageID);
+		string GetFullTypeName(string typeName, string languageID);
+		string GetSimpleTypeName(string fullTypeName, string languageID);
+		bool SupportsRootNamespace(string languageID);
+		bool IsCaseSensitiveLanguage(string languageID);
+		/// <summary>
+		/// Whether the active language is case sensitive.
+		/// </summary>
+		bool IsCaseSensitive { get; }
+		/// <summary>
+		/// Whether projects of the language have the C++ CLR support setting.
+		/// </summary>
+		bool SupportsCLRSettings { get; }
+		bool SupportsPartialClasses();
+		/// <summary>
+		/// Whether the language's files read the symbols only of the files whose build action is
+		/// Compile.
+		/// </summary>
+		bool SupportsFileBuildAction(SourceFile file);
+		/// <summary>
+		/// The libraries every project of the language references (mscorlib, System, ...).
+		/// </summary>
+		System.Collections.Specialized.StringCollection GetDefaultAssemblyReferences(string languageID);
+		/// <summary>
+		/// Parses text as an expression of the language, its ranges starting at line and offset.
+		/// </summary>
+		Expression ParseExpression(string text, int line, int offset, string languageID);
 	}
 
 	/// <summary>

@@ -508,4 +508,12 @@ namespace DevExpress.SolriNex.StructuralParser
 		{
 		}
 	}
+
+	public partial interface ILanguageService
+	{
+		/// <summary>
+		/// The project element for an IDE project, with its files and references.
+		/// </summary>
+		ProjectElement LoadProject(EnvDTE.Project project);
+	}
 }

@@ -25,11 +25,13 @@ namespace ZenmeRix.Tests
             "  public SysWindow() { Console.WriteLine(\"window created\"); }\n" +
             "  public void InitializePlugIn() {} public void FinalizePlugIn() {} }\n";
 
-        static void Compile(string output, string source)
+        static void Compile(string output, string source, params string[] references)
         {
             Directory.CreateDirectory(Path.GetDirectoryName(output));
             CompilerParameters options = new CompilerParameters(new[] {
                 "System.dll", "System.Windows.Forms.dll", Sandbox.Bin("DevExpress.SolriNex.Core.dll") }, output);
+            foreach (string reference in references)
+                options.ReferencedAssemblies.Add(Sandbox.Bin(reference));
             CompilerResults results = new CSharpCodeProvider().CompileAssemblyFromSource(options, source);
             StringBuilder errors = new StringBuilder();
             foreach (CompilerError error in results.Errors)
@@ -91,6 +93,115 @@ namespace ZenmeRix.Tests
                 Assert.Contains("Sys Window" + Environment.NewLine, output);
                 Assert.Contains("No refactoring is available here.", output);
                 Assert.Contains("window created", output);
+            }
+        }
+
+        /// <summary>A plug-in that reports the IDE layer's events and, on the refactor commands Mark
+        /// and WebRefs, sets text markers on the active document and lists the web sites' references.</summary>
+        const string ProbeSource =
+            "using System; using DevExpress.SolriNex.Common; using DevExpress.SolriNex.Core; using DevExpress.SolriNex.VSCore;\n" +
+            "using DevExpress.SolriNex.TextMarkers; using DevExpress.SolriNex.StructuralParser; using DevExpress.SolriNex.Shell;\n" +
+            "using DevExpress.ZenmeRix.WebProjectInfo; using Microsoft.VisualStudio.TextManager.Interop;\n" +
+            "[assembly: ZenmeRixAssembly(\"Probe\", ZenmeRixAssemblyType.ZenmeRixPlugIn, PlugInLoadType.Startup)]\n" +
+            "public class ProbePlugIn : IPlugIn {\n" +
+            "  public void InitializePlugIn() {\n" +
+            "    EventNexus.SolutionBuildStarting += delegate { Console.WriteLine(\"build starting\"); };\n" +
+            "    EventNexus.SolutionBuildDone += delegate { Console.WriteLine(\"build done\"); };\n" +
+            "    EventNexus.ProjectItemChanged += delegate(ProjectItemEventArgs ea) {\n" +
+            "      Console.WriteLine(\"item \" + ea.Change + \" \" + ea.ProjectItem.Name + \" in \" + ea.ProjectItem.ContainingProject.Name); };\n" +
+            "    EventNexus.RefactorCommand += Run; }\n" +
+            "  public void FinalizePlugIn() {}\n" +
+            "  static string Text(SourceRange r) { return r.Start.Line + \",\" + r.Start.Offset + \"-\" + r.End.Line + \",\" + r.End.Offset; }\n" +
+            "  static int Count(string file) { IVsEnumLineMarkers e; int n, type; Guid id = DevExpress.SolriNex.Shell.Constants.IID_OnTheFlyErrorMarkerId;\n" +
+            "    if (((IVsTextManager)Services.GetService<SVsTextManager, IVsTextManager>()).GetRegisteredMarkerTypeID(ref id, out type) != 0) return -1;\n" +
+            "    ((IVsTextLines)VsUtils.FindTextBuffer(file)).EnumMarkers(0, 0, 0, 0, type, 1, out e); e.GetCount(out n); return n; }\n" +
+            "  void Run(RefactorCommandEventArgs ea) {\n" +
+            "    ea.Applied = true;\n" +
+            "    if (ea.Name == \"Mark\") {\n" +
+            "      EnvDTE.Document doc = Manager.DTE.ActiveDocument;\n" +
+            "      TextDocument text = new TextDocument((EnvDTE.TextDocument)doc.Object(\"TextDocument\"));\n" +
+            "      ITextMarker marker = TextMarkerFactory.CreateTextMarker(TextMarkerType.Error, text, new SourceRange(3, 2, 3, 11));\n" +
+            "      marker.TooltipText = \"tip\";\n" +
+            "      Console.WriteLine(\"marker \" + Text(marker.Range) + \" \" + marker.TooltipText + \" of \" + Count(doc.FullName));\n" +
+            "      marker.Range = new SourceRange(1, 1, 1, 4);\n" +
+            "      Console.WriteLine(\"moved \" + Text(marker.Range));\n" +
+            "      marker.Release();\n" +
+            "      Console.WriteLine(\"released, markers left \" + Count(doc.FullName));\n" +
+            "      try { TextMarkerFactory.CreateTextMarker(TextMarkerType.Error, text, new SourceRange(99, 1, 99, 2)); }\n" +
+            "      catch (InvalidOperationException) { Console.WriteLine(\"outside refused\"); }\n" +
+            "    } else if (ea.Name == \"WebRefs\") {\n" +
+            "      foreach (EnvDTE.Project p in Manager.DTE.Solution.Projects) {\n" +
+            "        VsWebSite.VSWebSite site = p.Object as VsWebSite.VSWebSite;\n" +
+            "        if (site == null) continue;\n" +
+            "        foreach (VsWebSite.AssemblyReference r in site.References) {\n" +
+            "          WebSiteReferenceInfo i = WebSiteReferenceHelper.GetWebSiteReferenceInfo(r);\n" +
+            "          Console.WriteLine(\"reference \" + i.Project.Name + \"|\" + i.Name + \"|\" + System.IO.Path.GetFileName(i.FullPath) + \"|\" + i.StrongName +\n" +
+            "            \"|\" + (i.ReferencedProject == null ? \"-\" : i.ReferencedProject.Name)); } } } } }\n";
+
+        static Sandbox NewMachineWithProbe()
+        {
+            Sandbox box = NewMachine();
+            Compile(Path.Combine(box.Folder, "install", "SystemPlugIns", "Probe.dll"), ProbeSource, "envdte.dll",
+                "Microsoft.VisualStudio.Interop.dll", "Microsoft.VisualStudio.TextManager.Interop.dll", "VsWebSite.Interop.dll");
+            return box;
+        }
+
+        [Fact]
+        public void AnOpenSolutionsBuildsVCItemsAndWebSiteReferencesReachTheManagers()
+        {
+            using (Sandbox box = NewMachineWithProbe())
+            {
+                string sln = Path.Combine(box.Folder, "sln");
+                Directory.CreateDirectory(Path.Combine(sln, "App"));
+                File.WriteAllText(Path.Combine(sln, "App", "App.csproj"),
+                    "<Project xmlns=\"http://schemas.microsoft.com/developer/msbuild/2003\"><PropertyGroup><OutputType>Library</OutputType></PropertyGroup>" +
+                    "<ItemGroup><Compile Include=\"Lib.cs\" /></ItemGroup></Project>");
+                File.WriteAllText(Path.Combine(sln, "App", "Lib.cs"), "public class Lib {}");
+                Directory.CreateDirectory(Path.Combine(sln, "Native"));
+                File.WriteAllText(Path.Combine(sln, "Native", "Native.vcproj"),
+                    "<VisualStudioProject ProjectType=\"Visual C++\" Version=\"9.00\" Name=\"Native\"><Files>" +
+                    "<Filter Name=\"Source Files\"><File RelativePath=\".\\main.cpp\"></File></Filter></Files></VisualStudioProject>");
+                File.WriteAllText(Path.Combine(sln, "Native", "main.cpp"), "int main() { return 0; }");
+                File.WriteAllText(Path.Combine(sln, "Native", "util.cpp"), "int util() { return 1; }");
+                Directory.CreateDirectory(Path.Combine(sln, "Site", "Bin"));
+                File.WriteAllText(Path.Combine(sln, "Site", "Default.aspx"), "<html></html>");
+                Compile(Path.Combine(sln, "Site", "Bin", "App.dll"), "public class Lib {}");
+                File.WriteAllText(Path.Combine(sln, "Site", "Bin", "Broken.dll"), "not an assembly");
+                File.WriteAllText(Path.Combine(sln, "All.sln"), "Microsoft Visual Studio Solution File, Format Version 10.00\r\n" +
+                    "Project(\"{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}\") = \"App\", \"App\\App.csproj\", \"{11111111-1111-1111-1111-111111111111}\"\r\nEndProject\r\n" +
+                    "Project(\"{8BC9CEB8-8B4A-11D0-8D11-00A0C91BC942}\") = \"Native\", \"Native\\Native.vcproj\", \"{22222222-2222-2222-2222-222222222222}\"\r\nEndProject\r\n" +
+                    "Project(\"{E24C65DC-7377-472B-9ABA-BC803B73C61A}\") = \"Site\", \"Site\\\", \"{33333333-3333-3333-3333-333333333333}\"\r\nEndProject\r\n");
+                string output = DevEnv(box, "\"" + Path.Combine(sln, "All.sln") + "\" /command \"Build.BuildSolution\" /command \"Project.AddExistingItem " +
+                    Path.Combine(sln, "Native", "util.cpp") + "\" /command \"SolriNex.Refactor WebRefs\"");
+                int start = output.IndexOf("build starting"), summary = output.IndexOf("Build: 3 succeeded, 0 failed"), done = output.IndexOf("build done");
+                Assert.True(start >= 0 && summary > start && done > summary, output);
+                Assert.Contains("item Added util.cpp in Native", output);
+                Assert.Contains("util.cpp", File.ReadAllText(Path.Combine(sln, "Native", "Native.vcproj")));
+                Assert.Contains("reference Site|App|App.dll||App", output);
+                // An unreadable strong name leaves the other fields filled.
+                Assert.Contains("reference Site|Broken|Broken.dll||-", output);
+
+                // A project whose file is gone fails the build, and the build still ends.
+                File.Delete(Path.Combine(sln, "App", "Lib.cs"));
+                output = DevEnv(box, "\"" + Path.Combine(sln, "All.sln") + "\" /command \"Build.BuildSolution\"");
+                Assert.Contains("Build: 2 succeeded, 1 failed", output);
+                Assert.Contains("build done", output);
+            }
+        }
+
+        [Fact]
+        public void ATextMarkerOnAnOpenDocumentReadsBackAndReleaseRemovesIt()
+        {
+            using (Sandbox box = NewMachineWithProbe())
+            {
+                box.SetKey("LocalMachine", @"Software\Microsoft\VisualStudio\9.0\Text Editor\External Markers\{5e2f6c8a-3b61-4d2e-9a0b-1c7d3e4f5a05}", "", "Error");
+                string file = Path.Combine(box.Folder, "Code.cs");
+                File.WriteAllText(file, "class Code\n{\n\tint field;\n}\n");
+                string output = DevEnv(box, "\"" + file + "\" /command \"SolriNex.Refactor Mark\"");
+                Assert.Contains("marker 3,2-3,11 tip of 1", output);
+                Assert.Contains("moved 1,1-1,4", output);
+                Assert.Contains("released, markers left 0", output);
+                Assert.Contains("outside refused", output);
             }
         }
     }

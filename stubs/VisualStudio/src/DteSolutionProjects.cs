@@ -70,7 +70,7 @@ namespace VisualStudio
 				return;
 			StringBuilder text = new StringBuilder("Microsoft Visual Studio Solution File, Format Version 8.00\r\n");
 			Uri folder = new Uri(Path.GetDirectoryName(solutionFile) + Path.DirectorySeparatorChar);
-			foreach (DteProject project in projects)
+			foreach (Project project in projects)
 			{
 				string path = Uri.UnescapeDataString(folder.MakeRelativeUri(new Uri(project.FullName)).ToString()).Replace('/', '\\');
 				text.Append("Project(\"").Append(project.Kind).Append("\") = \"").Append(project.Name).Append("\", \"").Append(path)

@@ -35,7 +35,6 @@ namespace VisualStudio
 		public bool SuppressUI { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
 		public global::EnvDTE.Debugger Debugger { get { throw new NotImplementedException(); } }
 		public string Edition { get { throw new NotImplementedException(); } }
-		public object GetObject(string Name) { throw new NotImplementedException(); }
 		public global::EnvDTE.Window OpenFile(string ViewKind, string FileName) { throw new NotImplementedException(); }
 		public string SatelliteDllPath(string Path, string Name) { throw new NotImplementedException(); }
 	}
@@ -73,15 +72,10 @@ namespace VisualStudio
 		public object ExtenderNames { get { throw new NotImplementedException(); } }
 		public string ExtenderCATID { get { throw new NotImplementedException(); } }
 		public global::EnvDTE.SolutionBuild SolutionBuild { get { throw new NotImplementedException(); } }
-		public global::EnvDTE.Projects Projects { get { throw new NotImplementedException(); } }
-		public global::EnvDTE.Project Item(object index) { throw new NotImplementedException(); }
-		public global::System.Collections.IEnumerator GetEnumerator() { throw new NotImplementedException(); }
 		public void SaveAs(string FileName) { throw new NotImplementedException(); }
-		public void Open(string FileName) { throw new NotImplementedException(); }
 		public void Remove(global::EnvDTE.Project proj) { throw new NotImplementedException(); }
 		public string get_TemplatePath(string projectType) { throw new NotImplementedException(); }
 		public object get_Extender(string extenderName) { throw new NotImplementedException(); }
-		public global::EnvDTE.ProjectItem FindProjectItem(string FileName) { throw new NotImplementedException(); }
 		public string ProjectItemsTemplatePath(string ProjectKind) { throw new NotImplementedException(); }
 		public global::EnvDTE.Project AddSolutionFolder(string Name) { throw new NotImplementedException(); }
 		public string GetProjectItemTemplate(string TemplateName, string Language) { throw new NotImplementedException(); }

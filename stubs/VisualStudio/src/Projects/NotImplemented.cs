@@ -38,7 +38,6 @@ namespace VisualStudio
 		public object Parent { get { throw new NotImplementedException(); } }
 		public global::EnvDTE.DTE DTE { get { throw new NotImplementedException(); } }
 		public string Kind { get { throw new NotImplementedException(); } }
-		public global::EnvDTE.ProjectItem AddFromFile(string FileName) { throw new NotImplementedException(); }
 		public global::EnvDTE.ProjectItem AddFromDirectory(string Directory) { throw new NotImplementedException(); }
 		public global::EnvDTE.ProjectItem AddFolder(string Name, string Kind) { throw new NotImplementedException(); }
 		public global::EnvDTE.ProjectItem AddFromFileCopy(string FilePath) { throw new NotImplementedException(); }

@@ -49,6 +49,7 @@ namespace DevExpress.SolriNex.VSCore
 			_Projects = new ProjectManager70();
 			_VCProjects = new VCProjectManager70();
 			_VCProjects.Start(dte);
+			_VCProjects.HookEvents(new ProjectItemEventsListener());
 			_WebProjects = new WebProjectManager70();
 		}
 		public static void ShutDown()

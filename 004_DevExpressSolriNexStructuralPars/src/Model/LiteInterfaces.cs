@@ -463,11 +463,6 @@ namespace DevExpress.SolriNex.StructuralParser
 	{
 		IExpression Value { get; }
 	}
-	public interface IMetaDataScope
-	{
-		void Close(bool p0);
-		IModuleInfo Module { get; }
-	}
 	public interface IMethodCallExpression : IExpression
 	{
 		IExpressionCollection Arguments { get; }
@@ -507,10 +502,6 @@ namespace DevExpress.SolriNex.StructuralParser
 	}
 	public interface IModuleElement : ITypeElement
 	{
-	}
-	public interface IModuleInfo
-	{
-		ITypeInfo[] Types { get; }
 	}
 	public interface INamedTemplateParameter
 	{
@@ -882,13 +873,6 @@ namespace DevExpress.SolriNex.StructuralParser
 	{
 		ITypeElement this[int index] { get; }
 		int IndexOf(ITypeElement t);
-	}
-	public interface ITypeInfo
-	{
-		bool HasElementType { get; }
-		bool IsByRef { get; }
-		bool IsNested { get; }
-		string Namespace { get; }
 	}
 	public interface ITypeOfExpression : IExpression
 	{

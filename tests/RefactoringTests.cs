@@ -103,5 +103,21 @@ namespace ZenmeRix.Tests
                 Assert.Contains("Extract Script: JavaScriptFile.js" + Environment.NewLine + "Toggle ViewState" + Environment.NewLine + "Toggle ViewState" + Environment.NewLine, output);
             }
         }
+            [Fact]
+        public void ExtractStyleMovesAStyleAttributeIntoAClassRuleOfTheHead()
+        {
+            using (Sandbox box = NewMachine())
+            {
+                Files(box, "page.aspx", "<html>\n<head>\n<title>t</title>\n</head>\n<body>\n<div style=\"color:red\">x</div>\n" +
+                    "<p class=\"c\" style=\"margin:0\">y</p>\n<span style=\"color:red;margin:0\">z</span>\n</body>\n</html>\n");
+                string output = DevEnv(box, "", "File.OpenFile page.aspx", "Edit.GoTo 6 14", "SolriNex.Refactor Extract Style (class)",
+                    "Edit.GoTo 11 24", "Edit.CharRightExtend 8", "SolriNex.Refactor Extract Style (class)", "Edit.GoTo 11 20", "SolriNex.Refactor");
+                // The second rule goes into the style block the first made; a class attribute already
+                // there keeps the style where it is.
+                Assert.Equal("<html>\n<head>\n<title>t</title>\n<style type=\"text/css\">\n.divStyle1{color:red}\n.spanStyle1{margin:0}\n</style>\n</head>\n<body>\n" +
+                    "<div class=\"divStyle1\">x</div>\n<p class=\"c\" style=\"margin:0\">y</p>\n<span class=\"spanStyle1\" style=\"color:red;\">z</span>\n</body>\n</html>\n", Read(box, "page.aspx"));
+                Assert.DoesNotContain("Extract Style", output);
+            }
+        }
     }
 }

@@ -63,9 +63,9 @@ namespace MergeStyles {
         return string.Empty;
       else {
         // For a class ancestor the name one level further up is used, so ".a .b" reports the
-        // element above ".a", not "a".
+        // element above ".a" (none: empty), not "a".
         if(anc.CssElementType == CssLanguageElementType.Class)
-          return anc.Ancestor.Name;
+          return anc.Ancestor == null ? string.Empty : anc.Ancestor.Name;
         return anc.Name;
       }
     }
@@ -119,8 +119,9 @@ namespace MergeStyles {
       return false;
     }
     /// <summary>
-    /// Every project webform that can be obtained is queued, whether or not it mentions the
-    /// selector; the matching happens later, per file.
+    /// Every project webform other than the current page (searched on its own) that can be
+    /// obtained is queued, whether or not it mentions the selector; the matching happens later,
+    /// per file.
     /// </summary>
     void GetReferencedWebForms(SourceFile fileNode) {
       if(fileNode == null)
@@ -132,6 +133,8 @@ namespace MergeStyles {
 
       SourceFile innerSourceFile;
       foreach(string innerFilePath in allFilesInsideProject) {
+        if(string.Compare(Path.GetFileName(innerFilePath), thisFileName, true) == 0)
+          continue;
         innerSourceFile = GetSourceFile(innerFilePath);
         if(innerSourceFile != null)
           _FilesInsideProject.Add(innerFilePath);

@@ -79,7 +79,7 @@ namespace MergeStyles
                 // rule's own selector. The rule is left holding the last name tried, which is the
                 // free one.
                 rule.Selectors[0].Name = styleName + counter.ToString();
-                rule.Selectors[0].SelectorType = CssSelectorType.Element;
+                rule.Selectors[0].SelectorType = CssSelectorType.Class;
             }
             // Loops until the reference lookup finds no existing use of the candidate name in the
             // active file, so the generated name never clashes with a name that is already

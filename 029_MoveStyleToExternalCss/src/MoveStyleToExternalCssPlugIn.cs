@@ -260,7 +260,7 @@ namespace MoveStyleToExternalCss
 				// This is offered only while the caret sits no further than the end of the last
 				// attribute. When the control has no attributes, the caret must be on the tag
 				// name's line and no further than the end of the name.
-				if (offset > attributes[attributes.Count - 1].Range.End.Offset || line > attributes[attributes.Count - 1].Range.End.Line)
+				if (caret > attributes[attributes.Count - 1].Range.End)
 					return false;
 			}
 			else
@@ -453,8 +453,10 @@ namespace MoveStyleToExternalCss
 			}
 			else
 			{
-				foreach (HtmlAttribute attr in attributesToMove)
+				// From the last attribute back, so that the earlier ranges stay where they are.
+				for (int i = attributesToMove.Count - 1; i >= 0; i--)
 				{
+					HtmlAttribute attr = attributesToMove[i];
 					SourceRange range = attr.Range.Clone();
 					LanguageElement node = attr.NextSibling;
 					if (node != null && node is HtmlAttribute)
@@ -521,9 +523,8 @@ namespace MoveStyleToExternalCss
 		private string GetStylesheetName()
 		{
 			SourceFile cssSourse = GetCssFileSource();
-			// Only the part after the last backslash is kept, because the link's href uses the
-			// bare file name.
-			return cssSourse.Name.Substring(cssSourse.Name.LastIndexOf("\\") + 1);
+			// Only the file's name is kept, because the link's href uses the bare file name.
+			return System.IO.Path.GetFileName(cssSourse.Name);
 		}
 
 		private HtmlElement GenerateNewLink()
@@ -596,11 +597,12 @@ namespace MoveStyleToExternalCss
 				return result;
 			}
 			HtmlElement link = null;
-			foreach (HtmlElement child in head.Nodes)
+			foreach (LanguageElement node in head.Nodes)
 			{
+				HtmlElement child = node as HtmlElement;
 				// The href comparison ignores case and surrounding spaces. When a matching link
 				// already exists, no link is added and an empty point is returned.
-				if (child.Name == "link" && child.Attributes["href"] != null 
+				if (child != null && child.Name == "link" && child.Attributes["href"] != null 
 					&& child.Attributes["href"].Value.ToLower().Trim() == GetStylesheetName().ToLower().Trim())
 				{
 					return SourcePoint.Empty;

@@ -25,7 +25,8 @@ namespace DevExpress.SolriNex.StructuralParser
 		PseudoId,
 		StringLiteral,
 		TimeLiteral,
-		URI
+		URI,
+		Class
 	}
 	public enum CssSelectorType
 	{
@@ -171,10 +172,22 @@ namespace DevExpress.SolriNex.StructuralParser
 		}
 		public override CssLanguageElementType CssElementType { get { return CssLanguageElementType.PropertyDeclaration; } }
 		public bool IsImportant { get { return _IsImportant; } set { _IsImportant = value; } }
+		CssExpressionCollection _Values;
 		/// <summary>
-		/// The value expressions (CssExpression), in order.
+		/// The value expressions (CssExpression), in order; the same collection each time, holding
+		/// the declaration's nodes as they are now.
 		/// </summary>
-		public NodeList Values { get { return Nodes; } }
+		public CssExpressionCollection Values
+		{
+			get
+			{
+				if (_Values == null)
+					_Values = new CssExpressionCollection();
+				_Values.Clear();
+				((NodeList)_Values).AddRange(Nodes);
+				return _Values;
+			}
+		}
 		public void AddValue(CssExpression value)
 		{
 			AddNode(value);
@@ -282,6 +295,7 @@ namespace DevExpress.SolriNex.StructuralParser
 					((NodeList)_Properties).Add(MapClonedChild(rule, (LanguageElement)((NodeList)rule._Properties)[i]));
 			}
 		}
+		public int PropertiesCount { get { return Properties.Count; } }
 	}
 
 	/// <summary>

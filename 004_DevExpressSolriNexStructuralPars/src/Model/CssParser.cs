@@ -457,7 +457,7 @@ namespace DevExpress.SolriNex.StructuralParser
 					if (!queue.CurrentTokenMatches(Token.IDENTIFIER))
 						return null;
 					name = queue.Dequeue();
-					selector = new CssSelector(name.Value, CssSelectorType.Class);
+					selector = new CssClassSelector(name.Value);
 					break;
 				case Token.COLON:
 					if (queue.CurrentTokenMatches(Token.COLON))

@@ -320,6 +320,8 @@ namespace DevExpress.SolriNex.StructuralParser
 				return new HtmlScriptDefinition();
 			if (lowerName == "style")
 				return new HtmlStyleDefinition();
+			if (lowerName == "html")
+				return new HtmlDocumentElement();
 			if (lowerName.StartsWith("asp:") || FindAttribute(attributes, "runat", "server") != null)
 				return new ServerControlElement();
 			return new HtmlElement();

@@ -627,5 +627,21 @@ namespace DevExpress.SolriNex.StructuralParser
 			return null;
 		}
 		#endregion
+		/// <summary>The node after this one in its parent's nodes (or detail nodes); null when last.</summary>
+		public LanguageElement NextSibling
+		{
+			get
+			{
+				if (_Parent == null)
+					return null;
+				NodeList list = _Parent.Nodes.Contains(this) ? _Parent.Nodes : _Parent.DetailNodes;
+				int index = list.IndexOf(this);
+				return index < 0 || index + 1 >= list.Count ? null : list[index + 1] as LanguageElement;
+			}
+		}
+		public int StartLine { get { return Range.Start.Line; } }
+		public int StartOffset { get { return Range.Start.Offset; } }
+		public int EndLine { get { return Range.End.Line; } }
+		public int EndOffset { get { return Range.End.Offset; } }
 	}
 }

@@ -213,6 +213,7 @@ namespace DevExpress.SolriNex.StructuralParser
 		HtmlScriptDefinition,
 		HtmlStyleDefinition,
 		UserControlDirective,
-		AspDirective
+		AspDirective,
+		Document
 	}
 }

@@ -53,7 +53,7 @@ namespace DevExpress.SolriNex.StructuralParser
 
 		public SourcePoint Start { get { return _Start; } set { _Start = value; } }
 		public SourcePoint End { get { return _End; } set { _End = value; } }
-		public int Top { get { return _Start.Line; } }
+		public SourcePoint Top { get { return _Start; } }
 		public int Bottom { get { return _End.Line; } }
 		public int LineCount { get { return _End.Line - _Start.Line + 1; } }
 		public bool IsEmpty { get { return _Start == _End; } }
@@ -176,6 +176,12 @@ namespace DevExpress.SolriNex.StructuralParser
 		{
 			return String.Format("{0}-{1}", _Start, _End);
 		}
+		/// <summary>An empty range at the point.</summary>
+		public SourceRange(int line, int offset) : this(new SourcePoint(line, offset))
+		{
+		}
+		/// <summary>The range with its start before its end.</summary>
+		public SourceRange LogicalRange { get { return _End < _Start ? new SourceRange(_End, _Start) : this; } }
 	}
 
 	/// <summary>

@@ -119,5 +119,22 @@ namespace ZenmeRix.Tests
                 Assert.DoesNotContain("Extract Style", output);
             }
         }
+            [Fact]
+        public void MergeStylesJoinsSelectedRulesUnderAFreeNameAndSplitStyleSplitsARuleAtTheCaret()
+        {
+            using (Sandbox box = NewMachine())
+            {
+                Files(box, "page.aspx", "<html>\n<head>\n<style type=\"text/css\">\n.a{color:red}\n.b{margin:0;color:red}\n</style>\n</head>\n<body></body>\n</html>\n",
+                    "other.aspx", "<html><body><div class=\"x divStyle1\">y</div></body></html>\n", "site.css", ".c{padding:0;border:0}\n");
+                Project(box, "page.aspx", "other.aspx", "site.css");
+                // divStyle1 is used by the other page, so the merged rule takes divStyle2.
+                DevEnv(box, "Web.sln", "File.OpenFile page.aspx", "Edit.GoTo 4 1", "Edit.LineDownExtend 1", "Edit.CharRightExtend 22", "SolriNex.Refactor Merge Styles");
+                Assert.Equal("<html>\n<head>\n<style type=\"text/css\">\n.divStyle2 {color: red;margin: 0;}\n</style>\n</head>\n<body></body>\n</html>\n", Read(box, "page.aspx"));
+                // Split is offered from the second declaration on; the new names skip those in use.
+                string output = DevEnv(box, "Web.sln", "File.OpenFile site.css", "Edit.GoTo 1 5", "SolriNex.Refactor", "Edit.GoTo 1 15", "SolriNex.Refactor Split Style");
+                Assert.DoesNotContain("Split Style", output);
+                Assert.Equal(".divStyle3 {padding: 0;}\n.divStyle4 {border: 0;}\n", Read(box, "site.css"));
+            }
+        }
     }
 }

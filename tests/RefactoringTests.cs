@@ -103,5 +103,57 @@ namespace ZenmeRix.Tests
                 Assert.Contains("Extract Script: JavaScriptFile.js" + Environment.NewLine + "Toggle ViewState" + Environment.NewLine + "Toggle ViewState" + Environment.NewLine, output);
             }
         }
+            [Fact]
+        public void ExtractStyleMovesAStyleAttributeIntoAClassRuleOfTheHead()
+        {
+            using (Sandbox box = NewMachine())
+            {
+                Files(box, "page.aspx", "<html>\n<head>\n<title>t</title>\n</head>\n<body>\n<div style=\"color:red\">x</div>\n" +
+                    "<p class=\"c\" style=\"margin:0\">y</p>\n<span style=\"color:red;margin:0\">z</span>\n</body>\n</html>\n");
+                string output = DevEnv(box, "", "File.OpenFile page.aspx", "Edit.GoTo 6 14", "SolriNex.Refactor Extract Style (class)",
+                    "Edit.GoTo 11 24", "Edit.CharRightExtend 8", "SolriNex.Refactor Extract Style (class)", "Edit.GoTo 11 20", "SolriNex.Refactor");
+                // The second rule goes into the style block the first made; a class attribute already
+                // there keeps the style where it is.
+                Assert.Equal("<html>\n<head>\n<title>t</title>\n<style type=\"text/css\">\n.divStyle1{color:red}\n.spanStyle1{margin:0}\n</style>\n</head>\n<body>\n" +
+                    "<div class=\"divStyle1\">x</div>\n<p class=\"c\" style=\"margin:0\">y</p>\n<span class=\"spanStyle1\" style=\"color:red;\">z</span>\n</body>\n</html>\n", Read(box, "page.aspx"));
+                Assert.DoesNotContain("Extract Style", output);
+            }
+        }
+            [Fact]
+        public void MergeStylesJoinsSelectedRulesUnderAFreeNameAndSplitStyleSplitsARuleAtTheCaret()
+        {
+            using (Sandbox box = NewMachine())
+            {
+                Files(box, "page.aspx", "<html>\n<head>\n<style type=\"text/css\">\n.a{color:red}\n.b{margin:0;color:red}\n</style>\n</head>\n<body></body>\n</html>\n",
+                    "other.aspx", "<html><body><div class=\"x divStyle1\">y</div></body></html>\n", "site.css", ".c{padding:0;border:0}\n");
+                Project(box, "page.aspx", "other.aspx", "site.css");
+                // divStyle1 is used by the other page, so the merged rule takes divStyle2.
+                DevEnv(box, "Web.sln", "File.OpenFile page.aspx", "Edit.GoTo 4 1", "Edit.LineDownExtend 1", "Edit.CharRightExtend 22", "SolriNex.Refactor Merge Styles");
+                Assert.Equal("<html>\n<head>\n<style type=\"text/css\">\n.divStyle2 {color: red;margin: 0;}\n</style>\n</head>\n<body></body>\n</html>\n", Read(box, "page.aspx"));
+                // Split is offered from the second declaration on; the new names skip those in use.
+                string output = DevEnv(box, "Web.sln", "File.OpenFile site.css", "Edit.GoTo 1 5", "SolriNex.Refactor", "Edit.GoTo 1 15", "SolriNex.Refactor Split Style");
+                Assert.DoesNotContain("Split Style", output);
+                Assert.Equal(".divStyle3 {padding: 0;}\n.divStyle4 {border: 0;}\n", Read(box, "site.css"));
+            }
+        }
+            [Fact]
+        public void MoveStyleToExternalCssMovesAControlsStyleAttributesIntoAClassOfTheProjectsStyleSheet()
+        {
+            using (Sandbox box = NewMachine())
+            {
+                Files(box, "page.aspx", "<%@ Page Language=\"C#\" %>\n<html>\n<head>\n<title>t</title>\n</head>\n<body>\n<form id=\"f\" runat=\"server\">\n" +
+                    "<asp:Label ID=\"l\" runat=\"server\" BackColor=\"Red\" Font-Bold=\"true\" Text=\"x\" />\n<asp:Label ID=\"m\" runat=\"server\"\n ForeColor=\"Blue\" />\n</form>\n</body>\n</html>\n",
+                    "site.css", ".LabelStyle1{color:blue}\n");
+                Project(box, "page.aspx", "site.css");
+                // Offered on the first line of a tag whose last attribute ends at a lower column.
+                string output = DevEnv(box, "Web.sln", "File.OpenFile page.aspx", "Edit.GoTo 9 25", "SolriNex.Refactor", "Edit.GoTo 8 5", "SolriNex.Refactor Move Style to External CSS");
+                Assert.Contains("Move Style to External CSS" + Environment.NewLine, output);
+                // The style attributes become a class of the style sheet (its name made unique there),
+                // and the page links the style sheet.
+                Assert.Equal("<%@ Page Language=\"C#\" %>\n<html>\n<head>\n<link rel=\"stylesheet\" type=\"text/css\" href=\"site.css\" /><title>t</title>\n</head>\n<body>\n<form id=\"f\" runat=\"server\">\n" +
+                    "<asp:Label CssClass=\"LabelStyle2\" ID=\"l\" runat=\"server\" Text=\"x\" />\n<asp:Label ID=\"m\" runat=\"server\"\n ForeColor=\"Blue\" />\n</form>\n</body>\n</html>\n", Read(box, "page.aspx"));
+                Assert.Equal(".LabelStyle1{color:blue}\n.LabelStyle2{background-color:Red;font-weight:bold;}\n", Read(box, "site.css"));
+            }
+        }
     }
 }

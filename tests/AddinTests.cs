@@ -27,17 +27,10 @@ namespace ZenmeRix.Tests
 
         static void Compile(string output, string source, params string[] references)
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(output));
-            CompilerParameters options = new CompilerParameters(new[] {
-                "System.dll", "System.Windows.Forms.dll", Sandbox.Bin("DevExpress.SolriNex.Core.dll") }, output);
-            foreach (string reference in references)
-                options.ReferencedAssemblies.Add(Sandbox.Bin(reference));
-            CompilerResults results = new CSharpCodeProvider().CompileAssemblyFromSource(options, source);
-            StringBuilder errors = new StringBuilder();
-            foreach (CompilerError error in results.Errors)
-                if (!error.IsWarning)
-                    errors.AppendLine(error.ToString());
-            Assert.True(errors.Length == 0, errors.ToString());
+            string[] all = new string[references.Length + 1];
+            all[0] = "DevExpress.SolriNex.Core.dll";
+            references.CopyTo(all, 1);
+            Sandbox.Compile(output, source, false, all);
         }
 
         /// <summary>A machine with the add-in file for IDE 9.0 (as the installer writes it) and one

@@ -94,17 +94,7 @@ static class Host {
 
         static void Compile(string output, string source, bool exe = false)
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(output));
-            CompilerParameters options = new CompilerParameters(new[] {
-                "System.dll", "System.Windows.Forms.dll",
-                Sandbox.Bin("DevExpress.SolriNex.Core.dll"), Sandbox.Bin("DevExpress.ZenmeRix.dll") }, output);
-            options.GenerateExecutable = exe;
-            CompilerResults results = new CSharpCodeProvider().CompileAssemblyFromSource(options, source);
-            StringBuilder errors = new StringBuilder();
-            foreach (CompilerError error in results.Errors)
-                if (!error.IsWarning)
-                    errors.AppendLine(error.ToString());
-            Assert.True(errors.Length == 0, errors.ToString());
+            Sandbox.Compile(output, source, exe, "DevExpress.SolriNex.Core.dll", "DevExpress.ZenmeRix.dll");
         }
 
         /// <summary>A plug-in assembly whose plug-in says when it is created.</summary>

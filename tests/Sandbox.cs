@@ -1,8 +1,11 @@
 using System;
+using System.CodeDom.Compiler;
 using System.Diagnostics;
 using System.IO;
 using System.Security;
 using System.Text;
+using Microsoft.CSharp;
+using Xunit;
 
 namespace ZenmeRix.Tests
 {
@@ -33,6 +36,23 @@ namespace ZenmeRix.Tests
         }
 
         public static string Bin(string file) { return Path.Combine(Root, "bin", file); }
+
+        /// <summary>Builds test data: a library (or a program) from C# source, referencing System,
+        /// System.Windows.Forms and the named assemblies of bin/.</summary>
+        public static void Compile(string output, string source, bool exe, params string[] binReferences)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(output));
+            CompilerParameters options = new CompilerParameters(new[] { "System.dll", "System.Windows.Forms.dll" }, output);
+            foreach (string reference in binReferences)
+                options.ReferencedAssemblies.Add(Bin(reference));
+            options.GenerateExecutable = exe;
+            CompilerResults results = new CSharpCodeProvider().CompileAssemblyFromSource(options, source);
+            StringBuilder errors = new StringBuilder();
+            foreach (CompilerError error in results.Errors)
+                if (!error.IsWarning)
+                    errors.AppendLine(error.ToString());
+            Assert.True(errors.Length == 0, errors.ToString());
+        }
 
         /// <summary>The folder of a key in Mono's file registry; hive is LocalMachine, ClassesRoot or CurrentUser.</summary>
         public string KeyFolder(string hive, string key)

@@ -35,9 +35,7 @@ namespace ZenmeRix.Tests
 
 		static void Compile(string output, string source)
 		{
-			Directory.CreateDirectory(Path.GetDirectoryName(output));
-			CompilerResults results = new CSharpCodeProvider().CompileAssemblyFromSource(new CompilerParameters(new[] { "System.dll" }, output), source);
-			Assert.False(results.Errors.HasErrors);
+			Sandbox.Compile(output, source, false);
 		}
 
 		static string ToolBox(Sandbox box)

@@ -155,5 +155,25 @@ namespace ZenmeRix.Tests
                 Assert.Equal(".LabelStyle1{color:blue}\n.LabelStyle2{background-color:Red;font-weight:bold;}\n", Read(box, "site.css"));
             }
         }
-    }
+                [Fact]
+        public void ReorderAttributesMovesTheAttributeWithTheSelectorsKeysInTheTagAndItsLikeSiblingsEscRollsBack()
+        {
+            using (Sandbox box = NewMachine())
+            {
+                Files(box, "page.aspx", "<html><body>\n<p id=\"a\" class=\"c\" title=\"t\"\n lang=\"en\">x</p>\n<p id=\"b\" class=\"c\" title=\"t\" lang=\"en\">y</p>\n" +
+                    "<p class=\"c\" title=\"t\">z</p>\n</body></html>\n");
+                Project(box, "page.aspx");
+                // Offered on the first line of a tag whose last attribute ends at a lower column; not in its content.
+                // Right moves class past title (the sibling with the same attributes follows, keeping its id);
+                // Tab selects title and Left moves it before class; Esc rolls the last session back.
+                string output = DevEnv(box, "Web.sln", "File.OpenFile page.aspx", "Edit.GoTo 4 41", "SolriNex.Refactor", "Edit.GoTo 2 13", "SolriNex.Refactor",
+                    "SolriNex.Refactor Reorder Attributes", "Keys {RIGHT}", "Keys {ENTER}",
+                    "Edit.GoTo 5 5", "SolriNex.Refactor Reorder Attributes", "Keys {TAB}{LEFT}", "Keys {ENTER}",
+                    "Edit.GoTo 4 5", "SolriNex.Refactor Reorder Attributes", "Keys {RIGHT}", "Keys {RIGHT}", "Keys {ESC}");
+                Assert.Contains("No refactoring is available here." + Environment.NewLine + "Reorder Attributes" + Environment.NewLine, output);
+                Assert.Equal("<html><body>\n<p id=\"a\" title=\"t\" class=\"c\"\n lang=\"en\">x</p>\n<p id=\"b\" title=\"t\" class=\"c\" lang=\"en\">y</p>\n" +
+                    "<p title=\"t\" class=\"c\">z</p>\n</body></html>\n", Read(box, "page.aspx"));
+            }
+        }
+}
 }

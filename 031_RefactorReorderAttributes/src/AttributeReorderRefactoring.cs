@@ -373,6 +373,7 @@ namespace Refactor_ReorderAttributes
 		private void MoveAttributeInList(MoveDirection direction)
 		{
 			HtmlAttribute lNearAttribute = GetNearAttribute(direction);
+			_NearAttribute = lNearAttribute;
 			bool moveable = GetMoveAvailability(direction, _ActiveAttribute, lNearAttribute);
 
 			if (moveable)

@@ -493,8 +493,7 @@ namespace Refactor_ReorderAttributes
       // The caret is accepted only up to the end of the last attribute. With no attributes, it is
       // accepted only up to the end of the tag name on the same line.
       if (attributes.Count > 0)
-        if (column <= attributes[attributes.Count - 1].Range.End.Offset &&
-        line <= attributes[attributes.Count - 1].Range.End.Line)
+        if (caret <= attributes[attributes.Count - 1].Range.End)
         { }
         else
           return false;

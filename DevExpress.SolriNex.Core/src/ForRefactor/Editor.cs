@@ -98,11 +98,13 @@ namespace DevExpress.SolriNex.Core
 		public SourceRange SetText(SourceRange range, string text)
 		{
 			SourcePoint start = range.Start, oldEnd = range.End;
+			string oldText = GetText(range);
 			EnvDTE.EditPoint edit = PointAt(start);
 			edit.Delete(TextPointAt(oldEnd));
 			edit = PointAt(start);
 			edit.Insert(text == null ? String.Empty : text);
 			SourcePoint newEnd = new SourcePoint(edit.Line, edit.LineCharOffset);
+			SolriNex.UndoStack.TextEdited(this, start, newEnd, oldText);
 			Edited(start, oldEnd, newEnd);
 			return new SourceRange(start, newEnd);
 		}
@@ -133,7 +135,11 @@ namespace DevExpress.SolriNex.Core
 				return;
 			string text = GetText(range);
 			System.Text.StringBuilder result = new System.Text.StringBuilder(text.Length);
-			bool inTag = false, lineStart = true;
+			// A range that starts inside a tag (after a space) is laid out as part of that tag.
+			string before = GetText(new SourceRange(new SourcePoint(1, 1), range.Start));
+			string lineBefore = before.Substring(before.LastIndexOf('\n') + 1);
+			bool inTag = before.LastIndexOf('<') > before.LastIndexOf('>'), lineStart = lineBefore.Trim().Length == 0;
+			bool spaceBefore = before.EndsWith(" ");
 			char quote = '\0';
 			for (int i = 0; i < text.Length; i++)
 			{
@@ -153,7 +159,7 @@ namespace DevExpress.SolriNex.Core
 					inTag = false;
 				else if (inTag && (ch == '"' || ch == '\''))
 					quote = ch;
-				else if (inTag && ch == ' ' && !lineStart && i + 1 < text.Length && text[i + 1] == ' ')
+				else if (inTag && ch == ' ' && !lineStart && (i + 1 < text.Length && text[i + 1] == ' ' || i == 0 && spaceBefore))
 					continue;
 				result.Append(ch);
 			}

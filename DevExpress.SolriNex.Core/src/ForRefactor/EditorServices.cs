@@ -75,6 +75,7 @@ namespace DevExpress.SolriNex.Core
 	public class SourceServices
 	{
 		readonly Hashtable _Projects = new Hashtable(StringComparer.OrdinalIgnoreCase);
+		string _ParsedSolution;
 
 		public void ParseIfTextChanged()
 		{
@@ -186,9 +187,26 @@ namespace DevExpress.SolriNex.Core
 					element = new ProjectElement(project.Name, project.FullName, DefaultNamespace(project), (string[])files.ToArray(typeof(string)));
 					_Projects[project.FullName] = element;
 				}
+				SolutionParsed(dte.Solution);
 				return element;
 			}
 			return null;
+		}
+		/// <summary>Once the files of every project of the open solution are parsed, tells the
+		/// plug-ins (once a solution).</summary>
+		void SolutionParsed(EnvDTE.Solution solution)
+		{
+			if (String.Compare(_ParsedSolution, solution.FileName, StringComparison.OrdinalIgnoreCase) == 0)
+				return;
+			foreach (EnvDTE.Project project in solution.Projects)
+				if (!_Projects.ContainsKey(project.FullName))
+				{
+					ArrayList files = new ArrayList();
+					CollectFiles(project.ProjectItems, files);
+					_Projects[project.FullName] = new ProjectElement(project.Name, project.FullName, DefaultNamespace(project), (string[])files.ToArray(typeof(string)));
+				}
+			_ParsedSolution = solution.FileName;
+			EventNexus.OnSolutionParsed();
 		}
 		static string DefaultNamespace(EnvDTE.Project project)
 		{
@@ -334,7 +352,7 @@ namespace DevExpress.SolriNex.Core
 		}
 	}
 
-	public class UndoServices
+	public partial class UndoServices
 	{
 		readonly ArrayList _Units = new ArrayList();
 		public void Add(object unit)

@@ -64,7 +64,7 @@ namespace VisualStudio
 
 		/// <summary>
 		/// Runs a command: the built-in File.OpenFile path, Edit.GoTo line [column], File.SaveAll and
-		/// File.Exit, View.PropertiesWindow, Build.BuildSolution, Project.AddExistingItem path, or an add-in's command through its IDTCommandTarget.
+		/// File.Exit, View.PropertiesWindow, Build.BuildSolution, Project.AddExistingItem path, Keys keys, or an add-in's command through its IDTCommandTarget.
 		/// </summary>
 		public void ExecuteCommand(string CommandName, string CommandArgs)
 		{
@@ -93,6 +93,9 @@ namespace VisualStudio
 					return;
 				case "project.addexistingitem":
 					AddExistingItemCommand(args);
+					return;
+				case "keys":
+					KeysCommand(args);
 					return;
 				case "view.propertieswindow":
 					WindowModel.Item(vsWindowKindProperties).Activate();

@@ -1,0 +1,272 @@
+using System;
+using System.Collections;
+using System.ComponentModel;
+using System.Runtime.InteropServices;
+using DevExpress.SolriNex.StructuralParser;
+
+namespace DevExpress.SolriNex.Core
+{
+	public enum AnimationSpeed
+	{
+		NoAnimation,
+		Normal,
+		SuperSlow
+	}
+	public enum BehaviorIcon
+	{
+		None,
+		Arrows,
+		Checkmark,
+		Check,
+		Accept,
+		Cancel,
+		X
+	}
+	public enum RowStyle
+	{
+		Default,
+		Normal,
+		Alternate,
+		AlternateColor,
+		Highlight,
+		Arm,
+		Bottom
+	}
+
+	/// <summary>A row of a shortcuts hint: the action, what it does, how the row looks.</summary>
+	public class ShortcutsHintRow
+	{
+		public string ActionName;
+		public string Behavior;
+		public string RowName;
+		public BehaviorIcon Icon;
+		public RowStyle RowStyle;
+	}
+
+	/// <summary>The hint that lists the keys of an interactive step; Show makes it the hint shown.</summary>
+	public class ShortcutsHint : Component
+	{
+		readonly ArrayList _Shortcuts = new ArrayList();
+		AnimationSpeed _AnimationSpeed;
+		string _Behavior, _Key, _Title, _UserGuidePage;
+		object _FeatureDetail;
+
+		public ShortcutsHint(IContainer container)
+		{
+			if (container != null)
+				container.Add(this);
+		}
+		public AnimationSpeed AnimationSpeed { get { return _AnimationSpeed; } set { _AnimationSpeed = value; } }
+		public string Behavior { get { return _Behavior; } set { _Behavior = value; } }
+		public string Key { get { return _Key; } set { _Key = value; } }
+		public string Title { get { return _Title; } set { _Title = value; } }
+		public object FeatureDetail { get { return _FeatureDetail; } set { _FeatureDetail = value; } }
+		public string UserGuidePage { get { return _UserGuidePage; } set { _UserGuidePage = value; } }
+		public IList Shortcuts { get { return _Shortcuts; } }
+		public void Show()
+		{
+			SolriNex.Hints.Shown = this;
+		}
+	}
+
+	public class HintServices
+	{
+		ShortcutsHint _Shown;
+		/// <summary>The shortcuts hint shown; null when none is.</summary>
+		public ShortcutsHint Shown { get { return _Shown; } internal set { _Shown = value; } }
+		public void HideShortcutsHint()
+		{
+			_Shown = null;
+		}
+	}
+
+	public sealed partial class SolriNex
+	{
+		static readonly HintServices _Hints = new HintServices();
+		public static HintServices Hints { get { return _Hints; } }
+	}
+
+	/// <summary>An edit of a document's text, undone by putting the old text back.</summary>
+	internal class TextEditUndoUnit
+	{
+		readonly TextDocument _Document;
+		readonly SourcePoint _Start, _End;
+		readonly string _OldText;
+
+		public TextEditUndoUnit(TextDocument document, SourcePoint start, SourcePoint end, string oldText)
+		{
+			_Document = document;
+			_Start = start;
+			_End = end;
+			_OldText = oldText;
+		}
+		public void Undo()
+		{
+			_Document.SetText(new SourceRange(_Start, _End), _OldText);
+		}
+	}
+
+	/// <summary>Undo units grouped so that they are undone as one step.</summary>
+	public class ParentUndoUnit
+	{
+		readonly string _Name;
+		internal readonly ArrayList Units = new ArrayList();
+		public ParentUndoUnit(string name)
+		{
+			_Name = name;
+		}
+		public string Name { get { return _Name; } }
+	}
+
+	/// <summary>The undo stack: text edits (grouped by open parent units) and the units refactorings add;
+	/// a marker is a position in it, and rolling back to it undoes the text edits made since, last first.</summary>
+	public partial class UndoServices
+	{
+		readonly Stack _Open = new Stack();
+		bool _RollingBack;
+
+		internal void TextEdited(TextDocument document, SourcePoint start, SourcePoint newEnd, string oldText)
+		{
+			if (_RollingBack)
+				return;
+			TextEditUndoUnit unit = new TextEditUndoUnit(document, start, newEnd, oldText);
+			if (_Open.Count > 0)
+				((ParentUndoUnit)_Open.Peek()).Units.Add(unit);
+			else
+				_Units.Add(unit);
+		}
+		public int InsertMarker(string text)
+		{
+			return _Units.Count;
+		}
+		public void RollbackToMarker(int position)
+		{
+			_RollingBack = true;
+			try
+			{
+				while (_Units.Count > position)
+				{
+					Undo(_Units[_Units.Count - 1]);
+					_Units.RemoveAt(_Units.Count - 1);
+				}
+			}
+			finally
+			{
+				_RollingBack = false;
+			}
+		}
+		static void Undo(object unit)
+		{
+			ParentUndoUnit parent = unit as ParentUndoUnit;
+			if (parent != null)
+				for (int i = parent.Units.Count - 1; i >= 0; i--)
+					Undo(parent.Units[i]);
+			else if (unit is TextEditUndoUnit)
+				((TextEditUndoUnit)unit).Undo();
+		}
+		/// <summary>The active document's undo: null with no document open.</summary>
+		public object ActiveUndoManager { get { return SolriNex.Documents.ActiveTextDocument; } }
+		public ParentUndoUnit OpenParentUnit(string name)
+		{
+			ParentUndoUnit unit = new ParentUndoUnit(name);
+			_Open.Push(unit);
+			return unit;
+		}
+		public void CommitParentUnit(ParentUndoUnit unit)
+		{
+			if (_Open.Count == 0 || _Open.Peek() != unit)
+				return;
+			_Open.Pop();
+			if (_Open.Count > 0)
+				((ParentUndoUnit)_Open.Peek()).Units.Add(unit);
+			else
+				_Units.Add(unit);
+		}
+	}
+}
+
+namespace DevExpress.SolriNex.Core.Replacement
+{
+	using DevExpress.SolriNex.Core;
+
+	public interface IDocChangeElementCollection : ICollection
+	{
+	}
+	public class DocChangeElementCollection : ArrayList, IDocChangeElementCollection
+	{
+	}
+
+	/// <summary>A change of a document's text: the range's text set.</summary>
+	public class SetTextChange
+	{
+		readonly DocChangeElement _Owner;
+		readonly SourceRange _Range;
+		readonly string _Text;
+
+		public SetTextChange(DocChangeElement owner, SourceRange range, string text)
+		{
+			_Owner = owner;
+			_Range = range;
+			_Text = text;
+		}
+		public DocChangeElement Owner { get { return _Owner; } }
+		public SourceRange Range { get { return _Range; } }
+		public string Text { get { return _Text; } }
+		public void Apply()
+		{
+			_Owner.TextDocument.SetText(_Range, _Text);
+		}
+	}
+
+	/// <summary>The changes to make in one document.</summary>
+	public class DocChangeElement
+	{
+		readonly TextDocument _TextDocument;
+		readonly ArrayList _Changes = new ArrayList();
+
+		public DocChangeElement(TextDocument document)
+		{
+			_TextDocument = document;
+		}
+		public TextDocument TextDocument { get { return _TextDocument; } }
+		public IList Changes { get { return _Changes; } }
+		public void AddChange(SetTextChange change)
+		{
+			_Changes.Add(change);
+		}
+	}
+}
+
+namespace DevExpress.SolriNex.Win32
+{
+	/// <summary>A device context handle.</summary>
+	public struct HDC
+	{
+		readonly IntPtr _Handle;
+		HDC(IntPtr handle)
+		{
+			_Handle = handle;
+		}
+		public static explicit operator HDC(IntPtr handle)
+		{
+			return new HDC(handle);
+		}
+		public IntPtr Handle { get { return _Handle; } }
+	}
+
+	public sealed partial class NativeMethods
+	{
+		const int SRCCOPY = 0x00CC0020;
+
+		[DllImport("gdi32.dll", EntryPoint = "BitBlt")]
+		static extern bool GdiBitBlt(IntPtr hdcDest, int x, int y, int width, int height, IntPtr hdcSrc, int xSrc, int ySrc, int rop);
+
+		/// <summary>Copies the pixels of a rectangle from one device context to another (gdi32).</summary>
+		public static bool BitBlt(HDC dest, int x, int y, int width, int height, HDC src, int xSrc, int ySrc)
+		{
+			return GdiBitBlt(dest.Handle, x, y, width, height, src.Handle, xSrc, ySrc, SRCCOPY);
+		}
+	}
+}
+
+namespace DevExpress.SolriNex.Interop.OLE.Helpers { internal static class OleHelpersImportMarker { } }

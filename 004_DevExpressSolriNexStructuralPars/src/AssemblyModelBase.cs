@@ -11,7 +11,7 @@ using DevExpress.ZenmeRix.Win32;
 using DevExpress.ZenmeRix.MetaData;
 namespace DevExpress.SolriNex.StructuralParser
 {
-    public abstract class AssemblyModelBase : SourceFile, IAssemblyModel
+    public abstract partial class AssemblyModelBase : SourceFile, IAssemblyModel
     {
         private AssemblyReference _Assembly;
         private HybridObjectStorage _RootElementsHash;

@@ -10,7 +10,9 @@ namespace DevExpress.SolriNex.StructuralParser
 		Internal,
 		ProtectedInternal,
 		Public,
-		Local
+		Local,
+		Param,
+		Published
 	}
 
 	[Flags]

@@ -191,7 +191,7 @@ namespace DevExpress.SolriNex.StructuralParser.CodeAnalysis
 	/// Compares type references: through the declarations the resolver finds, or by their
 	/// written signatures when there is no resolver or a type does not resolve.
 	/// </summary>
-	public static class TypeComparer
+	public static partial class TypeComparer
 	{
 		public static bool TypesAreEqual(ISourceTreeResolver resolver, ITypeReferenceExpression first, ITypeReferenceExpression second)
 		{
@@ -263,7 +263,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// <summary>
 	/// Tests whether a declaration can be the one a reference means.
 	/// </summary>
-	public static class DeclarationTester
+	public static partial class DeclarationTester
 	{
 		/// <summary>
 		/// A local is seen by a reference inside the block that declares it, after the

@@ -8,13 +8,31 @@ namespace DevExpress.SolriNex.StructuralParser
 	public class ElementTypeFilter : IElementCollectionFilter, IElementFilter
 	{
 		Type _ElementType;
+		LanguageElementType _LanguageElementType;
+		bool _ByLanguageElementType;
 
 		public ElementTypeFilter(Type elementType)
 		{
 			_ElementType = elementType;
 		}
+		/// <summary>
+		/// Accepts the elements of that kind; LanguageElementType.Type accepts every type declaration.
+		/// </summary>
+		public ElementTypeFilter(LanguageElementType elementType)
+		{
+			_LanguageElementType = elementType;
+			_ByLanguageElementType = true;
+		}
 		public bool Apply(IElement element)
 		{
+			if (_ByLanguageElementType)
+			{
+				if (element == null)
+					return false;
+				if (_LanguageElementType == LanguageElementType.Type)
+					return ElementFilters.IsType(element);
+				return element.ElementType == _LanguageElementType;
+			}
 			return element != null && _ElementType != null && _ElementType.IsInstanceOfType(element);
 		}
 		public bool SkipChildren(IElement element)

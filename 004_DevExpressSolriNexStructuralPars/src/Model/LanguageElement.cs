@@ -37,7 +37,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// these lists too, so a clone copies them with the lists and maps the properties across.
 	/// </summary>
 	[Serializable]
-	public abstract class LanguageElement : BaseElement, IElement
+	public abstract partial class LanguageElement : BaseElement, IElement
 	{
 		protected string _Name = String.Empty;
 		SourceRange _Range = SourceRange.Empty;
@@ -464,15 +464,23 @@ namespace DevExpress.SolriNex.StructuralParser
 				return String.IsNullOrEmpty(fullName) ? project.RootNamespace : project.RootNamespace + "." + fullName;
 			}
 		}
-		public IProjectElement Project
+		public virtual ProjectElement Project
 		{
 			get
 			{
 				for (LanguageElement element = this; element != null; element = element._Parent)
-					if (element is IProjectElement)
-						return (IProjectElement)element;
+				{
+					if (element is ProjectElement)
+						return (ProjectElement)element;
+					if (element != this && element is VisualStudioDocument)
+						return element.Project;
+				}
 				return null;
 			}
+		}
+		IProjectElement IElement.Project
+		{
+			get { return Project; }
 		}
 		public IAssemblyModel AssemblyModel
 		{

@@ -629,6 +629,7 @@ namespace DevExpress.SolriNex.StructuralParser
 		string Language { get; }
 		string RootNamespace { get; }
 		ISolutionElement Solution { get; }
+		ProjectSourceModelCache SourceModel { get; }
 	}
 	public interface IProjectElementCollection : ICollection
 	{
@@ -750,10 +751,14 @@ namespace DevExpress.SolriNex.StructuralParser
 		void OnBeforeCacheElementUpdate(string fileName);
 		void OnFarCacheChanged();
 		void OnFarCacheInSync();
-		ISolutionElement ActiveSolution { get; }
+		SolutionElement ActiveSolution { get; }
+		/// <summary>The name of the project's active build configuration ("Debug").</summary>
+		string GetProjectConfigurationName(ProjectElement project);
 	}
 	public interface ISourceTreeResolver
 	{
+		SourceTreeResolverOptions Options { get; }
+		IMethodPrototypeElement FindPrototype(IMethodElement method);
 		IElement Resolve(IAddressOfExpression expression);
 		IElement Resolve(IAnonymousMethodExpression expression);
 		IElement Resolve(IArgumentDirectionExpression expression);
@@ -806,7 +811,8 @@ namespace DevExpress.SolriNex.StructuralParser
 		bool IsAttributeMemberAssignment(IExpression expression);
 		bool IsDeclarationOverriden(IElement declaration, IElement target);
 		bool IsTypeReference(IElement type, IElement start);
-		IElement Resolve(IElement start, string fullName);
+		System.Collections.ArrayList Resolve(IElement start, string fullName);
+		IElement Resolve(IElement start, PrimitiveType type);
 		IElement Resolve(IElementReferenceExpression expression);
 		ITypeElement[] ResolveBaseTypes(ITypeElement type);
 		IElement ResolveElementType(IElement element);

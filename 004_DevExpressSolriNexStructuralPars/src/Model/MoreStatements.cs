@@ -1632,7 +1632,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	{
 		Expression _InlineExpression;
 		string _Value;
-		string _ScriptCode;
+		LanguageElementCollection _ScriptCode;
 		SourceRange _ValueRange;
 
 		public HtmlAttribute()
@@ -1650,7 +1650,7 @@ namespace DevExpress.SolriNex.StructuralParser
 			set { SetDetail(ref _InlineExpression, value); }
 		}
 		public string Value { get { return _Value; } set { _Value = value; } }
-		public string ScriptCode { get { return _ScriptCode; } set { _ScriptCode = value; } }
+		public LanguageElementCollection ScriptCode { get { return _ScriptCode; } set { _ScriptCode = value; } }
 		public SourceRange ValueRange { get { return _ValueRange; } set { _ValueRange = value; } }
 		protected override void ReplaceOwnedReference(LanguageElement oldNode, LanguageElement newNode)
 		{

@@ -14,13 +14,13 @@ namespace DevExpress.SolriNex.StructuralParser
 		RegionDirective _RegionContext;
 		CompilerDirective _CompilerDirectiveContext;
 		NodeList _TextStrings;
-		object _Document;
+		IDocument _Document;
 
 		public LanguageElement Context { get { return _Context; } set { _Context = value; } }
 		public RegionDirective RegionContext { get { return _RegionContext; } set { _RegionContext = value; } }
 		public CompilerDirective CompilerDirectiveContext { get { return _CompilerDirectiveContext; } set { _CompilerDirectiveContext = value; } }
 		public NodeList TextStrings { get { return _TextStrings; } set { _TextStrings = value; } }
-		public object Document { get { return _Document; } set { _Document = value; } }
+		public IDocument Document { get { return _Document; } set { _Document = value; } }
 		/// <summary>
 		/// The file the context lies in.
 		/// </summary>

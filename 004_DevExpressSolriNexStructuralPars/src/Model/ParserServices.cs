@@ -94,7 +94,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// <summary>
 	/// The services the host registers for the parser and the model.
 	/// </summary>
-	public static class ParserServices
+	public static partial class ParserServices
 	{
 		static ILanguageService _LanguageService;
 		static ICodeModelService _CodeModelService;
@@ -143,7 +143,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// <summary>
 	/// Helpers over the full model.
 	/// </summary>
-	public static class SourceModelUtils
+	public static partial class SourceModelUtils
 	{
 		/// <summary>
 		/// The text of a member overriding member, as the language writes it; empty when no

@@ -8,7 +8,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// The root of a parsed file. Enumerating it visits all of its descendants.
 	/// </summary>
 	[Serializable]
-	public partial class SourceFile : DiskFile, IEnumerable, ISourceFile
+	public partial class SourceFile : VisualStudioDocument, IEnumerable, ISourceFile
 	{
 		RegionDirective _RegionRootNode;
 		CompilerDirective _CompilerDirectiveRootNode;

@@ -6,7 +6,7 @@ namespace DevExpress.SolriNex.Diagnostics.Parser
 	/// <summary>
 	/// The parser's log, as 004 calls it. Messages go to the trace listeners.
 	/// </summary>
-	public static class Log
+	public static partial class Log
 	{
 		public static void SendMsg(string message)
 		{

@@ -64,7 +64,7 @@ namespace DevExpress.SolriNex.Core
 			file.Document = this;
 			ProjectElement project = SolriNex.Source.FindProject(FullName);
 			if (project != null)
-				project.AddFile(file);
+				project.AddSourceFile(file);
 			_FileNode = file;
 			_ParsedText = text;
 		}

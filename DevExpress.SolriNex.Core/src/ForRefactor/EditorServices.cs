@@ -183,7 +183,10 @@ namespace DevExpress.SolriNex.Core
 				ProjectElement element = _Projects[project.FullName] as ProjectElement;
 				if (element == null || element.AllFilesCount != files.Count)
 				{
-					element = new ProjectElement(project.Name, project.FullName, DefaultNamespace(project), (string[])files.ToArray(typeof(string)));
+					element = new ProjectElement(project.Name, project.FullName);
+					element.SetDefaultNamespace(DefaultNamespace(project));
+					foreach (string file in files)
+						element.AddDiskFile(file, false);
 					_Projects[project.FullName] = element;
 				}
 				return element;

@@ -8,6 +8,13 @@ namespace DevExpress.SolriNex.StructuralParser
 	public interface IDocument
 	{
 		string FileName { get; }
+		string FullName { get; }
+		/// <summary>The parser of the document's language.</summary>
+		ParserBase Parser { get; }
+		bool IsDisposed { get; }
+		bool IsDisposing { get; }
+		/// <summary>The files nested under the document in its project (a page's code-behind file).</summary>
+		string[] GetChildFilePaths();
 		void DeleteText(SourceRange range);
 		SourceRange InsertText(SourcePoint point, string text);
 	}

@@ -54,7 +54,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// its build action, and whether its symbols must be read again.
 	/// </summary>
 	[Serializable]
-	public class VisualStudioDocument : DiskFile
+	public partial class VisualStudioDocument : DiskFile
 	{
 		ProjectElement _AssignedProject;
 		bool _IsOpened;

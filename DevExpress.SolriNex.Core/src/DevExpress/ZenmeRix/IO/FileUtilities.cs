@@ -3,7 +3,7 @@ using System.IO;
 
 namespace DevExpress.ZenmeRix.IO
 {
-	public sealed class FileUtilities
+	public sealed partial class FileUtilities
 	{
 		private FileUtilities() { }
 

@@ -4,7 +4,7 @@ using System.Globalization;
 namespace DevExpress.ZenmeRix.Win32
 {
 	/// <summary>Measures elapsed time in seconds.</summary>
-	public class HighResolutionTimer
+	public partial class HighResolutionTimer
 	{
 		Stopwatch _Watch = new Stopwatch();
 		double _Duration;

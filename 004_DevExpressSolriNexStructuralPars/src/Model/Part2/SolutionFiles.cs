@@ -162,8 +162,23 @@ namespace DevExpress.SolriNex.StructuralParser
 				SourceFile file = _ByPath[path] as SourceFile;
 				if (file != null)
 					return file;
-				return AddDiskFile(new SourceFile(path));
+				return AddDiskFile(ReadDiskFile(path));
 			}
+		}
+		/// <summary>
+		/// The file at path, parsed by the parser of its extension when one is loaded and the file exists
+		/// (the parse the worker thread would do).
+		/// </summary>
+		SourceFile ReadDiskFile(string path)
+		{
+			string ext = Path.GetExtension(path);
+			ParserBase parser = _LanguageService != null ? _LanguageService.GetParserFromFileExt(ext) : LanguageParsers.GetParserFromFileExt(ext);
+			if (parser == null)
+				return new SourceFile(path);
+			SourceFile file = parser.GetSourceFile(path);
+			if (File.Exists(path))
+				parser.ParseFile(file);
+			return file;
 		}
 		public SourceFile AddDiskFile(SourceFile file)
 		{

@@ -142,5 +142,69 @@ namespace ZenmeRix.Tests
             Assert.Same(other, clone.Declaration);
             Assert.Same(target, declaration.Declaration);
         }
+
+        /// <summary>
+        /// The kinds, names and parents of a full tree and of its lite copy, with the ranges of the
+        /// declarations (lite statements and parameters keep none), sorted.
+        /// </summary>
+        static void Walk(IElement element, IElement parent, List<string> into)
+        {
+            Assert.Same(parent, element.Parent);
+            bool solid = element is Statement || element is IStatement || element is Param || element is IParameterElement;
+            string range = solid ? "" : element is LanguageElement ? ((LanguageElement)element).Range.ToString() : element.FirstRange.ToString();
+            into.Add(element.ElementType + " " + element.Name + " " + range);
+            List<object> children = new List<object>();
+            if (element is LanguageElement)
+            {
+                foreach (object node in ((LanguageElement)element).DetailNodes)
+                    if (node is Param)
+                        children.Add(node);
+                foreach (object node in ((LanguageElement)element).Nodes)
+                    children.Add(node);
+            }
+            else
+                foreach (object node in element.Children)
+                    children.Add(node);
+            foreach (IElement child in children)
+                if (!(child is ITypeReferenceExpression))
+                    Walk(child, element, into);
+            into.Sort();
+        }
+
+        [Fact]
+        public void LiteConverterGivesTheLiteTreeWithTheSameNamesKindsRangesAndParents()
+        {
+            SourceFile file = new SourceFile("a.cs");
+            Namespace ns = new Namespace("N");
+            ns.SetRange(new SourceRange(1, 1, 12, 2));
+            file.AddNode(ns);
+            Class type = new Class("C");
+            type.SetRange(new SourceRange(2, 1, 11, 2));
+            ns.AddNode(type);
+            Variable field = new Variable("int", "count");
+            field.SetRange(new SourceRange(3, 3, 3, 14));
+            type.AddNode(field);
+            Method method = new Method("int", "Sum");
+            method.SetRange(new SourceRange(4, 3, 10, 4));
+            Param a = new Param("int", "a");
+            a.SetRange(new SourceRange(4, 11, 4, 16));
+            method.AddParameter(a);
+            type.AddNode(method);
+            Return ret = new Return();
+            ret.SetRange(new SourceRange(6, 5, 6, 14));
+            method.AddNode(ret);
+
+            IElement lite = new LiteConverter().ConvertElement(ns);
+
+            Assert.IsNotType<Namespace>(lite);
+            List<string> full = new List<string>(), converted = new List<string>();
+            Walk(ns, file, full);
+            Walk(lite, null, converted);
+            Assert.Equal(full, converted);
+            IMethodElement liteMethod = (IMethodElement)((ITypeElement)lite.Children[0]).Members[1];
+            Assert.Equal("a", liteMethod.Parameters[0].Name);
+            Assert.Same(liteMethod, liteMethod.Parameters[0].Parent);
+            Assert.Equal("N.C.Sum", liteMethod.FullName);
+        }
     }
 }

@@ -187,13 +187,16 @@ namespace DevExpress.SolriNex.StructuralParser
 			return type.BaseType;
 		}
 		/// <summary>
-		/// The file that stands for file in the project model: the page of a generated code file.
-		/// A parsed file that nothing generated is its own file, so this gives null and callers
-		/// keep file.
+		/// The file that stands for file in the project model: its project's disk file for the same
+		/// path, else the file itself; null only for no file.
 		/// </summary>
 		public static SourceFile GetSourceFileProxy(SourceFile file)
 		{
-			return null;
+			if (file == null)
+				return null;
+			ProjectElement project = file.Project;
+			SourceFile diskFile = project == null ? null : project.FindDiskFile(file);
+			return diskFile ?? file;
 		}
 		/// <summary>
 		/// Writes C++ "::" and "->" as ".", so a qualified name splits on dots alone.

@@ -108,13 +108,10 @@ namespace DevExpress.SolriNex.StructuralParser
 		{
 			return String.IsNullOrEmpty(qualifier) ? name : qualifier + ":" + name;
 		}
-		/// <summary>The file an element stands in for the project model: its file's proxy, else its file.</summary>
+		/// <summary>The proxy of the file an element lies in.</summary>
 		public static SourceFile GetSourceFileProxy(LanguageElement element)
 		{
-			if (element == null)
-				return null;
-			SourceFile file = element as SourceFile ?? element.FileNode;
-			return GetSourceFileProxy(file) ?? file;
+			return element == null ? null : GetSourceFileProxy(element as SourceFile ?? element.FileNode);
 		}
 	}
 }

@@ -94,7 +94,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// <summary>
 	/// The services the host registers for the parser and the model.
 	/// </summary>
-	public static class ParserServices
+	public static partial class ParserServices
 	{
 		static ILanguageService _LanguageService;
 		static ICodeModelService _CodeModelService;
@@ -143,7 +143,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// <summary>
 	/// Helpers over the full model.
 	/// </summary>
-	public static class SourceModelUtils
+	public static partial class SourceModelUtils
 	{
 		/// <summary>
 		/// The text of a member overriding member, as the language writes it; empty when no
@@ -187,13 +187,16 @@ namespace DevExpress.SolriNex.StructuralParser
 			return type.BaseType;
 		}
 		/// <summary>
-		/// The file that stands for file in the project model: the page of a generated code file.
-		/// A parsed file that nothing generated is its own file, so this gives null and callers
-		/// keep file.
+		/// The file that stands for file in the project model: its project's disk file for the same
+		/// path, else the file itself; null only for no file.
 		/// </summary>
 		public static SourceFile GetSourceFileProxy(SourceFile file)
 		{
-			return null;
+			if (file == null)
+				return null;
+			ProjectElement project = file.Project;
+			SourceFile diskFile = project == null ? null : project.FindDiskFile(file);
+			return diskFile ?? file;
 		}
 		/// <summary>
 		/// Writes C++ "::" and "->" as ".", so a qualified name splits on dots alone.

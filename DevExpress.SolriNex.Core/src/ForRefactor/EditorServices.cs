@@ -184,10 +184,7 @@ namespace DevExpress.SolriNex.Core
 				ProjectElement element = _Projects[project.FullName] as ProjectElement;
 				if (element == null || element.AllFilesCount != files.Count)
 				{
-					element = new ProjectElement(project.Name, project.FullName);
-					element.SetDefaultNamespace(DefaultNamespace(project));
-					foreach (string file in files)
-						element.AddDiskFile(file, false);
+					element = NewProject(project, files);
 					_Projects[project.FullName] = element;
 				}
 				SolutionParsed(dte.Solution);
@@ -206,10 +203,18 @@ namespace DevExpress.SolriNex.Core
 				{
 					ArrayList files = new ArrayList();
 					CollectFiles(project.ProjectItems, files);
-					_Projects[project.FullName] = new ProjectElement(project.Name, project.FullName, DefaultNamespace(project), (string[])files.ToArray(typeof(string)));
+					_Projects[project.FullName] = NewProject(project, files);
 				}
 			_ParsedSolution = solution.FileName;
 			EventNexus.OnSolutionParsed();
+		}
+		static ProjectElement NewProject(EnvDTE.Project project, ArrayList files)
+		{
+			ProjectElement element = new ProjectElement(project.Name, project.FullName);
+			element.SetDefaultNamespace(DefaultNamespace(project));
+			foreach (string file in files)
+				element.AddDiskFile(file, false);
+			return element;
 		}
 		static string DefaultNamespace(EnvDTE.Project project)
 		{

@@ -1503,7 +1503,7 @@ namespace DevExpress.SolriNex.StructuralParser
 			{
 				LanguageElementCollection nodeSymbols = GetAspxNodeAttributeSymbols(file, directive);
 				if (nodeSymbols != null)
-					symbols.Add(nodeSymbols);
+					symbols.AddRange(nodeSymbols);
 			}
 
 			return symbols;

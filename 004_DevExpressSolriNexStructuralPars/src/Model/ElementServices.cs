@@ -65,13 +65,14 @@ namespace DevExpress.SolriNex.StructuralParser
 			}
 		}
 
+		/// <summary>A type of the lite model or of a parsed file (a type declaration or a delegate).</summary>
 		public static bool IsType(IElement element)
 		{
-			return element is ITypeElement;
+			return element is ITypeElement || element is TypeDeclaration || element is DelegateDefinition;
 		}
 		public static bool IsNamespace(IElement element)
 		{
-			return element is INamespaceElement;
+			return element is INamespaceElement || element is Namespace;
 		}
 		public static bool IsTypeOrNamespace(IElement element)
 		{

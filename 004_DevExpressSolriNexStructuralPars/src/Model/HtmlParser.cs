@@ -498,6 +498,9 @@ namespace DevExpress.SolriNex.StructuralParser
 			HtmlAttribute language = directive.Attributes["language"];
 			if (language != null && file != null && !(directive is RegisterDirective) && directive.GetType() != typeof(AspDirective))
 				file.AspPageLanguage = GetLanguage(language.Value);
+			HtmlAttribute inherits = directive.Attributes["inherits"];
+			if (inherits != null && file != null && !(directive is RegisterDirective) && directive.GetType() != typeof(AspDirective))
+				file.AspPageBaseType = inherits.Value;
 			return directive;
 		}
 		#endregion

@@ -44,7 +44,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// The parsers and generators of the languages, found by language id (without case) and by
 	/// file extension.
 	/// </summary>
-	public static class LanguageParsers
+	public static partial class LanguageParsers
 	{
 		static readonly Hashtable _Parsers = new Hashtable(StringComparer.OrdinalIgnoreCase);
 		static readonly Hashtable _Generators = new Hashtable(StringComparer.OrdinalIgnoreCase);

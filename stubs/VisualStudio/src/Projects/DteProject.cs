@@ -2,7 +2,8 @@
 // its real MSBuild project file, which every change rewrites at once. Properties are the elements
 // of the first unconditioned PropertyGroup, a configuration's properties those of the PropertyGroup
 // whose Condition names it; references are Reference items (HintPath, Private), items are Compile
-// (code files) or Content items with their files in the project's folder.
+// (code files) or Content items with their files in the project's folder; ProjectReference items
+// are references to another project of the solution.
 using System;
 using System.Collections;
 using System.IO;
@@ -320,7 +321,7 @@ namespace VisualStudio
 			get
 			{
 				ArrayList list = new ArrayList();
-				foreach (XmlElement element in project.Select("/m:Project/m:ItemGroup/m:Reference"))
+				foreach (XmlElement element in project.Select("/m:Project/m:ItemGroup/m:Reference|/m:Project/m:ItemGroup/m:ProjectReference"))
 					list.Add(new DteReference(project, element));
 				return list;
 			}
@@ -362,7 +363,7 @@ namespace VisualStudio
 			this.element = element;
 		}
 
-		public string Name { get { return element.GetAttribute("Include"); } }
+		public string Name { get { return IsProjectReference ? ProjectReferenceName : element.GetAttribute("Include"); } }
 
 		XmlElement Child(string name)
 		{
@@ -376,6 +377,8 @@ namespace VisualStudio
 		{
 			get
 			{
+				if (IsProjectReference)
+					return ProjectReferenceOutput;
 				XmlElement hintPath = Child("HintPath");
 				return hintPath == null ? string.Empty : hintPath.InnerText;
 			}

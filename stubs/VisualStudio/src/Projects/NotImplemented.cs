@@ -47,10 +47,7 @@ namespace VisualStudio
 	{
 		public bool IsDirty { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
 		public global::EnvDTE.ProjectItems Collection { get { throw new NotImplementedException(); } }
-		public global::EnvDTE.Properties Properties { get { throw new NotImplementedException(); } }
 		public global::EnvDTE.DTE DTE { get { throw new NotImplementedException(); } }
-		public string Kind { get { throw new NotImplementedException(); } }
-		public global::EnvDTE.ProjectItems ProjectItems { get { throw new NotImplementedException(); } }
 		public bool get_IsOpen(string ViewKind) { throw new NotImplementedException(); }
 		public object Object { get { throw new NotImplementedException(); } }
 		public object get_Extender(string ExtenderName) { throw new NotImplementedException(); }
@@ -176,21 +173,9 @@ namespace VisualStudio
 		public global::EnvDTE.DTE DTE { get { throw new NotImplementedException(); } }
 		public global::VSLangProj.References Collection { get { throw new NotImplementedException(); } }
 		public global::EnvDTE.Project ContainingProject { get { throw new NotImplementedException(); } }
-		public global::VSLangProj.prjReferenceType Type { get { throw new NotImplementedException(); } }
-		public string Identity { get { throw new NotImplementedException(); } }
-		public string Description { get { throw new NotImplementedException(); } }
-		public string Culture { get { throw new NotImplementedException(); } }
-		public int MajorVersion { get { throw new NotImplementedException(); } }
-		public int MinorVersion { get { throw new NotImplementedException(); } }
-		public int RevisionNumber { get { throw new NotImplementedException(); } }
-		public int BuildNumber { get { throw new NotImplementedException(); } }
-		public bool StrongName { get { throw new NotImplementedException(); } }
-		public global::EnvDTE.Project SourceProject { get { throw new NotImplementedException(); } }
 		public object get_Extender(string ExtenderName) { throw new NotImplementedException(); }
 		public object ExtenderNames { get { throw new NotImplementedException(); } }
 		public string ExtenderCATID { get { throw new NotImplementedException(); } }
-		public string PublicKeyToken { get { throw new NotImplementedException(); } }
-		public string Version { get { throw new NotImplementedException(); } }
 		public void Remove() { throw new NotImplementedException(); }
 	}
 

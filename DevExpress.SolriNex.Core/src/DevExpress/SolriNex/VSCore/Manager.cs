@@ -42,6 +42,7 @@ namespace DevExpress.SolriNex.VSCore
 				throw new ArgumentNullException("dte");
 			_AddIn = addIn;
 			_DTE = dte;
+			DevExpress.SolriNex.StructuralParser.ParserServices.RegisterLanguageService(DevExpress.SolriNex.Core.SolriNex.Language);
 			_Menus = new MenuManager70();
 			_Menus.Start(addIn, dte);
 			_Solution = new SolutionManager70();

@@ -86,5 +86,24 @@ namespace ZenmeRix.Tests
                 try { Directory.Delete(folder, true); } catch (IOException) { }
             }
         }
+
+        [Fact]
+        public void LanguageServiceNamesTypesByTheLanguagesRules()
+        {
+            ILanguageService service = DevExpress.SolriNex.Core.SolriNex.Language;
+            // C# keywords are case sensitive, Basic's are not
+            Assert.Equal("System.Int32", service.GetFullTypeName("int", "CSharp"));
+            Assert.Equal("Int", service.GetFullTypeName("Int", "CSharp"));
+            Assert.True(service.IsBuiltInType("integer", "Basic"));
+            Assert.Equal("System.DateTime", service.GetFullTypeName("date", "Basic"));
+            Assert.Equal("Integer", service.GetSimpleTypeName("System.Int32", "Basic"));
+            Assert.True(service.IsCaseSensitiveLanguage("CSharp"));
+            Assert.False(service.IsCaseSensitiveLanguage("Basic"));
+            // only Basic projects have a root namespace; C# and Basic files need the Compile build action
+            Assert.False(service.SupportsRootNamespace("CSharp"));
+            Assert.True(service.SupportsFileBuildAction(new SourceFile("Program.vb")));
+            Assert.False(service.SupportsFileBuildAction(new SourceFile("Site.css")));
+            Assert.Contains(".css", service.SupportedFileExtensions.Split(';'));
+        }
     }
 }

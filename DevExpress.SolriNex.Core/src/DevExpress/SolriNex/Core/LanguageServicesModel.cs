@@ -141,9 +141,13 @@ namespace DevExpress.SolriNex.Core
 		/// that of its file.</summary>
 		public string GetLanguageID(IElement element)
 		{
-			LanguageElement languageElement = element == null ? null : element.ToLanguageElement();
+			LanguageElement languageElement = element as LanguageElement;
 			if (languageElement == null)
-				return ActiveID;
+			{
+				// a lite element: the language of its first file
+				ISourceFile firstFile = element == null ? null : element.FirstFile;
+				return firstFile == null || String.IsNullOrEmpty(firstFile.Name) ? ActiveID : GetLanguageIDFromFile(firstFile.Name);
+			}
 			SourceFile file = languageElement.FileNode;
 			string fileLanguage = file == null ? ActiveID : GetLanguageIDFromFile(file.Name);
 			if (fileLanguage == LanguageParsers.Html || fileLanguage == "HTML/XML")

@@ -78,7 +78,7 @@ namespace ZenmeRix.Tests
                 app.BuildProjectSymbols();
                 ITypeElement pageClass = app.ProjectSymbols["Shop.App.Default"] as ITypeElement;
                 Assert.NotNull(pageClass);
-                Assert.Contains(pageClass.Children.OfType<IFieldElement>(), f => f.Type.Name == "System.Web.UI.WebControls.Button");
+                Assert.Contains(pageClass.Children.OfType<IFieldElement>(), f => f.Type.Name == "System.Web.UI.WebControls.Button" && f.IsRunAtServer && f.NodeLink != null);
                 Assert.DoesNotContain(lib.AssemblyReferences.OfType<AssemblyReference>(), r => r.IsProjectReference);
             }
             finally

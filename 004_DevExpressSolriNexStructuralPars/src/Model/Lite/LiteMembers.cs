@@ -289,13 +289,13 @@ namespace DevExpress.SolriNex.StructuralParser
 		/// <summary>
 		/// The tag in the page the field stands for.
 		/// </summary>
-		public override IElement NodeLink { get { return _NodeLink; } }
+		public override IElement NodeLink { get { return _NodeLink; } set { _NodeLink = value as LanguageElement; } }
 		public void SetNodeLink(LanguageElement node)
 		{
 			_NodeLink = node;
 		}
 		public override bool IsAspxTag { get { return true; } }
-		public override bool IsRunAtServer { get { return _RunAtServer; } }
+		public override bool IsRunAtServer { get { return _RunAtServer; } set { _RunAtServer = value; } }
 	}
 	/// <summary>
 	/// A literal of a primitive type and its value.

@@ -6,7 +6,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	using System.Collections.Generic;
 
 
-    internal class LiteModelUtils 
+    internal partial class LiteModelUtils 
     {
         private LiteModelUtils()
         {

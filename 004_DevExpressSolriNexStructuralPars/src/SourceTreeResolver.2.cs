@@ -1,5 +1,4 @@
 using DevExpress.SolriNex.Core;
-using DevExpress.SolriNex.Structure;
 using EnvDTE;
 using System.Collections;
 using System.Collections.Generic;

@@ -4,7 +4,6 @@ using System.Threading;
 using System.Collections;
 using EnvDTE;
 using DevExpress;
-using DevExpress.Lite.Reflection;
 using System.IO;
 using DevExpress.SolriNex.Common;
 #endregion
@@ -237,7 +236,7 @@ namespace DevExpress.SolriNex.StructuralParser {
 			if(members.Count == 0)
 				return null;
 			System.Predicate<IElement> predicate = 
-				delegate (IElement element) { return !element.Resolved && LiteModelUtils.IsFunctionOrProperty(element); };
+				delegate (IElement element) { return LiteModelUtils.IsFunctionOrProperty(element); };
 			PredicateElementFilter prototypesFilter = new PredicateElementFilter(predicate);
 			members = prototypesFilter.Apply(members);
 			IElementCollection prototypes = FindMatchingMembers(members, member);

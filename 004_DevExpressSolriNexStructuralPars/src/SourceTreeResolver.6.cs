@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using DevExpress.SolriNex.Common;
-using DevExpress.SolriNex.StructuralParser.BackEnd;
 using EnvDTE;
 using System.Collections.Specialized;
 using DevExpress.SolriNex.StructuralParser.CodeAnalysis;

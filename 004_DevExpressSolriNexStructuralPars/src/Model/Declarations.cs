@@ -12,7 +12,8 @@ namespace DevExpress.SolriNex.StructuralParser
 		Public,
 		Local,
 		Param,
-		Published
+		Published,
+		Default
 	}
 
 	[Flags]
@@ -776,7 +777,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// A type declaration; its members are its nodes, the ancestor references detail nodes.
 	/// </summary>
 	[Serializable]
-	public abstract class TypeDeclaration : AccessSpecifiedElement
+	public abstract partial class TypeDeclaration : AccessSpecifiedElement
 	{
 		TypeReferenceExpression _PrimaryAncestorType;
 		TypeReferenceExpressionCollection _SecondaryAncestorTypes;

@@ -35,9 +35,9 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// <summary>
 	/// The element tests the model and the searchers share, as predicates and as filters.
 	/// </summary>
-	public static class ElementFilters
+	public static partial class ElementFilters
 	{
-		class PredicateFilter : IElementFilter, IElementCollectionFilter
+		class PredicateFilter : ElementFilterBase
 		{
 			readonly Predicate<IElement> _Test;
 
@@ -45,15 +45,11 @@ namespace DevExpress.SolriNex.StructuralParser
 			{
 				_Test = test;
 			}
-			public bool Apply(IElement element)
+			public override bool Apply(IElement element)
 			{
 				return element != null && _Test(element);
 			}
-			public bool SkipChildren(IElement element)
-			{
-				return false;
-			}
-			public IElementCollection Apply(IElementCollection elements)
+			public override IElementCollection Apply(IElementCollection elements)
 			{
 				IElementCollection result = new IElementCollection();
 				if (elements == null)
@@ -121,31 +117,27 @@ namespace DevExpress.SolriNex.StructuralParser
 			return element is IBaseVariable && ((IBaseVariable)element).IsLocal;
 		}
 
-		public static readonly IElementFilter Type = new PredicateFilter(IsType);
-		public static readonly IElementFilter Namespace = new PredicateFilter(IsNamespace);
-		public static readonly IElementFilter Member = new PredicateFilter(IsMember);
-		public static readonly IElementFilter Method = new PredicateFilter(IsMethod);
-		public static readonly IElementFilter Property = new PredicateFilter(IsProperty);
-		public static readonly IElementFilter Local = new PredicateFilter(IsLocal);
+		public static readonly ElementFilterBase Type = new PredicateFilter(IsType);
+		public static readonly ElementFilterBase Namespace = new PredicateFilter(IsNamespace);
+		public static readonly ElementFilterBase Member = new PredicateFilter(IsMember);
+		public static readonly ElementFilterBase Method = new PredicateFilter(IsMethod);
+		public static readonly ElementFilterBase Property = new PredicateFilter(IsProperty);
+		public static readonly ElementFilterBase Local = new PredicateFilter(IsLocal);
 		public static readonly PredicateFilterField Field = new PredicateFilterField();
 
 		/// <summary>
 		/// The field filter; it also filters a collection, as callers apply it to a scope's
 		/// children.
 		/// </summary>
-		public class PredicateFilterField : IElementFilter, IElementCollectionFilter
+		public class PredicateFilterField : ElementFilterBase
 		{
 			readonly PredicateFilter _Filter = new PredicateFilter(IsField);
 
-			public bool Apply(IElement element)
+			public override bool Apply(IElement element)
 			{
 				return _Filter.Apply(element);
 			}
-			public bool SkipChildren(IElement element)
-			{
-				return false;
-			}
-			public IElementCollection Apply(IElementCollection elements)
+			public override IElementCollection Apply(IElementCollection elements)
 			{
 				return _Filter.Apply(elements);
 			}
@@ -214,7 +206,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// <summary>
 	/// Compares the signatures of members with parameters.
 	/// </summary>
-	public static class SignatureHelper
+	public static partial class SignatureHelper
 	{
 		public static bool IsParameterListEmpty(IWithParameters member)
 		{

@@ -5,7 +5,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// <summary>
 	/// Keeps the elements of one class (or classes derived from it).
 	/// </summary>
-	public class ElementTypeFilter : IElementCollectionFilter, IElementFilter
+	public partial class ElementTypeFilter : ElementFilterBase
 	{
 		Type _ElementType;
 		LanguageElementType _LanguageElementType;
@@ -23,8 +23,10 @@ namespace DevExpress.SolriNex.StructuralParser
 			_LanguageElementType = elementType;
 			_ByLanguageElementType = true;
 		}
-		public bool Apply(IElement element)
+		public override bool Apply(IElement element)
 		{
+			if (_ElementTypes != null)
+				return IsOneOf(element);
 			if (_ByLanguageElementType)
 			{
 				if (element == null)
@@ -35,11 +37,7 @@ namespace DevExpress.SolriNex.StructuralParser
 			}
 			return element != null && _ElementType != null && _ElementType.IsInstanceOfType(element);
 		}
-		public bool SkipChildren(IElement element)
-		{
-			return false;
-		}
-		public IElementCollection Apply(IElementCollection elements)
+		public override IElementCollection Apply(IElementCollection elements)
 		{
 			IElementCollection result = new IElementCollection();
 			if (elements == null)

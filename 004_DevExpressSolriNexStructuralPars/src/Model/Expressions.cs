@@ -545,7 +545,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// "LeftSide operator RightSide". Both sides are detail nodes.
 	/// </summary>
 	[Serializable]
-	public class BinaryOperatorExpression : Expression
+	public partial class BinaryOperatorExpression : Expression
 	{
 		Expression _LeftSide;
 		Expression _RightSide;

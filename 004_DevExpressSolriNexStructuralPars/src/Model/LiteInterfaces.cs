@@ -544,7 +544,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	public interface INullCoalescingExpression : IBinaryOperatorExpression
 	{
 	}
-	public interface IObjectCreationExpression : IElement
+	public interface IObjectCreationExpression : IExpression
 	{
 		IExpressionCollection Arguments { get; }
 		IObjectInitializerExpression ObjectInitializer { get; }
@@ -554,7 +554,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	{
 		IExpressionCollection Initializers { get; }
 	}
-	public interface IParameterElement : IBaseVariable
+	public interface IParameterElement : IBaseVariable, IParameterModifier
 	{
 		ArgumentDirection Direction { get; }
 		bool IsOptional { get; }
@@ -647,7 +647,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	public interface IQueryExpressionBase
 	{
 	}
-	public interface IQueryIdent
+	public interface IQueryIdent : IElement
 	{
 	}
 	public interface IQueryIdentCollection : ICollection
@@ -665,7 +665,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	{
 		IElementCollection FindAllReferences(IElement scope, IElement element);
 	}
-	public interface IReferenceExpression : IGenericExpression
+	public interface IReferenceExpression : IGenericExpression, IExpression
 	{
 		string FullSignature { get; }
 		bool IsMulOperator { get; }
@@ -731,7 +731,7 @@ namespace DevExpress.SolriNex.StructuralParser
 		int IndexOf(ISourceFile f);
 		int Count { get; }
 	}
-	public interface ISourceModelService
+	public partial interface ISourceModelService
 	{
 		IElement GetDeclaration(IElement element);
 		IElement GetDeclaration(IElement element, bool restore);
@@ -936,7 +936,7 @@ namespace DevExpress.SolriNex.StructuralParser
 		int TypeArity { get; }
 		TypeReferenceType TypeReferenceType { get; }
 	}
-	public interface ITypeReferenceExpressionCollection : ICollection
+	public partial interface ITypeReferenceExpressionCollection : ICollection
 	{
 		ITypeReferenceExpression this[int index] { get; }
 		int IndexOf(ITypeReferenceExpression t);
@@ -954,7 +954,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	public interface IUnaryIncrementExpression : IUnaryOperatorExpression
 	{
 	}
-	public interface IUnaryOperatorExpression : IElement
+	public interface IUnaryOperatorExpression : IExpression
 	{
 		IExpression Expression { get; }
 		UnaryOperatorType UnaryOperator { get; }
@@ -979,7 +979,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	public interface IValueStructElement : IStructElement
 	{
 	}
-	public interface IVariableDeclarationStatement
+	public interface IVariableDeclarationStatement : IElement
 	{
 		IExpression Expression { get; }
 		bool HasIterationExpression { get; }

@@ -780,7 +780,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// "-x", "!x", "x++".
 	/// </summary>
 	[Serializable]
-	public class UnaryOperatorExpression : Expression
+	public partial class UnaryOperatorExpression : Expression
 	{
 		Expression _Expression;
 		UnaryOperatorType _Operator;

@@ -235,7 +235,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// Base of the element filters: Apply says whether an element passes, SkipChildren whether a
 	/// walk goes below it. The base lets everything pass and walks everywhere.
 	/// </summary>
-	public abstract class ElementFilterBase : IElementFilter
+	public abstract partial class ElementFilterBase : IElementFilter
 	{
 		public virtual bool Apply(IElement element)
 		{

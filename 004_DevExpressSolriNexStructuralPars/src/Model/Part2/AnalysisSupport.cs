@@ -46,7 +46,7 @@ namespace DevExpress.SolriNex.StructuralParser
 		}
 	}
 
-	public static class PrimitiveTypeUtils
+	public static partial class PrimitiveTypeUtils
 	{
 		/// <summary>The primitive type of a literal's value.</summary>
 		public static PrimitiveType GetPrimitiveType(object value)

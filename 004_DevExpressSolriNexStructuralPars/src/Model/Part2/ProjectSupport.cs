@@ -420,7 +420,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	}
 
 	/// <summary>Accepts an element when any of its filters does.</summary>
-	public class ComplexOrFilter : IElementFilter
+	public class ComplexOrFilter : ElementFilterBase
 	{
 		readonly IElementFilter[] _Filters;
 
@@ -428,7 +428,7 @@ namespace DevExpress.SolriNex.StructuralParser
 		{
 			_Filters = filters;
 		}
-		public bool Apply(IElement element)
+		public override bool Apply(IElement element)
 		{
 			if (_Filters != null)
 				foreach (IElementFilter filter in _Filters)
@@ -436,26 +436,7 @@ namespace DevExpress.SolriNex.StructuralParser
 						return true;
 			return false;
 		}
-		public bool SkipChildren(IElement element)
-		{
-			return false;
-		}
-	}
-
-	/// <summary>Accepts the elements that hold using/Imports declarations (a file or a namespace).</summary>
-	public class UsingDeclarationFilter : IElementFilter
-	{
-		public bool Apply(IElement element)
-		{
-			LanguageElement languageElement = element as LanguageElement;
-			if (languageElement == null)
-				return false;
-			foreach (object node in languageElement.Nodes)
-				if (node is NamespaceReference)
-					return true;
-			return false;
-		}
-		public bool SkipChildren(IElement element)
+		public override bool SkipChildren(IElement element)
 		{
 			return false;
 		}

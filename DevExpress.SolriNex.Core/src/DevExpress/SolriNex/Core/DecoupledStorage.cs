@@ -12,7 +12,7 @@ namespace DevExpress.SolriNex.Core
 	/// settings folder or else the shipped one, kept in memory and written to the user's folder when
 	/// disposed, if anything was written. A list is stored as key_Count plus key_0, key_1, ...
 	/// </summary>
-	public class DecoupledStorage : IDisposable
+	public class DecoupledStorage : IDisposable, DevExpress.SolriNex.StructuralParser.IDecoupledStorage
 	{
 		string _RelativePath;
 		IniFile _File;

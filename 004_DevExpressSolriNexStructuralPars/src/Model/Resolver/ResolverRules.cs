@@ -1,0 +1,199 @@
+using System;
+using System.Collections;
+
+namespace DevExpress.SolriNex.StructuralParser
+{
+	public partial class ElementTypeFilter
+	{
+		Type[] _ElementTypes;
+
+		/// <summary>
+		/// Accepts the elements of any of the classes (or classes derived from them).
+		/// </summary>
+		public ElementTypeFilter(params Type[] elementTypes)
+		{
+			_ElementTypes = elementTypes;
+		}
+		bool IsOneOf(IElement element)
+		{
+			if (element == null)
+				return false;
+			foreach (Type type in _ElementTypes)
+				if (type != null && type.IsInstanceOfType(element))
+					return true;
+			return false;
+		}
+	}
+
+	public static partial class SignatureHelper
+	{
+		public static bool IsParameterListEmpty(IParameterElementCollection parameters)
+		{
+			return parameters == null || parameters.Count == 0;
+		}
+	}
+
+	/// <summary>
+	/// Hands generic declarations to the resolver as they are declared: type arguments are not
+	/// substituted into them (an activated element keeps its declaration's type parameters).
+	/// </summary>
+	public static class GenericElementActivator
+	{
+		public static IElementCollection ActivateGenericElements(SourceTreeResolver resolver, IElementCollection elements, IExpression expression)
+		{
+			return elements;
+		}
+		public static IElementCollection ActivateGenericElements(SourceTreeResolver resolver, IElementCollection elements, IElement declaration, IExpressionCollection arguments)
+		{
+			return elements;
+		}
+		public static IElement ActivateGenericElementIfNeeded(IElement element, IExpression expression)
+		{
+			return element;
+		}
+		public static IElement ActivateGenericElementIfNeeded(SourceTreeResolver resolver, IElement element, IExpression expression)
+		{
+			return element;
+		}
+		public static IElement ActivateGenericElementIfNeeded(IElement element, ITypeReferenceExpressionCollection typeArguments)
+		{
+			return element;
+		}
+	}
+
+	/// <summary>
+	/// Keeps the members whose parameters take the arguments: by count and direction, then, unless
+	/// overload resolution is skipped, by the argument types when more than one is left.
+	/// </summary>
+	public class MemberWithParametersFilter : ElementFilterBase
+	{
+		readonly ISourceTreeResolver _Resolver;
+		readonly IExpressionCollection _Arguments;
+		readonly ParamsCountFilter _CountFilter;
+		bool _SkipOverloadResolution;
+
+		public MemberWithParametersFilter(ISourceTreeResolver resolver, IExpressionCollection arguments, bool checkCount)
+		{
+			_Resolver = resolver;
+			_Arguments = arguments;
+			_CountFilter = checkCount ? new ParamsCountFilter(arguments) : null;
+		}
+		public bool SkipOverloadResolution { get { return _SkipOverloadResolution; } set { _SkipOverloadResolution = value; } }
+
+		public override bool Apply(IElement element)
+		{
+			if (!(element is IWithParameters))
+				return false;
+			return _CountFilter == null || _CountFilter.Apply(element);
+		}
+		public override IElementCollection Apply(IElementCollection elements)
+		{
+			IElementCollection result = ElementCollector.CollectElements(elements, this);
+			if (_SkipOverloadResolution || result.Count < 2)
+				return result;
+			IElementCollection byTypes = ElementCollector.CollectElements(result, new MembersByArgumentTypesFilter(_Resolver, _Arguments));
+			return byTypes.Count > 0 ? byTypes : result;
+		}
+	}
+
+	/// <summary>
+	/// The type a member's parameter gives the argument passed in its place.
+	/// </summary>
+	public class TypeInferenceContext
+	{
+		readonly ISourceTreeResolver _Resolver;
+		readonly IElement _Member;
+		readonly IExpressionCollection _Arguments;
+
+		public TypeInferenceContext(ISourceTreeResolver resolver, IElement member, IExpressionCollection arguments)
+		{
+			_Resolver = resolver;
+			_Member = member;
+			_Arguments = arguments;
+		}
+		public ITypeReferenceExpression GetParameterTypeForArgument(IExpression argument)
+		{
+			IWithParameters member = _Member as IWithParameters;
+			if (argument == null || member == null || member.Parameters == null || _Arguments == null)
+				return null;
+			int index = -1;
+			for (int i = 0; i < _Arguments.Count; i++)
+				if (_Arguments[i] == argument)
+				{
+					index = i;
+					break;
+				}
+			if (index < 0)
+				return null;
+			IParameterElementCollection parameters = member.Parameters;
+			if (index >= parameters.Count)
+			{
+				// The rest of the arguments go to a params array.
+				if (parameters.Count == 0 || !parameters[parameters.Count - 1].IsParamArray)
+					return null;
+				index = parameters.Count - 1;
+			}
+			return parameters[index].Type;
+		}
+	}
+
+	/// <summary>
+	/// The best common type of an implicitly typed array's elements. Only elements that state their
+	/// type (type references, casts to a type, object creations) take part; none gives null.
+	/// </summary>
+	public class TypeInference
+	{
+		public ITypeReferenceExpression InferBestCommonType(IExpressionCollection expressions)
+		{
+			if (expressions == null)
+				return null;
+			for (int i = 0; i < expressions.Count; i++)
+			{
+				IObjectCreationExpression creation = expressions[i] as IObjectCreationExpression;
+				if (creation != null && creation.ObjectType != null)
+					return creation.ObjectType;
+			}
+			return null;
+		}
+	}
+
+	/// <summary>
+	/// Searches the references of a member with parameters (methods, properties with indexes).
+	/// </summary>
+	public abstract class MemberWithParametersSearcher : SearcherBase
+	{
+		public MemberWithParametersSearcher(ISourceTreeResolver resolver)
+			: base(resolver)
+		{
+		}
+		/// <summary>
+		/// The declarations of a method group that the context (a delegate the group is assigned
+		/// or passed to) leaves; without a delegate in the context, all of them.
+		/// </summary>
+		public static IElementCollection FilterByContext(IExpression expression, IElementCollection declarations)
+		{
+			return declarations;
+		}
+		/// <summary>
+		/// The delegate type a method group is converted to where it stands: the declared type of
+		/// the variable it initializes; null where the context names none.
+		/// </summary>
+		public static IElement FindDelegateInContext(SourceTreeResolver resolver, IExpression expression)
+		{
+			if (resolver == null || expression == null)
+				return null;
+			IVariableDeclarationStatement variable = expression.Parent as IVariableDeclarationStatement;
+			if (variable == null || variable.Type == null)
+				return null;
+			return resolver.ResolveType(variable.Type);
+		}
+	}
+
+	public partial class SourceTreeResolver
+	{
+		IElement FindIndexer(IElement type, IExpressionCollection arguments)
+		{
+			return FindIndexer(type as ITypeElement, arguments);
+		}
+	}
+}

@@ -1,0 +1,106 @@
+using System;
+using DevExpress.SolriNex.StructuralParser;
+
+namespace DevExpress.SolriNex.Core
+{
+	/// <summary>The language rules the source tree resolver asks of the language service.</summary>
+	public partial class LanguageServices
+	{
+		public bool IsBasic { get { return ActiveID == Basic; } }
+
+		/// <summary>The CLR name of an overloaded operator; + and - with one operand are the unary ones.</summary>
+		public string GetOverloadableOperatorName(OperatorType op, int argumentCount)
+		{
+			if (op == OperatorType.None)
+				return String.Empty;
+			if (argumentCount == 1 && op == OperatorType.Addition)
+				return "op_UnaryPlus";
+			if (argumentCount == 1 && op == OperatorType.Subtraction)
+				return "op_UnaryNegation";
+			return "op_" + op.ToString();
+		}
+		/// <summary>Basic finds a namespace nested in an imported one by its short name ("Collections.ArrayList"
+		/// with System imported); C# does not.</summary>
+		public bool SupportsNestedNamespaceSearch()
+		{
+			return IsBasic;
+		}
+		public bool IsClassInstanceKeyword(string language, string name)
+		{
+			if (language == Basic)
+				return String.Compare(name, "Me", true) == 0;
+			return name == "this";
+		}
+		public bool IsBaseInstanceKeyword(string language, string name)
+		{
+			if (language == Basic)
+				return String.Compare(name, "MyBase", true) == 0;
+			if (language == CPlusPlus)
+				return name == "__super";
+			return name == "base";
+		}
+		/// <summary>Whether a member's name is qualified (an explicit interface member: "IList.Add",
+		/// C++ "IList::Add").</summary>
+		public bool IsQualifiedName(string name, string language)
+		{
+			if (String.IsNullOrEmpty(name))
+				return false;
+			return name.IndexOf('.') >= 0 || (language == CPlusPlus && name.IndexOf("::") >= 0);
+		}
+		public ElementBuilder GetActiveElementBuilder()
+		{
+			return new ElementBuilder();
+		}
+		public bool SupportsImplicitPointers()
+		{
+			return !IsCPlusPlus;
+		}
+		public bool SupportsPrototypesAndImplementations()
+		{
+			return IsCPlusPlus;
+		}
+		/// <summary>C#, Basic and C++ override only virtual (Overridable) members.</summary>
+		public bool CheckBaseMemberVirtualModifier()
+		{
+			return true;
+		}
+		public bool SupportsParenslessCalls()
+		{
+			return IsBasic;
+		}
+		public bool IsTrailingIdentifierChar(char ch)
+		{
+			return Char.IsLetterOrDigit(ch) || ch == '_';
+		}
+		/// <summary>The type of a binary operation on two primitives: a string with anything is a string,
+		/// else binary numeric promotion (the small integers become int; decimal, double, float, ulong,
+		/// long, then uint win; uint with int is long).</summary>
+		public PrimitiveType GetBinaryOperatorType(PrimitiveType left, PrimitiveType right)
+		{
+			if (left == PrimitiveType.String || right == PrimitiveType.String)
+				return PrimitiveType.String;
+			left = Promote(left);
+			right = Promote(right);
+			PrimitiveType[] order = { PrimitiveType.Decimal, PrimitiveType.Double, PrimitiveType.Single, PrimitiveType.UInt64, PrimitiveType.Int64, PrimitiveType.UInt32 };
+			foreach (PrimitiveType type in order)
+				if (left == type || right == type)
+					return type == PrimitiveType.UInt32 && (left == PrimitiveType.Int32 || right == PrimitiveType.Int32) ? PrimitiveType.Int64 : type;
+			if (left == PrimitiveType.Int32 || right == PrimitiveType.Int32)
+				return PrimitiveType.Int32;
+			return left == right ? left : PrimitiveType.Object;
+		}
+		static PrimitiveType Promote(PrimitiveType type)
+		{
+			switch (type)
+			{
+				case PrimitiveType.Byte:
+				case PrimitiveType.SByte:
+				case PrimitiveType.Int16:
+				case PrimitiveType.UInt16:
+				case PrimitiveType.Char:
+					return PrimitiveType.Int32;
+			}
+			return type;
+		}
+	}
+}

@@ -64,7 +64,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// An element whose body may be written between block delimiters.
 	/// </summary>
 	[Serializable]
-	public abstract class DelimiterCapableBlock : CodeElement
+	public abstract partial class DelimiterCapableBlock : CodeElement
 	{
 		bool _HasDelimitedBlock;
 

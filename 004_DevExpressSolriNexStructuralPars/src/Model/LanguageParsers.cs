@@ -63,6 +63,7 @@ namespace DevExpress.SolriNex.StructuralParser
 			Register(html, new ElementGenerator(HtmlGenerator.Generate), new string[] { Html, "HTML/XML", "XML" },
 				new string[] { ".aspx", ".ascx", ".master", ".skin", ".htm", ".html", ".xml" });
 			Register(null, new ElementGenerator(JavaScriptGenerator.Generate), new string[] { JavaScript, "JScript" }, new string[0]);
+			Register(new CSharpParser(), new ElementGenerator(CSharpGenerator.Generate), new string[] { CSharpGenerator.LanguageId, "C#" }, new string[] { ".cs" });
 		}
 
 		public static void Register(ParserBase parser, ElementGenerator generator, string[] languageIds, string[] extensions)
@@ -106,6 +107,8 @@ namespace DevExpress.SolriNex.StructuralParser
 		{
 			if (element is BaseCssElement)
 				return Css;
+			if (CSharpGenerator.IsCSharpElement(element))
+				return CSharpGenerator.LanguageId;
 			if ((element is SnippetCodeElement || element is Comment) && element.Parent is HtmlScriptDefinition)
 				return JavaScript;
 			if (element is SourceFile)

@@ -204,6 +204,7 @@ namespace ZenmeRix.Tests
             // class with its ancestor and the moved method, then a method and a call built in code.
             SourceFile built = new SourceFile("New.aspx.cs");
             built.AddNode(new NamespaceReference("System"));
+            built.AddNode(new SnippetCodeElement("\r\n"));
             Namespace ns = new Namespace("W");
             built.AddNode(ns);
             Class page = new Class("_New");
@@ -211,7 +212,7 @@ namespace ZenmeRix.Tests
             page.IsPartial = true;
             page.PrimaryAncestorType = new TypeReferenceExpression("System.Web.UI.Page");
             ns.AddNode(page);
-            page.AddNode(new SnippetCodeElement("void F()\r\n{\r\n}"));
+            page.AddNode(new SnippetCodeElement("\r\n  void F()\r\n  {\r\n  }\r\n  "));
             Method query = new Method("int", "GetT");
             query.SetVisibility(MemberVisibility.Private);
             query.AddParameter(new Param("int", "a"));

@@ -49,7 +49,7 @@ namespace ZenmeRix.Tests
             "\tenum Kind : byte { A, B = 2 }\r\n" +
             "\tpublic delegate void Done(object sender);\r\n" +
             "\tstruct P { public int X; }\r\n" +
-            "\tinterface I { void M(); }\r\n" +
+            "\tinterface I<T> where T : class, new() { void M<U>(U u) where U : T; }\r\n" +
             "}\r\n";
 
         static SourceFile Parse(string text)
@@ -187,7 +187,11 @@ namespace ZenmeRix.Tests
             Assert.Equal("B", Node<EnumElement>(kind, 1).Name);
             Assert.Equal("sender", ((Param)Node<DelegateDefinition>(ns, 2).Parameters[0]).Name);
             Assert.Equal("X", Node<Variable>(Node<Struct>(ns, 3), 0).Name);
-            Assert.Equal("M", Node<Method>(Node<Interface>(ns, 4), 0).Name);
+            Interface generic = Node<Interface>(ns, 4);
+            Assert.Equal("T", generic.GenericModifier.TypeParameters[0].Name);
+            Method m = Node<Method>(generic, 0);
+            Assert.Equal("U", ((Param)m.Parameters[0]).ParamType);
+            Assert.True(m.IsGeneric);
             Assert.Equal(new SourcePoint(42, 2), file.Range.End);
         }
 

@@ -535,6 +535,7 @@ namespace DevExpress.SolriNex.StructuralParser
 				switch (token.Type)
 				{
 					case Token.DOT:
+					case Token.DOUBLE_COLON:
 					case CSharpParser.POINTER_ARROW:
 						{
 							queue.Dequeue();

@@ -193,6 +193,18 @@ namespace ZenmeRix.Tests
             Assert.Equal("U", ((Param)m.Parameters[0]).ParamType);
             Assert.True(m.IsGeneric);
             Assert.Equal(new SourcePoint(42, 2), file.Range.End);
+
+            // A page's C# server script: its members at their places in the page.
+            SourceFile page2 = new SourceFile("P.aspx");
+            ParserContext context = new ParserContext();
+            context.Context = page2;
+            Language.Language.GetParserFromLanguageID("HTML").Parse(context, new SourceStringReader(
+                "<%@ Page Language=\"C#\" %>\r\n<script runat=\"server\">\r\n  int F(int a) { int t = a * 2; return t + t; }\r\n</script>\r\n"));
+            HtmlScriptDefinition script = Node<HtmlScriptDefinition>(page2, 1);
+            Method f = Node<Method>(script, 0);
+            Assert.Equal(new SourceRange(3, 3, 3, 48), f.Range);
+            Assert.Equal("t", ((InitializedVariable)f.Nodes[0]).Name);
+            Assert.Equal("return t + t;\r\n", Language.Language.GenerateElement((LanguageElement)f.Nodes[1]));
         }
 
         [Fact]

@@ -163,7 +163,7 @@ namespace ZenmeRix.Tests
             Assert.Equal("function greet() { alert('hi'); }", ((SnippetCodeElement)client.Nodes[1]).Code);
             Assert.Equal("var x = 1;", TextAt(Page, ((LanguageElement)client.Nodes[2]).Range));
             Assert.Equal(DotNetLanguageType.CSharp, scripts[2].Language);
-            Assert.Equal(0, scripts[2].NodeCount);
+            Assert.Equal("Page_Load", ((LanguageElement)scripts[2].Nodes[0]).Name);
 
             foreach (LanguageElement node in file.Nodes)
                 AssertRoundTrips(node, "HTML");

@@ -422,6 +422,8 @@ namespace DevExpress.SolriNex.StructuralParser
 				script.CodeRange = raw.Range.Clone();
 				if (script.Language == DotNetLanguageType.JavaScript)
 					JavaScriptStatements.Split(script, raw.Value, raw.Range.Start);
+				else if (script.Language == DotNetLanguageType.CSharp && script.Attributes["runat"] != null)
+					new CSharpParser().ParseEmbedded(script, raw.Value, raw.Range.Start);
 			}
 			else
 				_CssParser.ParseEmbedded(element, raw.Value, raw.Range.Start, false);

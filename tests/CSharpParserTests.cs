@@ -23,7 +23,7 @@ namespace ZenmeRix.Tests
             "\t\tpublic _Default() : base() { }\r\n" +
             "\t\tpublic string Name { get { return _name; } set { _name = value; } }\r\n" +
             "\t\tpublic int Count { get; private set; }\r\n" +
-            "\t\t[Obsolete(\"no\")]\r\n" +
+            "\t\t[Obsolete(\"no\"), global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]\r\n" +
             "\t\tprotected static int F(int a, ref int b, out string c, params object[] rest)\r\n" +
             "\t\t{\r\n" +
             "\t\t\tint t = a * 2;\r\n" +

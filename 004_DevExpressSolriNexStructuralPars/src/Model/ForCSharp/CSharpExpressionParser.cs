@@ -543,6 +543,14 @@ namespace DevExpress.SolriNex.StructuralParser
 							if (name == null || name.Type != Token.IDENTIFIER && name.Type != CSharpParser.KEYWORD)
 								return expression;
 							queue.Dequeue();
+							if (token.Type == Token.DOUBLE_COLON && expression is ElementReferenceExpression && ((ElementReferenceExpression)expression).Qualifier == null)
+							{
+								QualifiedAliasExpression alias = new QualifiedAliasExpression(expression.Name);
+								alias.IsGlobal = expression.Name == "global";
+								alias.NameRange = expression.NameRange;
+								alias.SetRange(expression.Range);
+								expression = alias;
+							}
 							ElementReferenceExpression reference = new ElementReferenceExpression(name.EscapedValue, name.Range.Clone());
 							reference.Qualifier = expression;
 							reference.AddNode(expression);

@@ -3,6 +3,7 @@ using System.CodeDom.Compiler;
 using System.IO;
 using System.Linq;
 using System.Text;
+using DevExpress.SolriNex.StructuralParser;
 using DevExpress.ZenmeRix.MetaData;
 using Microsoft.CSharp;
 using Xunit;
@@ -169,6 +170,115 @@ namespace Lib { internal class Secret { } }
             IMethodInfo keyOf = repository.Methods.Single();
             Assert.True(keyOf.IsAbstract && keyOf.Visibility == MetaDataVisibility.Protected);
             Assert.Equal(1, keyOf.ReturnType.GenericParameterPosition);
+        }
+
+        static void Dump(IElement element, StringBuilder text, string indent)
+        {
+            text.Append(indent).Append(element.ElementType).Append(' ').Append(element.Name);
+            IMemberElement member = element as IMemberElement;
+            if (member != null)
+                text.Append(' ').Append(member.Visibility).Append(member.IsStatic ? " static" : "").Append(member.IsAbstract ? " abstract" : "").Append(member.IsVirtual ? " virtual" : "");
+            if (element is IParameterElement)
+                text.Append(' ').Append(((IParameterElement)element).Direction).Append(((IParameterElement)element).IsOptional ? " optional" : "");
+            if (element is ITypeReferenceExpression && ((ITypeReferenceExpression)element).IsArrayType)
+                text.Append(" rank ").Append(((ITypeReferenceExpression)element).Rank);
+            text.AppendLine();
+            if (element.AllChildren != null)
+                foreach (IElement child in element.AllChildren)
+                    Dump(child, text, indent + "  ");
+        }
+
+        static string[] AttributeNames(IElement element)
+        {
+            return element.AllChildren.Where(c => c.ElementType == LanguageElementType.Attribute).Select(c => c.Name).ToArray();
+        }
+
+        static string Dump(MetaDataAssemblyModel model)
+        {
+            StringBuilder text = new StringBuilder();
+            foreach (IElement element in model.RootElements)
+                Dump(element, text, "");
+            return text.ToString();
+        }
+
+        [Fact]
+        public void ALibraryModelGivesItsNamespacesTypesAndMembersAndItsCacheReadsBackTheSame()
+        {
+            MetaDataAssemblyModel model = new MetaDataAssemblyModel(new AssemblyReference(_Library));
+            model.Load();
+
+            // the namespaces as a tree; internal types are left out
+            INamespaceElement lib = (INamespaceElement)model.RootElements.Cast<IElement>().Single();
+            Assert.Equal("Lib", lib.Name);
+            Assert.Empty(lib.Types);
+            INamespaceElement shapes = (INamespaceElement)lib.Namespaces[0];
+            Assert.Equal("Lib.Shapes", shapes.FullName);
+            Assert.Equal(new[] { "Circle", "Color", "Helpers", "IShape", "Point", "Repository", "ShapeHandler", "TagAttribute" },
+                shapes.Types.Cast<IElement>().Select(t => t.Name).OrderBy(n => n).ToArray());
+
+            ITypeElement circle = (ITypeElement)model.FindElementByFullName("Lib.Shapes.Circle", true);
+            Assert.Equal(LanguageElementType.Class, circle.ElementType);
+            Assert.Null(circle.PrimaryAncestor);
+            ITypeReferenceExpression comparable = circle.SecondaryAncestors[1];
+            Assert.Equal("IComparable", comparable.Name);
+            Assert.Equal("System", comparable.BaseType.Name);
+            Assert.Equal("Circle", comparable.TypeArguments[0].Name);
+            Assert.Equal("Shapes", comparable.TypeArguments[0].BaseType.Name);
+            Assert.Equal(new[] { "DescriptionAttribute", "TagAttribute", "DefaultMemberAttribute" }, AttributeNames(circle));
+            // accessors and internal members are left out, private ones of an inner type kept
+            Assert.Equal(new[] { "Area", "Builder", "Changed", "Circle", "CompareTo", "Convert", "Item", "Kind", "Radius", "Scale", "Sides" },
+                circle.Members.Cast<IElement>().Select(m => m.Name).OrderBy(n => n).ToArray());
+            IMemberElement[] members = circle.Members.Cast<IMemberElement>().ToArray();
+            Assert.True(((IMethodElement)members.Single(m => m.Name == "Circle")).IsConstructor);
+            Assert.True(members.Single(m => m.Name == "Kind").IsStatic);
+            Assert.Equal(LanguageElementType.Event, members.Single(m => m.Name == "Changed").ElementType);
+            Assert.True(((IPropertyElement)members.Single(m => m.Name == "Item")).IsIndexed);
+            ITypeElement builder = (ITypeElement)model.FindElementByFullName("Lib.Shapes.Circle.Builder", true);
+            Assert.Same(circle, builder.Parent);
+            Assert.Equal(new[] { "Builder", "Reset", "count" }, builder.Members.Cast<IMemberElement>().Select(m => m.Name + "").OrderBy(n => n, StringComparer.Ordinal).ToArray());
+            Assert.Equal(MemberVisibility.Protected, builder.Members.Cast<IMemberElement>().Single(m => m.Name == "Reset").Visibility);
+
+            // a generic method: its type parameter, return type and parameters' directions and types
+            IMethodElement convert = (IMethodElement)members.Single(m => m.Name == "Convert");
+            Assert.Equal("T", convert.TypeParameters[0].Name);
+            Assert.Equal("T", ((IHasType)convert).Type.Name);
+            Assert.Equal(new[] { ArgumentDirection.In, ArgumentDirection.Ref, ArgumentDirection.Out, ArgumentDirection.ParamArray },
+                Enumerable.Range(0, 4).Select(i => convert.Parameters[i].Direction).ToArray());
+            Assert.Equal("Int32", convert.Parameters[1].Type.Name);
+            ITypeReferenceExpression rest = convert.Parameters[3].Type;
+            Assert.True(rest.IsArrayType);
+            Assert.Equal("Object", rest.BaseType.Name);
+            Assert.Equal(new[] { "ObsoleteAttribute" }, AttributeNames(convert));
+            Assert.False(convert.IsExtensionMethod());
+            Assert.True(((IMethodElement)members.Single(m => m.Name == "Scale")).Parameters[0].IsOptional);
+            Assert.True(members.Single(m => m.Name == "Area").IsVirtual == false);
+
+            // a generic type with a generic base built on its parameter; an abstract member
+            ITypeElement repository = (ITypeElement)model.FindElementByFullName("Lib.Shapes.Repository`2", true);
+            Assert.Equal(new[] { "TItem", "TKey" }, repository.TypeParameters.Cast<IElement>().Select(p => p.Name).ToArray());
+            Assert.Equal("List", repository.PrimaryAncestor.Name);
+            Assert.Equal("TItem", repository.PrimaryAncestor.TypeArguments[0].Name);
+            Assert.True(repository.IsAbstract);
+            IMemberElement keyOf = repository.Members.Cast<IMemberElement>().Single(m => m.Name == "KeyOf");
+            Assert.True(keyOf.IsAbstract && keyOf.Visibility == MemberVisibility.Protected);
+            Assert.Equal("TKey", ((IHasType)keyOf).Type.Name);
+
+            Assert.Equal(new[] { "Green", "Red" }, ((ITypeElement)model.FindElementByFullName("Lib.Shapes.Color", true)).Members.Cast<IElement>().Select(m => m.Name).OrderBy(n => n).ToArray());
+            IDelegateElement handler = (IDelegateElement)model.FindElementByFullName("Lib.Shapes.ShapeHandler", true);
+            Assert.Equal("shape", handler.Parameters[0].Name);
+            Assert.Equal("IShape", handler.Parameters[0].Type.Name);
+            Assert.Empty(handler.Members);
+            Assert.True(((IMemberElement)model.FindElementByFullName("Lib.Shapes.Helpers", true)).IsStatic);
+            Assert.Null(model.FindElementByFullName("Lib.Secret", true));
+
+            // the binary cache (elements with a string table) reads back as the same tree
+            string cache = Path.Combine(_Folder, "ShapesLib.cache");
+            model.Write(cache);
+            MetaDataAssemblyModel read = new MetaDataAssemblyModel(new AssemblyReference(_Library));
+            read.Read(cache);
+            string written = Dump(model);
+            Assert.Contains("Parameter rest ParamArray", written);
+            Assert.Equal(written, Dump(read));
         }
 
         [Fact]

@@ -33,19 +33,6 @@ namespace DevExpress.SolriNex.StructuralParser
 		}
 	}
 
-	public static class AssemblyReferenceInfo
-	{
-		/// <summary>Whether the library is one of the framework's own (it lies in the runtime folder).</summary>
-		public static bool IsSystemAssembly(string assemblyPath)
-		{
-			if (String.IsNullOrEmpty(assemblyPath))
-				return false;
-			string folder = Path.GetDirectoryName(Path.GetFullPath(assemblyPath));
-			string runtime = Path.GetFullPath(RuntimeEnvironment.GetRuntimeDirectory()).TrimEnd(Path.DirectorySeparatorChar);
-			return String.Compare(folder.TrimEnd(Path.DirectorySeparatorChar), runtime, StringComparison.OrdinalIgnoreCase) == 0;
-		}
-	}
-
 	public static class PrimitiveTypeUtils
 	{
 		/// <summary>The primitive type of a literal's value.</summary>

@@ -282,6 +282,40 @@ namespace Lib { internal class Secret { } }
         }
 
         [Fact]
+        public void ASolutionsLibraryLoadsFromItsCacheUntilTheLibraryChanges()
+        {
+            SolutionElement solution = new SolutionElement(Path.Combine(_Folder, "Shapes.sln"));
+            string cache = AssemblyReferenceManager.Instance.GetAssemblyCachePath(solution, _Library);
+            try
+            {
+                Func<MetaDataAssemblyModel> load = () =>
+                {
+                    AssemblyReference reference = new AssemblyReference(_Library);
+                    reference.SetParent(solution);
+                    MetaDataAssemblyModel model = (MetaDataAssemblyModel)reference.AssemblyModel;
+                    model.Load();
+                    return model;
+                };
+                // the first load reads the library and writes the cache
+                string first = Dump(load());
+                Assert.True(File.Exists(cache), cache);
+                DateTime old = DateTime.Now.AddHours(-1);
+                File.SetLastWriteTime(cache, old);
+                // an unchanged library is served from the cache, which stays as it was
+                Assert.Equal(first, Dump(load()));
+                Assert.Equal(old, File.GetLastWriteTime(cache));
+                // a changed library is read again and its cache rewritten
+                File.SetLastWriteTime(_Library, DateTime.Now.AddMinutes(1));
+                Assert.Equal(first, Dump(load()));
+                Assert.NotEqual(old, File.GetLastWriteTime(cache));
+            }
+            finally
+            {
+                Directory.Delete(solution.GetStorageBasePath(), true);
+            }
+        }
+
+        [Fact]
         public void ScopeOptionsLeaveOutWhatOtherAssembliesCannotReach()
         {
             IMetaDataScope scope = ScopeManager.FromFile(_Library, ScopeOptions.NoNonPublicElementsExceptInInner);

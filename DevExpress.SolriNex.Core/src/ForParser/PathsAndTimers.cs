@@ -29,12 +29,15 @@ namespace DevExpress.ZenmeRix.IO
 {
 	public sealed partial class FileUtilities
 	{
-		/// <summary>Creates the folder (with those attributes) when it does not exist.</summary>
+		/// <summary>Creates the folder that holds the file (with those attributes) when it does not exist.</summary>
 		public static void CreateDirectoryIfNecessary(string path, FileAttributes attributes)
 		{
-			if (String.IsNullOrEmpty(path) || Directory.Exists(path))
+			if (String.IsNullOrEmpty(path))
 				return;
-			DirectoryInfo info = Directory.CreateDirectory(path);
+			string folder = Path.GetDirectoryName(path);
+			if (String.IsNullOrEmpty(folder) || Directory.Exists(folder))
+				return;
+			DirectoryInfo info = Directory.CreateDirectory(folder);
 			info.Attributes |= attributes;
 		}
 	}

@@ -279,7 +279,8 @@ namespace ToolBoxCreator
         bool IsOpenVS() {
             System.Diagnostics.Process[] pl = System.Diagnostics.Process.GetProcesses();
             foreach (System.Diagnostics.Process p in pl)
-                if(p.ProcessName == "devenv") return true;
+                // A process that ends while the list is read has no name any more; it is skipped.
+                try { if(p.ProcessName == "devenv") return true; } catch (InvalidOperationException) {}
             return false;
         }
         string VisualStudioID(int version) {

@@ -250,7 +250,7 @@ namespace DevExpress.SolriNex.StructuralParser
 			return parent as IAssemblyModel;
 		}
 
-		public ITypeElement ParentType { get { return GetParent(LanguageElementType.ManagedClass, LanguageElementType.ValueClass, LanguageElementType.InterfaceClass, LanguageElementType.Struct, LanguageElementType.ManagedStruct, LanguageElementType.ValueStruct, LanguageElementType.Interface, LanguageElementType.Delegate, LanguageElementType.Module, LanguageElementType.Enum, LanguageElementType.Union) as ITypeElement; } }
+		public ITypeElement ParentType { get { return GetParent(LanguageElementType.Class, LanguageElementType.ManagedClass, LanguageElementType.ValueClass, LanguageElementType.InterfaceClass, LanguageElementType.Struct, LanguageElementType.ManagedStruct, LanguageElementType.ValueStruct, LanguageElementType.Interface, LanguageElementType.Delegate, LanguageElementType.Module, LanguageElementType.Enum, LanguageElementType.Union) as ITypeElement; } }
 		public IEventElement ParentEvent { get { return GetParent(LanguageElementType.Event) as IEventElement; } }
 		public IMemberElement ParentMember { get { return GetParent(LanguageElementType.Property, LanguageElementType.Event) as IMemberElement; } }
 		public IMethodElement ParentMethod { get { return GetParent(LanguageElementType.Method) as IMethodElement; } }

@@ -253,7 +253,7 @@ namespace DevExpress.SolriNex.StructuralParser
 		void ReplaceChild(IElement oldNode, IElement newNode);
 		void SetParent(IElement parent);
 	}
-	public interface IElementReferenceExpression : IReferenceExpression
+	public interface IElementReferenceExpression : IReferenceExpression, IWithSource
 	{
 		IExpression Source { get; }
 	}
@@ -496,7 +496,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	public interface IMethodPrototypeElement : IMethodElement
 	{
 	}
-	public interface IMethodReferenceExpression : IReferenceExpression
+	public interface IMethodReferenceExpression : IReferenceExpression, IWithSource
 	{
 		IExpression Source { get; }
 	}

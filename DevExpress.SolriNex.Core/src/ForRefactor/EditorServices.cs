@@ -72,7 +72,7 @@ namespace DevExpress.SolriNex.Core
 	}
 
 	/// <summary>The parsed source of the active document and the projects it belongs to.</summary>
-	public class SourceServices
+	public partial class SourceServices
 	{
 		readonly Hashtable _Projects = new Hashtable(StringComparer.OrdinalIgnoreCase);
 		string _ParsedSolution;

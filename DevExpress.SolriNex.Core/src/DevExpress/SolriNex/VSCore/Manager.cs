@@ -51,6 +51,7 @@ namespace DevExpress.SolriNex.VSCore
 			_VCProjects.Start(dte);
 			_VCProjects.HookEvents(new ProjectItemEventsListener());
 			_WebProjects = new WebProjectManager70();
+			DevExpress.SolriNex.StructuralParser.ParserServices.RegisterSourceModelService(DevExpress.SolriNex.Core.SolriNex.Source);
 		}
 		public static void ShutDown()
 		{

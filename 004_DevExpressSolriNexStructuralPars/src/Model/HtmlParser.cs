@@ -422,6 +422,8 @@ namespace DevExpress.SolriNex.StructuralParser
 				script.CodeRange = raw.Range.Clone();
 				if (script.Language == DotNetLanguageType.JavaScript)
 					JavaScriptStatements.Split(script, raw.Value, raw.Range.Start);
+				else if (script.Language == DotNetLanguageType.CSharp && script.Attributes["runat"] != null)
+					new CSharpParser().ParseEmbedded(script, raw.Value, raw.Range.Start);
 			}
 			else
 				_CssParser.ParseEmbedded(element, raw.Value, raw.Range.Start, false);
@@ -498,6 +500,9 @@ namespace DevExpress.SolriNex.StructuralParser
 			HtmlAttribute language = directive.Attributes["language"];
 			if (language != null && file != null && !(directive is RegisterDirective) && directive.GetType() != typeof(AspDirective))
 				file.AspPageLanguage = GetLanguage(language.Value);
+			HtmlAttribute inherits = directive.Attributes["inherits"];
+			if (inherits != null && file != null && !(directive is RegisterDirective) && directive.GetType() != typeof(AspDirective))
+				file.AspPageBaseType = inherits.Value;
 			return directive;
 		}
 		#endregion

@@ -1,0 +1,122 @@
+using System;
+using System.IO;
+using DevExpress.SolriNex.StructuralParser;
+using Xunit;
+
+namespace ZenmeRix.Tests
+{
+    /// <summary>
+    /// The resolver (004) and its system plug-in (020): the loader starts the plug-in, which registers
+    /// the resolver; the resolver takes a reference in a lite tree to its declaration.
+    /// </summary>
+    public class ResolverTests
+    {
+        const string Root = @"Software\ZenmeRix";
+
+        /// <summary>A plug-in that, on the refactor command Resolver, names the registered resolver.</summary>
+        const string ProbeSource =
+            "using DevExpress.SolriNex.Common; using DevExpress.SolriNex.Core; using DevExpress.SolriNex.StructuralParser;\n" +
+            "[assembly: ZenmeRixAssembly(\"Probe\", ZenmeRixAssemblyType.ZenmeRixPlugIn, PlugInLoadType.Startup)]\n" +
+            "public class ProbePlugIn : IPlugIn {\n" +
+            "  public void InitializePlugIn() { EventNexus.RefactorCommand += delegate(RefactorCommandEventArgs ea) { ea.Applied = true;\n" +
+            "    System.Console.WriteLine(\"resolver \" + (ParserServices.HasSourceTreeResolver ? ParserServices.SourceTreeResolver.GetType().FullName : \"none\")); }; }\n" +
+            "  public void FinalizePlugIn() {} }\n";
+
+        [Fact]
+        public void TheAddInStartsThePlugInWhichRegistersTheResolver()
+        {
+            using (Sandbox box = new Sandbox())
+            {
+                string install = Path.Combine(box.Folder, "install");
+                Directory.CreateDirectory(Path.Combine(install, "PlugIns"));
+                Sandbox.Compile(Path.Combine(install, "SystemPlugIns", "Probe.dll"), ProbeSource, false, "DevExpress.SolriNex.Core.dll");
+                File.Copy(Sandbox.Bin("SystemPlugIns/DXSourceTreeResolver.dll"), Path.Combine(install, "SystemPlugIns", "DXSourceTreeResolver.dll"));
+                box.SetKey("LocalMachine", Root, "InstallPath", install);
+                box.SetKey("CurrentUser", Root, "SettingsPath", Path.Combine(box.Folder, "settings"));
+                string addins = Path.Combine(box.Home, ".config/Microsoft/MSEnvShared/Addins");
+                Directory.CreateDirectory(addins);
+                string addin = File.ReadAllText(Path.Combine(Sandbox.Root, "019_DevExpressZenmeRixInstaller/VSOrcas/DevExpressToolsOrcas.Addin"));
+                File.WriteAllText(Path.Combine(addins, "DevExpressToolsOrcas.Addin"), addin.Replace("[InstallDir]", Path.Combine(Sandbox.Root, "bin")));
+                int rc = box.Run("devenv.exe", "/command \"SolriNex.Refactor Resolver\"");
+                string output = box.Output.Result;
+                Assert.True(rc == 0, output + box.Error.Result);
+                Assert.Contains("resolver DevExpress.SolriNex.StructuralParser.SourceTreeResolver", output);
+            }
+        }
+
+        /// <summary>namespace N { class C { int count; int Sum(int a) { return a; } int Get() { return count; } } }</summary>
+        static IElement Tree(out ElementReferenceExpression toParam, out ElementReferenceExpression toField)
+        {
+            SourceFile file = new SourceFile("a.cs");
+            Namespace ns = new Namespace("N");
+            ns.SetRange(new SourceRange(1, 1, 14, 2));
+            file.AddNode(ns);
+            Class type = new Class("C");
+            type.SetRange(new SourceRange(2, 1, 13, 2));
+            ns.AddNode(type);
+            Variable field = new Variable("int", "count");
+            field.SetRange(new SourceRange(3, 3, 3, 14));
+            type.AddNode(field);
+            Method sum = new Method("int", "Sum");
+            sum.SetRange(new SourceRange(4, 3, 7, 4));
+            Param a = new Param("int", "a");
+            a.SetRange(new SourceRange(4, 11, 4, 16));
+            sum.AddParameter(a);
+            type.AddNode(sum);
+            Return ret = new Return();
+            ret.SetRange(new SourceRange(6, 5, 6, 14));
+            toParam = new ElementReferenceExpression("a", new SourceRange(6, 12, 6, 13));
+            ret.Expression = toParam;
+            sum.AddNode(ret);
+            Method get = new Method("int", "Get");
+            get.SetRange(new SourceRange(8, 3, 11, 4));
+            type.AddNode(get);
+            Return ret2 = new Return();
+            ret2.SetRange(new SourceRange(10, 5, 10, 18));
+            toField = new ElementReferenceExpression("count", new SourceRange(10, 12, 10, 17));
+            ret2.Expression = toField;
+            get.AddNode(ret2);
+            return new LiteConverter().ConvertElement(ns);
+        }
+
+        static IElementReferenceExpression FindReference(IElement scope, string name)
+        {
+            foreach (IElement child in scope.AllChildren)
+            {
+                IElementReferenceExpression reference = child as IElementReferenceExpression;
+                if (reference != null && reference.Name == name)
+                    return reference;
+                IElementReferenceExpression found = FindReference(child, name);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
+
+        [Fact]
+        public void AReferenceGivesTheParameterOrFieldItNamesAsItsDeclaration()
+        {
+            ElementReferenceExpression toParam, toField;
+            IElement lite = Tree(out toParam, out toField);
+            // The services the add-in registers when it starts (VSCore Manager.Initialize), and the
+            // resolver its plug-in registers.
+            ParserServices.RegisterLanguageService(DevExpress.SolriNex.Core.SolriNex.Language);
+            ParserServices.RegisterSourceModelService(DevExpress.SolriNex.Core.SolriNex.Source);
+            ParserServices.RegisterSourceTreeResolver(new SourceTreeResolver(new SourceTreeResolverOptions()));
+            try
+            {
+                IElement param = FindReference(lite, "a").GetDeclaration();
+                Assert.IsAssignableFrom<IParameterElement>(param);
+                Assert.Equal("Sum", param.Parent.Name);
+
+                IElement field = FindReference(lite, "count").GetDeclaration();
+                Assert.IsAssignableFrom<IFieldElement>(field);
+                Assert.Equal("N.C.count", field.FullName);
+            }
+            finally
+            {
+                ParserServices.UnregisterSourceTreeResolver();
+            }
+        }
+    }
+}

@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using DevExpress.SolriNex.StructuralParser;
 using Xunit;
@@ -6,8 +5,9 @@ using Xunit;
 namespace ZenmeRix.Tests
 {
     /// <summary>
-    /// The resolver (004) and its system plug-in (020): the loader starts the plug-in, which registers
-    /// the resolver; the resolver takes a reference in a lite tree to its declaration.
+    /// The resolver (004) and its system plug-in (020): the add-in's loader starts the plug-in, which
+    /// registers the resolver; a reference in a lite tree gives its declaration through the source model
+    /// service and the registered resolver.
     /// </summary>
     public class ResolverTests
     {
@@ -45,7 +45,7 @@ namespace ZenmeRix.Tests
         }
 
         /// <summary>namespace N { class C { int count; int Sum(int a) { return a; } int Get() { return count; } } }</summary>
-        static IElement Tree(out ElementReferenceExpression toParam, out ElementReferenceExpression toField)
+        static IElement Tree()
         {
             SourceFile file = new SourceFile("a.cs");
             Namespace ns = new Namespace("N");
@@ -65,16 +65,14 @@ namespace ZenmeRix.Tests
             type.AddNode(sum);
             Return ret = new Return();
             ret.SetRange(new SourceRange(6, 5, 6, 14));
-            toParam = new ElementReferenceExpression("a", new SourceRange(6, 12, 6, 13));
-            ret.Expression = toParam;
+            ret.Expression = new ElementReferenceExpression("a", new SourceRange(6, 12, 6, 13));
             sum.AddNode(ret);
             Method get = new Method("int", "Get");
             get.SetRange(new SourceRange(8, 3, 11, 4));
             type.AddNode(get);
             Return ret2 = new Return();
             ret2.SetRange(new SourceRange(10, 5, 10, 18));
-            toField = new ElementReferenceExpression("count", new SourceRange(10, 12, 10, 17));
-            ret2.Expression = toField;
+            ret2.Expression = new ElementReferenceExpression("count", new SourceRange(10, 12, 10, 17));
             get.AddNode(ret2);
             return new LiteConverter().ConvertElement(ns);
         }
@@ -96,8 +94,7 @@ namespace ZenmeRix.Tests
         [Fact]
         public void AReferenceGivesTheParameterOrFieldItNamesAsItsDeclaration()
         {
-            ElementReferenceExpression toParam, toField;
-            IElement lite = Tree(out toParam, out toField);
+            IElement lite = Tree();
             // The services the add-in registers when it starts (VSCore Manager.Initialize), and the
             // resolver its plug-in registers.
             ParserServices.RegisterLanguageService(DevExpress.SolriNex.Core.SolriNex.Language);

@@ -175,5 +175,20 @@ namespace ZenmeRix.Tests
                     "<p title=\"t\" class=\"c\">z</p>\n</body></html>\n", Read(box, "page.aspx"));
             }
         }
+        [Fact]
+        public void MoveToCodeBehindMovesTheServerScriptIntoTheEmptyCodeBehindClass()
+        {
+            using (Sandbox box = NewMachine())
+            {
+                Files(box, "D.aspx", "<%@ Page Language=\"C#\" Inherits=\"W._Default\" CodeFile=\"D.aspx.cs\" %>\n<script runat=\"server\">void F(){}</script>\n<html><body></body></html>\n",
+                    "D.aspx.cs", "namespace W {\npublic partial class _Default : System.Web.UI.Page {\n}\n}\n");
+                Project(box, "D.aspx", "D.aspx.cs");
+                // Not offered on the directive; in the script's code the code goes into the class, which has no members yet.
+                string output = DevEnv(box, "Web.sln", "File.OpenFile D.aspx", "Edit.GoTo 1 5", "SolriNex.Refactor", "Edit.GoTo 2 27", "SolriNex.Refactor Move to Code-behind");
+                Assert.DoesNotContain("Move to Code-behind", output);
+                Assert.Equal("<%@ Page Language=\"C#\" Inherits=\"W._Default\" CodeFile=\"D.aspx.cs\" %>\n<html><body></body></html>\n", Read(box, "D.aspx"));
+                Assert.Equal("namespace W {\npublic partial class _Default : System.Web.UI.Page {void F(){}\n}\n}\n", Read(box, "D.aspx.cs"));
+            }
+        }
 }
 }

@@ -13,6 +13,7 @@ using DevExpress.Refactor.Diagnostics;
 using DevExpress.SolriNex.Interop.OLE;
 using DevExpress.Refactor.Core.ASP;
 using DevExpress.ZenmeRix.TextBuffers;
+using UI = DevExpress.Refactor.Core.UI;
 
 namespace Refactor_MoveToCodeBehind {
   public partial class MoveToCodeBehindPlugIn : StandardPlugIn {
@@ -202,7 +203,7 @@ namespace Refactor_MoveToCodeBehind {
         cls.PrimaryAncestorType = new TypeReferenceExpression("System.Web.UI.UserControl");
       else
         cls.PrimaryAncestorType = new TypeReferenceExpression("System.Web.UI.Page");
-      cls.Visibility = MemberVisibility.Public;
+      cls.SetVisibility(MemberVisibility.Public);
 
       if (script != null && script.Length > 0)
         cls.AddNode(new SnippetCodeElement(script));
@@ -229,8 +230,8 @@ namespace Refactor_MoveToCodeBehind {
       if (vsLatest2005) {
         cls.IsPartial = true;
         Method pageLoadMethod = new Method("Page_Load");
-        pageLoadMethod.Visibility = MemberVisibility.Private;
-        pageLoadMethod.MethodType = MethodTypeEnum.Normal;
+        pageLoadMethod.SetVisibility(MemberVisibility.Private);
+        pageLoadMethod.MethodType = MethodTypeEnum.Void;
         cls.AddNode(pageLoadMethod);
       }
       return SolriNex.Language.GenerateElement(file, codeLanguage);

@@ -72,9 +72,21 @@ namespace DevExpress.Refactor.Diagnostics
 		{
 			Write("Exception: " + message + ": " + exception);
 		}
+		public static void SendException(Exception exception)
+		{
+			Write("Exception: " + exception);
+		}
 		public static void SendError(string message)
 		{
 			Write("Error: " + message);
+		}
+		public static void SendErrorWithStackTrace(string message)
+		{
+			Write("Error: " + message + Environment.NewLine + Environment.StackTrace);
+		}
+		public static void SendWarningWithStackTrace(string message)
+		{
+			Write("Warning: " + message + Environment.NewLine + Environment.StackTrace);
 		}
 		public static void IncreaseLevel(string name)
 		{

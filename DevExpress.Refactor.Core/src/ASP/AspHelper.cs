@@ -16,6 +16,83 @@ namespace DevExpress.Refactor.Core.ASP
 			return languageID == "HTML" || languageID == "HTML/XML";
 		}
 
+		/// <summary>The language id of a page or script language ("CSharp", "Basic", "JavaScript"); empty when unknown.</summary>
+		public static string GetAspPageLanguageID(DotNetLanguageType language)
+		{
+			switch (language)
+			{
+				case DotNetLanguageType.CSharp: return "CSharp";
+				case DotNetLanguageType.VisualBasic: return "Basic";
+				case DotNetLanguageType.JavaScript: return "JavaScript";
+			}
+			return String.Empty;
+		}
+		/// <summary>The code-behind path of a page in the language: "D.aspx" gives "D.aspx.cs" (or ".vb").
+		/// A path without the page extension gets it first.</summary>
+		public static string GetCodeBehindFileName(string pagePath, string languageID, string pageExtension)
+		{
+			if (String.IsNullOrEmpty(pagePath))
+				return String.Empty;
+			if (!String.IsNullOrEmpty(pageExtension) && !pagePath.EndsWith(pageExtension, StringComparison.OrdinalIgnoreCase) && System.IO.Path.GetExtension(pagePath).Length == 0)
+				pagePath += pageExtension;
+			return pagePath + (languageID == "Basic" ? ".vb" : ".cs");
+		}
+		/// <summary>A class name for a page's file name: characters not allowed in a name become '_',
+		/// and a name starting with a digit gets a '_' before it.</summary>
+		public static string GetClassName(string fileName)
+		{
+			if (String.IsNullOrEmpty(fileName))
+				return String.Empty;
+			char[] chars = fileName.ToCharArray();
+			for (int i = 0; i < chars.Length; i++)
+				if (!Char.IsLetterOrDigit(chars[i]) && chars[i] != '_')
+					chars[i] = '_';
+			string name = new string(chars);
+			return Char.IsDigit(name[0]) ? "_" + name : name;
+		}
+		public static AspDirective GetPageDirective(SourceFile file)
+		{
+			return file == null ? null : file.FindChildByElementType(LanguageElementType.PageDirective) as AspDirective;
+		}
+		public static AspDirective GetControlDirective(SourceFile file)
+		{
+			return file == null ? null : file.FindChildByElementType(LanguageElementType.UserControlDirective) as AspDirective;
+		}
+		/// <summary>The namespaces of the page's Import directives.</summary>
+		public static ArrayList GetImportDirectives(SourceFile file)
+		{
+			ArrayList result = new ArrayList();
+			if (file == null)
+				return result;
+			foreach (object node in file.Nodes)
+			{
+				AspDirective directive = node as AspDirective;
+				if (directive != null && String.Compare(directive.Name, "Import", StringComparison.OrdinalIgnoreCase) == 0 && directive.Attributes["Namespace"] != null)
+					result.Add(directive.Attributes["Namespace"].Value);
+			}
+			return result;
+		}
+		/// <summary>The class of the file with the full name (namespaces and class), e.g. an Inherits value.</summary>
+		public static Class GetClassElement(SourceFile file, string fullName)
+		{
+			return file == null || String.IsNullOrEmpty(fullName) ? null : FindClass(file, String.Empty, fullName);
+		}
+		static Class FindClass(LanguageElement parent, string prefix, string fullName)
+		{
+			foreach (object node in parent.Nodes)
+			{
+				if (!(node is Namespace) && !(node is Class))
+					continue;
+				string name = prefix + ((LanguageElement)node).Name;
+				if (node is Class && name == fullName)
+					return (Class)node;
+				Class found = FindClass((LanguageElement)node, name + ".", fullName);
+				if (found != null)
+					return found;
+			}
+			return null;
+		}
+
 		static HtmlElement FindElement(LanguageElement root, string name)
 		{
 			if (root == null)

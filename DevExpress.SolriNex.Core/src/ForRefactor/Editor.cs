@@ -51,7 +51,7 @@ namespace DevExpress.SolriNex.Core
 		public void ParseIfTextChanged()
 		{
 			string text = Text;
-			if (_FileNode != null && text == _ParsedText)
+			if (_FileNode != null && text == _ParsedText && !_FileNode.IsInvalid)
 				return;
 			ParserBase parser = SolriNex.Language.GetParserFromFileExt(Path.GetExtension(FullName));
 			SourceFile file = new SourceFile(FullName);

@@ -115,6 +115,18 @@ namespace DevExpress.SolriNex.Core
 			}
 		}
 		public LanguageElement CodeActive { get { return Active; } }
+		/// <summary>Adds a reference of the namespace (a using) to the active document, after its last one.</summary>
+		public void DeclareNamespaceReference(string name)
+		{
+			TextDocument document = SolriNex.Documents.ActiveTextDocument;
+			if (document == null || String.IsNullOrEmpty(name))
+				return;
+			SourcePoint point = new SourcePoint(1, 1);
+			foreach (object node in document.FileNode.Nodes)
+				if (node is NamespaceReference)
+					point = new SourcePoint(((NamespaceReference)node).Range.End.Line + 1, 1);
+			document.InsertText(point, SolriNex.Language.GenerateElement(new NamespaceReference(name), document.Language) + "\r\n");
+		}
 
 		/// <summary>The innermost element (or attribute) whose range holds the point.</summary>
 		public static LanguageElement ElementAt(LanguageElement root, SourcePoint point)
@@ -646,6 +658,20 @@ namespace DevExpress.SolriNex.Core
 		{
 			if (System.IO.File.Exists(_FileName))
 				System.IO.File.Delete(_FileName);
+		}
+	}
+	/// <summary>Undo: the file that was active when the refactoring started (undone by activating it).</summary>
+	public class FileActivateUndoUnit
+	{
+		readonly string _FileName;
+		public FileActivateUndoUnit(string fileName)
+		{
+			_FileName = fileName;
+		}
+		public string FileName { get { return _FileName; } }
+		public void Undo()
+		{
+			SolriNex.File.Activate(_FileName);
 		}
 	}
 	/// <summary>Undo: a file the refactoring added to a project.</summary>

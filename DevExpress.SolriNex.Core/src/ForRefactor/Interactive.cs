@@ -63,6 +63,15 @@ namespace DevExpress.SolriNex.Core
 		public object FeatureDetail { get { return _FeatureDetail; } set { _FeatureDetail = value; } }
 		public string UserGuidePage { get { return _UserGuidePage; } set { _UserGuidePage = value; } }
 		public IList Shortcuts { get { return _Shortcuts; } }
+		public string UndefinedText { get; set; }
+		public string OrText { get; set; }
+		/// <summary>Sets the behavior text of the rows of the action.</summary>
+		public void ChangeBehaviorDescription(string actionName, string behavior)
+		{
+			foreach (ShortcutsHintRow row in _Shortcuts)
+				if (row.ActionName == actionName)
+					row.Behavior = behavior;
+		}
 		public void Show()
 		{
 			SolriNex.Hints.Shown = this;
@@ -80,10 +89,23 @@ namespace DevExpress.SolriNex.Core
 		}
 	}
 
+	/// <summary>The insertion point a target picker shows while it runs.</summary>
+	public class RefactoringServices
+	{
+		SourcePoint _InsertionPoint = SourcePoint.Empty;
+		public SourcePoint InsertionPoint { get { return _InsertionPoint; } set { _InsertionPoint = value; } }
+		public void CleanUpInsertionPoint()
+		{
+			_InsertionPoint = SourcePoint.Empty;
+		}
+	}
+
 	public sealed partial class SolriNex
 	{
 		static readonly HintServices _Hints = new HintServices();
+		static readonly RefactoringServices _Refactoring = new RefactoringServices();
 		public static HintServices Hints { get { return _Hints; } }
+		public static RefactoringServices Refactoring { get { return _Refactoring; } }
 	}
 
 	/// <summary>An edit of a document's text, undone by putting the old text back.</summary>

@@ -24,8 +24,32 @@ namespace DevExpress.SolriNex.StructuralParser
 		[NonSerialized]
 		IDocument _Document;
 
+		[NonSerialized]
+		bool _IsInvalid;
+
 		/// <summary>The open document the file was parsed from; null for a file read from disk.</summary>
-		public IDocument Document { get { return _Document; } set { _Document = value; } }
+		public new IDocument Document { get { return _Document; } set { _Document = value; } }
+		/// <summary>Set by Invalidate: the file no longer matches its document, which parses it again.</summary>
+		public bool IsInvalid { get { return _IsInvalid; } }
+		public void Invalidate()
+		{
+			_IsInvalid = true;
+		}
+	}
+
+	public abstract partial class LanguageElement
+	{
+		/// <summary>The open document of the element's file; null when it was read from disk.</summary>
+		public IDocument Document
+		{
+			get
+			{
+				SourceFile file = FileNode;
+				return file == null ? null : file.Document;
+			}
+		}
+		/// <summary>The first of the element's nodes; null when it has none.</summary>
+		public LanguageElement FirstChild { get { return NodeCount == 0 ? null : Nodes[0] as LanguageElement; } }
 	}
 
 	public partial class HtmlElement

@@ -2494,6 +2494,10 @@ namespace DevExpress.SolriNex.StructuralParser
 			Qualifier = qualifier;
 			Name = name;
 		}
+		public QualifiedElementReference(Expression qualifier, string name, SourceRange nameRange) : this(qualifier, name)
+		{
+			NameRange = nameRange;
+		}
 	}
 
 	/// <summary>

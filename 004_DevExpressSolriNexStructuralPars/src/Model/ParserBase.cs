@@ -263,6 +263,15 @@ namespace DevExpress.SolriNex.StructuralParser
 		public int StartOffset { get { return Range.Start.Offset; } }
 		public int EndLine { get { return Range.End.Line; } }
 		public int EndOffset { get { return Range.End.Offset; } }
+		/// <summary>A line comment ("//", "'") or a block comment.</summary>
+		public CommentType CommentType
+		{
+			get
+			{
+				string text = Name == null ? String.Empty : Name.TrimStart();
+				return text.StartsWith("//") || text.StartsWith("'") ? CommentType.CPPStyle : CommentType.CStyle;
+			}
+		}
 		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
 		{
 			if (source == null)
@@ -274,6 +283,12 @@ namespace DevExpress.SolriNex.StructuralParser
 			_StartPos = comment._StartPos;
 			_EndPos = comment._EndPos;
 		}
+	}
+
+	public enum CommentType
+	{
+		CStyle,
+		CPPStyle
 	}
 
 	/// <summary>

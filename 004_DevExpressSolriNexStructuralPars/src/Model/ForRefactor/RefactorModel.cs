@@ -47,7 +47,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	public class FileSourceRange
 	{
 		readonly SourceFile _File;
-		readonly SourceRange _Range;
+		SourceRange _Range;
 
 		public FileSourceRange(SourceFile file, SourceRange range)
 		{
@@ -55,7 +55,7 @@ namespace DevExpress.SolriNex.StructuralParser
 			_Range = range;
 		}
 		public SourceFile File { get { return _File; } }
-		public SourceRange Range { get { return _Range; } }
+		public SourceRange Range { get { return _Range; } set { _Range = value; } }
 	}
 	public class FileSourceRangeCollection : CollectionBase
 	{

@@ -1,4 +1,5 @@
 using System;
+using System.Text;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -68,6 +69,8 @@ namespace DevExpress.SolriNex.StructuralParser
 	public interface IStringService
 	{
 		bool IsNullOrEmpty(string value);
+		string[] FillArray(string value, int count);
+		string SetText(string text, SourceRange[] ranges, string newText, out SourceRange[] newRanges);
 	}
 
 	class StringService : IStringService
@@ -75,6 +78,75 @@ namespace DevExpress.SolriNex.StructuralParser
 		public bool IsNullOrEmpty(string value)
 		{
 			return String.IsNullOrEmpty(value);
+		}
+		public string[] FillArray(string value, int count)
+		{
+			string[] result = new string[count];
+			for (int i = 0; i < count; i++)
+				result[i] = value;
+			return result;
+		}
+		/// <summary>
+		/// The text with each range (1-based lines and offsets) replaced by newText; newRanges
+		/// gives where each replacement stands in the result, in the order of ranges.
+		/// </summary>
+		public string SetText(string text, SourceRange[] ranges, string newText, out SourceRange[] newRanges)
+		{
+			if (text == null)
+				text = String.Empty;
+			if (newText == null)
+				newText = String.Empty;
+			int count = ranges == null ? 0 : ranges.Length;
+			newRanges = new SourceRange[count];
+			ArrayList lineStarts = new ArrayList();
+			lineStarts.Add(0);
+			for (int i = 0; i < text.Length; i++)
+				if (text[i] == '\n')
+					lineStarts.Add(i + 1);
+			int[] starts = new int[count];
+			int[] ends = new int[count];
+			int[] order = new int[count];
+			for (int i = 0; i < count; i++)
+			{
+				starts[i] = IndexOf(lineStarts, text.Length, ranges[i].Start);
+				ends[i] = Math.Max(starts[i], IndexOf(lineStarts, text.Length, ranges[i].End));
+				order[i] = i;
+			}
+			Array.Sort((int[])starts.Clone(), order);
+			StringBuilder result = new StringBuilder();
+			int line = 1, offset = 1, position = 0;
+			foreach (int i in order)
+			{
+				if (starts[i] < position)
+					continue;
+				Append(result, text.Substring(position, starts[i] - position), ref line, ref offset);
+				SourcePoint start = new SourcePoint(line, offset);
+				Append(result, newText, ref line, ref offset);
+				newRanges[i] = new SourceRange(start, new SourcePoint(line, offset));
+				position = ends[i];
+			}
+			result.Append(text.Substring(position));
+			return result.ToString();
+		}
+		static int IndexOf(ArrayList lineStarts, int length, SourcePoint point)
+		{
+			if (point.Line < 1)
+				return 0;
+			if (point.Line > lineStarts.Count)
+				return length;
+			return Math.Min(length, (int)lineStarts[point.Line - 1] + Math.Max(point.Offset - 1, 0));
+		}
+		static void Append(StringBuilder result, string text, ref int line, ref int offset)
+		{
+			result.Append(text);
+			foreach (char ch in text)
+				if (ch == '\n')
+				{
+					line++;
+					offset = 1;
+				}
+				else
+					offset++;
 		}
 	}
 

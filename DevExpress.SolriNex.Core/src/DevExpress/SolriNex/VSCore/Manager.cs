@@ -43,6 +43,8 @@ namespace DevExpress.SolriNex.VSCore
 			_AddIn = addIn;
 			_DTE = dte;
 			DevExpress.SolriNex.StructuralParser.ParserServices.RegisterLanguageService(DevExpress.SolriNex.Core.SolriNex.Language);
+			// The parser that the static Parser.Parse calls run.
+			DevExpress.SolriNex.StructuralParser.Parser.ActiveParser = DevExpress.SolriNex.StructuralParser.LanguageParsers.GetParserFromLanguageID("CSharp");
 			_Menus = new MenuManager70();
 			_Menus.Start(addIn, dte);
 			_Solution = new SolutionManager70();

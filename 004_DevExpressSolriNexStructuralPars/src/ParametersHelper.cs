@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using DevExpress.ZenmeRix.Utils;
 using DevExpress.SolriNex.Common;
-using DevExpress.SolriNex.Framework;
 using DevExpress.SolriNex.PlugInCore;
 using DevExpress.SolriNex.StructuralParser;
 using EnvDTE;

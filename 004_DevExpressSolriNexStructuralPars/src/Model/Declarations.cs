@@ -30,7 +30,13 @@ namespace DevExpress.SolriNex.StructuralParser
 		Sealed = 128,
 		Static = 256,
 		Virtual = 512,
-		Volatile = 1024
+		Volatile = 1024,
+		Auto = 2048,
+		Register = 4096,
+		Mutable = 8192,
+		Inline = 16384,
+		Explicit = 32768,
+		Friend = 65536
 	}
 
 	public enum ArgumentDirection
@@ -126,6 +132,13 @@ namespace DevExpress.SolriNex.StructuralParser
 		public bool IsStatic { get { return Has(AccessSpecifiersFlags.Static); } set { Set(AccessSpecifiersFlags.Static, value); } }
 		public bool IsVirtual { get { return Has(AccessSpecifiersFlags.Virtual); } set { Set(AccessSpecifiersFlags.Virtual, value); } }
 		public bool IsVolatile { get { return Has(AccessSpecifiersFlags.Volatile); } set { Set(AccessSpecifiersFlags.Volatile, value); } }
+		// The C++ specifiers.
+		public bool IsAuto { get { return Has(AccessSpecifiersFlags.Auto); } set { Set(AccessSpecifiersFlags.Auto, value); } }
+		public bool IsRegister { get { return Has(AccessSpecifiersFlags.Register); } set { Set(AccessSpecifiersFlags.Register, value); } }
+		public bool IsMutable { get { return Has(AccessSpecifiersFlags.Mutable); } set { Set(AccessSpecifiersFlags.Mutable, value); } }
+		public bool IsInline { get { return Has(AccessSpecifiersFlags.Inline); } set { Set(AccessSpecifiersFlags.Inline, value); } }
+		public bool IsExplicit { get { return Has(AccessSpecifiersFlags.Explicit); } set { Set(AccessSpecifiersFlags.Explicit, value); } }
+		public bool IsFriend { get { return Has(AccessSpecifiersFlags.Friend); } set { Set(AccessSpecifiersFlags.Friend, value); } }
 
 		GenericModifier _GenericModifier;
 		Expression _NameQualifier;
@@ -323,7 +336,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	}
 
 	[Serializable]
-	public class Method : Member
+	public class Method : MemberWithParameters
 	{
 		MethodTypeEnum _MethodType;
 		ConstructorInitializer _Initializer;
@@ -679,7 +692,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// A property; its accessors are its nodes.
 	/// </summary>
 	[Serializable]
-	public class Property : Member
+	public class Property : MemberWithParameters
 	{
 		public Property()
 		{
@@ -956,7 +969,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// A delegate type: its return type and parameters as a member has them.
 	/// </summary>
 	[Serializable]
-	public class DelegateDefinition : Member
+	public class DelegateDefinition : MemberWithParameters
 	{
 		public DelegateDefinition()
 		{
@@ -989,7 +1002,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// An event; its accessors (add, remove, raise) are its nodes.
 	/// </summary>
 	[Serializable]
-	public class Event : Member
+	public class Event : MemberWithParameters
 	{
 		public Event()
 		{

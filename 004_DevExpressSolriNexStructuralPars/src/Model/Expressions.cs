@@ -424,6 +424,17 @@ namespace DevExpress.SolriNex.StructuralParser
 		/// </summary>
 		public bool IsReferenceType { get { return _IsReferenceType; } set { _IsReferenceType = value; } }
 		public bool IsNullable { get { return _IsNullable; } }
+		/// <summary>
+		/// The type as written, with its qualifier and type arguments.
+		/// </summary>
+		public string FullSignature { get { return ToString(); } }
+		/// <summary>
+		/// A generic type by name with its type arguments.
+		/// </summary>
+		public TypeReferenceExpression(string name, TypeReferenceExpressionCollection typeArguments, SourceRange range) : this(name, range)
+		{
+			TypeArguments = typeArguments;
+		}
 
 		public override string ToString()
 		{

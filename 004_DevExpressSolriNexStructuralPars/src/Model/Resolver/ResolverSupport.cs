@@ -24,6 +24,10 @@ namespace DevExpress.SolriNex.StructuralParser
 		ElementBuilder GetActiveElementBuilder();
 		/// <summary>Whether reference types are used without a pointer mark (C#, Basic; not C++).</summary>
 		bool SupportsImplicitPointers();
+		/// <summary>
+		/// Whether the active language has out parameters (Basic has only ByRef).
+		/// </summary>
+		bool SupportsOutParameters();
 		/// <summary>Whether members are declared by prototypes and implemented apart (C++).</summary>
 		bool SupportsPrototypesAndImplementations();
 		/// <summary>The type of a binary operation on two primitive operands.</summary>

@@ -115,5 +115,51 @@ namespace ZenmeRix.Tests
                 ParserServices.UnregisterSourceTreeResolver();
             }
         }
+
+        static IElement FindChild(IElement scope, string name, System.Type kind)
+        {
+            foreach (IElement child in scope.AllChildren)
+            {
+                if (child.Name == name && kind.IsInstanceOfType(child))
+                    return child;
+                IElement found = FindChild(child, name, kind);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
+
+        [Fact]
+        public void TheReferenceSearcherFindsAFieldsReferencesButNotALocalOfTheSameName()
+        {
+            const string code =
+                "namespace N {\r\n" +
+                "  class C {\r\n" +
+                "    int count;\r\n" +
+                "    void Add() { count = count + 1; }\r\n" +
+                "    int Get() { return this.count; }\r\n" +
+                "    int Local() { int count = 0; return count; }\r\n" +
+                "  }\r\n" +
+                "}\r\n";
+            ParserBase parser = DevExpress.SolriNex.Core.SolriNex.Language.GetParserFromLanguageID("CSharp");
+            SourceFile file = parser.GetSourceFile("c.cs");
+            ParserContext context = new ParserContext();
+            context.Context = file;
+            parser.Parse(context, new SourceStringReader(code));
+            IElement lite = new LiteConverter().ConvertElement((LanguageElement)file.Nodes[0]);
+            ParserServices.RegisterLanguageService(DevExpress.SolriNex.Core.SolriNex.Language);
+            ParserServices.RegisterSourceModelService(DevExpress.SolriNex.Core.SolriNex.Source);
+            SourceTreeResolver resolver = new SourceTreeResolver(new SourceTreeResolverOptions());
+            IElement field = FindChild(lite, "count", typeof(IFieldElement));
+            Assert.NotNull(field);
+
+            IElementCollection references = new ReferenceSearcher(resolver).FindLiteReferences(lite, field);
+
+            System.Collections.Generic.List<string> places = new System.Collections.Generic.List<string>();
+            foreach (IElement reference in references)
+                places.Add(reference.FirstNameRange.ToString());
+            places.Sort();
+            Assert.Equal(new[] { new SourceRange(4, 18, 4, 23).ToString(), new SourceRange(4, 26, 4, 31).ToString(), new SourceRange(5, 29, 5, 34).ToString() }, places.ToArray());
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using SubControlRangeCollection = DevExpress.SolriNex.StructuralParser.ITextRangeCollection;
 
 namespace DevExpress.SolriNex.StructuralParser
 {

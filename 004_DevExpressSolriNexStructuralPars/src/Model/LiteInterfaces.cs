@@ -700,6 +700,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	public interface ISearcher
 	{
 		IElementCollection Search(IElement scope, IElement declaration, int count);
+		IElementCollection Search(IElementCollection scopes, IElement declaration, int count);
 		bool Supports(IElement declaration);
 		event FarReferenceFoundHandler ReferenceFound;
 		event FarStartHandler Start;

@@ -167,6 +167,50 @@ namespace DevExpress.SolriNex.StructuralParser
 		{
 		}
 		/// <summary>
+		/// A name that can call or read the member: a bare or qualified element or method reference.
+		/// </summary>
+		protected virtual bool IsValidReference(IElement element)
+		{
+			return element is IElementReferenceExpression || element is IMethodReferenceExpression;
+		}
+		/// <summary>
+		/// The element as the reference to the declaration when it names it; else null.
+		/// </summary>
+		protected IExpression GetElementReference(IElement element, IElement declaration)
+		{
+			if (!IsValidReference(element) || !NamesMatch(element, declaration))
+				return null;
+			return element as IExpression;
+		}
+		/// <summary>
+		/// The arguments of the call or index the reference is the target of; null when it is not.
+		/// </summary>
+		protected IExpressionCollection GetArguments(IElement element)
+		{
+			IElement parent = element == null ? null : element.Parent;
+			IMethodCallExpression call = parent as IMethodCallExpression;
+			if (call != null && call.Source == element)
+				return call.Arguments;
+			IMethodCallStatement statement = parent as IMethodCallStatement;
+			if (statement != null && statement.Source == element)
+				return statement.Arguments;
+			IIndexerExpression indexer = parent as IIndexerExpression;
+			if (indexer != null && indexer.Source == element)
+				return indexer.Arguments;
+			return null;
+		}
+		/// <summary>
+		/// The reference names the declaration and resolves (with its arguments) to it.
+		/// </summary>
+		protected override bool CheckElement(IElement element, IElement declaration)
+		{
+			IExpression reference = GetElementReference(element, declaration);
+			if (reference == null)
+				return false;
+			IElement resolved = Resolver.FindFirstDeclaration(reference);
+			return resolved != null && DeclarationsMatch(declaration, resolved);
+		}
+		/// <summary>
 		/// The declarations of a method group that the context (a delegate the group is assigned
 		/// or passed to) leaves; without a delegate in the context, all of them.
 		/// </summary>

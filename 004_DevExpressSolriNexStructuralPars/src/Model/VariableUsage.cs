@@ -195,9 +195,19 @@ namespace DevExpress.SolriNex.StructuralParser
 		{
 			public int Compare(object x, object y)
 			{
-				SourcePoint a = ((LanguageElement)x).Range.Start;
-				SourcePoint b = ((LanguageElement)y).Range.Start;
+				SourcePoint a = Position((LanguageElement)x);
+				SourcePoint b = Position((LanguageElement)y);
 				return a < b ? -1 : b < a ? 1 : 0;
+			}
+			/// <summary>
+			/// A write by an assignment counts where the assignment ends, after the reads of
+			/// its right side ("t = t + 1" reads t first).
+			/// </summary>
+			static SourcePoint Position(LanguageElement reference)
+			{
+				if (GetUse(reference) != Use.Read && reference.Parent != null && !(reference.Parent is ArgumentDirectionExpression))
+					return reference.Parent.Range.End;
+				return reference.Range.Start;
 			}
 		}
 

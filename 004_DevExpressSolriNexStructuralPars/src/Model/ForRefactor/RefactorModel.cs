@@ -71,7 +71,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	public class FileSourceRange
 	{
 		readonly SourceFile _File;
-		readonly SourceRange _Range;
+		SourceRange _Range;
 
 		public FileSourceRange(SourceFile file, SourceRange range)
 		{
@@ -79,7 +79,7 @@ namespace DevExpress.SolriNex.StructuralParser
 			_Range = range;
 		}
 		public SourceFile File { get { return _File; } }
-		public SourceRange Range { get { return _Range; } }
+		public SourceRange Range { get { return _Range; } set { _Range = value; } }
 	}
 	public class FileSourceRangeCollection : CollectionBase
 	{

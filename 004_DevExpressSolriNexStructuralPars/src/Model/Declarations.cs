@@ -614,7 +614,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	}
 
 	[Serializable]
-	public class Param : BaseVariable
+	public class Param : BaseVariable, IParameterElement
 	{
 		ArgumentDirection _Direction;
 		Expression _DefaultValueExpression;
@@ -636,6 +636,11 @@ namespace DevExpress.SolriNex.StructuralParser
 		public bool IsReferenceParam { get { return _Direction == ArgumentDirection.Ref; } }
 		public bool IsParamArray { get { return _Direction == ArgumentDirection.ParamArray; } }
 		public bool IsOptional { get { return _DefaultValueExpression != null; } }
+		ITypeReferenceExpression IParameterElement.Type { get { return MemberTypeReference as ITypeReferenceExpression; } }
+		void IParameterModifier.SetType(ITypeReferenceExpression type)
+		{
+			MemberTypeReference = type as TypeReferenceExpression;
+		}
 		public Expression DefaultValueExpression
 		{
 			get { return _DefaultValueExpression; }

@@ -180,6 +180,29 @@ namespace DevExpress.SolriNex.StructuralParser
 		}
 		public bool IsUnbound { get { return _IsUnbound; } set { _IsUnbound = value; } }
 		public bool IsGeneric { get { return TypeArity > 0; } }
+		/// <summary>
+		/// 1 for the outermost reference of a qualified chain ("b" in "a.b"), one more per step
+		/// toward its start.
+		/// </summary>
+		public int Level
+		{
+			get
+			{
+				int level = 1;
+				for (LanguageElement e = this; e.Parent is ReferenceExpressionBase && ((ReferenceExpressionBase)e.Parent).Qualifier == e; e = e.Parent)
+					level++;
+				return level;
+			}
+		}
+		/// <summary>
+		/// A "Qualifier.Name" reference with this one's name, range and qualifier.
+		/// </summary>
+		public QualifiedElementReference CreateQualifiedElementReference()
+		{
+			QualifiedElementReference result = new QualifiedElementReference(_Qualifier, Name, NameRange);
+			result.SetRange(Range);
+			return result;
+		}
 
 		Expression _NameQualifier;
 
@@ -507,6 +530,13 @@ namespace DevExpress.SolriNex.StructuralParser
 			set { _Arguments = value; }
 		}
 		public int ArgumentsCount { get { return _Arguments == null ? 0 : _Arguments.Count; } }
+		public void AddArgument(Expression item)
+		{
+			if (item == null)
+				return;
+			Arguments.Add(item);
+			AddDetailNode(item);
+		}
 		public SourceRange ParensRange { get { return _ParensRange; } }
 		public void SetParensRange(Token open, Token close)
 		{

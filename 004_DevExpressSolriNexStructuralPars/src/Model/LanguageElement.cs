@@ -250,6 +250,31 @@ namespace DevExpress.SolriNex.StructuralParser
 			DetailNodes.Add(node);
 			node.SetParent(this);
 		}
+		public void InsertDetailNode(int index, LanguageElement node)
+		{
+			if (node == null)
+				return;
+			DetailNodes.Insert(index, node);
+			node.SetParent(this);
+		}
+		public bool IsDetailNode { get { return _Parent != null && _Parent._DetailNodes != null && _Parent._DetailNodes.Contains(this); } }
+		/// <summary>
+		/// Puts the elements in oldNode's place among the detail nodes.
+		/// </summary>
+		public bool ReplaceDetailNode(LanguageElement oldNode, LanguageElementCollection newNodes)
+		{
+			int index = _DetailNodes == null || oldNode == null ? -1 : _DetailNodes.IndexOf(oldNode);
+			if (index < 0)
+				return false;
+			_DetailNodes.RemoveAt(index);
+			if (newNodes != null)
+				for (int i = newNodes.Count - 1; i >= 0; i--)
+					InsertDetailNode(index, newNodes[i]);
+			if (oldNode._Parent == this)
+				oldNode._Parent = null;
+			ReplaceOwnedReference(oldNode, null);
+			return true;
+		}
 		public void RemoveDetailNode(LanguageElement node)
 		{
 			if (node == null || _DetailNodes == null)

@@ -1517,7 +1517,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// "(params) =&gt; body": parameters are detail nodes, the body its nodes.
 	/// </summary>
 	[Serializable]
-	public class LambdaExpression : Expression
+	public class LambdaExpression : Expression, ILambdaExpression
 	{
 		LanguageElementCollection _Parameters;
 
@@ -1542,6 +1542,19 @@ namespace DevExpress.SolriNex.StructuralParser
 			AddDetailNode(item);
 		}
 		public int ParameterCount { get { return _Parameters == null ? 0 : _Parameters.Count; } }
+		IParameterElementCollection ParameterElements
+		{
+			get
+			{
+				LiteParameterElementCollection result = new LiteParameterElementCollection();
+				if (_Parameters != null)
+					result.AddRange(_Parameters);
+				return result;
+			}
+		}
+		IParameterElementCollection ILambdaExpression.Parameters { get { return ParameterElements; } }
+		IParameterElementCollection IAnonymousMethodExpression.Parameters { get { return ParameterElements; } }
+		IParameterElementCollection IWithParameters.Parameters { get { return ParameterElements; } }
 		protected override void ReplaceOwnedReference(LanguageElement oldNode, LanguageElement newNode)
 		{
 			base.ReplaceOwnedReference(oldNode, newNode);
@@ -2092,7 +2105,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// Basic's "Aggregate x In xs ... Into ...".
 	/// </summary>
 	[Serializable]
-	public class AggregateExpression : Expression
+	public class AggregateExpression : QueryExpressionBase
 	{
 		ExpressionCollection _InExpressions;
 		ExpressionCollection _QueryOperators;
@@ -2102,6 +2115,12 @@ namespace DevExpress.SolriNex.StructuralParser
 		{
 		}
 		public override LanguageElementType ElementType { get { return LanguageElementType.AggregateExpression; } }
+		public override IElement Resolve(ISourceTreeResolver resolver)
+		{
+			if (resolver == null)
+				return null;
+			return resolver.ResolveExpression(this);
+		}
 		public ExpressionCollection InExpressions
 		{
 			get
@@ -2404,7 +2423,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// A query; its clauses are its detail nodes, Translation the method calls it stands for once rewritten.
 	/// </summary>
 	[Serializable]
-	public class QueryExpression : Expression
+	public class QueryExpression : QueryExpressionBase
 	{
 		Expression _Translation;
 
@@ -2412,6 +2431,12 @@ namespace DevExpress.SolriNex.StructuralParser
 		{
 		}
 		public override LanguageElementType ElementType { get { return LanguageElementType.QueryExpression; } }
+		public override IElement Resolve(ISourceTreeResolver resolver)
+		{
+			if (resolver == null)
+				return null;
+			return resolver.ResolveExpression(this);
+		}
 		public Expression Translation
 		{
 			get { return _Translation; }

@@ -68,6 +68,10 @@ namespace DevExpress.SolriNex.StructuralParser
 		{
 			return IndexOf(element) >= 0;
 		}
+		public void InsertRange(int index, ICollection items)
+		{
+			InnerList.InsertRange(index, items);
+		}
 		public virtual void Insert(int index, object element)
 		{
 			InnerList.Insert(index, element);

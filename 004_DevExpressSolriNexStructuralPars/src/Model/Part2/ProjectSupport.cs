@@ -321,6 +321,10 @@ namespace DevExpress.SolriNex.StructuralParser
 			: this(root, new ComplexOrFilter(Array.ConvertAll<LanguageElementType, IElementFilter>(elementTypes, delegate(LanguageElementType type) { return new ElementTypeFilter(type); })), recursive)
 		{
 		}
+		public ElementEnumerable(LanguageElement root, Type[] elementTypes, bool recursive)
+			: this(root, new ComplexOrFilter(Array.ConvertAll<Type, IElementFilter>(elementTypes, delegate(Type type) { return new ElementTypeFilter(type); })), recursive)
+		{
+		}
 		public ElementEnumerable(LanguageElement root, Type elementType)
 			: this(root, new ElementTypeFilter(elementType), true)
 		{

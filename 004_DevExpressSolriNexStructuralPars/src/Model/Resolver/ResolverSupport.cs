@@ -311,6 +311,16 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// </summary>
 	public class QualifiedExpressionHelper
 	{
+		/// <summary>
+		/// The first reference of a qualified chain ("a" in "a.b.c").
+		/// </summary>
+		public static LanguageElement GetStartElement(Expression expression)
+		{
+			Expression current = expression;
+			while (current is ReferenceExpressionBase && ((ReferenceExpressionBase)current).Qualifier != null)
+				current = ((ReferenceExpressionBase)current).Qualifier;
+			return current;
+		}
 		public static bool HasCleanReferences(IExpression expression)
 		{
 			IExpression current = expression;

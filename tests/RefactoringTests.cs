@@ -175,5 +175,20 @@ namespace ZenmeRix.Tests
                     "<p title=\"t\" class=\"c\">z</p>\n</body></html>\n", Read(box, "page.aspx"));
             }
         }
+
+        [Fact]
+        public void ReplaceTempWithQueryMovesTheInitializerIntoAMethodPickedAfterTheMemberAndCallsItAtEachReference()
+        {
+            using (Sandbox box = NewMachine())
+            {
+                Files(box, "C.cs", "class C\n{\n\tint F(int a)\n\t{\n\t\tint t = a * 2;\n\t\treturn t + t;\n\t}\n}\n");
+                // Offered on the local's name, not on a reference; Enter takes the target after the member.
+                string output = DevEnv(box, "", "File.OpenFile C.cs", "Edit.GoTo 6 10", "SolriNex.Refactor", "Edit.GoTo 5 7", "SolriNex.Refactor",
+                    "SolriNex.Refactor Replace Temp with Query", "Keys {ENTER}");
+                Assert.Contains("No refactoring is available here." + Environment.NewLine + "Replace Temp with Query" + Environment.NewLine, output);
+                Assert.Equal("class C\n{\n\tint F(int a)\n\t{\n\t\treturn GetT(a) + GetT(a);\n\t}\n\n\tprivate int GetT(int a)\n\t{\n\t\treturn a * 2;\n\t}\n}\n",
+                    Read(box, "C.cs"));
+            }
+        }
 }
 }

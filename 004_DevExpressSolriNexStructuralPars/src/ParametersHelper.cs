@@ -404,7 +404,7 @@ namespace DevExpress.SolriNex.StructuralParser {
 				return false;
 			return string.Compare(name, STR_INTERIORPTR, false) == 0;
 		}
-		public static bool HasPinPtrPointers(MemberWithParameters member) {
+		public static bool HasPinPtrPointers(Member member) {
 			if (member == null)
 				return false;
 			return HasPinPtrPointers(member.MemberTypeReference, member.Parameters);

@@ -340,7 +340,7 @@ namespace DevExpress.SolriNex.StructuralParser {
 	#endregion
 
 	#region InitializedVariable
-	public class InitializedVariable : InitializedValue {
+	public partial class InitializedVariable : InitializedValue {
 		private bool _IsObjectCreationInit;
 
 		public InitializedVariable() {

@@ -76,6 +76,10 @@ namespace DevExpress.Refactor.Diagnostics
 		{
 			Write("Error: " + message);
 		}
+		public static void SendMsg(string format, params object[] args)
+		{
+			Write(String.Format(format, args));
+		}
 		public static void IncreaseLevel(string name)
 		{
 			Write(name);

@@ -30,7 +30,8 @@ namespace DevExpress.SolriNex.StructuralParser
 		Sealed = 128,
 		Static = 256,
 		Virtual = 512,
-		Volatile = 1024
+		Volatile = 1024,
+		Unsafe = 2048
 	}
 
 	public enum ArgumentDirection
@@ -90,13 +91,13 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// A declaration with a visibility and access specifiers (static, virtual, ...).
 	/// </summary>
 	[Serializable]
-	public abstract class AccessSpecifiedElement : DelimiterCapableBlock
+	public abstract partial class AccessSpecifiedElement : DelimiterCapableBlock
 	{
 		MemberVisibility _Visibility;
 		bool _IsDefaultVisibility = true;
 		AccessSpecifiersFlags _Specifiers;
 
-		public MemberVisibility Visibility { get { return _Visibility; } }
+		public MemberVisibility Visibility { get { return _Visibility; } set { SetVisibility(value); } }
 		public bool IsDefaultVisibility { get { return _IsDefaultVisibility; } }
 		public void SetVisibility(MemberVisibility visibility)
 		{
@@ -181,7 +182,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// delegates, parameters. The type reference and the parameters are detail nodes.
 	/// </summary>
 	[Serializable]
-	public abstract class Member : AccessSpecifiedElement
+	public abstract partial class Member : AccessSpecifiedElement
 	{
 		string _MemberType = String.Empty;
 		TypeReferenceExpression _MemberTypeReference;
@@ -323,7 +324,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	}
 
 	[Serializable]
-	public class Method : Member
+	public partial class Method : Member
 	{
 		MethodTypeEnum _MethodType;
 		ConstructorInitializer _Initializer;
@@ -401,7 +402,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// A variable, field or parameter.
 	/// </summary>
 	[Serializable]
-	public abstract class BaseVariable : Member, IBaseVariable
+	public abstract partial class BaseVariable : Member, IBaseVariable
 	{
 		protected BaseVariable()
 		{
@@ -536,7 +537,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	}
 
 	[Serializable]
-	public class Variable : BaseVariable
+	public partial class Variable : BaseVariable
 	{
 		public Variable()
 		{

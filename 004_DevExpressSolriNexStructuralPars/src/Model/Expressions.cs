@@ -130,7 +130,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// An expression that names something: "Qualifier.Name&lt;TypeArguments&gt;".
 	/// </summary>
 	[Serializable]
-	public abstract class ReferenceExpressionBase : Expression
+	public abstract partial class ReferenceExpressionBase : Expression
 	{
 		Expression _Qualifier;
 		TypeReferenceExpressionCollection _TypeArguments;
@@ -346,7 +346,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// (BaseType) as an array (Rank), a pointer or a nullable.
 	/// </summary>
 	[Serializable]
-	public class TypeReferenceExpression : ReferenceExpressionBase
+	public partial class TypeReferenceExpression : ReferenceExpressionBase
 	{
 		TypeReferenceExpression _BaseType;
 		int _Rank;

@@ -6,3 +6,5 @@ namespace DevExpress.SolriNex.Patterns { internal static class ImportMarker { } 
 namespace DevExpress.ZenmeRix.CodeParser { internal static class ImportMarker { } }
 namespace DevExpress.ZenmeRix.LanguageService { internal static class ImportMarker { } }
 namespace DevExpress.ZenmeRix.IDEService { internal static class ImportMarker { } }
+namespace DevExpress.ZenmeRix.Utils { internal static class ImportMarker { } }
+namespace DevExpress.SolriNex.Framework { internal static class ImportMarker { } }

@@ -214,6 +214,7 @@ namespace DevExpress.SolriNex.StructuralParser
 		HtmlStyleDefinition,
 		UserControlDirective,
 		AspDirective,
-		Document
+		Document,
+		AspScriptBlock
 	}
 }

@@ -1375,7 +1375,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// "new T[n] { ... }".
 	/// </summary>
 	[Serializable]
-	public class ArrayCreateExpression : Expression
+	public partial class ArrayCreateExpression : Expression
 	{
 		Expression _BaseType;
 		Expression _Initializer;

@@ -19,7 +19,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// document's edits in place.
 	/// </summary>
 	[Serializable]
-	public class SourceRange : ICloneable
+	public partial class SourceRange : ICloneable
 	{
 		SourcePoint _Start;
 		SourcePoint _End;

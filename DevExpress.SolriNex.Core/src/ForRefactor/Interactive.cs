@@ -63,10 +63,34 @@ namespace DevExpress.SolriNex.Core
 		public object FeatureDetail { get { return _FeatureDetail; } set { _FeatureDetail = value; } }
 		public string UserGuidePage { get { return _UserGuidePage; } set { _UserGuidePage = value; } }
 		public IList Shortcuts { get { return _Shortcuts; } }
+		string _UndefinedText, _OrText;
+		/// <summary>The text shown for an action without a key, and between two keys of one action.</summary>
+		public string UndefinedText { get { return _UndefinedText; } set { _UndefinedText = value; } }
+		public string OrText { get { return _OrText; } set { _OrText = value; } }
+		/// <summary>Gives the rows of the action the behavior text.</summary>
+		public void ChangeBehaviorDescription(string actionName, string behavior)
+		{
+			foreach (ShortcutsHintRow row in _Shortcuts)
+				if (row.ActionName == actionName)
+					row.Behavior = behavior;
+		}
 		public void Show()
 		{
 			SolriNex.Hints.Shown = this;
 		}
+	}
+
+	/// <summary>A short message shown big over the editor (a refactoring cancelled).</summary>
+	public class BigFeedback : Component
+	{
+		string _Text;
+
+		public BigFeedback(IContainer container)
+		{
+			if (container != null)
+				container.Add(this);
+		}
+		public string Text { get { return _Text; } set { _Text = value; } }
 	}
 
 	public class HintServices

@@ -23,6 +23,8 @@ namespace DevExpress.SolriNex.StructuralParser
 		ElementBuilder GetActiveElementBuilder();
 		/// <summary>Whether reference types are used without a pointer mark (C#, Basic; not C++).</summary>
 		bool SupportsImplicitPointers();
+		/// <summary>Whether parameters can be out only (C#; not Basic or C++).</summary>
+		bool SupportsOutParameters();
 		/// <summary>Whether members are declared by prototypes and implemented apart (C++).</summary>
 		bool SupportsPrototypesAndImplementations();
 		/// <summary>The type of a binary operation on two primitive operands.</summary>

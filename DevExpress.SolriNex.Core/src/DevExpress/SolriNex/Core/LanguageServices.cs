@@ -16,6 +16,9 @@ namespace DevExpress.SolriNex.Core
 		/// <summary>The element as text of its own language (CSS, HTML or JavaScript).</summary>
 		public string GenerateElement(LanguageElement element)
 		{
+			// An element not yet in a file is written in the language of the active C# document.
+			if (element != null && element.FileNode == null && !(element is SourceFile) && Active == CSharpGenerator.LanguageId)
+				return LanguageParsers.GenerateElement(element, Active);
 			return LanguageParsers.GenerateElement(element);
 		}
 		/// <summary>The element as text of the language with that id ("HTML", "CSS", "JavaScript").</summary>

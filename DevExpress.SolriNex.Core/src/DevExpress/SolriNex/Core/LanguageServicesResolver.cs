@@ -55,6 +55,10 @@ namespace DevExpress.SolriNex.Core
 		{
 			return !IsCPlusPlus;
 		}
+		public bool SupportsOutParameters()
+		{
+			return !IsCPlusPlus && !IsBasic;
+		}
 		public bool SupportsPrototypesAndImplementations()
 		{
 			return IsCPlusPlus;

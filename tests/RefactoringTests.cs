@@ -188,6 +188,11 @@ namespace ZenmeRix.Tests
                 Assert.Contains("No refactoring is available here." + Environment.NewLine + "Replace Temp with Query" + Environment.NewLine, output);
                 Assert.Equal("class C\n{\n\tint F(int a)\n\t{\n\t\treturn GetT(a) + GetT(a);\n\t}\n\n\tprivate int GetT(int a)\n\t{\n\t\treturn a * 2;\n\t}\n}\n",
                     Read(box, "C.cs"));
+                // Reading no local or parameter, the initializer becomes a property; the name taken gets a number.
+                Files(box, "C.cs", "class C\n{\n\tint x;\n\tint T;\n\tint F()\n\t{\n\t\tint t = x * 2;\n\t\treturn t;\n\t}\n}\n");
+                DevEnv(box, "", "File.OpenFile C.cs", "Edit.GoTo 7 7", "SolriNex.Refactor Replace Temp with Query", "Keys {ENTER}");
+                Assert.Equal("class C\n{\n\tint x;\n\tint T;\n\tint F()\n\t{\n\t\treturn T1;\n\t}\n\n\tprivate int T1\n\t{\n\t\tget\n\t\t{\n\t\t\treturn x * 2;\n\t\t}\n\t}\n}\n",
+                    Read(box, "C.cs"));
             }
         }
 }

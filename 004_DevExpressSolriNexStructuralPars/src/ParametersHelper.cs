@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using DevExpress.ZenmeRix.Utils;
 using DevExpress.SolriNex.Common;
-using DevExpress.SolriNex.Framework;
 using DevExpress.SolriNex.PlugInCore;
 using DevExpress.SolriNex.StructuralParser;
 using EnvDTE;
@@ -404,7 +402,7 @@ namespace DevExpress.SolriNex.StructuralParser {
 				return false;
 			return string.Compare(name, STR_INTERIORPTR, false) == 0;
 		}
-		public static bool HasPinPtrPointers(Member member) {
+		public static bool HasPinPtrPointers(MemberWithParameters member) {
 			if (member == null)
 				return false;
 			return HasPinPtrPointers(member.MemberTypeReference, member.Parameters);

@@ -72,6 +72,10 @@ namespace DevExpress.Refactor.Diagnostics
 		{
 			Write("Exception: " + message + ": " + exception);
 		}
+		public static void SendException(Exception exception)
+		{
+			Write("Exception: " + exception);
+		}
 		public static void SendError(string message)
 		{
 			Write("Error: " + message);
@@ -79,6 +83,14 @@ namespace DevExpress.Refactor.Diagnostics
 		public static void SendMsg(string format, params object[] args)
 		{
 			Write(String.Format(format, args));
+		}
+		public static void SendErrorWithStackTrace(string message)
+		{
+			Write("Error: " + message + Environment.NewLine + Environment.StackTrace);
+		}
+		public static void SendWarningWithStackTrace(string message)
+		{
+			Write("Warning: " + message + Environment.NewLine + Environment.StackTrace);
 		}
 		public static void IncreaseLevel(string name)
 		{

@@ -6,6 +6,7 @@ namespace DevExpress.Refactor.Core
 		public static string Refactoring = "Refactoring";
 		public static string MoveTargetPickerUp = "Move the target picker <b>up</b>.";
 		public static string MoveTargetPickerDown = "Move the target picker <b>down</b>.";
+		public static string CancelChanges = "<b>Cancel</b> the changes.";
 		public static string CancelThisRefactoring = "<b>Cancel</b> this refactoring.";
 		public static string Get = "Get";
 	}

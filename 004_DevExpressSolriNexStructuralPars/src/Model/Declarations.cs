@@ -31,7 +31,13 @@ namespace DevExpress.SolriNex.StructuralParser
 		Static = 256,
 		Virtual = 512,
 		Volatile = 1024,
-		Unsafe = 2048
+		Auto = 2048,
+		Register = 4096,
+		Mutable = 8192,
+		Inline = 16384,
+		Explicit = 32768,
+		Friend = 65536,
+		Unsafe = 131072
 	}
 
 	public enum ArgumentDirection
@@ -127,6 +133,13 @@ namespace DevExpress.SolriNex.StructuralParser
 		public bool IsStatic { get { return Has(AccessSpecifiersFlags.Static); } set { Set(AccessSpecifiersFlags.Static, value); } }
 		public bool IsVirtual { get { return Has(AccessSpecifiersFlags.Virtual); } set { Set(AccessSpecifiersFlags.Virtual, value); } }
 		public bool IsVolatile { get { return Has(AccessSpecifiersFlags.Volatile); } set { Set(AccessSpecifiersFlags.Volatile, value); } }
+		// The C++ specifiers.
+		public bool IsAuto { get { return Has(AccessSpecifiersFlags.Auto); } set { Set(AccessSpecifiersFlags.Auto, value); } }
+		public bool IsRegister { get { return Has(AccessSpecifiersFlags.Register); } set { Set(AccessSpecifiersFlags.Register, value); } }
+		public bool IsMutable { get { return Has(AccessSpecifiersFlags.Mutable); } set { Set(AccessSpecifiersFlags.Mutable, value); } }
+		public bool IsInline { get { return Has(AccessSpecifiersFlags.Inline); } set { Set(AccessSpecifiersFlags.Inline, value); } }
+		public bool IsExplicit { get { return Has(AccessSpecifiersFlags.Explicit); } set { Set(AccessSpecifiersFlags.Explicit, value); } }
+		public bool IsFriend { get { return Has(AccessSpecifiersFlags.Friend); } set { Set(AccessSpecifiersFlags.Friend, value); } }
 
 		GenericModifier _GenericModifier;
 		Expression _NameQualifier;
@@ -324,7 +337,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	}
 
 	[Serializable]
-	public partial class Method : Member
+	public partial class Method : MemberWithParameters
 	{
 		MethodTypeEnum _MethodType;
 		ConstructorInitializer _Initializer;
@@ -680,7 +693,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// A property; its accessors are its nodes.
 	/// </summary>
 	[Serializable]
-	public class Property : Member
+	public class Property : MemberWithParameters
 	{
 		public Property()
 		{
@@ -957,7 +970,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// A delegate type: its return type and parameters as a member has them.
 	/// </summary>
 	[Serializable]
-	public class DelegateDefinition : Member
+	public class DelegateDefinition : MemberWithParameters
 	{
 		public DelegateDefinition()
 		{
@@ -990,7 +1003,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// An event; its accessors (add, remove, raise) are its nodes.
 	/// </summary>
 	[Serializable]
-	public class Event : Member
+	public class Event : MemberWithParameters
 	{
 		public Event()
 		{

@@ -63,11 +63,9 @@ namespace DevExpress.SolriNex.Core
 		public object FeatureDetail { get { return _FeatureDetail; } set { _FeatureDetail = value; } }
 		public string UserGuidePage { get { return _UserGuidePage; } set { _UserGuidePage = value; } }
 		public IList Shortcuts { get { return _Shortcuts; } }
-		string _UndefinedText, _OrText;
-		/// <summary>The text shown for an action without a key, and between two keys of one action.</summary>
-		public string UndefinedText { get { return _UndefinedText; } set { _UndefinedText = value; } }
-		public string OrText { get { return _OrText; } set { _OrText = value; } }
-		/// <summary>Gives the rows of the action the behavior text.</summary>
+		public string UndefinedText { get; set; }
+		public string OrText { get; set; }
+		/// <summary>Sets the behavior text of the rows of the action.</summary>
 		public void ChangeBehaviorDescription(string actionName, string behavior)
 		{
 			foreach (ShortcutsHintRow row in _Shortcuts)
@@ -104,10 +102,76 @@ namespace DevExpress.SolriNex.Core
 		}
 	}
 
+	/// <summary>The insertion point a target picker shows while it runs; the refactorings' shared state and searches in the code.</summary>
+	public class RefactoringServices
+	{
+		SourcePoint _InsertionPoint = SourcePoint.Empty;
+		EnvDTE.EditPoint _InsertionEditPoint;
+		public SourcePoint InsertionPoint { get { return _InsertionPoint; } set { _InsertionPoint = value; } }
+		public void CleanUpInsertionPoint()
+		{
+			_InsertionPoint = SourcePoint.Empty;
+			_InsertionEditPoint = null;
+		}
+		public void StoreInsertionPoint(EnvDTE.EditPoint point)
+		{
+			_InsertionEditPoint = point;
+		}
+		/// <summary>The point stored by the target picker (where «GotoInsertionPoint» goes).</summary>
+		public EnvDTE.EditPoint GetInsertionPoint()
+		{
+			return _InsertionEditPoint;
+		}
+		/// <summary>The local or parameter a plain reference names.</summary>
+		public LanguageElement FindLocalDeclaration(LanguageElement reference)
+		{
+			ElementReferenceExpression expression = reference as ElementReferenceExpression;
+			if (expression == null || expression.Qualifier != null)
+				return null;
+			BaseVariable declaration = BaseVariable.FindDeclaration(expression, !SolriNex.Language.IsBasic);
+			return declaration == null || declaration.IsField ? null : declaration;
+		}
+		/// <summary>The assignments to the variable (statements and expressions), in text order.</summary>
+		public ArrayList CollectAssignments(LanguageElement local)
+		{
+			ArrayList result = new ArrayList();
+			BaseVariable variable = local as BaseVariable;
+			if (variable == null)
+				return result;
+			foreach (LanguageElement reference in variable.References)
+			{
+				LanguageElement parent = reference.Parent;
+				if (parent is Assignment && ((Assignment)parent).LeftSide == reference || parent is AssignmentExpression && ((AssignmentExpression)parent).LeftSide == reference)
+					result.Add(parent);
+			}
+			return result;
+		}
+		/// <summary>The type of the expression where it can be read from the code: a literal's, a
+		/// created object's, a cast's, or a variable's declared type.</summary>
+		public IElement GetExpressionType(Expression expression)
+		{
+			if (expression is PrimitiveExpression)
+			{
+				PrimitiveExpression literal = (PrimitiveExpression)expression;
+				return new TypeReferenceExpression(PrimitiveTypeUtils.GetFullTypeName(PrimitiveTypeUtils.GetPrimitiveType(literal.PrimitiveValue)));
+			}
+			if (expression is ObjectCreationExpression)
+				return ((ObjectCreationExpression)expression).ObjectType;
+			if (expression is TypeCastExpression)
+				return ((TypeCastExpression)expression).TypeReference;
+			BaseVariable variable = FindLocalDeclaration(expression) as BaseVariable;
+			if (variable != null && variable.MemberTypeReference != null)
+				return variable.MemberTypeReference;
+			return null;
+		}
+	}
+
 	public sealed partial class SolriNex
 	{
 		static readonly HintServices _Hints = new HintServices();
+		static readonly RefactoringServices _Refactoring = new RefactoringServices();
 		public static HintServices Hints { get { return _Hints; } }
+		public static RefactoringServices Refactoring { get { return _Refactoring; } }
 	}
 
 	/// <summary>An edit of a document's text, undone by putting the old text back.</summary>

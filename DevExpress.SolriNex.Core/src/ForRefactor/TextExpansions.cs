@@ -33,12 +33,10 @@ namespace DevExpress.SolriNex.Core
 	{
 		static readonly TextExpansionServices _TextExpansions = new TextExpansionServices();
 		static readonly TextCommandServices _TextCommands = new TextCommandServices();
-		static readonly RefactoringServices _Refactoring = new RefactoringServices();
 		static readonly StringServices _Strings = new StringServices();
 
 		public static TextExpansionServices TextExpansions { get { return _TextExpansions; } }
 		public static TextCommandServices TextCommands { get { return _TextCommands; } }
-		public static RefactoringServices Refactoring { get { return _Refactoring; } }
 		public static StringServices Strings { get { return _Strings; } }
 
 		public static partial class StrUtil
@@ -206,64 +204,6 @@ namespace DevExpress.SolriNex.Core
 		{
 			get { return _Buffer.Text.Substring(_Start, _End - _Start); }
 			set { _Buffer.Replace(this, value == null ? String.Empty : value); }
-		}
-	}
-
-	/// <summary>The refactorings' shared state and searches in the code.</summary>
-	public class RefactoringServices
-	{
-		EnvDTE.EditPoint _InsertionPoint;
-
-		public void StoreInsertionPoint(EnvDTE.EditPoint point)
-		{
-			_InsertionPoint = point;
-		}
-		/// <summary>The point stored by the target picker (where «GotoInsertionPoint» goes).</summary>
-		public EnvDTE.EditPoint GetInsertionPoint()
-		{
-			return _InsertionPoint;
-		}
-		/// <summary>The local or parameter a plain reference names.</summary>
-		public LanguageElement FindLocalDeclaration(LanguageElement reference)
-		{
-			ElementReferenceExpression expression = reference as ElementReferenceExpression;
-			if (expression == null || expression.Qualifier != null)
-				return null;
-			BaseVariable declaration = BaseVariable.FindDeclaration(expression, !SolriNex.Language.IsBasic);
-			return declaration == null || declaration.IsField ? null : declaration;
-		}
-		/// <summary>The assignments to the variable (statements and expressions), in text order.</summary>
-		public ArrayList CollectAssignments(LanguageElement local)
-		{
-			ArrayList result = new ArrayList();
-			BaseVariable variable = local as BaseVariable;
-			if (variable == null)
-				return result;
-			foreach (LanguageElement reference in variable.References)
-			{
-				LanguageElement parent = reference.Parent;
-				if (parent is Assignment && ((Assignment)parent).LeftSide == reference || parent is AssignmentExpression && ((AssignmentExpression)parent).LeftSide == reference)
-					result.Add(parent);
-			}
-			return result;
-		}
-		/// <summary>The type of the expression where it can be read from the code: a literal's, a
-		/// created object's, a cast's, or a variable's declared type.</summary>
-		public IElement GetExpressionType(Expression expression)
-		{
-			if (expression is PrimitiveExpression)
-			{
-				PrimitiveExpression literal = (PrimitiveExpression)expression;
-				return new TypeReferenceExpression(PrimitiveTypeUtils.GetFullTypeName(PrimitiveTypeUtils.GetPrimitiveType(literal.PrimitiveValue)));
-			}
-			if (expression is ObjectCreationExpression)
-				return ((ObjectCreationExpression)expression).ObjectType;
-			if (expression is TypeCastExpression)
-				return ((TypeCastExpression)expression).TypeReference;
-			BaseVariable variable = FindLocalDeclaration(expression) as BaseVariable;
-			if (variable != null && variable.MemberTypeReference != null)
-				return variable.MemberTypeReference;
-			return null;
 		}
 	}
 

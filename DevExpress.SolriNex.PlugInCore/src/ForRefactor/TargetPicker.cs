@@ -31,6 +31,9 @@ namespace DevExpress.SolriNex.PlugInCore
 		readonly InsertCode _Insert;
 		bool _RestOfLine;
 
+		public TargetPickerLocation(LanguageElement element) : this(element, null, InsertCode.BeforeContext)
+		{
+		}
 		public TargetPickerLocation(LanguageElement element, TargetPickerOptions options) : this(element, options, InsertCode.AfterContext)
 		{
 		}
@@ -50,6 +53,16 @@ namespace DevExpress.SolriNex.PlugInCore
 				if (_Element == null)
 					return SourcePoint.Empty;
 				return _Insert == InsertCode.AfterContext ? _Element.Range.End : _Element.Range.Start;
+			}
+		}
+		/// <summary>Where the code goes: the place before or after the element, or the start of the block of a
+		/// target type with no members.</summary>
+		public SourcePoint SourcePoint
+		{
+			get
+			{
+				Class cls = _Element as Class;
+				return cls != null && cls.NodeCount == 0 ? cls.BlockCodeRange.Start : Point;
 			}
 		}
 		/// <summary>An edit point of the document where the code goes (after the member's end, or at its start).</summary>
@@ -98,6 +111,7 @@ namespace DevExpress.SolriNex.PlugInCore
 		TextView _View;
 		ArrayList _Targets;
 		int _Index;
+		bool _StoresInsertionPoint;
 		TargetWindow _Window;
 
 		public TargetPicker(IContainer container)
@@ -130,6 +144,7 @@ namespace DevExpress.SolriNex.PlugInCore
 			_View = view;
 			_Targets = new ArrayList();
 			_Index = 0;
+			_StoresInsertionPoint = true;
 			LanguageElement parent = context == null ? null : context.Parent;
 			if (parent != null)
 				foreach (object node in parent.Nodes)
@@ -149,6 +164,37 @@ namespace DevExpress.SolriNex.PlugInCore
 				_ShortcutsHint.Show();
 			_Window = new TargetWindow(this);
 			_Window.Show();
+		}
+		/// <summary>Opens the picker on the element itself: Up and Down step among its siblings, the code goes
+		/// before the target.</summary>
+		public void Start(TextView view, LanguageElement element)
+		{
+			Stop();
+			_View = view;
+			_Targets = new ArrayList();
+			_Index = 0;
+			_StoresInsertionPoint = false;
+			LanguageElement parent = element.Parent;
+			if (parent != null)
+				foreach (object node in parent.Nodes)
+				{
+					LanguageElement sibling = node as LanguageElement;
+					if (sibling == null)
+						continue;
+					if (sibling == element)
+						_Index = _Targets.Count;
+					_Targets.Add(new TargetPickerLocation(sibling));
+				}
+			if (_Targets.Count == 0)
+				_Targets.Add(new TargetPickerLocation(element));
+			_Window = new TargetWindow(this);
+			_Window.Show();
+		}
+		public void Cancel()
+		{
+			Stop();
+			if (Canceled != null)
+				Canceled(this, EventArgs.Empty);
 		}
 		public void Stop()
 		{
@@ -176,14 +222,13 @@ namespace DevExpress.SolriNex.PlugInCore
 					TargetPickerLocation location = Target;
 					TextDocument document = _View.TextDocument;
 					Stop();
-					SolriNex.Core.SolriNex.Refactoring.StoreInsertionPoint(location.DropTargetEditPoint(document));
+					if (_StoresInsertionPoint)
+						SolriNex.Core.SolriNex.Refactoring.StoreInsertionPoint(location.DropTargetEditPoint(document));
 					if (TargetSelected != null)
 						TargetSelected(this, new TargetSelectedEventArgs(location));
 					return true;
 				case Keys.Escape:
-					Stop();
-					if (Canceled != null)
-						Canceled(this, EventArgs.Empty);
+					Cancel();
 					return true;
 			}
 			return false;

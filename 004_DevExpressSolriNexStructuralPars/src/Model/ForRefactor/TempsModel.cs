@@ -309,12 +309,6 @@ namespace DevExpress.SolriNex.StructuralParser
 		{
 			get { return IsArrayType ? TypeReferenceType.Array : IsPointerType ? TypeReferenceType.Pointer : TypeReferenceType.None; }
 		}
-		public TypeReferenceExpression(string name, TypeReferenceExpressionCollection typeArguments, SourceRange range) : this(name, range)
-		{
-			TypeArguments = typeArguments;
-		}
-		/// <summary>The type as written, with its qualifier and type arguments.</summary>
-		public string FullSignature { get { return CSharpGenerator.Expr(this); } }
 	}
 
 	public partial class Variable

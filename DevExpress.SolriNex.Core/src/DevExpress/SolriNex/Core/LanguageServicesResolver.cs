@@ -57,7 +57,7 @@ namespace DevExpress.SolriNex.Core
 		}
 		public bool SupportsOutParameters()
 		{
-			return !IsCPlusPlus && !IsBasic;
+			return !IsBasic;
 		}
 		public bool SupportsPrototypesAndImplementations()
 		{

@@ -80,6 +80,10 @@ namespace DevExpress.Refactor.Diagnostics
 		{
 			Write("Error: " + message);
 		}
+		public static void SendMsg(string format, params object[] args)
+		{
+			Write(String.Format(format, args));
+		}
 		public static void SendErrorWithStackTrace(string message)
 		{
 			Write("Error: " + message + Environment.NewLine + Environment.StackTrace);

@@ -36,7 +36,8 @@ namespace DevExpress.SolriNex.StructuralParser
 		Mutable = 8192,
 		Inline = 16384,
 		Explicit = 32768,
-		Friend = 65536
+		Friend = 65536,
+		Unsafe = 131072
 	}
 
 	public enum ArgumentDirection
@@ -96,13 +97,13 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// A declaration with a visibility and access specifiers (static, virtual, ...).
 	/// </summary>
 	[Serializable]
-	public abstract class AccessSpecifiedElement : DelimiterCapableBlock
+	public abstract partial class AccessSpecifiedElement : DelimiterCapableBlock
 	{
 		MemberVisibility _Visibility;
 		bool _IsDefaultVisibility = true;
 		AccessSpecifiersFlags _Specifiers;
 
-		public MemberVisibility Visibility { get { return _Visibility; } }
+		public MemberVisibility Visibility { get { return _Visibility; } set { SetVisibility(value); } }
 		public bool IsDefaultVisibility { get { return _IsDefaultVisibility; } }
 		public void SetVisibility(MemberVisibility visibility)
 		{
@@ -194,7 +195,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// delegates, parameters. The type reference and the parameters are detail nodes.
 	/// </summary>
 	[Serializable]
-	public abstract class Member : AccessSpecifiedElement
+	public abstract partial class Member : AccessSpecifiedElement
 	{
 		string _MemberType = String.Empty;
 		TypeReferenceExpression _MemberTypeReference;
@@ -336,7 +337,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	}
 
 	[Serializable]
-	public class Method : MemberWithParameters
+	public partial class Method : MemberWithParameters
 	{
 		MethodTypeEnum _MethodType;
 		ConstructorInitializer _Initializer;
@@ -414,7 +415,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// A variable, field or parameter.
 	/// </summary>
 	[Serializable]
-	public abstract class BaseVariable : Member, IBaseVariable
+	public abstract partial class BaseVariable : Member, IBaseVariable
 	{
 		protected BaseVariable()
 		{
@@ -549,7 +550,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	}
 
 	[Serializable]
-	public class Variable : BaseVariable
+	public partial class Variable : BaseVariable
 	{
 		public Variable()
 		{

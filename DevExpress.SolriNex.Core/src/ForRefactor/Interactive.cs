@@ -78,6 +78,19 @@ namespace DevExpress.SolriNex.Core
 		}
 	}
 
+	/// <summary>A short message shown big over the editor (a refactoring cancelled).</summary>
+	public class BigFeedback : Component
+	{
+		string _Text;
+
+		public BigFeedback(IContainer container)
+		{
+			if (container != null)
+				container.Add(this);
+		}
+		public string Text { get { return _Text; } set { _Text = value; } }
+	}
+
 	public class HintServices
 	{
 		ShortcutsHint _Shown;
@@ -89,14 +102,67 @@ namespace DevExpress.SolriNex.Core
 		}
 	}
 
-	/// <summary>The insertion point a target picker shows while it runs.</summary>
+	/// <summary>The insertion point a target picker shows while it runs; the refactorings' shared state and searches in the code.</summary>
 	public class RefactoringServices
 	{
 		SourcePoint _InsertionPoint = SourcePoint.Empty;
+		EnvDTE.EditPoint _InsertionEditPoint;
 		public SourcePoint InsertionPoint { get { return _InsertionPoint; } set { _InsertionPoint = value; } }
 		public void CleanUpInsertionPoint()
 		{
 			_InsertionPoint = SourcePoint.Empty;
+			_InsertionEditPoint = null;
+		}
+		public void StoreInsertionPoint(EnvDTE.EditPoint point)
+		{
+			_InsertionEditPoint = point;
+		}
+		/// <summary>The point stored by the target picker (where «GotoInsertionPoint» goes).</summary>
+		public EnvDTE.EditPoint GetInsertionPoint()
+		{
+			return _InsertionEditPoint;
+		}
+		/// <summary>The local or parameter a plain reference names.</summary>
+		public LanguageElement FindLocalDeclaration(LanguageElement reference)
+		{
+			ElementReferenceExpression expression = reference as ElementReferenceExpression;
+			if (expression == null || expression.Qualifier != null)
+				return null;
+			BaseVariable declaration = BaseVariable.FindDeclaration(expression, !SolriNex.Language.IsBasic);
+			return declaration == null || declaration.IsField ? null : declaration;
+		}
+		/// <summary>The assignments to the variable (statements and expressions), in text order.</summary>
+		public ArrayList CollectAssignments(LanguageElement local)
+		{
+			ArrayList result = new ArrayList();
+			BaseVariable variable = local as BaseVariable;
+			if (variable == null)
+				return result;
+			foreach (LanguageElement reference in variable.References)
+			{
+				LanguageElement parent = reference.Parent;
+				if (parent is Assignment && ((Assignment)parent).LeftSide == reference || parent is AssignmentExpression && ((AssignmentExpression)parent).LeftSide == reference)
+					result.Add(parent);
+			}
+			return result;
+		}
+		/// <summary>The type of the expression where it can be read from the code: a literal's, a
+		/// created object's, a cast's, or a variable's declared type.</summary>
+		public IElement GetExpressionType(Expression expression)
+		{
+			if (expression is PrimitiveExpression)
+			{
+				PrimitiveExpression literal = (PrimitiveExpression)expression;
+				return new TypeReferenceExpression(PrimitiveTypeUtils.GetFullTypeName(PrimitiveTypeUtils.GetPrimitiveType(literal.PrimitiveValue)));
+			}
+			if (expression is ObjectCreationExpression)
+				return ((ObjectCreationExpression)expression).ObjectType;
+			if (expression is TypeCastExpression)
+				return ((TypeCastExpression)expression).TypeReference;
+			BaseVariable variable = FindLocalDeclaration(expression) as BaseVariable;
+			if (variable != null && variable.MemberTypeReference != null)
+				return variable.MemberTypeReference;
+			return null;
 		}
 	}
 

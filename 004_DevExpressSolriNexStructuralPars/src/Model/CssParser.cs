@@ -120,35 +120,43 @@ namespace DevExpress.SolriNex.StructuralParser
 		#region Entry points
 		public override LanguageElement Parse(ParserContext parserContext, ISourceReader sourceReader)
 		{
-			InitializeContexts(parserContext);
-			LanguageElement root = Context;
-			TokenQueueBase tokens;
-			CommentCollection comments;
-			Tokenize(sourceReader, out tokens, out comments);
-			HandleQueue(new ParseData(this, tokens, WholeSourceTokenReader.Instance), null);
-			SetContext(root);
-			SetRootRange(root, tokens);
-			return root;
+			// One parse at a time per parser: its contexts and token queue are its own fields.
+			lock (this)
+			{
+				InitializeContexts(parserContext);
+				LanguageElement root = Context;
+				TokenQueueBase tokens;
+				CommentCollection comments;
+				Tokenize(sourceReader, out tokens, out comments);
+				HandleQueue(new ParseData(this, tokens, WholeSourceTokenReader.Instance), null);
+				SetContext(root);
+				SetRootRange(root, tokens);
+				return root;
+			}
 		}
 		/// <summary>
 		/// Parses the style sheet text that starts at start of another file into parent's nodes.
 		/// </summary>
 		public void ParseEmbedded(LanguageElement parent, string text, SourcePoint start, bool declarationsOnly)
 		{
-			_Start = start;
-			_DeclarationsOnly = declarationsOnly;
-			try
+			// One parse at a time per parser: its contexts and token queue are its own fields.
+			lock (this)
 			{
-				TokenQueueBase tokens;
-				CommentCollection comments;
-				Tokenize(new SourceStringReader(text), out tokens, out comments);
-				SetContext(parent);
-				HandleQueue(new ParseData(this, tokens, WholeSourceTokenReader.Instance), null);
-			}
-			finally
-			{
-				_Start = new SourcePoint(1, 1);
-				_DeclarationsOnly = false;
+				_Start = start;
+				_DeclarationsOnly = declarationsOnly;
+				try
+				{
+					TokenQueueBase tokens;
+					CommentCollection comments;
+					Tokenize(new SourceStringReader(text), out tokens, out comments);
+					SetContext(parent);
+					HandleQueue(new ParseData(this, tokens, WholeSourceTokenReader.Instance), null);
+				}
+				finally
+				{
+					_Start = new SourcePoint(1, 1);
+					_DeclarationsOnly = false;
+				}
 			}
 		}
 		internal static string ReadFile(SourceFile file)

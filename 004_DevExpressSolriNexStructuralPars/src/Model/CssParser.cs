@@ -120,27 +120,14 @@ namespace DevExpress.SolriNex.StructuralParser
 		#region Entry points
 		public override LanguageElement Parse(ParserContext parserContext, ISourceReader sourceReader)
 		{
-			// One parse at a time per parser: its contexts and token queue are its own fields.
-			lock (this)
-			{
-				InitializeContexts(parserContext);
-				LanguageElement root = Context;
-				TokenQueueBase tokens;
-				CommentCollection comments;
-				Tokenize(sourceReader, out tokens, out comments);
-				HandleQueue(new ParseData(this, tokens, WholeSourceTokenReader.Instance), null);
-				SetContext(root);
-				SetRootRange(root, tokens);
-				return root;
-			}
+			return ParseWhole(parserContext, sourceReader);
 		}
 		/// <summary>
 		/// Parses the style sheet text that starts at start of another file into parent's nodes.
 		/// </summary>
 		public void ParseEmbedded(LanguageElement parent, string text, SourcePoint start, bool declarationsOnly)
 		{
-			// One parse at a time per parser: its contexts and token queue are its own fields.
-			lock (this)
+			lock (ParseLock)
 			{
 				_Start = start;
 				_DeclarationsOnly = declarationsOnly;

@@ -35,19 +35,7 @@ namespace DevExpress.SolriNex.StructuralParser
 		}
 		public override LanguageElement Parse(ParserContext parserContext, ISourceReader sourceReader)
 		{
-			// One parse at a time per parser: its contexts and token queue are its own fields.
-			lock (this)
-			{
-				InitializeContexts(parserContext);
-				LanguageElement root = Context;
-				TokenQueueBase tokens;
-				CommentCollection comments;
-				Tokenize(sourceReader, out tokens, out comments);
-				HandleQueue(new ParseData(this, tokens, WholeSourceTokenReader.Instance), null);
-				SetContext(root);
-				CssParser.SetRootRange(root, tokens);
-				return root;
-			}
+			return ParseWhole(parserContext, sourceReader);
 		}
 
 		#region Tokenizer

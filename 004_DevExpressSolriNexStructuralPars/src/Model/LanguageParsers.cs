@@ -7,6 +7,26 @@ namespace DevExpress.SolriNex.StructuralParser
 {
 	public abstract partial class ParserBase
 	{
+		/// <summary>One parse at a time: a parser's contexts and token queue are its own fields, and
+		/// a page's parse runs the style sheet and C# parsers inside it (one lock, so no two parses
+		/// wait on each other).</summary>
+		protected static readonly object ParseLock = new object();
+		/// <summary>Parses the whole text into the context's nodes.</summary>
+		protected LanguageElement ParseWhole(ParserContext parserContext, ISourceReader sourceReader)
+		{
+			lock (ParseLock)
+			{
+				InitializeContexts(parserContext);
+				LanguageElement root = Context;
+				TokenQueueBase tokens;
+				CommentCollection comments;
+				Tokenize(sourceReader, out tokens, out comments);
+				HandleQueue(new ParseData(this, tokens, WholeSourceTokenReader.Instance), null);
+				SetContext(root);
+				CssParser.SetRootRange(root, tokens);
+				return root;
+			}
+		}
 		/// <summary>
 		/// Parses the file's text from disk into the file element; a file that cannot be read
 		/// stays empty.

@@ -194,6 +194,15 @@ namespace ZenmeRix.Tests
             Assert.True(m.IsGeneric);
             Assert.Equal(new SourcePoint(42, 2), file.Range.End);
 
+            // Usings reach the lite model with their names and ranges: the file's as using statements, a namespace's among its children.
+            LiteConverter converter = new LiteConverter();
+            INamespaceReference top = ((IUsingDeclarationStatement)converter.ConvertElement(file.Nodes[0] as LanguageElement)).NamespaceReference;
+            Assert.Equal("System (1,7)-(1,13)", top.Name + " " + top.FirstNameRange);
+            SourceFile inner = Parse("namespace N {\r\n  using L = System.IO;\r\n}\r\n");
+            INamespaceReference alias2 = System.Linq.Enumerable.Single(System.Linq.Enumerable.OfType<INamespaceReference>(converter.ConvertElement(inner.Nodes[0] as LanguageElement).AllChildren));
+            Assert.True(alias2.IsAlias);
+            Assert.Equal("L (2,13)-(2,22) IO", alias2.Name + " " + alias2.FirstNameRange + " " + alias2.Expression.Name);
+
             // A page's C# server script: its members at their places in the page.
             SourceFile page2 = new SourceFile("P.aspx");
             ParserContext context = new ParserContext();

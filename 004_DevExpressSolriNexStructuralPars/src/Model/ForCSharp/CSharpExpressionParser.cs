@@ -551,7 +551,7 @@ namespace DevExpress.SolriNex.StructuralParser
 								alias.SetRange(expression.Range);
 								expression = alias;
 							}
-							ElementReferenceExpression reference = new ElementReferenceExpression(name.EscapedValue, name.Range.Clone());
+							ElementReferenceExpression reference = new QualifiedElementReference(null, name.EscapedValue, name.Range.Clone());
 							reference.Qualifier = expression;
 							reference.AddNode(expression);
 							reference.SetStart(expression.Range);

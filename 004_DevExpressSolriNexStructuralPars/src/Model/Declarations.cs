@@ -637,7 +637,7 @@ namespace DevExpress.SolriNex.StructuralParser
 		public bool IsReferenceParam { get { return _Direction == ArgumentDirection.Ref; } }
 		public bool IsParamArray { get { return _Direction == ArgumentDirection.ParamArray; } }
 		public bool IsOptional { get { return _DefaultValueExpression != null; } }
-		ITypeReferenceExpression IParameterElement.Type { get { return MemberTypeReference as ITypeReferenceExpression; } }
+		ITypeReferenceExpression IHasType.Type { get { return MemberTypeReference as ITypeReferenceExpression; } }
 		void IParameterModifier.SetType(ITypeReferenceExpression type)
 		{
 			MemberTypeReference = type as TypeReferenceExpression;

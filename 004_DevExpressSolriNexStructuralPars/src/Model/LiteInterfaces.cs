@@ -276,10 +276,9 @@ namespace DevExpress.SolriNex.StructuralParser
 	public interface IEqualsExpression : IExpression
 	{
 	}
-	public interface IEventElement : IElement, IMemberElement
+	public interface IEventElement : IElement, IMemberElement, IHasType
 	{
 		IElement Initializer { get; }
-		ITypeReferenceExpression Type { get; }
 	}
 	public interface IExpression : IElement
 	{
@@ -297,7 +296,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	public interface IExternDeclaration : IElement
 	{
 	}
-	public interface IFieldElement : IMemberElement, IBaseVariable, IHasArrayNameModifier
+	public interface IFieldElement : IMemberElement, IBaseVariable, IHasArrayNameModifier, IHasType
 	{
 		IExpression Expression { get; }
 		bool IsConst { get; }
@@ -305,7 +304,6 @@ namespace DevExpress.SolriNex.StructuralParser
 		bool IsFixedSizeBuffer { get; }
 		bool IsTypeDef { get; }
 		IElement NodeLink { get; }
-		ITypeReferenceExpression Type { get; }
 	}
 	public interface IFinallyStatement
 	{
@@ -554,12 +552,11 @@ namespace DevExpress.SolriNex.StructuralParser
 	{
 		IExpressionCollection Initializers { get; }
 	}
-	public interface IParameterElement : IBaseVariable, IParameterModifier
+	public interface IParameterElement : IBaseVariable, IParameterModifier, IHasType
 	{
 		ArgumentDirection Direction { get; }
 		bool IsOptional { get; }
 		bool IsParamArray { get; }
-		ITypeReferenceExpression Type { get; }
 	}
 	public interface IParameterElementCollection : ICollection
 	{
@@ -627,7 +624,7 @@ namespace DevExpress.SolriNex.StructuralParser
 		IProjectElement this[int index] { get; }
 		int IndexOf(IProjectElement e);
 	}
-	public interface IPropertyElement : IMemberElement, IWithParameters
+	public interface IPropertyElement : IMemberElement, IWithParameters, IHasType
 	{
 		IMethodElement GetMethod { get; }
 		bool IsIndexed { get; }
@@ -980,7 +977,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	public interface IValueStructElement : IStructElement
 	{
 	}
-	public interface IVariableDeclarationStatement : IElement
+	public interface IVariableDeclarationStatement : IElement, IHasType
 	{
 		IExpression Expression { get; }
 		bool HasIterationExpression { get; }
@@ -989,7 +986,6 @@ namespace DevExpress.SolriNex.StructuralParser
 		bool IsImplicit { get; }
 		bool IsReturnedValue { get; }
 		IExpression IterationExpression { get; }
-		ITypeReferenceExpression Type { get; }
 	}
 	public interface IVariableDeclarationStatementCollection : ICollection
 	{

@@ -9,7 +9,7 @@ namespace DevExpress.SolriNex.StructuralParser
 	/// bounds or type arguments add them.
 	/// </summary>
 	[Serializable]
-	internal abstract class LiteTypeReferenceExpression : LiteExpression, ITypeReferenceExpression
+	internal abstract class LiteTypeReferenceExpression : LiteExpression, ITypeReferenceExpression, IWithSource
 	{
 		string _Name;
 		LiteExpression _NameQualifier;
@@ -106,7 +106,7 @@ namespace DevExpress.SolriNex.StructuralParser
 		{
 			if (resolver == null)
 				return null;
-			return resolver.ResolveType(this);
+			return resolver.Resolve((ITypeReferenceExpression)this);
 		}
 		public ITypeReferenceExpression GetElementType()
 		{

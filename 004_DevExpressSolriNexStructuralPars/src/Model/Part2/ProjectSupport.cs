@@ -227,6 +227,9 @@ namespace DevExpress.SolriNex.StructuralParser
 				foreach (LanguageElement element in parsedFile.Descendants)
 					cache.Add(element);
 				cache._LiteElements.AddRange(converter.ConvertElementList(parsedFile.Nodes));
+				// The file is the roots' parent: through it a lite element knows its file and project.
+				foreach (IElement root in cache._LiteElements)
+					((IElementModifier)root).SetParent(file);
 			}
 			if (symbols != null)
 				foreach (object symbol in symbols)

@@ -97,9 +97,11 @@ namespace DevExpress.SolriNex.Core
 					return true;
 			return false;
 		}
+		/// <summary>A static method whose first parameter is marked "this" (the method asks here when
+		/// nothing marked it).</summary>
 		public bool IsExtensionMethod(IMethodElement method)
 		{
-			return method != null && method.IsExtensionMethod();
+			return method != null && method.IsStatic && method.Parameters.Count > 0 && method.Parameters[0] is IExtensionMethodParam;
 		}
 		/// <summary>Basic modules and C++ globals are members outside types.</summary>
 		public bool SupportsRootMembers()

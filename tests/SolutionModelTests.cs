@@ -32,7 +32,8 @@ namespace ZenmeRix.Tests
                 File.WriteAllText(Path.Combine(folder, "App", "App.csproj"), MSBuild +
                     "<PropertyGroup><RootNamespace>Shop.App</RootNamespace><AssemblyName>App</AssemblyName></PropertyGroup>" +
                     "<ItemGroup><Reference Include=\"System\" /><ProjectReference Include=\"..\\Lib\\Lib.csproj\"><Name>Lib</Name></ProjectReference></ItemGroup>" +
-                    "<ItemGroup><Compile Include=\"Program.cs\" /><Content Include=\"Default.aspx\" /></ItemGroup></Project>");
+                    "<ItemGroup><Compile Include=\"Program.cs\" /><Content Include=\"Default.aspx\" /><Compile Include=\"Default.aspx.cs\" /></ItemGroup></Project>");
+                File.WriteAllText(Path.Combine(folder, "App", "Default.aspx.cs"), "namespace Shop.App { public partial class Default { void Page_Load() { } } }");
                 File.WriteAllText(Path.Combine(folder, "App", "Program.cs"), "namespace Shop.App { class Program { static void Main() { } } }");
                 File.WriteAllText(Path.Combine(folder, "App", "Default.aspx"),
                     "<%@ Page Language=\"C#\" Inherits=\"Shop.App.Default\" %>\r\n<html><body><form runat=\"server\"><asp:Button ID=\"Send\" runat=\"server\" /></form></body></html>");
@@ -58,7 +59,7 @@ namespace ZenmeRix.Tests
                 Assert.Equal("Shop.App", app.DefaultNamespace);
 
                 // the files, each with its build action; the page and the style sheet read by their parsers
-                Assert.Equal("Default.aspx,Program.cs", Names(app.DiskFiles));
+                Assert.Equal("Default.aspx,Default.aspx.cs,Program.cs", Names(app.DiskFiles));
                 Assert.Equal("Site.css,Util.cs", Names(lib.DiskFiles));
                 Assert.Equal(SourceFileBuildAction.Compile, app.FindDiskFile(Path.Combine(folder, "App", "Program.cs")).LoadBuildAction);
                 SourceFile page = app.FindDiskFile(Path.Combine(folder, "App", "Default.aspx"));
@@ -74,11 +75,12 @@ namespace ZenmeRix.Tests
                 Assert.Equal(Path.Combine(folder, "Lib", "out", "Shop.Lib.dll"), toLib.FilePath);
                 Assert.Same(lib, solution.GetProjectByFullName(toLib.SourceProjectFullName));
 
-                // the project's symbols, built from its parsed files: the page's class with a field for its button
+                // the project's symbols, built from its parsed files: the page's class with a field for its button and its code-behind's method
                 app.BuildProjectSymbols();
                 ITypeElement pageClass = app.ProjectSymbols["Shop.App.Default"] as ITypeElement;
                 Assert.NotNull(pageClass);
                 Assert.Contains(pageClass.Children.OfType<IFieldElement>(), f => f.Type.Name == "System.Web.UI.WebControls.Button" && f.IsRunAtServer && f.NodeLink != null);
+                Assert.Contains(pageClass.Children.OfType<IMethodElement>(), m => m.Name == "Page_Load");
                 Assert.DoesNotContain(lib.AssemblyReferences.OfType<AssemblyReference>(), r => r.IsProjectReference);
             }
             finally

@@ -75,11 +75,11 @@ namespace DevExpress.SolriNex.StructuralParser
 			return IsType(element) || IsNamespace(element);
 		}
 		/// <summary>
-		/// A member of a type that is not itself a type.
+		/// A member of a type (of the lite model or of a parsed file) that is not itself a type.
 		/// </summary>
 		public static bool IsMember(IElement element)
 		{
-			return element is IMemberElement && !(element is ITypeElement);
+			return (element is IMemberElement || element is Member) && !IsType(element);
 		}
 		public static bool IsNonPrivateMember(IElement element)
 		{

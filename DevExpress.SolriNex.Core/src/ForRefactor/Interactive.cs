@@ -102,9 +102,14 @@ namespace DevExpress.SolriNex.Core
 		}
 	}
 
-	/// <summary>The insertion point a target picker shows while it runs; the refactorings' shared state and searches in the code.</summary>
-	public class RefactoringServices
+	/// <summary>The insertion point a target picker shows while it runs; the refactorings' shared state and searches in the code;
+	/// the references of a declaration (ParserServices.RefactoringService), found by the ReferenceSearcher.</summary>
+	public class RefactoringServices : IRefactoringService
 	{
+		public IElementCollection FindAllReferences(IElement scope, IElement element)
+		{
+			return new ReferenceSearcher().FindLiteReferences(scope, element);
+		}
 		SourcePoint _InsertionPoint = SourcePoint.Empty;
 		EnvDTE.EditPoint _InsertionEditPoint;
 		public SourcePoint InsertionPoint { get { return _InsertionPoint; } set { _InsertionPoint = value; } }

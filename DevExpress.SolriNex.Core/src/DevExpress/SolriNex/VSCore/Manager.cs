@@ -55,6 +55,7 @@ namespace DevExpress.SolriNex.VSCore
 			_VCProjects.HookEvents(new ProjectItemEventsListener());
 			_WebProjects = new WebProjectManager70();
 			DevExpress.SolriNex.StructuralParser.ParserServices.RegisterSourceModelService(DevExpress.SolriNex.Core.SolriNex.Source);
+			DevExpress.SolriNex.StructuralParser.ParserServices.RegisterRefactoringService(DevExpress.SolriNex.Core.SolriNex.Refactoring);
 		}
 		public static void ShutDown()
 		{

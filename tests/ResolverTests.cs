@@ -161,5 +161,93 @@ namespace ZenmeRix.Tests
             places.Sort();
             Assert.Equal(new[] { new SourceRange(4, 18, 4, 23).ToString(), new SourceRange(4, 26, 4, 31).ToString(), new SourceRange(5, 29, 5, 34).ToString() }, places.ToArray());
         }
+
+        /// <summary>A plug-in that, on the refactor command Resolve, prints each reference of Shop's files with its
+        /// declaration, then the references Find All References gives for Product and for its WithTax.</summary>
+        const string ResolveProbe =
+            "using System; using DevExpress.SolriNex.Common; using DevExpress.SolriNex.Core; using DevExpress.SolriNex.StructuralParser;\n" +
+            "[assembly: ZenmeRixAssembly(\"Probe\", ZenmeRixAssemblyType.ZenmeRixPlugIn, PlugInLoadType.Startup)]\n" +
+            "public class ProbePlugIn : IPlugIn {\n" +
+            "  static string Place(IElement e) { return System.IO.Path.GetFileName(e.FirstFile == null ? \"\" : e.FirstFile.Name) + e.FirstNameRange.Start; }\n" +
+            "  static void Walk(IElement scope) { foreach (IElement e in scope.AllChildren) { if (e is IElementReferenceExpression || e is ITypeReferenceExpression || e is IMethodReferenceExpression) {\n" +
+            "    IElement d = e.GetDeclaration(); Console.WriteLine(e.Name + e.FirstNameRange.Start + \" \" + (d == null ? \"null\" : d.FullName + \" \" + Place(d))); } Walk(e); } }\n" +
+            "  public void InitializePlugIn() { EventNexus.RefactorCommand += delegate(RefactorCommandEventArgs ea) { ea.Applied = true;\n" +
+            "    SolutionElement solution = SolriNex.Source.ActiveSolution;\n" +
+            "    foreach (ProjectElement project in solution.AllProjects) { project.SyncProjectSymbolsAfterWait(); project.BuildProjectSymbols(); }\n" +
+            "    ProjectElement shop = solution.GetProject(\"Shop\");\n" +
+            "    foreach (SourceFile file in shop.DiskFiles) foreach (IElement e in ((FileReferencesCache)shop.SourceModel.FileTables[file]).LiteElements) Walk(e);\n" +
+            "    IElement product = (IElement)solution.GetProject(\"Catalog\").ProjectSymbols[\"Catalog.Product\"];\n" +
+            "    foreach (IElement declaration in new IElement[] { product, product.Children.FindElementByFullName(\"Catalog.Product.WithTax\", true) })\n" +
+            "      foreach (IElement reference in declaration.FindAllReferences()) Console.WriteLine(\"found \" + declaration.Name + \" \" + Place(reference)); }; }\n" +
+            "  public void FinalizePlugIn() {} }\n";
+
+        /// <summary>Shop references Catalog; in devenv with the add-in, Shop's references resolve to their
+        /// declarations (types of the same project, the other project, the library and primitives, members of
+        /// List&lt;Product&gt; and int?, implicitly typed locals, a partial class's members from both files), and Find
+        /// All References finds Product and WithTax in both projects.</summary>
+        [Fact]
+        public void InASolutionOfTwoProjectsReferencesResolveAndAreFound()
+        {
+            using (Sandbox box = new Sandbox())
+            {
+                string install = Path.Combine(box.Folder, "install");
+                Directory.CreateDirectory(Path.Combine(install, "PlugIns"));
+                Sandbox.Compile(Path.Combine(install, "SystemPlugIns", "Probe.dll"), ResolveProbe, false, "DevExpress.SolriNex.Core.dll");
+                File.Copy(Sandbox.Bin("SystemPlugIns/DXSourceTreeResolver.dll"), Path.Combine(install, "SystemPlugIns", "DXSourceTreeResolver.dll"));
+                box.SetKey("LocalMachine", Root, "InstallPath", install);
+                box.SetKey("CurrentUser", Root, "SettingsPath", Path.Combine(box.Folder, "settings"));
+                string addins = Path.Combine(box.Home, ".config/Microsoft/MSEnvShared/Addins");
+                Directory.CreateDirectory(addins);
+                string addin = File.ReadAllText(Path.Combine(Sandbox.Root, "019_DevExpressZenmeRixInstaller/VSOrcas/DevExpressToolsOrcas.Addin"));
+                File.WriteAllText(Path.Combine(addins, "DevExpressToolsOrcas.Addin"), addin.Replace("[InstallDir]", Path.Combine(Sandbox.Root, "bin")));
+                const string Project = "<Project ToolsVersion=\"3.5\" xmlns=\"http://schemas.microsoft.com/developer/msbuild/2003\"><PropertyGroup><AssemblyName>{0}</AssemblyName></PropertyGroup><ItemGroup><Reference Include=\"System\" />{1}</ItemGroup></Project>";
+                Directory.CreateDirectory(Path.Combine(box.Folder, "Catalog"));
+                Directory.CreateDirectory(Path.Combine(box.Folder, "Shop"));
+                File.WriteAllText(Path.Combine(box.Folder, "All.sln"), "Microsoft Visual Studio Solution File, Format Version 10.00\r\n" +
+                    "Project(\"{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}\") = \"Shop\", \"Shop\\Shop.csproj\", \"{11111111-1111-1111-1111-111111111111}\"\r\nEndProject\r\n" +
+                    "Project(\"{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}\") = \"Catalog\", \"Catalog\\Catalog.csproj\", \"{22222222-2222-2222-2222-222222222222}\"\r\nEndProject\r\n");
+                File.WriteAllText(Path.Combine(box.Folder, "Catalog", "Catalog.csproj"), string.Format(Project, "Catalog", "<Compile Include=\"Product.cs\" />"));
+                File.WriteAllText(Path.Combine(box.Folder, "Catalog", "Product.cs"), "namespace Catalog {\r\n  public class Product {\r\n    public string Name;\r\n" +
+                    "    public decimal Price;\r\n    public decimal WithTax() { return Price; }\r\n    Product Twice() { WithTax(); return this; }\r\n  }\r\n}\r\n");
+                File.WriteAllText(Path.Combine(box.Folder, "Shop", "Shop.csproj"), string.Format(Project, "Shop",
+                    "<ProjectReference Include=\"..\\Catalog\\Catalog.csproj\"><Name>Catalog</Name></ProjectReference><Compile Include=\"Checkout.cs\" /><Compile Include=\"Checkout.Part.cs\" />"));
+                File.WriteAllText(Path.Combine(box.Folder, "Shop", "Checkout.cs"), "using System.Collections.Generic;\r\nusing Catalog;\r\n" +
+                    "namespace Shop {\r\n  public partial class Checkout {\r\n" +
+                    "    List<Product> items = new List<Product>();\r\n" +
+                    "    int Count() { return items.Count; }\r\n" +
+                    "    decimal Total(Product p, int? n, object o) {\r\n" +
+                    "      Checkout other = new Checkout();\r\n" +
+                    "      items.Add(p);\r\n" +
+                    "      string s = items[0].Name + items.Find(x => x.Price > 1).Name;\r\n" +
+                    "      foreach (var q in items) s = q.Name;\r\n" +
+                    "      var k = n.Value;\r\n" +
+                    "      var f = items.Find(x => true); var c = (Product)o; var e = items[0]; var a = new[] { (Product)o };\r\n" +
+                    "      s = f.Name + c.Name + e.Name + a[0].Name + k.CompareTo(1);\r\n" +
+                    "      Label();\r\n" +
+                    "      return p.WithTax();\r\n    }\r\n  }\r\n}\r\n");
+                File.WriteAllText(Path.Combine(box.Folder, "Shop", "Checkout.Part.cs"), "namespace Shop {\r\n  public partial class Checkout {\r\n    void Label() { Count(); }\r\n  }\r\n}\r\n");
+
+                int rc = box.Run("devenv.exe", "\"" + Path.Combine(box.Folder, "All.sln") + "\" /command \"SolriNex.Refactor Resolve\"", 120000);
+                string output = box.Output.Result;
+                Assert.True(rc == 0, output + box.Error.Result);
+                foreach (string line in new string[] {
+                    // types: the same project, the other project through a using, the library, a primitive
+                    "Checkout(8,7) Shop.Checkout Checkout.cs(4,24)", "Product(7,19) Catalog.Product Product.cs(2,16)",
+                    "List(5,5) System.Collections.Generic.List`1 (0,0)", "int(6,5) System.Int32 (0,0)",
+                    // members of List<Product> and of its elements, of int?, of implicitly typed locals
+                    "Add(9,13) System.Collections.Generic.List`1.Add (0,0)", "Count(6,32) System.Collections.Generic.List`1.Count (0,0)",
+                    "Name(10,27) Catalog.Product.Name Product.cs(3,19)", "Name(10,63) Catalog.Product.Name Product.cs(3,19)",
+                    "Name(11,38) Catalog.Product.Name Product.cs(3,19)", "Value(12,17) System.Nullable`1.Value (0,0)",
+                    "Name(14,13) Catalog.Product.Name Product.cs(3,19)", "Name(14,22) Catalog.Product.Name Product.cs(3,19)",
+                    "Name(14,31) Catalog.Product.Name Product.cs(3,19)", "Name(14,43) Catalog.Product.Name Product.cs(3,19)",
+                    "CompareTo(14,52) System.Int32.CompareTo (0,0)",
+                    // a call into the other project; the partial class's members in either file
+                    "WithTax(16,16) Catalog.Product.WithTax Product.cs(5,20)", "Label(15,7) Shop.Checkout.Label Checkout.Part.cs(3,10)",
+                    "Count(3,20) Shop.Checkout.Count Checkout.cs(6,9)",
+                    "found Product Checkout.cs(5,10)", "found Product Checkout.cs(7,19)", "found Product Product.cs(6,5)",
+                    "found WithTax Checkout.cs(16,16)", "found WithTax Product.cs(6,23)" })
+                    Assert.Contains(line + System.Environment.NewLine, output);
+            }
+        }
     }
 }

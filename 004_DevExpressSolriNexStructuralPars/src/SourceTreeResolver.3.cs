@@ -120,6 +120,8 @@ namespace DevExpress.SolriNex.StructuralParser {
             if(element == null)
                 return null;
             ITypeParameter param = (ITypeParameter)element;
+            if(param.IsActivated)
+                return ResolveType(param.ActivatedType);
             return CreateTypeParameterType(param);
         }
 

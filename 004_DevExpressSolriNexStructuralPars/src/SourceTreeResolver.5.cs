@@ -688,6 +688,9 @@ namespace DevExpress.SolriNex.StructuralParser {
       ITypeElement nonUpdatedType = GetParentTypeForElement(element);
       if(nonUpdatedType == null)
         return null;
+      // An activated generic is its own declaration (its type parameters hold the type arguments).
+      if(nonUpdatedType.IsActivatedGeneric)
+        return nonUpdatedType;
 
       ITypeElement typeFromMapping = FindElementByFullName(element, nonUpdatedType.FullName) as ITypeElement;
       if(typeFromMapping == null)

@@ -471,11 +471,11 @@ namespace DevExpress.SolriNex.StructuralParser
 		public bool IsAspxTag { get { return _IsAspxTag; } set { _IsAspxTag = value; } }
 		public bool IsRunAtServer { get { return _IsRunAtServer; } set { _IsRunAtServer = value; } }
 		/// <summary>
-		/// The loop variable's step in Basic's "For ... Next x" form, or null.
+		/// The collection a loop variable iterates (a foreach variable's is its loop's expression), or null.
 		/// </summary>
 		public Expression IterationExpression
 		{
-			get { return _IterationExpression; }
+			get { return _IterationExpression != null || !(Parent is ForEach) ? _IterationExpression : ((ForEach)Parent).Expression; }
 			set { SetDetail(ref _IterationExpression, value); }
 		}
 		/// <summary>

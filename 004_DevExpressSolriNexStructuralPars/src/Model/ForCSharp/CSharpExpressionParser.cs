@@ -734,6 +734,7 @@ namespace DevExpress.SolriNex.StructuralParser
 			if (queue.CurrentTokenMatches(Token.OPEN_BRACKET))
 			{
 				ArrayCreateExpression implicitArray = new ArrayCreateExpression();
+				implicitArray.BaseType = new TypeReferenceExpression((TypeReferenceExpression)null, 1);
 				while (queue.Count > 0 && !queue.CurrentTokenMatches(Token.OPEN_BRACE))
 					queue.Dequeue();
 				implicitArray.Initializer = ParseArrayInitializer(queue);

@@ -34,14 +34,22 @@ namespace DevExpress.SolriNex.StructuralParser
 	}
 
 	/// <summary>
-	/// Hands generic declarations to the resolver as they are declared: type arguments are not
-	/// substituted into them (an activated element keeps its declaration's type parameters).
+	/// Activates generic declarations with the type arguments of the expression that names them: a
+	/// copy of the declaration (its GenericTemplate the declaration, its parent the declaration's)
+	/// whose type parameters have the type arguments as their activated types, so the resolver reads
+	/// a member's type T of an activated List&lt;T&gt; as the argument. A declaration that is not
+	/// generic, is activated already, or gets no matching type arguments is handed back as it is.
 	/// </summary>
 	public static class GenericElementActivator
 	{
 		public static IElementCollection ActivateGenericElements(SourceTreeResolver resolver, IElementCollection elements, IExpression expression)
 		{
-			return elements;
+			if (elements == null || GetTypeArguments(expression) == null)
+				return elements;
+			IElementCollection result = new IElementCollection();
+			for (int i = 0; i < elements.Count; i++)
+				result.Add(ActivateGenericElementIfNeeded(elements[i], expression));
+			return result;
 		}
 		public static IElementCollection ActivateGenericElements(SourceTreeResolver resolver, IElementCollection elements, IElement declaration, IExpressionCollection arguments)
 		{
@@ -49,15 +57,37 @@ namespace DevExpress.SolriNex.StructuralParser
 		}
 		public static IElement ActivateGenericElementIfNeeded(IElement element, IExpression expression)
 		{
-			return element;
+			return ActivateGenericElementIfNeeded(element, GetTypeArguments(expression));
 		}
 		public static IElement ActivateGenericElementIfNeeded(SourceTreeResolver resolver, IElement element, IExpression expression)
 		{
-			return element;
+			return ActivateGenericElementIfNeeded(element, GetTypeArguments(expression));
 		}
 		public static IElement ActivateGenericElementIfNeeded(IElement element, ITypeReferenceExpressionCollection typeArguments)
 		{
-			return element;
+			IGenericElement generic = element as IGenericElement;
+			LiteElement lite = element as LiteElement;
+			if (generic == null || lite == null || typeArguments == null || generic.IsActivatedGeneric
+				|| generic.TypeParameters == null || generic.TypeParameters.Count != typeArguments.Count)
+				return element;
+			ElementCloneOptions options = new ElementCloneOptions();
+			options.KeepAsseccSpecifierTemplate = true;
+			LiteElement clone = lite.Clone(options);
+			clone.SetParent(lite.Parent);
+			ITypeParameterCollection parameters = ((IGenericElement)clone).TypeParameters;
+			for (int i = 0; i < parameters.Count; i++)
+			{
+				ITypeParameterModifier parameter = parameters[i] as ITypeParameterModifier;
+				if (parameter != null)
+					parameter.SetActivatedType(typeArguments[i]);
+			}
+			return clone;
+		}
+		static ITypeReferenceExpressionCollection GetTypeArguments(IExpression expression)
+		{
+			ITypeReferenceExpressionCollection arguments = expression is ITypeReferenceExpression ? ((ITypeReferenceExpression)expression).TypeArguments
+				: expression is IGenericExpression ? ((IGenericExpression)expression).TypeArguments : null;
+			return arguments == null || arguments.Count == 0 ? null : arguments;
 		}
 	}
 
@@ -149,9 +179,13 @@ namespace DevExpress.SolriNex.StructuralParser
 				return null;
 			for (int i = 0; i < expressions.Count; i++)
 			{
-				IObjectCreationExpression creation = expressions[i] as IObjectCreationExpression;
-				if (creation != null && creation.ObjectType != null)
-					return creation.ObjectType;
+				ITypeReferenceExpression type = expressions[i] as ITypeReferenceExpression;
+				if (type == null && expressions[i] is ITypeCastExpression)
+					type = ((ITypeCastExpression)expressions[i]).TypeReference;
+				if (type == null && expressions[i] is IObjectCreationExpression)
+					type = ((IObjectCreationExpression)expressions[i]).ObjectType;
+				if (type != null)
+					return type;
 			}
 			return null;
 		}

@@ -236,7 +236,7 @@ namespace ZenmeRix.Tests
                     "List(5,5) System.Collections.Generic.List`1 (0,0)", "int(6,5) System.Int32 (0,0)",
                     // members of List<Product> and of its elements, of int?, of implicitly typed locals
                     "Add(9,13) System.Collections.Generic.List`1.Add (0,0)", "Count(6,32) System.Collections.Generic.List`1.Count (0,0)",
-                    "Name(10,27) Catalog.Product.Name Product.cs(3,19)", "Name(10,63) Catalog.Product.Name Product.cs(3,19)",
+                    "Name(10,27) Catalog.Product.Name Product.cs(3,19)", "Name(10,63) Catalog.Product.Name Product.cs(3,19)", "Price(10,52) Catalog.Product.Price Product.cs(4,20)",
                     "Name(11,38) Catalog.Product.Name Product.cs(3,19)", "Value(12,17) System.Nullable`1.Value (0,0)",
                     "Name(14,13) Catalog.Product.Name Product.cs(3,19)", "Name(14,22) Catalog.Product.Name Product.cs(3,19)",
                     "Name(14,31) Catalog.Product.Name Product.cs(3,19)", "Name(14,43) Catalog.Product.Name Product.cs(3,19)",

@@ -847,10 +847,9 @@ namespace DevExpress.SolriNex.StructuralParser
 			if (start.Type == Token.IDENTIFIER)
 			{
 				queue.Dequeue();
-				Param parameter = new Param(start.Value);
+				Param parameter = new LambdaImplicitlyTypedParam(start.Value);
 				parameter.NameRange = start.Range.Clone();
 				parameter.SetRange(start.Range.Clone());
-				parameter.HasType = false;
 				lambda.AddParameter(parameter);
 			}
 			else
@@ -889,7 +888,7 @@ namespace DevExpress.SolriNex.StructuralParser
 				if (name == null || name.Type != Token.IDENTIFIER)
 					throw new FormatException("A parameter name is expected.");
 				queue.Dequeue();
-				Param parameter = new Param(name.Value);
+				Param parameter = type == null && owner is LambdaExpression ? new LambdaImplicitlyTypedParam(name.Value) : new Param(name.Value);
 				parameter.Direction = direction;
 				parameter.NameRange = name.Range.Clone();
 				if (type != null)

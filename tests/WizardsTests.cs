@@ -38,6 +38,12 @@ namespace ZenmeRix.Tests
 			return project;
 		}
 
+		/// <summary>Builds an added C# item with mcs against bin/, as the plug-in's project would.</summary>
+		static void Builds(string item)
+		{
+			Sandbox.Compile(Path.ChangeExtension(item, ".dll"), File.ReadAllText(item), false, "DevExpress.SolriNex.Core.dll", "DevExpress.SolriNex.PlugInCore.dll");
+		}
+
 		static string[] Items(string project, string kind)
 		{
 			return XDocument.Load(project).Descendants(MSBuild + kind).Select(e => (string)e.Attribute("Include")).ToArray();
@@ -86,6 +92,7 @@ namespace ZenmeRix.Tests
 				Assert.Contains("namespace Tools\n", text.Replace("\r", ""));
 				Assert.Contains("public class MyPlugIn : StandardPlugIn", text);
 				Assert.DoesNotContain("%", text);
+				Builds(item);
 				Assert.Equal(new[] { "MyPlugIn.cs" }, Items(project, "Compile"));
 				Assert.Equal(new[] { "DevExpress.SolriNex.Core", "DevExpress.SolriNex.VSCore", "DevExpress.SolriNex.PlugInCore",
 					"DevExpress.SolriNex.StructuralParser", "EnvDTE", "System", "System.Drawing", "System.Windows.Forms" }, Items(project, "Reference"));
@@ -99,6 +106,14 @@ namespace ZenmeRix.Tests
 				Assert.Contains("Public Class Second", File.ReadAllText(Path.Combine(box.Folder, "VbTools", "Second.vb")));
 				Assert.NotEqual(0, box.Run("devenv.exe", "/wizard \"" + vsz + "\" \"" + vbProject + "\" Second /silent"));
 				Assert.Equal(new[] { "Second.vb" }, Items(vbProject, "Compile"));
+
+				// An empty name is refused before the wizard runs: the project stays as it was.
+				string before = File.ReadAllText(vbProject);
+				string[] files = Directory.GetFiles(Path.GetDirectoryName(vbProject));
+				Assert.Equal(1, box.Run("devenv.exe", "/wizard \"" + vsz + "\" \"" + vbProject + "\" \"\" /silent"));
+				Assert.NotEmpty(await box.Error);
+				Assert.Equal(before, File.ReadAllText(vbProject));
+				Assert.Equal(files, Directory.GetFiles(Path.GetDirectoryName(vbProject)));
 			}
 		}
 
@@ -116,15 +131,17 @@ namespace ZenmeRix.Tests
 				Assert.Contains("Title = \"Code Explorer\";", text);
 				Guid guid;
 				Assert.True(Guid.TryParse(text.Split(new[] { "[Guid(\"" }, StringSplitOptions.None)[1].Substring(0, 36), out guid));
-				Assert.DoesNotContain("SolriNexEvents", text);
+				Assert.DoesNotContain("ZenmeRixEvents", text);
 				Assert.DoesNotContain("%", text);
+				Builds(Path.Combine(box.Folder, "Tools", "ExplorerWindow.cs"));
 
 				// With events the event code stays and only the marker lines go; an empty title is the class name.
 				File.WriteAllText(vsz, "VSWIZARD 7.0\nWizard=DevExpress.SolriNex.Wizards.ToolWindowItemWizard\nParam=\nParam=true\n");
 				Assert.Equal(0, box.Run("devenv.exe", "/wizard \"" + vsz + "\" \"" + project + "\" EventsWindow /silent"));
 				text = File.ReadAllText(Path.Combine(box.Folder, "Tools", "EventsWindow.cs")).Replace("\r", "");
-				Assert.Contains("Title = \"EventsWindow\";\n\t\tprivate SolriNexEvents events = new SolriNexEvents();\n\t}", text);
+				Assert.Contains("Title = \"EventsWindow\";\n\t\tprivate DevExpress.ZenmeRix.PlugInCore.ZenmeRixEvents events = new DevExpress.ZenmeRix.PlugInCore.ZenmeRixEvents(null);\n\t}", text);
 				Assert.DoesNotContain("%", text);
+				Builds(Path.Combine(box.Folder, "Tools", "EventsWindow.cs"));
 			}
 		}
 
@@ -135,12 +152,13 @@ namespace ZenmeRix.Tests
 			{
 				string project = NewProject(box, "CSharp", "Tools");
 				string vsz = Path.Combine(box.Folder, "op.vsz");
-				File.WriteAllText(vsz, "VSWIZARD 7.0\nWizard=DevExpress.SolriNex.Wizards.OptionsPageItemWizard\nParam=Editor\nParam=Colors\n");
+				File.WriteAllText(vsz, "VSWIZARD 7.0\nWizard=DevExpress.SolriNex.Wizards.OptionsPageItemWizard\nParam=Core\\Plug-in Manager\nParam=Colors\n");
 				Assert.Equal(0, box.Run("devenv.exe", "/wizard \"" + vsz + "\" \"" + project + "\" OptColors /silent"));
 				string text = File.ReadAllText(Path.Combine(box.Folder, "Tools", "OptColors.cs"));
 				Assert.Contains("public class OptColors : OptionsPage", text);
-				Assert.Contains("return \"Editor\";", text);
+				Assert.Contains("return @\"Core\\Plug-in Manager\";", text);
 				Assert.Contains("return \"Colors\";", text);
+				Builds(Path.Combine(box.Folder, "Tools", "OptColors.cs"));
 				Assert.Equal(new[] { "OptColors.cs" }, Items(project, "Compile"));
 			}
 		}

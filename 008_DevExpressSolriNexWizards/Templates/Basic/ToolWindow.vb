@@ -9,7 +9,7 @@ Namespace %NAMESPACE%
 		Inherits ToolWindowPlugIn
 		Public Const Title As String = "%TITLE%"
 %BEGINEVENTS%
-		Private events As New SolriNexEvents()
+		Private events As New DevExpress.ZenmeRix.PlugInCore.ZenmeRixEvents(Nothing)
 %ENDEVENTS%
 	End Class
 End Namespace

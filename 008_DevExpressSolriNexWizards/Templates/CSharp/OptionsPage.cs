@@ -6,7 +6,7 @@ namespace %NAMESPACE%
 	{
 		public static string GetCategory()
 		{
-			return "%CATEGORY%";
+			return @"%CATEGORY%";
 		}
 		public static string GetPageName()
 		{

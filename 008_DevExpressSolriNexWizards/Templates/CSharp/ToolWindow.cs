@@ -10,7 +10,7 @@ namespace %NAMESPACE%
 	{
 		public const string Title = "%TITLE%";
 %BEGINEVENTS%
-		private SolriNexEvents events = new SolriNexEvents();
+		private DevExpress.ZenmeRix.PlugInCore.ZenmeRixEvents events = new DevExpress.ZenmeRix.PlugInCore.ZenmeRixEvents(null);
 %ENDEVENTS%
 	}
 }

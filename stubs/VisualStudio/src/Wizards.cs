@@ -65,6 +65,12 @@ namespace VisualStudio
 				return 1;
 			}
 			string vsz = Path.GetFullPath(args[1]), target = Path.GetFullPath(args[2]), name = args[3];
+			// The dialogs refuse an empty name before any wizard runs.
+			if (name.Trim().Length == 0)
+			{
+				Console.Error.WriteLine("Enter a name.");
+				return 1;
+			}
 			bool silent = args.Length > 4 && string.Equals(args[4], "/silent", StringComparison.OrdinalIgnoreCase);
 			Dte dte = new Dte71();
 			object[] context;

@@ -180,6 +180,8 @@ namespace ZenmeRix.Tests
                     control.DrawToBitmap(bitmap, new Rectangle(Point.Empty, control.Size));
                     Point corner = new Point(info.DayCells[cell].X + 2, info.DayCells[cell].Y + 2);
                     Assert.Equal(SystemColors.Highlight.ToArgb(), bitmap.GetPixel(corner.X, corner.Y).ToArgb());
+                    Point arrow = new Point(info.DecMonth.X + info.DecMonth.Width / 2 + 1, info.DecMonth.Y + info.DecMonth.Height / 2);
+                    Assert.Equal(SystemColors.ControlText.ToArgb(), bitmap.GetPixel(arrow.X, arrow.Y).ToArgb());
                 }
                 Call(control, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, info.IncMonth.X + 2, info.IncMonth.Y + 2, 0));
                 Assert.Equal(new DateTime(2024, 3, 1), info.CurrentMonth);

@@ -109,7 +109,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors {
         protected override void SetForeColorCore(Color color) {
             AppearanceCalendar.ForeColor = color;
         }
-        protected internal override AppearanceObject HeaderAppearanceCore { get { return AppearanceHeader; } }
+        protected internal override AppearanceObject HeaderAppearanceCore { get { return new AppearanceObject(AppearanceHeader, base.HeaderAppearanceCore); } }
         protected internal override AppearanceObject CalendarAppearanceCore { get { return AppearanceCalendar; } }
         bool ShouldSerializeAppearanceHeader() { return AppearanceHeader.ShouldSerialize();}
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]

@@ -89,15 +89,21 @@ namespace ZenmeRix.Tests
             Assert.Equal("ItemParts", levels.GetLevelNameByView(parts));
             Assert.Equal("", levels.GetLevelNameByView(other));
 
+            BaseView makers = new BaseView();
+            levels.Add("PartMakers", makers);
+
             DataSet ds = new DataSet();
-            DataTable o = ds.Tables.Add("Orders"), i = ds.Tables.Add("Items"), p = ds.Tables.Add("Parts");
-            o.Columns.Add("Id"); i.Columns.Add("Id"); i.Columns.Add("Order"); p.Columns.Add("Item");
+            DataTable o = ds.Tables.Add("Orders"), i = ds.Tables.Add("Items"), p = ds.Tables.Add("Parts"), m = ds.Tables.Add("Makers");
+            o.Columns.Add("Id"); i.Columns.Add("Id"); i.Columns.Add("Order"); p.Columns.Add("Item"); p.Columns.Add("Id"); m.Columns.Add("Part");
             ds.Relations.Add("OrderItems", o.Columns[0], i.Columns[1]);
             ds.Relations.Add("ItemParts", i.Columns[0], p.Columns[0]);
-            grid.DataMember = "Orders";
+            ds.Relations.Add("PartMakers", p.Columns[1], m.Columns[0]);
             grid.DataSource = ds;
+            grid.DataMember = "Orders";
             Assert.Equal(1, grid.LevelTree.Nodes.Count);
-            Assert.Same(parts, grid.LevelTree.Nodes["OrderItems"].Nodes["ItemParts"].LevelTemplate);
+            GridLevelNode partsNode = grid.LevelTree.Nodes["OrderItems"].Nodes["ItemParts"];
+            Assert.Same(parts, partsNode.LevelTemplate);
+            Assert.Same(makers, partsNode.Nodes["PartMakers"].LevelTemplate);
 
             levels.Clear();
             Assert.Empty(grid.ViewCollection);

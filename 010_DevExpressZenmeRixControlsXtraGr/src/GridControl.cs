@@ -105,8 +105,8 @@ namespace DevExpress.ZenmeRix.Controls.XtraGrid {
 				return null;
 			}
 		}
-		public GridLevelNode Add(string relationName, BaseView levelTemplate) {
-			GridLevelNode node = new GridLevelNode(relationName, levelTemplate);
+		public GridLevelNode Add(string relationName, BaseView levelTemplate) { return Add(new GridLevelNode(relationName, levelTemplate)); }
+		internal GridLevelNode Add(GridLevelNode node) {
 			node.SetParent(owner);
 			List.Add(node);
 			return node;

@@ -39,14 +39,14 @@ namespace DevExpress.ZenmeRix.Controls.XtraGrid {
 		void ConvertNodes(DetailNodeInfo parentNode, DetailNodeInfo[] nodes, int level) {
 			GridLevelNode node, parentTreeNode;
 			foreach(DetailNodeInfo t in nodes) {
-				// Root-level relations stay where they are; deeper ones are re-added under their
-				// parent's node and the original node is disposed.
+				// Root-level relations stay where they are; a deeper one not yet under its parent's
+				// node moves there with its sub-levels.
 				if(parentNode != null && level > 0) {
 					node = gridControl.LevelTree.Nodes[t.Caption];
 					parentTreeNode = gridControl.LevelTree.Nodes[parentNode.Caption];
-					if(node != null && parentTreeNode != null) {
-						parentTreeNode.Nodes.Add(node.RelationName, node.LevelTemplate);
+					if(node != null && parentTreeNode != null && node.Parent != parentTreeNode) {
 						node.Dispose();
+						parentTreeNode.Nodes.Add(node);
 					}
 				}
 				ConvertNodes(t, t.Nodes, level + 1);

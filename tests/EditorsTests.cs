@@ -2,6 +2,8 @@ using System;
 using System.Drawing;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Threading;
 using System.Windows.Forms;
 using DevExpress.ZenmeRix.Controls.Utils;
 using DevExpress.ZenmeRix.Controls.XtraEditors;
@@ -159,6 +161,62 @@ namespace ZenmeRix.Tests
 
                 list.Wheel(-120);
                 Assert.Equal(SystemInformation.MouseWheelScrollLines, list.TopIndex);
+            }
+        }
+
+        [DllImport("libX11.so.6")] static extern IntPtr XOpenDisplay(IntPtr name);
+        [DllImport("libX11.so.6")] static extern int XCloseDisplay(IntPtr display);
+        [DllImport("libX11.so.6")] static extern byte XKeysymToKeycode(IntPtr display, IntPtr keysym);
+        [DllImport("libXtst.so.6")] static extern int XTestFakeMotionEvent(IntPtr display, int screen, int x, int y, IntPtr delay);
+        [DllImport("libXtst.so.6")] static extern int XTestFakeKeyEvent(IntPtr display, uint keycode, bool press, IntPtr delay);
+
+        // Presses or lets go a modifier key on the X server, the pointer over the control, until Control.ModifierKeys tells it.
+        static void Hold(Control control, int keysym, bool press)
+        {
+            IntPtr display = XOpenDisplay(IntPtr.Zero);
+            Point p = control.PointToScreen(Point.Empty);
+            XTestFakeMotionEvent(display, -1, p.X + 2, p.Y + 2, IntPtr.Zero);
+            XTestFakeKeyEvent(display, XKeysymToKeycode(display, (IntPtr)keysym), press, IntPtr.Zero);
+            XCloseDisplay(display);
+            for (int i = 0; i < 50 && (Control.ModifierKeys != Keys.None) != press; i++) { Thread.Sleep(20); Application.DoEvents(); }
+            Assert.Equal(press, Control.ModifierKeys != Keys.None);
+        }
+
+        [Fact]
+        public void ListBoxMultiSelectionModesToggleSelectOneAndSelectRanges()
+        {
+            TestList list = new TestList();
+            list.Size = new Size(150, 8 * 16 + 2);
+            for (int i = 0; i < 6; i++) list.Items.Add(i);
+            using (Form form = Show(list))
+            {
+                Func<int, Point> at = i => list.ViewInfo.VisibleItems.Cast<BaseListBoxViewInfo.ItemInfo>().Where(item => item.Index == i).Select(item => new Point(item.TextRect.X + 5, item.TextRect.Y + 3)).Single();
+                Func<string> selected = () => string.Join(" ", list.SelectedItems);
+                list.SelectionMode = SelectionMode.MultiSimple;
+                list.Click(at(3));
+                list.Click(at(1));
+                Assert.Equal("1 3", selected());
+                list.Key(Keys.Down);
+                list.Key(Keys.Space);
+                Assert.Equal("1 2 3", selected());
+                list.Click(at(1));
+                Assert.Equal("2 3", selected());
+                Assert.Equal(new[] { 2, 3 }, list.ViewInfo.VisibleItems.Cast<BaseListBoxViewInfo.ItemInfo>().Where(item => (item.State & DrawItemState.Selected) != 0).Select(item => item.Index));
+
+                list.SelectionMode = SelectionMode.MultiExtended;
+                list.Click(at(4));
+                Assert.Equal("4", selected());
+                Hold(list, 0xffe1, true);
+                list.Click(at(1));
+                Hold(list, 0xffe1, false);
+                Assert.Equal("1 2 3 4", selected());
+                Hold(list, 0xffe3, true);
+                list.Click(at(2));
+                list.Click(at(5));
+                Hold(list, 0xffe3, false);
+                Assert.Equal("1 3 4 5", selected());
+                list.Click(at(0));
+                Assert.Equal("0", selected());
             }
         }
 

@@ -59,9 +59,20 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors {
 	public abstract class BaseListBoxControl : BaseControl {
 		public class SelectedIndexCollection : CollectionBase {
 			public int this[int index] { get { return (int)List[index]; } }
+			public bool Contains(int position) { return List.Contains(position); }
 			public void SetSingle(int position) {
 				List.Clear();
 				if(position >= 0) List.Add(position);
+			}
+			public void Toggle(int position) {
+				if(Contains(position)) { List.Remove(position); return; }
+				int i = 0;
+				while(i < Count && this[i] < position) i++;
+				List.Insert(i, position);
+			}
+			public void SetRange(int from, int to) {
+				List.Clear();
+				for(int i = Math.Min(from, to); i <= Math.Max(from, to); i++) List.Add(i);
 			}
 		}
 		ListBoxModel model;
@@ -88,6 +99,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors {
 		internal ListBoxModel Model { get { return model; } }
 		public BaseListBoxViewInfo ViewInfo { get { return viewInfo; } }
 		public SelectedIndexCollection SelectedIndices { get { return selectedIndices; } }
+		public object[] SelectedItems { get { ArrayList items = new ArrayList(); foreach(int index in selectedIndices) items.Add(GetItem(index)); return items.ToArray(); } }
 		public bool MeasureItemAssigned { get { return MeasureItem != null; } }
 		public bool HotTrackItems { get { return hotTrackItems; } set { hotTrackItems = value; } }
 		public SelectionMode SelectionMode {
@@ -107,9 +119,12 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors {
 				ChangeSelectedItem(old, value);
 			}
 		}
+		/// <summary>
+		/// In the multi-selection modes the index is the focused item only; the selection helper keeps the selected ones.
+		/// </summary>
 		public void InternalSetSelectedIndex(int index) {
 			selectedIndex = index;
-			selectedIndices.SetSingle(index);
+			if(selectionMode != SelectionMode.MultiSimple && selectionMode != SelectionMode.MultiExtended) selectedIndices.SetSingle(index);
 			LayoutChanged();
 		}
 		public void ChangeSelectedItem(int oldIndex, int newIndex) {
@@ -129,6 +144,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors {
 			Invalidate();
 		}
 		protected void OnItemsChanged() {
+			for(int i = selectedIndices.Count - 1; i >= 0; i--) if(selectedIndices[i] >= ItemCount) selectedIndices.RemoveAt(i);
 			if(selectedIndex >= ItemCount) InternalSetSelectedIndex(ItemCount - 1);
 			model.CheckDecreaseScrollPosition();
 			LayoutChanged();
@@ -258,11 +274,39 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors.ListControls {
 		public virtual void MouseMove(int index) { listBox.SelectedIndex = index; }
 		public virtual void MouseUp() { }
 		public virtual void SelectedIndexChanged(int index) { current = index; }
+		/// <summary>
+		/// After a change of the selected indices: focuses the item and tells of the change.
+		/// </summary>
+		protected void SelectionChanged(int index) {
+			if(listBox.SelectedIndex != index) { listBox.SelectedIndex = index; return; }
+			listBox.LayoutChanged();
+			listBox.ChangeSelectedItem(index, index);
+		}
 	}
+	/// <summary>
+	/// A click or Space toggles the item; the keys move the focus only.
+	/// </summary>
 	public class MultiSimpleSelectionHelper : SelectionHelper {
 		public MultiSimpleSelectionHelper(BaseListBoxControl listBox) : base(listBox) { }
+		public override void SpaceDown() { if(Current >= 0) MouseDown(Current); }
+		public override void MouseDown(int index) { ListBox.SelectedIndices.Toggle(index); SelectionChanged(index); }
 	}
+	/// <summary>
+	/// A click selects the item alone, Ctrl+click toggles it, Shift+click selects the range from the
+	/// last item clicked without Shift.
+	/// </summary>
 	public class MultiExtendedSelectionHelper : SelectionHelper {
+		int anchor = -1;
 		public MultiExtendedSelectionHelper(BaseListBoxControl listBox) : base(listBox) { }
+		public override void MouseDown(int index) {
+			Keys keys = Control.ModifierKeys;
+			if((keys & Keys.Shift) != 0 && anchor >= 0) ListBox.SelectedIndices.SetRange(anchor, index);
+			else {
+				if((keys & Keys.Control) != 0) ListBox.SelectedIndices.Toggle(index);
+				else ListBox.SelectedIndices.SetSingle(index);
+				anchor = index;
+			}
+			SelectionChanged(index);
+		}
 	}
 }

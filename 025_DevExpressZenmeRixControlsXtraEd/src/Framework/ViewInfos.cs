@@ -120,13 +120,13 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors.ViewInfo {
 				info.Text = owner.GetItemText(i);
 				info.Bounds = r;
 				info.TextRect = owner.GetItemTextRect(r);
-				bool selected = i == owner.SelectedIndex;
-				info.State = selected ? DrawItemState.Selected | (owner.Focused ? DrawItemState.Focus : 0) : DrawItemState.Default;
+				bool selected = owner.SelectedIndices.Contains(i);
+				info.State = selected ? DrawItemState.Selected | (owner.Focused && i == owner.SelectedIndex ? DrawItemState.Focus : 0) : DrawItemState.Default;
 				info.PaintAppearance = new AppearanceObject();
 				info.PaintAppearance.BackColor = selected ? SystemColors.Highlight : owner.BackColor;
 				info.PaintAppearance.ForeColor = selected ? SystemColors.HighlightText : owner.ForeColor;
 				info.PaintAppearance.Font = owner.Font;
-				if(selected) SelectedItem = info;
+				if(i == owner.SelectedIndex) SelectedItem = info;
 				visibleItems.Add(info);
 				prev = r;
 			}

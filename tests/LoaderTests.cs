@@ -267,17 +267,20 @@ static class Host {
             using (Sandbox box = NewMachine(out install, out settings))
             {
                 string plugIns = Path.Combine(install, "PlugIns");
-                Compile(Path.Combine(plugIns, "Auth.dll"), PlugIn("Auth", Attribute("Auth", "Startup") +
+                Compile(Path.Combine(plugIns, "Auth.dll"), PlugIn("Auth", Attribute("Auth", "Idle") +
                     "\n[assembly: ZenmeRixAuthorizedAssembly(LoadAuthorization.Authorized)]"));
                 Compile(Path.Combine(plugIns, "Only.dll"), PlugIn("Only", Attribute("Only", "Startup") +
                     "\n[assembly: ZenmeRixAuthorizedAssembly(LoadAuthorization.RestrictedToDXPlugIn)]"));
                 Compile(Path.Combine(plugIns, "Free.dll"), PlugIn("Free", Attribute("Free", "Startup")));
+                Compile(Path.Combine(install, "SystemPlugIns", "Lazy.dll"), PlugIn("Lazy", Attribute("Lazy", "Idle")));
 
                 SetValues(box, "LocalMachine", "InstallPath", "string", install, "LoadDXPlugInsOnly", "int", "1");
-                string machine = RunHost(box, "start list unload");
+                // A refused assembly stays refused on a later load (here on idle).
+                string machine = RunHost(box, "start idle list unload");
                 Assert.Contains("create Auth\n", machine);
                 Assert.DoesNotContain("create Only", machine);
                 Assert.DoesNotContain("create Free", machine);
+                Assert.DoesNotContain("create Lazy", machine);
                 Assert.Contains("plugins Free Unloaded\n", machine);
 
                 // The user's value overrides the machine's.
@@ -289,7 +292,8 @@ static class Host {
                 // The stored override wins over both.
                 string options = Path.Combine(settings, "Loader", "Options.ini");
                 File.AppendAllText(options, "\n[Overrides]\nLoadDXPlugInsOnly=True\n");
-                string stored = RunHost(box, "start list unload");
+                // The refused idle system plug-in does not hold up the idle loading of the plug-ins.
+                string stored = RunHost(box, "start idle list unload");
                 Assert.Contains("create Auth\n", stored);
                 Assert.DoesNotContain("create Free", stored);
             }

@@ -252,8 +252,11 @@ namespace DevExpress.ZenmeRix.Loader
                         }
                         // At most one assembly is loaded per call, so each idle tick does a
                         // bounded amount of work; null means nothing in this collection was
-                        // waiting for idle.
-                        return plugInAssembly;
+                        // loaded. One left unloaded (refused or failed) is passed over.
+                        if (plugInAssembly.Loaded)
+                            return plugInAssembly;
+                        if ((i < collection.Count) && (plugInAssembly == collection[i]))
+                            i++;
                     }
                     else
                     {

@@ -653,10 +653,12 @@ namespace DevExpress.ZenmeRix.Loader
 					ZenmeRixAuthorizedAssemblyAttribute attribute = GetCustomAttribute(loadedAssembly, typeof(ZenmeRixAuthorizedAssemblyAttribute)) as ZenmeRixAuthorizedAssemblyAttribute;
 					// When only authorized assemblies may load, an assembly with no authorization
 					// attribute is rejected as well as one restricted to ZenmeRix plug-ins. The
-					// assembly has already been loaded into the domain by this point.
+					// assembly has already been loaded into the domain by this point; it is not
+					// kept, so every later load checks it again.
 					if (attribute == null || attribute.Authorization == LoadAuthorization.RestrictedToDXPlugIn)
 					{
 						Log.SendWarning("Attempted to load \"{0}\" but it is not authorized.", _Name);
+						loadedAssembly = null;
 						return UNAUTHORIZED;
 					}
 				}

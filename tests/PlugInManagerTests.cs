@@ -80,6 +80,11 @@ static class Host {
                         if (item.Text == step[1]) { Console.WriteLine(""button "" + item.Text + "" "" + (item.Enabled ? ""enabled"" : ""disabled"")); item.PerformClick(); }
                     Application.DoEvents();
                     break;
+                case ""down"": // the Down key in the focused row's item tree
+                    typeof(Control).GetMethod(""OnKeyDown"", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                        .Invoke(Find<DevExpress.ZenmeRix.Controls.XtraTreeList.TreeList>(view), new object[] { new KeyEventArgs(Keys.Down) });
+                    break;
+                case ""shown"": Console.WriteLine(""shown "" + Find<TreeView>(dialog).SelectedNode.FullPath); break;
                 case ""commit"": dialog.CommitPages(); break;
                 case ""abilities"":
                     foreach (IPlugInAssembly a in ((ILoaderEngine)loader).PlugIns)
@@ -94,7 +99,7 @@ static class Host {
 
         static void Compile(string output, string source, bool exe = false)
         {
-            Sandbox.Compile(output, source, exe, "DevExpress.SolriNex.Core.dll", "DevExpress.ZenmeRix.dll");
+            Sandbox.Compile(output, source, exe, "DevExpress.SolriNex.Core.dll", "DevExpress.ZenmeRix.dll", "DevExpress.ZenmeRix.Controls.dll");
         }
 
         /// <summary>A plug-in assembly whose plug-in says when it is created.</summary>
@@ -196,6 +201,24 @@ static class Host {
                 // A is loaded already: the button is off for it.
                 Assert.Contains("button Load Assembly disabled\nbutton Load Assembly enabled\ncreate B\n", output);
                 Assert.Contains("|Assembly=B|Load Type=Demand|Load State=Loaded|", output);
+            }
+        }
+
+        [Fact]
+        public void GoToOptionPageShowsThePageOfTheFocusedFeatureInTheOpenDialog()
+        {
+            string settings;
+            using (Sandbox box = NewMachine(out settings))
+            {
+                // D has an options page and registers it as a feature.
+                string install = Path.Combine(box.Folder, "install");
+                Compile(Path.Combine(install, "PlugIns", "D.dll"), "using DevExpress.SolriNex.Common; using DevExpress.SolriNex.Core;\n" +
+                    "[assembly: ZenmeRixAssembly(\"D\", ZenmeRixAssemblyType.ZenmeRixPlugIn, PlugInLoadType.Startup)]\n" +
+                    "public class DPlugIn : IPlugIn { public DPlugIn() { ((ILoaderService)DevExpress.SolriNex.Core.SolriNex.LoaderEngine).RegisterDemandableItem(DemandType.Feature, \"D Page\"); }\n" +
+                    "  public void InitializePlugIn() {} public void FinalizePlugIn() {} }\n" +
+                    "public class DPage : OptionsPage { public static string GetCategory() { return \"Test\"; } public static string GetPageName() { return \"D Page\"; } }\n");
+                string output = RunHost(box, "start \"page:Plug-in Manager\" focus:D down \"click:Go to OptionPage\" shown unload");
+                Assert.Contains("button Go to OptionPage enabled\nshown Test\\D Page\n", output);
             }
         }
 

@@ -72,6 +72,23 @@ namespace DevExpress.SolriNex.Core
 					}
 		}
 
+		/// <summary>While it is open the dialog shows the page that EventNexus.SetNewOptionPage names
+		/// (the plug-in manager's "Go to OptionPage").</summary>
+		protected override void OnLoad(EventArgs e)
+		{
+			base.OnLoad(e);
+			EventNexus.SetNewOptionPage += ehSetNewOptionPage;
+		}
+		protected override void OnFormClosed(FormClosedEventArgs e)
+		{
+			EventNexus.SetNewOptionPage -= ehSetNewOptionPage;
+			base.OnFormClosed(e);
+		}
+		void ehSetNewOptionPage(SetNewOptionPageEventArgs ea)
+		{
+			SelectPage(ea.PageName);
+		}
+
 		void ehAfterSelect(object sender, TreeViewEventArgs e)
 		{
 			Type type = e.Node.Tag as Type;

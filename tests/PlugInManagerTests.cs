@@ -70,9 +70,13 @@ static class Host {
                     }
                     break;
                 case ""focus"": grid.CurrentCell = grid.Rows[Row(grid, step[1])].Cells[0]; Application.DoEvents(); break;
-                case ""set"": {
-                    DataGridViewCell cell = grid.Rows[Row(grid, step[1])].Cells[Column(grid, step[2])];
-                    cell.Value = step[2] == ""Load Type"" ? (object)Enum.Parse(typeof(PlugInLoadType), step[3]) : bool.Parse(step[3]);
+                case ""set"": grid.Rows[Row(grid, step[1])].Cells[Column(grid, step[2])].Value = Enum.Parse(typeof(PlugInLoadType), step[3]); break;
+                case ""check"": {
+                    // A click (down, up, click) in the middle of the cell.
+                    System.Drawing.Rectangle r = grid.GetCellDisplayRectangle(Column(grid, step[2]), Row(grid, step[1]), false);
+                    MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, r.X + r.Width / 2, r.Y + r.Height / 2, 0);
+                    foreach (string m in new[] { ""OnMouseDown"", ""OnMouseUp"", ""OnMouseClick"" })
+                        typeof(Control).GetMethod(m, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(grid, new object[] { e });
                     break;
                 }
                 case ""click"":
@@ -99,7 +103,8 @@ static class Host {
 
         static void Compile(string output, string source, bool exe = false)
         {
-            Sandbox.Compile(output, source, exe, "DevExpress.SolriNex.Core.dll", "DevExpress.ZenmeRix.dll", "DevExpress.ZenmeRix.Controls.dll");
+            Sandbox.Compile(output, source, exe, "DevExpress.SolriNex.Core.dll", "DevExpress.ZenmeRix.dll", "DevExpress.ZenmeRix.Controls.dll",
+                typeof(System.Drawing.Point).Assembly.Location);
         }
 
         /// <summary>A plug-in assembly whose plug-in says when it is created.</summary>
@@ -162,7 +167,7 @@ static class Host {
             using (Sandbox box = NewMachine(out settings))
             {
                 string output = RunHost(box, "start \"page:Plug-in Manager\" rows " +
-                    "\"set:B:Load Disable After Restart:true\" \"set:A:Load Disable:true\" \"set:C:Load Type:Startup\" commit abilities unload");
+                    "\"check:B:Load Disable After Restart\" \"check:A:Load Disable\" \"set:C:Load Type:Startup\" commit abilities unload");
                 Assert.Contains("row|Group=ZenmeRixPlugIn|Assembly=A|Load Type=Startup|Load State=Loaded|Load Time=", output);
                 Assert.Contains("|Assembly=B|Load Type=Demand|Load State=Unloaded|", output);
                 Assert.Contains("|Assembly=DXPlugInManager|Load Type=Startup|Load State=Loaded|", output);

@@ -265,7 +265,9 @@ namespace DevExpress.ZenmeRix.Controls.XtraGrid.Views.Grid {
 		}
 		DataGridViewColumn CreateGridColumn(GridColumn column) {
 			DataGridViewColumn result;
-			if(column.ColumnEdit is RepositoryItemCheckEdit)
+			// A Boolean field without an editor of its own gets a check box, as the editors' default.
+			PropertyDescriptor property = Rows == null ? null : ListBindingHelper.GetListItemProperties(Rows)[column.FieldName];
+			if(column.ColumnEdit is RepositoryItemCheckEdit || (column.ColumnEdit == null && property != null && property.PropertyType == typeof(bool)))
 				result = new DataGridViewCheckBoxColumn();
 			else if(column.ColumnEdit is RepositoryItemComboBox) {
 				DataGridViewComboBoxColumn combo = new DataGridViewComboBoxColumn();
@@ -291,6 +293,10 @@ namespace DevExpress.ZenmeRix.Controls.XtraGrid.Views.Grid {
 			};
 			grid.CurrentCellDirtyStateChanged += delegate {
 				if(grid.IsCurrentCellDirty) grid.CommitEdit(DataGridViewDataErrorContexts.Commit);
+			};
+			grid.CellContentClick += delegate {
+				// A click toggles a check box cell without marking it dirty under Mono: commit it here.
+				if(grid.CurrentCell is DataGridViewCheckBoxCell) grid.CommitEdit(DataGridViewDataErrorContexts.Commit);
 			};
 			grid.CellValueChanged += delegate(object sender, DataGridViewCellEventArgs e) {
 				if(populating || e.RowIndex < 0 || e.ColumnIndex < 0) return;

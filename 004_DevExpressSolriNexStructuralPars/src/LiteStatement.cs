@@ -8,7 +8,7 @@ namespace DevExpress.SolriNex.StructuralParser
         public override LanguageElementType ElementType { get { return LanguageElementType.Statement; } }
 
         /// <summary>
-        /// Kept in bit 1 of the shared _ElementFlags field rather than in a field of its own.
+        /// Kept in bit 1 of the shared flags field gn (LiteSolidElement) rather than in a field of its own.
         /// </summary>
         public bool HasDelimitedBlock
         {

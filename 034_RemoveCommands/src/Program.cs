@@ -38,8 +38,8 @@ namespace RemoveCommands
       try
       {
         Type visualStudioType = ComActivation.ProgIDLookup.GetTypeFromProgID(progId);
-        // Type.GetTypeFromProgID returns null for an unregistered ProgID, so the failure surfaces
-        // here and lands in the catch below.
+        // ProgIDLookup.GetTypeFromProgID returns null for an unregistered ProgID, so the failure
+        // surfaces here and lands in the catch below.
         dte = (DTE)Activator.CreateInstance(visualStudioType);      
         foreach (EnvDTE.Command command in dte.Commands)
         {

@@ -94,7 +94,7 @@ namespace ZenmeRix.Tests
         const string ProbeSource =
             "using System; using DevExpress.SolriNex.Common; using DevExpress.SolriNex.Core; using DevExpress.SolriNex.VSCore;\n" +
             "using DevExpress.SolriNex.TextMarkers; using DevExpress.SolriNex.StructuralParser; using DevExpress.SolriNex.Shell;\n" +
-            "using DevExpress.ZenmeRix.WebProjectInfo; using Microsoft.VisualStudio.TextManager.Interop;\n" +
+            "using DevExpress.ZenmeRix.WebProjectInfo; using DevExpress.ZenmeRix.VCProjectInfo; using Microsoft.VisualStudio.TextManager.Interop;\n" +
             "[assembly: ZenmeRixAssembly(\"Probe\", ZenmeRixAssemblyType.ZenmeRixPlugIn, PlugInLoadType.Startup)]\n" +
             "public class ProbePlugIn : IPlugIn {\n" +
             "  public void InitializePlugIn() {\n" +
@@ -129,7 +129,12 @@ namespace ZenmeRix.Tests
             "        foreach (VsWebSite.AssemblyReference r in site.References) {\n" +
             "          WebSiteReferenceInfo i = WebSiteReferenceHelper.GetWebSiteReferenceInfo(r);\n" +
             "          Console.WriteLine(\"reference \" + i.Project.Name + \"|\" + i.Name + \"|\" + System.IO.Path.GetFileName(i.FullPath) + \"|\" + i.StrongName +\n" +
-            "            \"|\" + (i.ReferencedProject == null ? \"-\" : i.ReferencedProject.Name)); } } } } }\n";
+            "            \"|\" + (i.ReferencedProject == null ? \"-\" : i.ReferencedProject.Name)); } }\n" +
+            "    } else if (ea.Name == \"VCFiles\") {\n" +
+            "      foreach (EnvDTE.Project p in Manager.DTE.Solution.Projects)\n" +
+            "        if (Manager.VCProjects.IsVCProject(p))\n" +
+            "          foreach (VCFileInfo f in Manager.VCProjects.CreateProjectInfo(p).Files)\n" +
+            "            Console.WriteLine(\"vcfile \" + System.IO.Path.GetFileName(f.FullPath) + \"|\" + string.Join(\",\", f.PreprocessorDefinitions) + \"|\" + string.Join(\",\", f.IncludeDirectories)); } } }\n";
 
         static Sandbox NewMachineWithProbe()
         {
@@ -152,8 +157,11 @@ namespace ZenmeRix.Tests
                 File.WriteAllText(Path.Combine(sln, "App", "Lib.cs"), "public class Lib {}");
                 Directory.CreateDirectory(Path.Combine(sln, "Native"));
                 File.WriteAllText(Path.Combine(sln, "Native", "Native.vcproj"),
-                    "<VisualStudioProject ProjectType=\"Visual C++\" Version=\"9.00\" Name=\"Native\"><Files>" +
-                    "<Filter Name=\"Source Files\"><File RelativePath=\".\\main.cpp\"></File></Filter></Files></VisualStudioProject>");
+                    "<VisualStudioProject ProjectType=\"Visual C++\" Version=\"9.00\" Name=\"Native\"><Configurations>" +
+                    "<Configuration Name=\"Debug|Win32\"><Tool Name=\"VCCLCompilerTool\" PreprocessorDefinitions=\"WIN32;_DEBUG\" AdditionalIncludeDirectories=\"$(ProjectDir)inc\"/></Configuration>" +
+                    "<Configuration Name=\"Release|Win32\"><Tool Name=\"VCCLCompilerTool\" PreprocessorDefinitions=\"NDEBUG\"/></Configuration></Configurations><Files>" +
+                    "<Filter Name=\"Source Files\"><File RelativePath=\".\\main.cpp\"><FileConfiguration Name=\"Debug|Win32\"><Tool Name=\"VCCLCompilerTool\" PreprocessorDefinitions=\"MAIN\"/>" +
+                    "</FileConfiguration></File></Filter></Files></VisualStudioProject>");
                 File.WriteAllText(Path.Combine(sln, "Native", "main.cpp"), "int main() { return 0; }");
                 File.WriteAllText(Path.Combine(sln, "Native", "util.cpp"), "int util() { return 1; }");
                 Directory.CreateDirectory(Path.Combine(sln, "Site", "Bin"));
@@ -165,11 +173,14 @@ namespace ZenmeRix.Tests
                     "Project(\"{8BC9CEB8-8B4A-11D0-8D11-00A0C91BC942}\") = \"Native\", \"Native\\Native.vcproj\", \"{22222222-2222-2222-2222-222222222222}\"\r\nEndProject\r\n" +
                     "Project(\"{E24C65DC-7377-472B-9ABA-BC803B73C61A}\") = \"Site\", \"Site\\\", \"{33333333-3333-3333-3333-333333333333}\"\r\nEndProject\r\n");
                 string output = DevEnv(box, "\"" + Path.Combine(sln, "All.sln") + "\" /command \"Build.BuildSolution\" /command \"Project.AddExistingItem " +
-                    Path.Combine(sln, "Native", "util.cpp") + "\" /command \"SolriNex.Refactor WebRefs\"");
+                    Path.Combine(sln, "Native", "util.cpp") + "\" /command \"SolriNex.Refactor WebRefs\" /command \"SolriNex.Refactor VCFiles\"");
                 int start = output.IndexOf("build starting"), summary = output.IndexOf("Build: 3 succeeded, 0 failed"), done = output.IndexOf("build done");
                 Assert.True(start >= 0 && summary > start && done > summary, output);
                 Assert.Contains("item Added util.cpp in Native", output);
                 Assert.Contains("util.cpp", File.ReadAllText(Path.Combine(sln, "Native", "Native.vcproj")));
+                // The VC project's files in its active configuration, a file's own settings before the configuration's.
+                string inc = Path.Combine(sln, "Native", "inc");
+                Assert.Contains("vcfile main.cpp|MAIN|" + inc + Environment.NewLine + "vcfile util.cpp|WIN32,_DEBUG|" + inc, output);
                 Assert.Contains("reference Site|App|App.dll||App", output);
                 // An unreadable strong name leaves the other fields filled.
                 Assert.Contains("reference Site|Broken|Broken.dll||-", output);

@@ -1,7 +1,10 @@
 // Stands in for the IDE (Visual Studio): a VC++ project kept as its real .vcproj file (the
-// VisualStudioProject XML, its files the File elements under Files), seen as an EnvDTE.Project
+// VisualStudioProject XML, its files the File elements under Files, its configurations the
+// Configuration elements under Configurations, the first one active), seen as an EnvDTE.Project
 // whose Object is the VC project (Microsoft.VisualStudio.VCProjectEngine.VCProject); and the VC
-// engine, whose events (VCProjectEngineEvents) tell of the files added to a VC project.
+// engine, whose events (VCProjectEngineEvents) tell of the files added to a VC project. A C/C++
+// file's tool in a configuration is the compiler (VCCLCompilerTool): the configuration's Tool
+// element, its attributes overridden by the file's FileConfiguration of that name.
 using System;
 using System.Collections;
 using System.IO;
@@ -17,6 +20,7 @@ namespace VisualStudio
 		readonly string fullName;
 		readonly XmlDocument document = new XmlDocument();
 		readonly ArrayList files = new ArrayList();
+		internal readonly ArrayList configurations = new ArrayList();
 		object proxy, vcProject;
 
 		internal DteVCProject(Dte dte, string fullName)
@@ -25,7 +29,9 @@ namespace VisualStudio
 			this.fullName = fullName;
 			document.Load(fullName);
 			foreach (XmlElement file in document.SelectNodes("/VisualStudioProject/Files//File"))
-				files.Add(new DteVCFile(this, file.GetAttribute("RelativePath")));
+				files.Add(new DteVCFile(this, file.GetAttribute("RelativePath"), file));
+			foreach (XmlElement configuration in document.SelectNodes("/VisualStudioProject/Configurations/Configuration"))
+				configurations.Add(new DteVCConfiguration(this, configuration));
 		}
 		internal Project Proxy
 		{
@@ -51,6 +57,8 @@ namespace VisualStudio
 		public string Kind { get { return DteSolution.VCKind; } }
 		public DTE DTE { get { return dte; } }
 		public ProjectItems ProjectItems { get { return (ProjectItems)ComProxy.Create(new DteFileItems(Proxy, files, AddFile), typeof(ProjectItems)); } }
+		public ConfigurationManager ConfigurationManager { get { return (ConfigurationManager)ComProxy.Create(new DteVCConfigurationManager(this), typeof(ConfigurationManager)); } }
+		internal ArrayList Files { get { return files; } }
 
 		/// <summary>The VC project object model (VCProject).</summary>
 		public object Object
@@ -76,7 +84,7 @@ namespace VisualStudio
 			XmlElement element = (XmlElement)filesElement.AppendChild(document.CreateElement("File"));
 			element.SetAttribute("RelativePath", relative);
 			document.Save(fullName);
-			DteVCFile file = new DteVCFile(this, relative);
+			DteVCFile file = new DteVCFile(this, relative, element);
 			files.Add(file);
 			dte.VCEngine.OnItemAdded(file.Proxy, Object);
 			return file;
@@ -96,18 +104,137 @@ namespace VisualStudio
 		public string ProjectFile { get { return project.FullName; } }
 		public object Object { get { return project.Proxy; } }
 		public object AddFile(string bstrPath) { return ((DteVCFile)project.AddFile(bstrPath)).Proxy; }
+		public object Configurations { get { return DteVCCollection.Of(project.configurations); } }
+		public object Files { get { return DteVCCollection.Of(project.Files); } }
+	}
+
+	/// <summary>The project's configurations; the active one is the first (as with no saved
+	/// solution options).</summary>
+	public class DteVCConfigurationManager
+	{
+		readonly DteVCProject project;
+
+		internal DteVCConfigurationManager(DteVCProject project)
+		{
+			this.project = project;
+		}
+		public Configuration ActiveConfiguration
+		{
+			get { return project.configurations.Count == 0 ? null : (Configuration)((DteVCConfiguration)project.configurations[0]).Proxy; }
+		}
+	}
+
+	/// <summary>A configuration ("Debug|Win32"), as EnvDTE.Configuration and as VCConfiguration.</summary>
+	public class DteVCConfiguration
+	{
+		readonly DteVCProject project;
+		readonly XmlElement element;
+		object proxy;
+
+		internal DteVCConfiguration(DteVCProject project, XmlElement element)
+		{
+			this.project = project;
+			this.element = element;
+		}
+		internal object Proxy
+		{
+			get
+			{
+				if (proxy == null)
+					proxy = ComProxy.Create(this, typeof(Configuration), typeof(VCConfiguration));
+				return proxy;
+			}
+		}
+		internal DteVCProject Project { get { return project; } }
+		internal XmlElement Compiler { get { return (XmlElement)element.SelectSingleNode("Tool[@Name='VCCLCompilerTool']"); } }
+		public string Name { get { return element.GetAttribute("Name"); } }
+		public string ConfigurationName { get { return Name.Split('|')[0]; } }
+		public string PlatformName { get { return Name.IndexOf('|') < 0 ? "Win32" : Name.Substring(Name.IndexOf('|') + 1); } }
+	}
+
+	/// <summary>A VC collection (IVCCollection) of files, configurations or file configurations.</summary>
+	public class DteVCCollection
+	{
+		readonly ArrayList items = new ArrayList();
+
+		internal static object Of(ArrayList objects)
+		{
+			DteVCCollection collection = new DteVCCollection();
+			foreach (object o in objects)
+				collection.items.Add(o is DteVCFile ? ((DteVCFile)o).Proxy : o is DteVCConfiguration ? ((DteVCConfiguration)o).Proxy : o);
+			return ComProxy.Create(collection, typeof(IVCCollection));
+		}
+		public IEnumerator GetEnumerator() { return items.GetEnumerator(); }
+	}
+
+	/// <summary>A file in one configuration: excluded from the build or not, and its tool (the
+	/// compiler for a C/C++ file), whose settings are the configuration's where the file sets none.</summary>
+	public class DteVCFileConfiguration
+	{
+		static readonly string[] CompiledExtensions = { ".c", ".cpp", ".cxx", ".cc" };
+		readonly DteVCFile file;
+		readonly DteVCConfiguration configuration;
+		readonly XmlElement element;
+
+		internal DteVCFileConfiguration(DteVCFile file, DteVCConfiguration configuration, XmlElement element)
+		{
+			this.file = file;
+			this.configuration = configuration;
+			this.element = element;
+		}
+		public string Name { get { return configuration.Name; } }
+		public bool ExcludedFromBuild { get { return element != null && string.Equals(element.GetAttribute("ExcludedFromBuild"), "true", StringComparison.OrdinalIgnoreCase); } }
+		public object Tool
+		{
+			get
+			{
+				if (Array.IndexOf(CompiledExtensions, System.IO.Path.GetExtension(file.FullPath).ToLowerInvariant()) < 0)
+					return null;
+				return ComProxy.Create(this, typeof(VCCLCompilerTool));
+			}
+		}
+		string Setting(string name)
+		{
+			XmlElement own = element == null ? null : (XmlElement)element.SelectSingleNode("Tool[@Name='VCCLCompilerTool']");
+			if (own != null && own.HasAttribute(name))
+				return own.GetAttribute(name);
+			return configuration.Compiler == null ? string.Empty : configuration.Compiler.GetAttribute(name);
+		}
+		public string PreprocessorDefinitions { get { return Setting("PreprocessorDefinitions"); } }
+		public string AdditionalIncludeDirectories { get { return Setting("AdditionalIncludeDirectories"); } }
+
+		/// <summary>One macro, "$(Name)": the project's, the configuration's and the file's names and
+		/// folders, else the environment variable of that name.</summary>
+		public string Evaluate(string bstrIn)
+		{
+			string name = bstrIn.Substring(2, bstrIn.Length - 3);
+			switch (name)
+			{
+				case "ProjectDir": return configuration.Project.Folder + System.IO.Path.DirectorySeparatorChar;
+				case "ProjectName": return configuration.Project.Name;
+				case "ConfigurationName": return configuration.ConfigurationName;
+				case "PlatformName": return configuration.PlatformName;
+				case "InputDir": return System.IO.Path.GetDirectoryName(file.FullPath) + System.IO.Path.DirectorySeparatorChar;
+				case "InputName": return System.IO.Path.GetFileNameWithoutExtension(file.FullPath);
+			}
+			return Environment.GetEnvironmentVariable(name) ?? string.Empty;
+		}
 	}
 
 	/// <summary>A file of a VC project: its project item (EnvDTE.ProjectItem) and its VCFile.</summary>
 	public class DteVCFile : DteFileItem
 	{
+		readonly DteVCProject project;
 		readonly string relativePath;
+		readonly XmlElement element;
 		object vcFile;
 
-		internal DteVCFile(DteVCProject project, string relativePath)
+		internal DteVCFile(DteVCProject project, string relativePath, XmlElement element)
 			: base(project.Proxy, System.IO.Path.GetFullPath(System.IO.Path.Combine(project.Folder, relativePath.Replace('\\', System.IO.Path.DirectorySeparatorChar))))
 		{
+			this.project = project;
 			this.relativePath = relativePath;
+			this.element = element;
 		}
 		internal object Proxy
 		{
@@ -120,6 +247,23 @@ namespace VisualStudio
 		}
 		public string FullPath { get { return fullPath; } }
 		public string RelativePath { get { return relativePath; } }
+		/// <summary>The file in each of the project's configurations.</summary>
+		public object FileConfigurations
+		{
+			get
+			{
+				ArrayList list = new ArrayList();
+				foreach (DteVCConfiguration configuration in project.configurations)
+				{
+					XmlElement own = null;
+					foreach (XmlElement e in element.SelectNodes("FileConfiguration"))
+						if (e.GetAttribute("Name") == configuration.Name)
+							own = e;
+					list.Add(ComProxy.Create(new DteVCFileConfiguration(this, configuration, own), typeof(VCFileConfiguration)));
+				}
+				return DteVCCollection.Of(list);
+			}
+		}
 	}
 
 	/// <summary>A project's files as its items.</summary>

@@ -48,7 +48,7 @@ namespace ZenmeRix.Tests
 			StringBuilder text = new StringBuilder("[" + name + "]\nPointer\t\n");
 			foreach (string item in items)
 			{
-				string assembly = item == "SolriNexEvents" ? "PlugInCore" : "Core";
+				string assembly = item == "SolriNexEvents" || item == "ActionHint" ? "PlugInCore" : "Core";
 				string ns = item == "ContextPicker" ? "UserControls" : assembly;
 				text.Append(item).Append("\tDevExpress.SolriNex.").Append(ns).Append('.').Append(item).Append(", ")
 					.Append(folder).Append(@"\DevExpress.SolriNex.").Append(assembly).Append(".dll\n");
@@ -76,6 +76,19 @@ namespace ZenmeRix.Tests
 
 				Assert.Equal(0, box.Run("ToolBoxCreatorWhidbey.exe", "/Q /PLATFORM:SolriNex /PATH:" + folder + " /remove"));
 				Assert.Equal("[General]\nPointer\t\n" + Tab("Developer Express", folder) + "Label\tSystem.Windows.Forms.Label, System.Windows.Forms\n",
+					File.ReadAllText(ToolBox(box)));
+			}
+		}
+
+		[Fact]
+		public void ToolBoxCreatorRegistersTheComponentsOfTheProductsOwnAssemblies()
+		{
+			using (Sandbox box = new Sandbox())
+			{
+				string bin = Path.Combine(Sandbox.Root, "bin");
+				Assert.Equal(0, box.Run("devenv.exe", "/register \"" + Path.Combine(box.Folder, "vs") + "\""));
+				Assert.Equal(0, box.Run("ToolBoxCreatorWhidbey.exe", "/Q /PLATFORM:SolriNex /PATH:" + bin));
+				Assert.Equal("[General]\nPointer\t\n" + Tab("Developer Express: SolriNex", bin, "Action", "ActionHint", "BigFeedback", "ShortcutsHint", "TextCommand"),
 					File.ReadAllText(ToolBox(box)));
 			}
 		}

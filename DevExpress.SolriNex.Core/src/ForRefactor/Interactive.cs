@@ -51,6 +51,9 @@ namespace DevExpress.SolriNex.Core
 		string _Behavior, _Key, _Title, _UserGuidePage;
 		object _FeatureDetail;
 
+		public ShortcutsHint()
+		{
+		}
 		public ShortcutsHint(IContainer container)
 		{
 			if (container != null)
@@ -83,6 +86,9 @@ namespace DevExpress.SolriNex.Core
 	{
 		string _Text;
 
+		public BigFeedback()
+		{
+		}
 		public BigFeedback(IContainer container)
 		{
 			if (container != null)

@@ -313,6 +313,9 @@ namespace DevExpress.SolriNex.PlugInCore
 		bool _ResetDisplayCountOnStartup;
 		string _Feature, _OptionsPath, _Text;
 
+		public ActionHint()
+		{
+		}
 		public ActionHint(IContainer container)
 		{
 			if (container != null)

@@ -1,29 +1,47 @@
 using System;
+using System.ComponentModel;
 
 namespace DevExpress.SolriNex.Core
 {
 	// The items a plug-in hands to the loader's Register* calls while its assembly is profiled.
+	// Action and TextCommand are components that a plug-in's designer holds (and the toolbox offers).
 
-	public partial class Action
+	public partial class Action : Component
 	{
 		string _ActionName;
 
+		public Action()
+		{
+		}
+		public Action(IContainer container)
+		{
+			if (container != null)
+				container.Add(this);
+		}
 		public Action(string actionName)
 		{
 			_ActionName = actionName;
 		}
-		public string ActionName { get { return _ActionName; } }
+		public string ActionName { get { return _ActionName; } set { _ActionName = value; } }
 	}
 
-	public partial class TextCommand
+	public partial class TextCommand : Component
 	{
 		string _CommandName;
 
+		public TextCommand()
+		{
+		}
+		public TextCommand(IContainer container)
+		{
+			if (container != null)
+				container.Add(this);
+		}
 		public TextCommand(string commandName)
 		{
 			_CommandName = commandName;
 		}
-		public string CommandName { get { return _CommandName; } }
+		public string CommandName { get { return _CommandName; } set { _CommandName = value; } }
 	}
 
 	public partial class PlugInExtension

@@ -137,6 +137,21 @@ namespace ZenmeRix.Tests
             }
         }
             [Fact]
+        public void MergeStylesInAStyleSheetIsNotOfferedWhileAPageUsesOneOfTheRules()
+        {
+            using (Sandbox box = NewMachine())
+            {
+                Files(box, "page.aspx", "<html><body><div class=\"x b\">y</div></body></html>\n", "site.css", ".a{color:red}\n.b{margin:0}\n");
+                Project(box, "page.aspx", "site.css");
+                string[] select = { "File.OpenFile site.css", "Edit.GoTo 1 1", "Edit.LineDownExtend 1", "Edit.CharRightExtend 12", "SolriNex.Refactor" };
+                string output = DevEnv(box, "Web.sln", select);
+                Assert.DoesNotContain("Merge Styles", output);
+                Files(box, "page.aspx", "<html><body><div class=\"x\">y</div></body></html>\n");
+                DevEnv(box, "Web.sln", select[0], select[1], select[2], select[3], "SolriNex.Refactor Merge Styles");
+                Assert.Equal(".divStyle1 {color: red;margin: 0;}\n", Read(box, "site.css"));
+            }
+        }
+            [Fact]
         public void MoveStyleToExternalCssMovesAControlsStyleAttributesIntoAClassOfTheProjectsStyleSheet()
         {
             using (Sandbox box = NewMachine())

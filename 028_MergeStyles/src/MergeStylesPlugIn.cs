@@ -194,9 +194,9 @@ namespace MergeStyles {
           return RefactoringAvailability.None;
         if(styles > 1) {
           foreach(CssSelector selector in selectedSelectors) {
-            // A limit of 1 lets each selector keep one reference, its own definition, before the
-            // merge is blocked.
-            if(finder.ParentHaveReferenses(ea.ActiveLanguage, ea.CodeActive.FileNode, selector.Parent as CssStyleRule, 1))
+            // Any use blocks the merge (the current document's check already leaves room for the
+            // rule's own definition).
+            if(finder.ParentHaveReferenses(ea.ActiveLanguage, ea.CodeActive.FileNode, selector.Parent as CssStyleRule, 0))
               return RefactoringAvailability.None;
           }
         }

@@ -155,7 +155,8 @@ namespace DevExpress.SolriNex.Core
 			}
 			return found == root ? null : found;
 		}
-		/// <summary>The elements the range holds whole: the outermost ones, in order.</summary>
+		/// <summary>The elements the range holds whole: the outermost ones, in order, a whole style
+		/// rule followed by its selectors.</summary>
 		public static LanguageElement[] ElementsIn(LanguageElement root, SourceRange range)
 		{
 			ArrayList result = new ArrayList();
@@ -171,7 +172,11 @@ namespace DevExpress.SolriNex.Core
 				if (child == null || child.Range == null || child.Range.Start.IsEmpty)
 					continue;
 				if (range.Contains(child.Range))
+				{
 					result.Add(child);
+					if (child is CssStyleRuleBase)
+						result.AddRange(((CssStyleRuleBase)child).Selectors);
+				}
 				else if (child.Range.Intersects(range))
 					Collect(child, range, result);
 			}

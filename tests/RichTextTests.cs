@@ -142,13 +142,13 @@ namespace ZenmeRix.Tests
         public void DocumentExportsAsStyledHtmlParagraphs()
         {
             DocumentManager dm = Import(Rtf);
-            Assert.Equal("Hello bold world\r\nSecond line\r\n", TextManipulatorHelper.GetText(dm.PieceTable).Replace(Environment.NewLine, "\r\n"));
+            Assert.Equal("Hello bold world\r\nSecond line", TextManipulatorHelper.GetText(dm.PieceTable).Replace(Environment.NewLine, "\r\n"));
             dm.PieceTable.AppendPicture(new Bitmap(4, 3));
             ScriptContainer css = new ScriptContainer();
             WebControl div = new WebControl(HtmlTextWriterTag.Div);
             new HtmlContentExporter(dm, css).Export(div);
             string html = Render(div);
-            Assert.Equal(3, div.Controls.Count);
+            Assert.Equal(2, div.Controls.Count);                            // the last \par ends the second paragraph
             Assert.Contains(">Hello </span>", html);
             Assert.Contains(">bold</span>", html);
             Assert.Contains("data:image/png;base64,", html);
@@ -178,10 +178,51 @@ namespace ZenmeRix.Tests
             GraphicsDocumentPrinter printer = new GraphicsDocumentPrinter(dm);
             printer.Format(new SizeF(20, 0));
             string[] lines = printer.GetFormattedPlainText().Split(new[] { Environment.NewLine }, StringSplitOptions.None);
-            Assert.Equal(new[] { "Hello ", "bold ", "world", "Second ", "line", "" }, lines);
+            Assert.Equal(new[] { "Hello ", "bold ", "world", "Second ", "line" }, lines);
             Row second = printer.Columns[0].Rows[1];
             Assert.Equal(second.Bounds.Top, RichTextBrickHelper.ValidateRelativePageBottom(second.Bounds.Top + 1, printer.Columns));
             Assert.Equal(second.Bounds.Top, RichTextBrickHelper.ValidateRelativePageBottom(second.Bounds.Top, printer.Columns));
+        }
+
+        [Fact]
+        public void RtfExportThenImportGivesTheSameDocument()
+        {
+            DocumentManager dm = Import(@"{\rtf1\ansi{\fonttbl{\f0 Arial;}}\pard Gr\u252?\u223?e {\b caf\'e9}\par\pard\tab x\par}");
+            string rtf = new RtfExporter(dm, null).Export();
+            DocumentManager again = Import(rtf);
+            Assert.Equal("Gr\u00fc\u00dfe caf\u00e9" + Environment.NewLine + "\tx", TextManipulatorHelper.GetText(again.PieceTable));
+            Assert.Equal(2, again.PieceTable.Paragraphs.Count);
+            Assert.Equal(rtf, new RtfExporter(again, null).Export());
+        }
+
+        [Fact]
+        public void ThreeParagraphsWrapAndDrawInATwoInchColumn()
+        {
+            string rtf = @"{\rtf1\ansi{\fonttbl{\f0 Arial;}}\pard First paragraph has quite a few words that wrap.\par " +
+                @"Second paragraph also has quite a few words.\par Third paragraph with more words that wrap.\par}";
+            RichTextBrick brick = new RichTextBrick(new MemoryStream(Encoding.ASCII.GetBytes(rtf)), new SizeF(600, 0));
+            GraphicsDocumentPrinter printer = new GraphicsDocumentPrinter(Import(rtf));
+            printer.Format(new SizeF(600, 0));
+            RowCollection rows = printer.Columns[0].Rows;
+            Assert.Equal(6, rows.Count);                                      // two rows per paragraph
+            Assert.StartsWith("Second ", printer.GetFormattedPlainText().Split('\n')[2]);
+            using(Bitmap bitmap = new Bitmap(250, 150))
+            {
+                using(Graphics g = Graphics.FromImage(bitmap))
+                {
+                    g.Clear(Color.White);
+                    brick.Draw(new GdiGraphics(g), brick.Rect);
+                }
+                for(int p = 0; p < 3; p++)
+                {
+                    int ink = 0;
+                    for(int y = rows[2 * p].Bounds.Top * 96 / 300; y < rows[2 * p + 1].Bounds.Bottom * 96 / 300; y++)
+                        for(int x = 0; x < bitmap.Width; x++)
+                            if(bitmap.GetPixel(x, y).R < 128)
+                                ink++;
+                    Assert.True(ink > 100, "paragraph " + p);
+                }
+            }
         }
 
         [Fact]

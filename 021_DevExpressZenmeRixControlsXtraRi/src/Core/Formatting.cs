@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
+using DevExpress.ZenmeRix.Controls.XtraPrinting;
 
 namespace DevExpress.ZenmeRix.Controls.XtraRichTextEdit {
 	#region UniqueItemsCache
@@ -210,7 +211,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraRichTextEdit {
 		string name;
 		int size;
 		FontStyle style;
-		Font font;
+		Font font, documentFont;
 		public FontInfo(string name, int size, FontStyle style) {
 			this.name = name;
 			this.size = size;
@@ -226,10 +227,20 @@ namespace DevExpress.ZenmeRix.Controls.XtraRichTextEdit {
 				return font;
 			}
 		}
+		/// <summary>The font in world units of 1/300 inch, for a surface scaled to document units.</summary>
+		public Font DocumentFont {
+			get {
+				if(documentFont == null)
+					documentFont = new Font(name, size * GraphicsDpi.Document / GraphicsDpi.Point, style, GraphicsUnit.World);
+				return documentFont;
+			}
+		}
 		internal void Dispose() {
 			if(font != null)
 				font.Dispose();
-			font = null;
+			if(documentFont != null)
+				documentFont.Dispose();
+			font = documentFont = null;
 		}
 	}
 	/// <summary>One FontInfo per name, size and style; the font is made when first asked for.</summary>

@@ -261,7 +261,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraRichTextEdit {
 				if(measureGraphics == null) {
 					measureBitmap = new Bitmap(1, 1);
 					measureGraphics = Graphics.FromImage(measureBitmap);
-					measureGraphics.PageUnit = GraphicsUnit.Document;
+					measureGraphics.ScaleTransform(measureGraphics.DpiX / GraphicsDpi.Document, measureGraphics.DpiY / GraphicsDpi.Document);
 				}
 				return measureGraphics;
 			}
@@ -269,8 +269,8 @@ namespace DevExpress.ZenmeRix.Controls.XtraRichTextEdit {
 		public void MeasureText(BoxInfo boxInfo, string text, FontInfo fontInfo) {
 			StringFormat format = new StringFormat(StringFormat.GenericTypographic);
 			format.FormatFlags |= StringFormatFlags.MeasureTrailingSpaces;
-			SizeF size = MeasureGraphics.MeasureString(text, fontInfo.Font, PointF.Empty, format);
-			boxInfo.Size = new Size((int)Math.Ceiling(size.Width), (int)Math.Ceiling(fontInfo.Font.GetHeight(MeasureGraphics)));
+			SizeF size = MeasureGraphics.MeasureString(text, fontInfo.DocumentFont, PointF.Empty, format);
+			boxInfo.Size = new Size((int)Math.Ceiling(size.Width), (int)Math.Ceiling(fontInfo.DocumentFont.GetHeight(MeasureGraphics)));
 		}
 		public Size MeasureInlinePicture(InlinePictureRange pic) {
 			return new Size(pic.OriginalSize.Width * pic.ScaleX / 100, pic.OriginalSize.Height * pic.ScaleY / 100);
@@ -453,7 +453,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraRichTextEdit {
 				return;
 			if(range.BackColor != Color.Empty && range.BackColor != Color.Transparent)
 				graphics.FillRectangle(range.BackColor, r);
-			graphics.DrawString(text, DocManager.FontCache[range.FontCacheIndex].Font, range.ForeColor == Color.Empty ? Color.Black : range.ForeColor, r);
+			graphics.DrawString(text, DocManager.FontCache[range.FontCacheIndex].DocumentFont, range.ForeColor == Color.Empty ? Color.Black : range.ForeColor, r);
 		}
 		public override void ExportTextBox(TextBox box) { DrawText(box, GetBoxText(box)); }
 		public override void ExportSpaceBox(SpaceBox box) { DrawText(box, GetBoxText(box)); }

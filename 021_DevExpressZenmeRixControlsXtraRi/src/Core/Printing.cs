@@ -17,12 +17,16 @@ namespace DevExpress.ZenmeRix.Controls.XtraPrinting {
 		void FillRectangle(Color color, RectangleF bounds);
 		void DrawImage(Image image, RectangleF bounds);
 	}
-	/// <summary>IGraphics on a System.Drawing.Graphics, whose page unit it sets to Document.</summary>
+	/// <summary>
+	/// IGraphics on a System.Drawing.Graphics, which it scales to document units with a world transform
+	/// (Mono's libgdiplus does not measure text with PageUnit Document); fonts come in world units.
+	/// </summary>
 	public class GdiGraphics : IGraphics {
 		Graphics graphics;
 		public GdiGraphics(Graphics graphics) {
 			this.graphics = graphics;
-			graphics.PageUnit = GraphicsUnit.Document;
+			graphics.PageUnit = GraphicsUnit.Pixel;
+			graphics.ScaleTransform(graphics.DpiX / GraphicsDpi.Document, graphics.DpiY / GraphicsDpi.Document);
 		}
 		public RectangleF ClipBounds { get { return graphics.ClipBounds; } set { graphics.SetClip(value); } }
 		public void DrawString(string text, Font font, Color color, RectangleF bounds) {

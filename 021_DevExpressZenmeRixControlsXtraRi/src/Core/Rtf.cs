@@ -32,7 +32,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraRichTextEdit {
 				else if(ch == '\v' || ch == '\n')
 					WriteControl("\\line");
 				else if(ch > 127)
-					WriteControl("\\u" + ((int)(short)ch).ToString(CultureInfo.InvariantCulture) + "?");
+					result.Append("\\u" + ((int)(short)ch).ToString(CultureInfo.InvariantCulture) + "?");
 				else
 					result.Append(ch);
 			}
@@ -134,7 +134,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraRichTextEdit {
 		}
 	}
 	/// <summary>
-	/// Reads RTF into the document: paragraphs (\par), text runs with font, size, bold, italic,
+	/// Reads RTF into the document: paragraphs (\par ends one), text runs with font, size, bold, italic,
 	/// underline, strikeout, caps and colors, tabs and line breaks, \'hh and \u characters. Groups
 	/// it does not know that hold no document text (style sheet, info, pictures, ignorable \*
 	/// destinations) are skipped.
@@ -161,6 +161,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraRichTextEdit {
 		string input;
 		int pos;
 		int skipAfterUnicode = 1;
+		bool paragraphPending;
 		Encoding encoding;
 		public RtfImporter(DocumentManager documentManager) {
 			if(documentManager == null)
@@ -339,7 +340,14 @@ namespace DevExpress.ZenmeRix.Controls.XtraRichTextEdit {
 			if(state.Skip || state.Destination != null)
 				return;
 			FlushText();
-			documentManager.PieceTable.AppendParagraph();
+			AppendPendingParagraph();
+			paragraphPending = true;
+		}
+		/// <summary>A \par ends the last paragraph; the next one starts only when more follows (the last \par is the document's last mark).</summary>
+		void AppendPendingParagraph() {
+			if(paragraphPending)
+				documentManager.PieceTable.AppendParagraph();
+			paragraphPending = false;
 		}
 		Color GetColor(int index) {
 			return index > 0 && index < colors.Count ? colors[index] : Color.Empty;
@@ -350,6 +358,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraRichTextEdit {
 					text.Length = 0;
 				return;
 			}
+			AppendPendingParagraph();
 			TextRange range = documentManager.PieceTable.AppendText(text.ToString());
 			text.Length = 0;
 			string fontName;

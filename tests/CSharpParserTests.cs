@@ -251,6 +251,32 @@ namespace ZenmeRix.Tests
         }
 
         [Fact]
+        public void GeneratedCodeWithBodilessAccessorsReadOnlyAndConstraintsCompiles()
+        {
+            const string code =
+                "using System;\r\n" +
+                "namespace Q\r\n{\r\n" +
+                "\tpublic interface IShape { int Count { get; } string this[int i] { get; set; } void Draw(); }\r\n" +
+                "\tpublic abstract class Shape<T> : IShape where T : class, IComparable, new()\r\n\t{\r\n" +
+                "\t\treadonly T _first = new T();\r\n" +
+                "\t\tpublic abstract int Count { get; }\r\n" +
+                "\t\tpublic abstract string this[int i] { get; set; }\r\n" +
+                "\t\tpublic abstract void Draw();\r\n" +
+                "\t\tpublic T Make() { T made = null; return made ?? new T(); }\r\n" +
+                "\t\tpublic static V? Pick<V>(V value) where V : struct { return value; }\r\n" +
+                "\t\tprotected int Compare(T other) { return _first.CompareTo(other); }\r\n" +
+                "\t}\r\n" +
+                "\tpublic delegate R Maker<R>() where R : new();\r\n" +
+                "}\r\n";
+            SourceFile file = Parse(code);
+            string generated = Language.Language.GenerateElement(file, "CSharp");
+            Assert.Contains("\treadonly T _first = new T();", generated);
+            using (Sandbox box = new Sandbox())
+                Sandbox.Compile(System.IO.Path.Combine(box.Folder, "Shape.dll"), generated, false);
+            Assert.Equal(Shape(file), Shape(Parse(generated)));
+        }
+
+        [Fact]
         public void MalformedMembersAndStatementsDoNotStopTheRest()
         {
             SourceFile file = Parse(
@@ -284,6 +310,8 @@ namespace ZenmeRix.Tests
         static void Shape(StringBuilder text, LanguageElement element, int level)
         {
             text.Append(' ', level * 2).Append(element.GetType().Name).Append(' ').Append(element.Name);
+            if (element is AccessSpecifiedElement)
+                text.Append(' ').Append(((AccessSpecifiedElement)element).Specifiers);
             if (element is Expression)
                 text.Append(" = ").Append(CSharpGenerator.Expr((Expression)element));
             text.Append('\n');

@@ -37,7 +37,8 @@ namespace DevExpress.SolriNex.StructuralParser
 		Inline = 16384,
 		Explicit = 32768,
 		Friend = 65536,
-		Unsafe = 131072
+		Unsafe = 131072,
+		ReadOnly = 262144
 	}
 
 	public enum ArgumentDirection
@@ -133,6 +134,7 @@ namespace DevExpress.SolriNex.StructuralParser
 		public bool IsStatic { get { return Has(AccessSpecifiersFlags.Static); } set { Set(AccessSpecifiersFlags.Static, value); } }
 		public bool IsVirtual { get { return Has(AccessSpecifiersFlags.Virtual); } set { Set(AccessSpecifiersFlags.Virtual, value); } }
 		public bool IsVolatile { get { return Has(AccessSpecifiersFlags.Volatile); } set { Set(AccessSpecifiersFlags.Volatile, value); } }
+		public bool IsReadOnly { get { return Has(AccessSpecifiersFlags.ReadOnly); } set { Set(AccessSpecifiersFlags.ReadOnly, value); } }
 		// The C++ specifiers.
 		public bool IsAuto { get { return Has(AccessSpecifiersFlags.Auto); } set { Set(AccessSpecifiersFlags.Auto, value); } }
 		public bool IsRegister { get { return Has(AccessSpecifiersFlags.Register); } set { Set(AccessSpecifiersFlags.Register, value); } }

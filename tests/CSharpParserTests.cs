@@ -277,6 +277,36 @@ namespace ZenmeRix.Tests
         }
 
         [Fact]
+        public void QueriesParseIntoTheirClausesWithTheirTranslationAndGenerateBack()
+        {
+            const string code =
+                "class Q\r\n{\r\n" +
+                "\tobject M(int[] xs, int[] ys)\r\n\t{\r\n" +
+                "\t\tvar big = from x in xs where x > 1 select x * 2;\r\n" +
+                "\t\treturn from int x in xs let y = x * 2 join z in ys on x equals z into g orderby x descending, y select y into r group r by r % 2 into h select h;\r\n" +
+                "\t}\r\n}\r\n";
+            ParserServices.RegisterLanguageService(Language.Language);
+            SourceFile file = Parse(code);
+            Method m = Node<Method>(Node<Class>(file, 0), 0);
+            QueryExpression big = Assert.IsType<QueryExpression>(Node<ImplicitVariable>(m, 0).Expression);
+            Assert.Equal("xs.Where((x) => x > 1).Select((x) => x * 2)", CSharpGenerator.Expr(big.Translation));
+            Assert.False(big.IsTranslation);
+            QueryExpression query = Assert.IsType<QueryExpression>(Node<Return>(m, 1).Expression);
+            System.Collections.Generic.List<Type> clauses = new System.Collections.Generic.List<Type>();
+            foreach (LanguageElement clause in query.DetailNodes)
+                clauses.Add(clause.GetType());
+            Assert.Equal(new[] { typeof(FromExpression), typeof(LetExpression), typeof(JoinIntoExpression), typeof(OrderByExpression), typeof(SelectExpression),
+                typeof(IntoExpression), typeof(GroupByExpression), typeof(SelectExpression) }, clauses.ToArray());
+            Assert.Equal("int", ((InExpression)((FromExpression)query.DetailNodes[0]).InExpressions[0]).QueryIdent.MemberType);
+            Assert.Equal(OrderingDirection.Descending, ((OrderingExpression)((OrderByExpression)query.DetailNodes[3]).Orderings[0]).Order);
+            Assert.Equal("h", ((GroupByExpression)query.DetailNodes[6]).IntoElements[0].Name);
+
+            string generated = Language.Language.GenerateElement(file, "CSharp");
+            Assert.Contains("\t\treturn " + code.Substring(code.IndexOf("from int"), code.IndexOf(" select h;") - code.IndexOf("from int")) + " select h;", generated);
+            Assert.Equal(Shape(file), Shape(Parse(generated)));
+        }
+
+        [Fact]
         public void MalformedMembersAndStatementsDoNotStopTheRest()
         {
             SourceFile file = Parse(

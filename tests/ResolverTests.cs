@@ -161,5 +161,58 @@ namespace ZenmeRix.Tests
             places.Sort();
             Assert.Equal(new[] { new SourceRange(4, 18, 4, 23).ToString(), new SourceRange(4, 26, 4, 31).ToString(), new SourceRange(5, 29, 5, 34).ToString() }, places.ToArray());
         }
+
+        static void FindReferences(IElement scope, string name, System.Collections.Generic.List<IElementReferenceExpression> found)
+        {
+            foreach (IElement child in scope.AllChildren)
+            {
+                if (child is IElementReferenceExpression && child.Name == name)
+                    found.Add((IElementReferenceExpression)child);
+                FindReferences(child, name, found);
+            }
+        }
+
+        [Fact]
+        public void AQueryRangeVariableDeclaresTheUsesInItsClausesAndFindReferencesSeesThem()
+        {
+            const string code =
+                "namespace N {\r\n" +
+                "  class Product { public int Price { get { return 0; } } public string Name { get { return null; } } }\r\n" +
+                "  class C {\r\n" +
+                "    Product[] products;\r\n" +
+                "    object Big() { return from p in products where p.Price > 10 select p.Name; }\r\n" +
+                "  }\r\n" +
+                "}\r\n";
+            ParserServices.RegisterLanguageService(DevExpress.SolriNex.Core.SolriNex.Language);
+            ParserServices.RegisterSourceModelService(DevExpress.SolriNex.Core.SolriNex.Source);
+            ParserBase parser = DevExpress.SolriNex.Core.SolriNex.Language.GetParserFromLanguageID("CSharp");
+            SourceFile file = parser.GetSourceFile("q.cs");
+            ParserContext context = new ParserContext();
+            context.Context = file;
+            parser.Parse(context, new SourceStringReader(code));
+            IElement lite = new LiteConverter().ConvertElement((LanguageElement)file.Nodes[0]);
+            SourceTreeResolver resolver = new SourceTreeResolver(new SourceTreeResolverOptions());
+            ParserServices.RegisterSourceTreeResolver(resolver);
+            try
+            {
+                System.Collections.Generic.List<IElementReferenceExpression> uses = new System.Collections.Generic.List<IElementReferenceExpression>();
+                FindReferences(lite, "Price", uses);
+                IElementReferenceExpression use = uses.Find(delegate(IElementReferenceExpression e) { return e.GetParent(LanguageElementType.WhereExpression) != null; });
+                Assert.NotNull(((IQueryExpression)use.GetParent(LanguageElementType.QueryExpression)).Translation);
+                IElement p = ((IElementReferenceExpression)use.Source).GetDeclaration();
+                Assert.IsAssignableFrom<IQueryIdent>(p);
+                Assert.Equal(new SourceRange(5, 32, 5, 33).ToString(), p.FirstNameRange.ToString());
+
+                System.Collections.Generic.List<string> places = new System.Collections.Generic.List<string>();
+                foreach (IElement reference in new ReferenceSearcher(resolver).FindLiteReferences(lite, p))
+                    places.Add(reference.FirstNameRange.ToString());
+                places.Sort();
+                Assert.Equal(new[] { new SourceRange(5, 52, 5, 53).ToString(), new SourceRange(5, 72, 5, 73).ToString() }, places.ToArray());
+            }
+            finally
+            {
+                ParserServices.UnregisterSourceTreeResolver();
+            }
+        }
     }
 }

@@ -260,13 +260,14 @@ namespace DevExpress.SolriNex.StructuralParser
 	{
 		/// <summary>
 		/// A local is seen by a reference inside the block that declares it, after the
-		/// declaration; a parameter is seen in the whole member.
+		/// declaration (a query's range variable: inside the query); a parameter is seen in the
+		/// whole member.
 		/// </summary>
 		public static bool IsSuitableForLocalReference(IElement local, IElement reference)
 		{
 			if (local == null || reference == null)
 				return false;
-			IElement scope = local.Parent;
+			IElement scope = local is IQueryIdent ? local.GetParent(LanguageElementType.QueryExpression) : local.Parent;
 			if (scope == null || !reference.IsParentedBy(scope))
 				return false;
 			if (local is IParameterElement)

@@ -2420,7 +2420,8 @@ namespace DevExpress.SolriNex.StructuralParser
 	}
 
 	/// <summary>
-	/// A query; its clauses are its detail nodes, Translation the method calls it stands for once rewritten.
+	/// A query; its clauses are its detail nodes, Translation the method calls it stands for once
+	/// rewritten (a child of the query, not one of its detail nodes).
 	/// </summary>
 	[Serializable]
 	public class QueryExpression : QueryExpressionBase
@@ -2440,9 +2441,26 @@ namespace DevExpress.SolriNex.StructuralParser
 		public Expression Translation
 		{
 			get { return _Translation; }
-			set { SetDetail(ref _Translation, value); }
+			set
+			{
+				_Translation = value;
+				if (value != null)
+					value.SetParent(this);
+			}
 		}
-		public bool IsTranslation { get { return _Translation != null; } }
+		/// <summary>
+		/// Whether this query is itself (in) another query's translation: a nested query copied there.
+		/// </summary>
+		public bool IsTranslation
+		{
+			get
+			{
+				for (LanguageElement element = this; element.Parent != null; element = element.Parent)
+					if (element.Parent is QueryExpression && ((QueryExpression)element.Parent)._Translation == element)
+						return true;
+				return false;
+			}
+		}
 		protected override void ReplaceOwnedReference(LanguageElement oldNode, LanguageElement newNode)
 		{
 			base.ReplaceOwnedReference(oldNode, newNode);
@@ -2457,7 +2475,7 @@ namespace DevExpress.SolriNex.StructuralParser
 			QueryExpression element = source as QueryExpression;
 			if (element == null)
 				return;
-			_Translation = MapClonedChild(element, element._Translation);
+			Translation = element._Translation == null ? null : (Expression)element._Translation.Clone(options);
 		}
 	}
 

@@ -1586,13 +1586,12 @@ namespace DevExpress.SolriNex.StructuralParser
 	}
 
 	/// <summary>
-	/// A query's range variable ("x" in "from x in xs"), with its value for let.
+	/// A query's range variable ("x" in "from x in xs"), with its value for let (its Expression);
+	/// an initialized variable, as the lite converter takes it (a local declaration statement).
 	/// </summary>
 	[Serializable]
-	public class QueryIdent : BaseVariable
+	public class QueryIdent : InitializedVariable
 	{
-		Expression _Expression;
-
 		public QueryIdent()
 		{
 		}
@@ -1601,26 +1600,11 @@ namespace DevExpress.SolriNex.StructuralParser
 			Name = name;
 		}
 		public override LanguageElementType ElementType { get { return LanguageElementType.QueryIdent; } }
-		public Expression Expression
+		public override BaseElement Clone(ElementCloneOptions options)
 		{
-			get { return _Expression; }
-			set { SetDetail(ref _Expression, value); }
-		}
-		protected override void ReplaceOwnedReference(LanguageElement oldNode, LanguageElement newNode)
-		{
-			base.ReplaceOwnedReference(oldNode, newNode);
-			if (oldNode == _Expression)
-				_Expression = newNode as Expression;
-		}
-		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
-		{
-			if (source == null)
-				return;
-			base.CloneDataFrom(source, options);
-			QueryIdent element = source as QueryIdent;
-			if (element == null)
-				return;
-			_Expression = MapClonedChild(element, element._Expression);
+			QueryIdent ident = new QueryIdent();
+			ident.CloneDataFrom(this, options);
+			return ident;
 		}
 	}
 

@@ -1,13 +1,14 @@
 using System;
 using System.Globalization;
 using System.Text;
+using DevExpress.SolriNex.StructuralParser.Query;
 
 namespace DevExpress.SolriNex.StructuralParser
 {
 	/// <summary>
 	/// C# expressions on ExpressionParserBase: the base reads the binary operators, assignments
 	/// and type names; this class adds the C# operands (literals, names, calls, member access,
-	/// indexers, creation, casts, typeof/default/sizeof, lambdas and anonymous methods) and the
+	/// indexers, creation, casts, typeof/default/sizeof, lambdas, anonymous methods and queries) and the
 	/// C# operator tokens.
 	/// </summary>
 	public class CSharpExpressionParser : ExpressionParserBase
@@ -411,6 +412,8 @@ namespace DevExpress.SolriNex.StructuralParser
 					{
 						if (queue.NextToken != null && queue.NextToken.Type == CSharpParser.LAMBDA)
 							return ParseLambda(queue);
+						if (token.Value == "from" && QueryAhead(queue))
+							return ParseQuery(queue);
 						if (token.Value == "async" && queue.NextToken != null && (queue.NextToken.Type == Token.OPEN_PAREN || queue.NextToken.Type == Token.IDENTIFIER) && LambdaAhead(queue, 1))
 						{
 							queue.Dequeue();
@@ -551,8 +554,7 @@ namespace DevExpress.SolriNex.StructuralParser
 								alias.SetRange(expression.Range);
 								expression = alias;
 							}
-							ElementReferenceExpression reference = new ElementReferenceExpression(name.EscapedValue, name.Range.Clone());
-							reference.Qualifier = expression;
+							ElementReferenceExpression reference = new QualifiedElementReference(expression, name.EscapedValue, name.Range.Clone());
 							reference.AddNode(expression);
 							reference.SetStart(expression.Range);
 							reference.SetEnd(name);
@@ -715,6 +717,172 @@ namespace DevExpress.SolriNex.StructuralParser
 				}
 			}
 			return result.ToString();
+		}
+		#endregion
+
+		#region Queries
+		/// <summary>
+		/// "from x in" or "from T x in" at the current token.
+		/// </summary>
+		bool QueryAhead(TokenQueueBase queue)
+		{
+			int end = CSharpParser.ScanType(queue, 1);
+			return end == 2 && CSharpParser.IsKeyword(queue.LookUpToken(2), "in")
+				|| end > 1 && IsIdentifier(queue.LookUpToken(end)) && CSharpParser.IsKeyword(queue.LookUpToken(end + 1), "in");
+		}
+		static bool IsWord(Token token, string word)
+		{
+			return token != null && token.Type == Token.IDENTIFIER && token.Value == word && token.EscapedValue == word;
+		}
+		static void ExpectWord(TokenQueueBase queue, string word)
+		{
+			if (!IsWord(queue.CurrentToken, word))
+				throw new FormatException("'" + word + "' is expected.");
+			queue.Dequeue();
+		}
+		QueryIdent ParseQueryIdent(TokenQueueBase queue)
+		{
+			Token name = queue.CurrentToken;
+			if (!IsIdentifier(name))
+				throw new FormatException("A range variable is expected.");
+			queue.Dequeue();
+			QueryIdent ident = new QueryIdent(name.Value);
+			ident.NameRange = name.Range.Clone();
+			ident.SetRange(name.Range.Clone());
+			return ident;
+		}
+		/// <summary>
+		/// "[T] x in source".
+		/// </summary>
+		InExpression ParseIn(TokenQueueBase queue)
+		{
+			Token first = queue.CurrentToken;
+			TypeReferenceExpression type = CSharpParser.IsKeyword(queue.NextToken, "in") ? null : ParseTypeReferenceExpression(queue);
+			QueryIdent ident = ParseQueryIdent(queue);
+			if (type != null)
+				ident.MemberTypeReference = type;
+			if (!CSharpParser.IsKeyword(queue.CurrentToken, "in"))
+				throw new FormatException("'in' is expected.");
+			queue.Dequeue();
+			InExpression result = new InExpression();
+			result.QueryIdent = ident;
+			result.Expression = ParseRequired(queue);
+			return At(result, first, queue);
+		}
+		/// <summary>
+		/// A query: its clauses (from, let, where, join ... on ... equals ... [into], orderby,
+		/// select [into] and group ... by ... [into]; it ends at a select or group without "into") as
+		/// detail nodes, and, when a language service gives the translation's language rules, the
+		/// calls QueryExpressionTranslator rewrites a copy of it into as its Translation.
+		/// </summary>
+		Expression ParseQuery(TokenQueueBase queue)
+		{
+			Token start = queue.CurrentToken;
+			QueryExpression query = new QueryExpression();
+			bool ended = false;
+			while (!ended)
+			{
+				Token token = queue.CurrentToken;
+				Expression clause;
+				if (IsWord(token, "from"))
+				{
+					queue.Dequeue();
+					FromExpression from = new FromExpression();
+					from.AddInExpression(ParseIn(queue));
+					clause = from;
+				}
+				else if (IsWord(token, "let"))
+				{
+					queue.Dequeue();
+					LetExpression let = new LetExpression();
+					QueryIdent ident = ParseQueryIdent(queue);
+					if (!queue.CurrentTokenMatches(Token.ASSIGN))
+						throw new FormatException("'=' is expected.");
+					queue.Dequeue();
+					ident.Expression = ParseRequired(queue);
+					let.AddDeclaration(At(ident, ident.Range, queue));
+					clause = let;
+				}
+				else if (IsWord(token, "where"))
+				{
+					queue.Dequeue();
+					WhereExpression where = new WhereExpression();
+					where.WhereClause = ParseRequired(queue);
+					clause = where;
+				}
+				else if (IsWord(token, "join"))
+				{
+					queue.Dequeue();
+					InExpression inExpr = ParseIn(queue);
+					ExpectWord(queue, "on");
+					Expression outerKey = ParseRequired(queue);
+					ExpectWord(queue, "equals");
+					EqualsExpression equals = new EqualsExpression(outerKey, ParseRequired(queue));
+					At(equals, outerKey.Range, queue);
+					JoinExpressionBase join = IsWord(queue.CurrentToken, "into") ? (JoinExpressionBase)new JoinIntoExpression() : new JoinExpression();
+					join.InExpression = inExpr;
+					join.AddEqualsExpression(equals);
+					if (join is JoinIntoExpression)
+					{
+						queue.Dequeue();
+						((JoinIntoExpression)join).AddIntoElement(ParseQueryIdent(queue));
+					}
+					clause = join;
+				}
+				else if (IsWord(token, "orderby"))
+				{
+					queue.Dequeue();
+					OrderByExpression orderBy = new OrderByExpression();
+					do
+					{
+						Token first = queue.CurrentToken;
+						OrderingExpression ordering = new OrderingExpression();
+						ordering.Ordering = ParseRequired(queue);
+						if (IsWord(queue.CurrentToken, "ascending") || IsWord(queue.CurrentToken, "descending"))
+							ordering.Order = queue.Dequeue().Value == "descending" ? OrderingDirection.Descending : OrderingDirection.Ascending;
+						orderBy.AddOrdering(At(ordering, first, queue));
+					}
+					while (queue.CurrentTokenMatches(Token.COMMA) && queue.Dequeue() != null);
+					clause = orderBy;
+				}
+				else if (IsWord(token, "select"))
+				{
+					queue.Dequeue();
+					SelectExpression select = new SelectExpression();
+					select.AddReturnedElement(ParseRequired(queue));
+					clause = select;
+					ended = !IsWord(queue.CurrentToken, "into");
+				}
+				else if (IsWord(token, "into") && query.DetailNodes[query.DetailNodeCount - 1] is SelectExpression)
+				{
+					queue.Dequeue();
+					IntoExpression continuation = new IntoExpression();
+					continuation.IntoTarget = ParseQueryIdent(queue);
+					clause = continuation;
+				}
+				else if (IsWord(token, "group"))
+				{
+					queue.Dequeue();
+					GroupByExpression group = new GroupByExpression();
+					group.AddGroupElement(ParseRequired(queue));
+					ExpectWord(queue, "by");
+					group.AddByElement(ParseRequired(queue));
+					ended = !IsWord(queue.CurrentToken, "into");
+					if (!ended)
+					{
+						queue.Dequeue();
+						group.AddIntoElement(ParseQueryIdent(queue));
+					}
+					clause = group;
+				}
+				else
+					throw new FormatException("A query clause is expected.");
+				query.AddDetailNode(At(clause, token, queue));
+			}
+			At(query, start, queue);
+			if (ParserServices.HasLanguageService)
+				query.Translation = new QueryExpressionTranslator().Translate((LanguageElement)query.Clone()) as Expression;
+			return query;
 		}
 		#endregion
 

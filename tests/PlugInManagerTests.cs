@@ -70,9 +70,13 @@ static class Host {
                     }
                     break;
                 case ""focus"": grid.CurrentCell = grid.Rows[Row(grid, step[1])].Cells[0]; Application.DoEvents(); break;
-                case ""set"": {
-                    DataGridViewCell cell = grid.Rows[Row(grid, step[1])].Cells[Column(grid, step[2])];
-                    cell.Value = step[2] == ""Load Type"" ? (object)Enum.Parse(typeof(PlugInLoadType), step[3]) : bool.Parse(step[3]);
+                case ""set"": grid.Rows[Row(grid, step[1])].Cells[Column(grid, step[2])].Value = Enum.Parse(typeof(PlugInLoadType), step[3]); break;
+                case ""check"": {
+                    // A click (down, up, click) in the middle of the cell.
+                    System.Drawing.Rectangle r = grid.GetCellDisplayRectangle(Column(grid, step[2]), Row(grid, step[1]), false);
+                    MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, r.X + r.Width / 2, r.Y + r.Height / 2, 0);
+                    foreach (string m in new[] { ""OnMouseDown"", ""OnMouseUp"", ""OnMouseClick"" })
+                        typeof(Control).GetMethod(m, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(grid, new object[] { e });
                     break;
                 }
                 case ""click"":
@@ -80,6 +84,11 @@ static class Host {
                         if (item.Text == step[1]) { Console.WriteLine(""button "" + item.Text + "" "" + (item.Enabled ? ""enabled"" : ""disabled"")); item.PerformClick(); }
                     Application.DoEvents();
                     break;
+                case ""down"": // the Down key in the focused row's item tree
+                    typeof(Control).GetMethod(""OnKeyDown"", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                        .Invoke(Find<DevExpress.ZenmeRix.Controls.XtraTreeList.TreeList>(view), new object[] { new KeyEventArgs(Keys.Down) });
+                    break;
+                case ""shown"": Console.WriteLine(""shown "" + Find<TreeView>(dialog).SelectedNode.FullPath); break;
                 case ""commit"": dialog.CommitPages(); break;
                 case ""abilities"":
                     foreach (IPlugInAssembly a in ((ILoaderEngine)loader).PlugIns)
@@ -94,7 +103,8 @@ static class Host {
 
         static void Compile(string output, string source, bool exe = false)
         {
-            Sandbox.Compile(output, source, exe, "DevExpress.SolriNex.Core.dll", "DevExpress.ZenmeRix.dll");
+            Sandbox.Compile(output, source, exe, "DevExpress.SolriNex.Core.dll", "DevExpress.ZenmeRix.dll", "DevExpress.ZenmeRix.Controls.dll",
+                typeof(System.Drawing.Point).Assembly.Location);
         }
 
         /// <summary>A plug-in assembly whose plug-in says when it is created.</summary>
@@ -157,7 +167,7 @@ static class Host {
             using (Sandbox box = NewMachine(out settings))
             {
                 string output = RunHost(box, "start \"page:Plug-in Manager\" rows " +
-                    "\"set:B:Load Disable After Restart:true\" \"set:A:Load Disable:true\" \"set:C:Load Type:Startup\" commit abilities unload");
+                    "\"check:B:Load Disable After Restart\" \"check:A:Load Disable\" \"set:C:Load Type:Startup\" commit abilities unload");
                 Assert.Contains("row|Group=ZenmeRixPlugIn|Assembly=A|Load Type=Startup|Load State=Loaded|Load Time=", output);
                 Assert.Contains("|Assembly=B|Load Type=Demand|Load State=Unloaded|", output);
                 Assert.Contains("|Assembly=DXPlugInManager|Load Type=Startup|Load State=Loaded|", output);
@@ -196,6 +206,24 @@ static class Host {
                 // A is loaded already: the button is off for it.
                 Assert.Contains("button Load Assembly disabled\nbutton Load Assembly enabled\ncreate B\n", output);
                 Assert.Contains("|Assembly=B|Load Type=Demand|Load State=Loaded|", output);
+            }
+        }
+
+        [Fact]
+        public void GoToOptionPageShowsThePageOfTheFocusedFeatureInTheOpenDialog()
+        {
+            string settings;
+            using (Sandbox box = NewMachine(out settings))
+            {
+                // D has an options page and registers it as a feature.
+                string install = Path.Combine(box.Folder, "install");
+                Compile(Path.Combine(install, "PlugIns", "D.dll"), "using DevExpress.SolriNex.Common; using DevExpress.SolriNex.Core;\n" +
+                    "[assembly: ZenmeRixAssembly(\"D\", ZenmeRixAssemblyType.ZenmeRixPlugIn, PlugInLoadType.Startup)]\n" +
+                    "public class DPlugIn : IPlugIn { public DPlugIn() { ((ILoaderService)DevExpress.SolriNex.Core.SolriNex.LoaderEngine).RegisterDemandableItem(DemandType.Feature, \"D Page\"); }\n" +
+                    "  public void InitializePlugIn() {} public void FinalizePlugIn() {} }\n" +
+                    "public class DPage : OptionsPage { public static string GetCategory() { return \"Test\"; } public static string GetPageName() { return \"D Page\"; } }\n");
+                string output = RunHost(box, "start \"page:Plug-in Manager\" focus:D down \"click:Go to OptionPage\" shown unload");
+                Assert.Contains("button Go to OptionPage enabled\nshown Test\\D Page\n", output);
             }
         }
 

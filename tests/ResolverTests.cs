@@ -208,7 +208,8 @@ namespace ZenmeRix.Tests
                     "Project(\"{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}\") = \"Catalog\", \"Catalog\\Catalog.csproj\", \"{22222222-2222-2222-2222-222222222222}\"\r\nEndProject\r\n");
                 File.WriteAllText(Path.Combine(box.Folder, "Catalog", "Catalog.csproj"), string.Format(Project, "Catalog", "<Compile Include=\"Product.cs\" />"));
                 File.WriteAllText(Path.Combine(box.Folder, "Catalog", "Product.cs"), "namespace Catalog {\r\n  public class Product {\r\n    public string Name;\r\n" +
-                    "    public decimal Price;\r\n    public decimal WithTax() { return Price; }\r\n    Product Twice() { WithTax(); return this; }\r\n  }\r\n}\r\n");
+                    "    public decimal Price;\r\n    public decimal WithTax() { return Price; }\r\n    Product Twice() { WithTax(); return this; }\r\n  }\r\n" +
+                    "  public static class Lists { public static T Pick<T>(this System.Collections.Generic.List<T> list) { return list[0]; } }\r\n}\r\n");
                 File.WriteAllText(Path.Combine(box.Folder, "Shop", "Shop.csproj"), string.Format(Project, "Shop",
                     "<ProjectReference Include=\"..\\Catalog\\Catalog.csproj\"><Name>Catalog</Name></ProjectReference><Compile Include=\"Checkout.cs\" /><Compile Include=\"Checkout.Part.cs\" />"));
                 File.WriteAllText(Path.Combine(box.Folder, "Shop", "Checkout.cs"), "using System.Collections.Generic;\r\nusing Catalog;\r\n" +
@@ -222,7 +223,7 @@ namespace ZenmeRix.Tests
                     "      foreach (var q in items) s = q.Name;\r\n" +
                     "      var k = n.Value;\r\n" +
                     "      var f = items.Find(x => true); var c = (Product)o; var e = items[0]; var a = new[] { (Product)o };\r\n" +
-                    "      s = f.Name + c.Name + e.Name + a[0].Name + k.CompareTo(1);\r\n" +
+                    "      s = f.Name + c.Name + e.Name + a[0].Name + k.CompareTo(1) + items.Pick().Name;\r\n" +
                     "      Label();\r\n" +
                     "      return p.WithTax();\r\n    }\r\n  }\r\n}\r\n");
                 File.WriteAllText(Path.Combine(box.Folder, "Shop", "Checkout.Part.cs"), "namespace Shop {\r\n  public partial class Checkout {\r\n    void Label() { Count(); }\r\n  }\r\n}\r\n");
@@ -234,13 +235,13 @@ namespace ZenmeRix.Tests
                     // types: the same project, the other project through a using, the library, a primitive
                     "Checkout(8,7) Shop.Checkout Checkout.cs(4,24)", "Product(7,19) Catalog.Product Product.cs(2,16)",
                     "List(5,5) System.Collections.Generic.List`1 (0,0)", "int(6,5) System.Int32 (0,0)",
-                    // members of List<Product> and of its elements, of int?, of implicitly typed locals
+                    // members of List<Product> and of its elements, of int?, of implicitly typed locals, of a generic extension method's result
                     "Add(9,13) System.Collections.Generic.List`1.Add (0,0)", "Count(6,32) System.Collections.Generic.List`1.Count (0,0)",
                     "Name(10,27) Catalog.Product.Name Product.cs(3,19)", "Name(10,63) Catalog.Product.Name Product.cs(3,19)", "Price(10,52) Catalog.Product.Price Product.cs(4,20)",
                     "Name(11,38) Catalog.Product.Name Product.cs(3,19)", "Value(12,17) System.Nullable`1.Value (0,0)",
                     "Name(14,13) Catalog.Product.Name Product.cs(3,19)", "Name(14,22) Catalog.Product.Name Product.cs(3,19)",
                     "Name(14,31) Catalog.Product.Name Product.cs(3,19)", "Name(14,43) Catalog.Product.Name Product.cs(3,19)",
-                    "CompareTo(14,52) System.Int32.CompareTo (0,0)",
+                    "CompareTo(14,52) System.Int32.CompareTo (0,0)", "Name(14,80) Catalog.Product.Name Product.cs(3,19)",
                     // a call into the other project; the partial class's members in either file
                     "WithTax(16,16) Catalog.Product.WithTax Product.cs(5,20)", "Label(15,7) Shop.Checkout.Label Checkout.Part.cs(3,10)",
                     "Count(3,20) Shop.Checkout.Count Checkout.cs(6,9)",

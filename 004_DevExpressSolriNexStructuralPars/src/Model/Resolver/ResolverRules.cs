@@ -51,9 +51,66 @@ namespace DevExpress.SolriNex.StructuralParser
 				result.Add(ActivateGenericElementIfNeeded(elements[i], expression));
 			return result;
 		}
+		/// <summary>
+		/// Methods called with arguments (extension methods with their receiver first): type arguments the
+		/// call names, else those inferred from the arguments' types.
+		/// </summary>
 		public static IElementCollection ActivateGenericElements(SourceTreeResolver resolver, IElementCollection elements, IElement declaration, IExpressionCollection arguments)
 		{
-			return elements;
+			if (elements == null || resolver == null || arguments == null)
+				return elements;
+			IElementCollection result = new IElementCollection();
+			for (int i = 0; i < elements.Count; i++)
+				result.Add(GetTypeArguments(declaration as IExpression) != null ? ActivateGenericElementIfNeeded(elements[i], declaration as IExpression) : ActivateByArguments(resolver, elements[i], arguments));
+			return result;
+		}
+		static IElement ActivateByArguments(SourceTreeResolver resolver, IElement element, IExpressionCollection arguments)
+		{
+			IGenericElement generic = element as IGenericElement;
+			IWithParameters method = element as IWithParameters;
+			if (generic == null || method == null || generic.IsActivatedGeneric || generic.TypeParameters == null || generic.TypeParameters.Count == 0)
+				return element;
+			IElement[] types = new IElement[generic.TypeParameters.Count];
+			for (int i = 0; i < method.Parameters.Count && i < arguments.Count; i++)
+				Infer(resolver, generic.TypeParameters, method.Parameters[i].Type, resolver.ResolveExpression(arguments[i]), types);
+			LiteTypeReferenceExpressionCollection typeArguments = new LiteTypeReferenceExpressionCollection();
+			foreach (IElement type in types)
+			{
+				if (type == null)
+					return element;
+				typeArguments.Add(new LiteTypeReferenceExpressionWrapper(type));
+			}
+			return ActivateGenericElementIfNeeded(element, typeArguments);
+		}
+		/// <summary>
+		/// A parameter of type T gives T the argument's type; a parameter of a generic type (IEnumerable&lt;T&gt;)
+		/// gives T what the same generic type among the argument's type and its bases was activated with.
+		/// </summary>
+		static void Infer(SourceTreeResolver resolver, ITypeParameterCollection parameters, ITypeReferenceExpression parameterType, IElement argumentType, IElement[] types)
+		{
+			if (parameterType == null || argumentType == null)
+				return;
+			ITypeReferenceExpressionCollection arguments = parameterType.TypeArguments;
+			bool isGeneric = arguments != null && arguments.Count > 0;
+			for (int i = 0; i < parameters.Count; i++)
+				if (!isGeneric && parameterType.BaseType == null && parameterType.Name == parameters[i].Name)
+				{
+					if (types[i] == null)
+						types[i] = argumentType;
+					return;
+				}
+			ITypeElement type = argumentType as ITypeElement;
+			if (!isGeneric || type == null)
+				return;
+			ArrayList candidates = new ArrayList(resolver.ResolveAllBaseTypes(type));
+			candidates.Insert(0, type);
+			foreach (ITypeElement candidate in candidates)
+				if (candidate.IsActivatedGeneric && candidate.TypeParameters.Count == arguments.Count && (candidate.Name == parameterType.Name || candidate.Name.StartsWith(parameterType.Name + "`")))
+				{
+					for (int j = 0; j < arguments.Count; j++)
+						Infer(resolver, parameters, arguments[j], resolver.ResolveType(candidate.TypeParameters[j].ActivatedType), types);
+					return;
+				}
 		}
 		public static IElement ActivateGenericElementIfNeeded(IElement element, IExpression expression)
 		{

@@ -226,7 +226,7 @@ namespace ZenmeRix.Tests
                     "      s = f.Name + c.Name + e.Name + a[0].Name + k.CompareTo(1) + items.Pick().Name;\r\n" +
                     "      Label();\r\n" +
                     "      return p.WithTax();\r\n    }\r\n  }\r\n}\r\n");
-                File.WriteAllText(Path.Combine(box.Folder, "Shop", "Checkout.Part.cs"), "namespace Shop {\r\n  public partial class Checkout {\r\n    void Label() { Count(); }\r\n  }\r\n}\r\n");
+                File.WriteAllText(Path.Combine(box.Folder, "Shop", "Checkout.Part.cs"), "namespace Shop {\r\n  public partial class Checkout {\r\n    void Label() { Count(); var big = from r in items where r.Price > 10 select r.Name; }\r\n  }\r\n}\r\n");
 
                 int rc = box.Run("devenv.exe", "\"" + Path.Combine(box.Folder, "All.sln") + "\" /command \"SolriNex.Refactor Resolve\"", 120000);
                 string output = box.Output.Result;
@@ -244,7 +244,7 @@ namespace ZenmeRix.Tests
                     "CompareTo(14,52) System.Int32.CompareTo (0,0)", "Name(14,80) Catalog.Product.Name Product.cs(3,19)",
                     // a call into the other project; the partial class's members in either file
                     "WithTax(16,16) Catalog.Product.WithTax Product.cs(5,20)", "Label(15,7) Shop.Checkout.Label Checkout.Part.cs(3,10)",
-                    "Count(3,20) Shop.Checkout.Count Checkout.cs(6,9)",
+                    "Count(3,20) Shop.Checkout.Count Checkout.cs(6,9)", "Price(3,63) Catalog.Product.Price Product.cs(4,20)",
                     "found Product Checkout.cs(5,10)", "found Product Checkout.cs(7,19)", "found Product Product.cs(6,5)",
                     "found WithTax Checkout.cs(16,16)", "found WithTax Product.cs(6,23)" })
                     Assert.Contains(line + System.Environment.NewLine, output);
@@ -297,6 +297,13 @@ namespace ZenmeRix.Tests
                     places.Add(reference.FirstNameRange.ToString());
                 places.Sort();
                 Assert.Equal(new[] { new SourceRange(5, 52, 5, 53).ToString(), new SourceRange(5, 72, 5, 73).ToString() }, places.ToArray());
+
+                IElement price = use.GetDeclaration();
+                Assert.Equal("N.Product.Price", price == null ? null : price.FullName);
+                places.Clear();
+                foreach (IElement reference in new ReferenceSearcher(resolver).FindLiteReferences(lite, price))
+                    places.Add(reference.FirstNameRange.ToString());
+                Assert.Equal(new[] { new SourceRange(5, 54, 5, 59).ToString() }, places.ToArray());
             }
             finally
             {

@@ -19,6 +19,13 @@ namespace ZenmeRix.Tests
     [Flags]
     public enum Sides { None = 0, Left = 1, Top = 2, LeftTop = 3, Right = 4 }
 
+    /// <summary>Keys held through XTest reach the window with the focus: no other test's window may take it meanwhile.</summary>
+    [CollectionDefinition("Keyboard", DisableParallelization = true)]
+    public class KeyboardCollection
+    {
+    }
+
+    [Collection("Keyboard")]
     public class EditorsTests
     {
         static Form Show(params Control[] controls)

@@ -10,6 +10,13 @@ using Xunit;
 
 namespace ZenmeRix.Tests
 {
+    /// <summary>Library scopes are shared by the process: closing a solution, or its parse pass ending, closes them all.</summary>
+    [CollectionDefinition("Scopes")]
+    public class ScopesCollection
+    {
+    }
+
+    [Collection("Scopes")]
     public class MetaDataTests : IDisposable
     {
         const string Source = @"

@@ -264,10 +264,7 @@ static class Host {
                 Assert.False(results.Errors.HasErrors, results.Errors.Count > 0 ? results.Errors[0].ToString() : "");
                 box.SetKey("LocalMachine", Root, "InstallPath", install);
                 box.SetKey("CurrentUser", Root, "SettingsPath", Path.Combine(box.Folder, "settings"));
-                string addins = Path.Combine(box.Home, ".config/Microsoft/MSEnvShared/Addins");
-                Directory.CreateDirectory(addins);
-                string addin = File.ReadAllText(Path.Combine(Sandbox.Root, "019_DevExpressZenmeRixInstaller/VSOrcas/DevExpressToolsOrcas.Addin"));
-                File.WriteAllText(Path.Combine(addins, "DevExpressToolsOrcas.Addin"), addin.Replace("[InstallDir]", Path.Combine(Sandbox.Root, "bin")));
+                box.InstallAddIn();
 
                 int rc = box.Run("devenv.exe", "/command \"SolriNex.Refactor show\" /command \"SolriNex.Refactor hide\" /command \"SolriNex.Refactor show\"");
                 string output = box.Output.Result.Replace("\r", "");

@@ -14,10 +14,7 @@ namespace ZenmeRix.Tests
         {
             Sandbox box = new Sandbox();
             box.SetKey("CurrentUser", @"Software\ZenmeRix", "SettingsPath", Path.Combine(box.Folder, "settings"));
-            string addins = Path.Combine(box.Home, ".config/Microsoft/MSEnvShared/Addins");
-            Directory.CreateDirectory(addins);
-            string addin = File.ReadAllText(Path.Combine(Sandbox.Root, "019_DevExpressZenmeRixInstaller/VSOrcas/DevExpressToolsOrcas.Addin"));
-            File.WriteAllText(Path.Combine(addins, "DevExpressToolsOrcas.Addin"), addin.Replace("[InstallDir]", Path.Combine(Sandbox.Root, "bin")));
+            box.InstallAddIn();
             return box;
         }
 

@@ -22,21 +22,25 @@ namespace ZenmeRix.Tests
             "    System.Console.WriteLine(\"resolver \" + (ParserServices.HasSourceTreeResolver ? ParserServices.SourceTreeResolver.GetType().FullName : \"none\")); }; }\n" +
             "  public void FinalizePlugIn() {} }\n";
 
+        /// <summary>The add-in installed, the resolver and the probe plug-in (from its source) in its SystemPlugIns.</summary>
+        static Sandbox NewMachine(string probeSource)
+        {
+            Sandbox box = new Sandbox();
+            string install = Path.Combine(box.Folder, "install");
+            Directory.CreateDirectory(Path.Combine(install, "PlugIns"));
+            Sandbox.Compile(Path.Combine(install, "SystemPlugIns", "Probe.dll"), probeSource, false, "DevExpress.SolriNex.Core.dll");
+            File.Copy(Sandbox.Bin("SystemPlugIns/DXSourceTreeResolver.dll"), Path.Combine(install, "SystemPlugIns", "DXSourceTreeResolver.dll"));
+            box.SetKey("LocalMachine", Root, "InstallPath", install);
+            box.SetKey("CurrentUser", Root, "SettingsPath", Path.Combine(box.Folder, "settings"));
+            box.InstallAddIn();
+            return box;
+        }
+
         [Fact]
         public void TheAddInStartsThePlugInWhichRegistersTheResolver()
         {
-            using (Sandbox box = new Sandbox())
+            using (Sandbox box = NewMachine(ProbeSource))
             {
-                string install = Path.Combine(box.Folder, "install");
-                Directory.CreateDirectory(Path.Combine(install, "PlugIns"));
-                Sandbox.Compile(Path.Combine(install, "SystemPlugIns", "Probe.dll"), ProbeSource, false, "DevExpress.SolriNex.Core.dll");
-                File.Copy(Sandbox.Bin("SystemPlugIns/DXSourceTreeResolver.dll"), Path.Combine(install, "SystemPlugIns", "DXSourceTreeResolver.dll"));
-                box.SetKey("LocalMachine", Root, "InstallPath", install);
-                box.SetKey("CurrentUser", Root, "SettingsPath", Path.Combine(box.Folder, "settings"));
-                string addins = Path.Combine(box.Home, ".config/Microsoft/MSEnvShared/Addins");
-                Directory.CreateDirectory(addins);
-                string addin = File.ReadAllText(Path.Combine(Sandbox.Root, "019_DevExpressZenmeRixInstaller/VSOrcas/DevExpressToolsOrcas.Addin"));
-                File.WriteAllText(Path.Combine(addins, "DevExpressToolsOrcas.Addin"), addin.Replace("[InstallDir]", Path.Combine(Sandbox.Root, "bin")));
                 int rc = box.Run("devenv.exe", "/command \"SolriNex.Refactor Resolver\"");
                 string output = box.Output.Result;
                 Assert.True(rc == 0, output + box.Error.Result);
@@ -188,18 +192,8 @@ namespace ZenmeRix.Tests
         [Fact]
         public void InASolutionOfTwoProjectsReferencesResolveAndAreFound()
         {
-            using (Sandbox box = new Sandbox())
+            using (Sandbox box = NewMachine(ResolveProbe))
             {
-                string install = Path.Combine(box.Folder, "install");
-                Directory.CreateDirectory(Path.Combine(install, "PlugIns"));
-                Sandbox.Compile(Path.Combine(install, "SystemPlugIns", "Probe.dll"), ResolveProbe, false, "DevExpress.SolriNex.Core.dll");
-                File.Copy(Sandbox.Bin("SystemPlugIns/DXSourceTreeResolver.dll"), Path.Combine(install, "SystemPlugIns", "DXSourceTreeResolver.dll"));
-                box.SetKey("LocalMachine", Root, "InstallPath", install);
-                box.SetKey("CurrentUser", Root, "SettingsPath", Path.Combine(box.Folder, "settings"));
-                string addins = Path.Combine(box.Home, ".config/Microsoft/MSEnvShared/Addins");
-                Directory.CreateDirectory(addins);
-                string addin = File.ReadAllText(Path.Combine(Sandbox.Root, "019_DevExpressZenmeRixInstaller/VSOrcas/DevExpressToolsOrcas.Addin"));
-                File.WriteAllText(Path.Combine(addins, "DevExpressToolsOrcas.Addin"), addin.Replace("[InstallDir]", Path.Combine(Sandbox.Root, "bin")));
                 const string Project = "<Project ToolsVersion=\"3.5\" xmlns=\"http://schemas.microsoft.com/developer/msbuild/2003\"><PropertyGroup><AssemblyName>{0}</AssemblyName></PropertyGroup><ItemGroup><Reference Include=\"System\" />{1}</ItemGroup></Project>";
                 Directory.CreateDirectory(Path.Combine(box.Folder, "Catalog"));
                 Directory.CreateDirectory(Path.Combine(box.Folder, "Shop"));

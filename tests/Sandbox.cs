@@ -76,6 +76,15 @@ namespace ZenmeRix.Tests
             File.WriteAllText(Path.Combine(folder, "values.xml"), xml.Append("</values>\n").ToString());
         }
 
+        /// <summary>Installs the add-in for this user as the installer does, from bin/.</summary>
+        public void InstallAddIn()
+        {
+            string addins = Path.Combine(Home, ".config/Microsoft/MSEnvShared/Addins");
+            Directory.CreateDirectory(addins);
+            string addin = File.ReadAllText(Path.Combine(Root, "019_DevExpressZenmeRixInstaller/VSOrcas/DevExpressToolsOrcas.Addin"));
+            File.WriteAllText(Path.Combine(addins, "DevExpressToolsOrcas.Addin"), addin.Replace("[InstallDir]", Path.Combine(Root, "bin")));
+        }
+
         /// <summary>Runs a program of bin/ under Mono in this sandbox and returns its exit code.</summary>
         public int Run(string exe, string arguments = "", int timeoutMs = 60000)
         {

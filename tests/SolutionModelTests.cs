@@ -8,6 +8,7 @@ using Xunit;
 
 namespace ZenmeRix.Tests
 {
+    [Collection("Scopes")]
     public class SolutionModelTests
     {
         const string MSBuild = "<Project ToolsVersion=\"3.5\" xmlns=\"http://schemas.microsoft.com/developer/msbuild/2003\">";
@@ -82,6 +83,8 @@ namespace ZenmeRix.Tests
                 Assert.Contains(pageClass.Children.OfType<IFieldElement>(), f => f.Type.Name == "System.Web.UI.WebControls.Button" && f.IsRunAtServer && f.NodeLink != null);
                 Assert.Contains(pageClass.Children.OfType<IMethodElement>(), m => m.Name == "Page_Load");
                 Assert.DoesNotContain(lib.AssemblyReferences.OfType<AssemblyReference>(), r => r.IsProjectReference);
+                // closed as the IDE closes it: its parse thread stops and no longer closes every library scope when a pass ends
+                solution.CloseSolution();
             }
             finally
             {

@@ -133,6 +133,19 @@ namespace ZenmeRix.Tests
             return null;
         }
 
+        /// <summary>A C# file parsed by the add-in's parser and converted to the lite model, the services registered.</summary>
+        static IElement ParseLite(string name, string code)
+        {
+            ParserServices.RegisterLanguageService(DevExpress.SolriNex.Core.SolriNex.Language);
+            ParserServices.RegisterSourceModelService(DevExpress.SolriNex.Core.SolriNex.Source);
+            ParserBase parser = DevExpress.SolriNex.Core.SolriNex.Language.GetParserFromLanguageID("CSharp");
+            SourceFile file = parser.GetSourceFile(name);
+            ParserContext context = new ParserContext();
+            context.Context = file;
+            parser.Parse(context, new SourceStringReader(code));
+            return new LiteConverter().ConvertElement((LanguageElement)file.Nodes[0]);
+        }
+
         [Fact]
         public void TheReferenceSearcherFindsAFieldsReferencesButNotALocalOfTheSameName()
         {
@@ -145,14 +158,7 @@ namespace ZenmeRix.Tests
                 "    int Local() { int count = 0; return count; }\r\n" +
                 "  }\r\n" +
                 "}\r\n";
-            ParserBase parser = DevExpress.SolriNex.Core.SolriNex.Language.GetParserFromLanguageID("CSharp");
-            SourceFile file = parser.GetSourceFile("c.cs");
-            ParserContext context = new ParserContext();
-            context.Context = file;
-            parser.Parse(context, new SourceStringReader(code));
-            IElement lite = new LiteConverter().ConvertElement((LanguageElement)file.Nodes[0]);
-            ParserServices.RegisterLanguageService(DevExpress.SolriNex.Core.SolriNex.Language);
-            ParserServices.RegisterSourceModelService(DevExpress.SolriNex.Core.SolriNex.Source);
+            IElement lite = ParseLite("c.cs", code);
             SourceTreeResolver resolver = new SourceTreeResolver(new SourceTreeResolverOptions());
             IElement field = FindChild(lite, "count", typeof(IFieldElement));
             Assert.NotNull(field);
@@ -266,14 +272,7 @@ namespace ZenmeRix.Tests
                 "    object Big() { return from p in products where p.Price > 10 select p.Name; }\r\n" +
                 "  }\r\n" +
                 "}\r\n";
-            ParserServices.RegisterLanguageService(DevExpress.SolriNex.Core.SolriNex.Language);
-            ParserServices.RegisterSourceModelService(DevExpress.SolriNex.Core.SolriNex.Source);
-            ParserBase parser = DevExpress.SolriNex.Core.SolriNex.Language.GetParserFromLanguageID("CSharp");
-            SourceFile file = parser.GetSourceFile("q.cs");
-            ParserContext context = new ParserContext();
-            context.Context = file;
-            parser.Parse(context, new SourceStringReader(code));
-            IElement lite = new LiteConverter().ConvertElement((LanguageElement)file.Nodes[0]);
+            IElement lite = ParseLite("q.cs", code);
             SourceTreeResolver resolver = new SourceTreeResolver(new SourceTreeResolverOptions());
             ParserServices.RegisterSourceTreeResolver(resolver);
             try

@@ -54,13 +54,8 @@ namespace ZenmeRix.Tests
 
         static SourceFile Parse(string text)
         {
-            ParserBase parser = Language.Language.GetParserFromLanguageID("CSharp");
-            Assert.Same(parser, Language.Language.GetParserFromFileExt(".cs"));
-            SourceFile file = parser.GetSourceFile("Default.aspx.cs");
-            ParserContext context = new ParserContext();
-            context.Context = file;
-            parser.Parse(context, new SourceStringReader(text));
-            return file;
+            Assert.Same(Language.Language.GetParserFromLanguageID("CSharp"), Language.Language.GetParserFromFileExt(".cs"));
+            return ParsersTests.ParseText("CSharp", "Default.aspx.cs", text);
         }
         static T Node<T>(LanguageElement parent, int index) where T : LanguageElement
         {

@@ -48,7 +48,7 @@ namespace ZenmeRix.Tests
             "div.note p:hover { background: url(img/bg.png) no-repeat }\n" +
             "@media print { .header { display: none } }\n";
 
-        static SourceFile ParseText(string languageId, string path, string text)
+        internal static SourceFile ParseText(string languageId, string path, string text)
         {
             ParserBase parser = Language.Language.GetParserFromLanguageID(languageId);
             SourceFile file = parser.GetSourceFile(path);

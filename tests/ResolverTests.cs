@@ -138,11 +138,7 @@ namespace ZenmeRix.Tests
         {
             ParserServices.RegisterLanguageService(DevExpress.SolriNex.Core.SolriNex.Language);
             ParserServices.RegisterSourceModelService(DevExpress.SolriNex.Core.SolriNex.Source);
-            ParserBase parser = DevExpress.SolriNex.Core.SolriNex.Language.GetParserFromLanguageID("CSharp");
-            SourceFile file = parser.GetSourceFile(name);
-            ParserContext context = new ParserContext();
-            context.Context = file;
-            parser.Parse(context, new SourceStringReader(code));
+            SourceFile file = ParsersTests.ParseText("CSharp", name, code);
             return new LiteConverter().ConvertElement((LanguageElement)file.Nodes[0]);
         }
 

@@ -142,6 +142,16 @@ namespace ZenmeRix.Tests
             return new LiteConverter().ConvertElement((LanguageElement)file.Nodes[0]);
         }
 
+        /// <summary>The references' name ranges, sorted.</summary>
+        static string[] Places(IElementCollection references)
+        {
+            System.Collections.Generic.List<string> places = new System.Collections.Generic.List<string>();
+            foreach (IElement reference in references)
+                places.Add(reference.FirstNameRange.ToString());
+            places.Sort();
+            return places.ToArray();
+        }
+
         [Fact]
         public void TheReferenceSearcherFindsAFieldsReferencesButNotALocalOfTheSameName()
         {
@@ -161,11 +171,7 @@ namespace ZenmeRix.Tests
 
             IElementCollection references = new ReferenceSearcher(resolver).FindLiteReferences(lite, field);
 
-            System.Collections.Generic.List<string> places = new System.Collections.Generic.List<string>();
-            foreach (IElement reference in references)
-                places.Add(reference.FirstNameRange.ToString());
-            places.Sort();
-            Assert.Equal(new[] { new SourceRange(4, 18, 4, 23).ToString(), new SourceRange(4, 26, 4, 31).ToString(), new SourceRange(5, 29, 5, 34).ToString() }, places.ToArray());
+            Assert.Equal(new[] { new SourceRange(4, 18, 4, 23).ToString(), new SourceRange(4, 26, 4, 31).ToString(), new SourceRange(5, 29, 5, 34).ToString() }, Places(references));
         }
 
         /// <summary>A plug-in that, on the refactor command Resolve, prints each reference of Shop's files with its
@@ -281,18 +287,11 @@ namespace ZenmeRix.Tests
                 Assert.IsAssignableFrom<IQueryIdent>(p);
                 Assert.Equal(new SourceRange(5, 32, 5, 33).ToString(), p.FirstNameRange.ToString());
 
-                System.Collections.Generic.List<string> places = new System.Collections.Generic.List<string>();
-                foreach (IElement reference in new ReferenceSearcher(resolver).FindLiteReferences(lite, p))
-                    places.Add(reference.FirstNameRange.ToString());
-                places.Sort();
-                Assert.Equal(new[] { new SourceRange(5, 52, 5, 53).ToString(), new SourceRange(5, 72, 5, 73).ToString() }, places.ToArray());
+                Assert.Equal(new[] { new SourceRange(5, 52, 5, 53).ToString(), new SourceRange(5, 72, 5, 73).ToString() }, Places(new ReferenceSearcher(resolver).FindLiteReferences(lite, p)));
 
                 IElement price = use.GetDeclaration();
                 Assert.Equal("N.Product.Price", price == null ? null : price.FullName);
-                places.Clear();
-                foreach (IElement reference in new ReferenceSearcher(resolver).FindLiteReferences(lite, price))
-                    places.Add(reference.FirstNameRange.ToString());
-                Assert.Equal(new[] { new SourceRange(5, 54, 5, 59).ToString() }, places.ToArray());
+                Assert.Equal(new[] { new SourceRange(5, 54, 5, 59).ToString() }, Places(new ReferenceSearcher(resolver).FindLiteReferences(lite, price)));
             }
             finally
             {

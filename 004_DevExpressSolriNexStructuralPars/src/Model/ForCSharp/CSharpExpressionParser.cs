@@ -730,13 +730,9 @@ namespace DevExpress.SolriNex.StructuralParser
 			return end == 2 && CSharpParser.IsKeyword(queue.LookUpToken(2), "in")
 				|| end > 1 && IsIdentifier(queue.LookUpToken(end)) && CSharpParser.IsKeyword(queue.LookUpToken(end + 1), "in");
 		}
-		static bool IsWord(Token token, string word)
-		{
-			return token != null && token.Type == Token.IDENTIFIER && token.Value == word && token.EscapedValue == word;
-		}
 		static void ExpectWord(TokenQueueBase queue, string word)
 		{
-			if (!IsWord(queue.CurrentToken, word))
+			if (!CSharpParser.IsWord(queue.CurrentToken, word))
 				throw new FormatException("'" + word + "' is expected.");
 			queue.Dequeue();
 		}
@@ -784,14 +780,14 @@ namespace DevExpress.SolriNex.StructuralParser
 			{
 				Token token = queue.CurrentToken;
 				Expression clause;
-				if (IsWord(token, "from"))
+				if (CSharpParser.IsWord(token, "from"))
 				{
 					queue.Dequeue();
 					FromExpression from = new FromExpression();
 					from.AddInExpression(ParseIn(queue));
 					clause = from;
 				}
-				else if (IsWord(token, "let"))
+				else if (CSharpParser.IsWord(token, "let"))
 				{
 					queue.Dequeue();
 					LetExpression let = new LetExpression();
@@ -803,14 +799,14 @@ namespace DevExpress.SolriNex.StructuralParser
 					let.AddDeclaration(At(ident, ident.Range, queue));
 					clause = let;
 				}
-				else if (IsWord(token, "where"))
+				else if (CSharpParser.IsWord(token, "where"))
 				{
 					queue.Dequeue();
 					WhereExpression where = new WhereExpression();
 					where.WhereClause = ParseRequired(queue);
 					clause = where;
 				}
-				else if (IsWord(token, "join"))
+				else if (CSharpParser.IsWord(token, "join"))
 				{
 					queue.Dequeue();
 					InExpression inExpr = ParseIn(queue);
@@ -819,7 +815,7 @@ namespace DevExpress.SolriNex.StructuralParser
 					ExpectWord(queue, "equals");
 					EqualsExpression equals = new EqualsExpression(outerKey, ParseRequired(queue));
 					At(equals, outerKey.Range, queue);
-					JoinExpressionBase join = IsWord(queue.CurrentToken, "into") ? (JoinExpressionBase)new JoinIntoExpression() : new JoinExpression();
+					JoinExpressionBase join = CSharpParser.IsWord(queue.CurrentToken, "into") ? (JoinExpressionBase)new JoinIntoExpression() : new JoinExpression();
 					join.InExpression = inExpr;
 					join.AddEqualsExpression(equals);
 					if (join is JoinIntoExpression)
@@ -829,7 +825,7 @@ namespace DevExpress.SolriNex.StructuralParser
 					}
 					clause = join;
 				}
-				else if (IsWord(token, "orderby"))
+				else if (CSharpParser.IsWord(token, "orderby"))
 				{
 					queue.Dequeue();
 					OrderByExpression orderBy = new OrderByExpression();
@@ -838,36 +834,36 @@ namespace DevExpress.SolriNex.StructuralParser
 						Token first = queue.CurrentToken;
 						OrderingExpression ordering = new OrderingExpression();
 						ordering.Ordering = ParseRequired(queue);
-						if (IsWord(queue.CurrentToken, "ascending") || IsWord(queue.CurrentToken, "descending"))
+						if (CSharpParser.IsWord(queue.CurrentToken, "ascending") || CSharpParser.IsWord(queue.CurrentToken, "descending"))
 							ordering.Order = queue.Dequeue().Value == "descending" ? OrderingDirection.Descending : OrderingDirection.Ascending;
 						orderBy.AddOrdering(At(ordering, first, queue));
 					}
 					while (queue.CurrentTokenMatches(Token.COMMA) && queue.Dequeue() != null);
 					clause = orderBy;
 				}
-				else if (IsWord(token, "select"))
+				else if (CSharpParser.IsWord(token, "select"))
 				{
 					queue.Dequeue();
 					SelectExpression select = new SelectExpression();
 					select.AddReturnedElement(ParseRequired(queue));
 					clause = select;
-					ended = !IsWord(queue.CurrentToken, "into");
+					ended = !CSharpParser.IsWord(queue.CurrentToken, "into");
 				}
-				else if (IsWord(token, "into") && query.DetailNodes[query.DetailNodeCount - 1] is SelectExpression)
+				else if (CSharpParser.IsWord(token, "into") && query.DetailNodes[query.DetailNodeCount - 1] is SelectExpression)
 				{
 					queue.Dequeue();
 					IntoExpression continuation = new IntoExpression();
 					continuation.IntoTarget = ParseQueryIdent(queue);
 					clause = continuation;
 				}
-				else if (IsWord(token, "group"))
+				else if (CSharpParser.IsWord(token, "group"))
 				{
 					queue.Dequeue();
 					GroupByExpression group = new GroupByExpression();
 					group.AddGroupElement(ParseRequired(queue));
 					ExpectWord(queue, "by");
 					group.AddByElement(ParseRequired(queue));
-					ended = !IsWord(queue.CurrentToken, "into");
+					ended = !CSharpParser.IsWord(queue.CurrentToken, "into");
 					if (!ended)
 					{
 						queue.Dequeue();

@@ -274,7 +274,7 @@ namespace DevExpress.SolriNex.StructuralParser
 			while (!scanner.AtEnd && IsNameChar(scanner.Current))
 				scanner.Advance();
 		}
-		static void ReadString(SourceScanner scanner)
+		internal static void ReadString(SourceScanner scanner)
 		{
 			char quote = scanner.Current;
 			scanner.Advance();

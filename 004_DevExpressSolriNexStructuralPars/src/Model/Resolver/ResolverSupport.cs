@@ -391,7 +391,10 @@ namespace DevExpress.SolriNex.StructuralParser
 		/// </summary>
 		public static PrimitiveType PromoteType(IElement type)
 		{
-			PrimitiveType primitive = ToPrimitiveType(type);
+			return PromoteType(ToPrimitiveType(type));
+		}
+		public static PrimitiveType PromoteType(PrimitiveType primitive)
+		{
 			switch (primitive)
 			{
 				case PrimitiveType.Byte:
@@ -407,6 +410,10 @@ namespace DevExpress.SolriNex.StructuralParser
 		/// The type of a binary operation on two primitives (C# binary numeric promotion).
 		/// </summary>
 		public static PrimitiveType PromoteTypes(IElement first, IElement second)
+		{
+			return PromoteTypes(ToPrimitiveType(first), ToPrimitiveType(second));
+		}
+		public static PrimitiveType PromoteTypes(PrimitiveType first, PrimitiveType second)
 		{
 			PrimitiveType left = PromoteType(first);
 			PrimitiveType right = PromoteType(second);

@@ -83,28 +83,7 @@ namespace DevExpress.SolriNex.Core
 		{
 			if (left == PrimitiveType.String || right == PrimitiveType.String)
 				return PrimitiveType.String;
-			left = Promote(left);
-			right = Promote(right);
-			PrimitiveType[] order = { PrimitiveType.Decimal, PrimitiveType.Double, PrimitiveType.Single, PrimitiveType.UInt64, PrimitiveType.Int64, PrimitiveType.UInt32 };
-			foreach (PrimitiveType type in order)
-				if (left == type || right == type)
-					return type == PrimitiveType.UInt32 && (left == PrimitiveType.Int32 || right == PrimitiveType.Int32) ? PrimitiveType.Int64 : type;
-			if (left == PrimitiveType.Int32 || right == PrimitiveType.Int32)
-				return PrimitiveType.Int32;
-			return left == right ? left : PrimitiveType.Object;
-		}
-		static PrimitiveType Promote(PrimitiveType type)
-		{
-			switch (type)
-			{
-				case PrimitiveType.Byte:
-				case PrimitiveType.SByte:
-				case PrimitiveType.Int16:
-				case PrimitiveType.UInt16:
-				case PrimitiveType.Char:
-					return PrimitiveType.Int32;
-			}
-			return type;
+			return PrimitiveTypeUtils.PromoteTypes(left, right);
 		}
 	}
 }

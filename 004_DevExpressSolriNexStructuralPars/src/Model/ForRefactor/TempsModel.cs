@@ -68,33 +68,17 @@ namespace DevExpress.SolriNex.StructuralParser
 		/// <summary>The first element of the type inside this one (nodes and detail nodes, depth first).</summary>
 		public LanguageElement FindChildByElementType(LanguageElementType type)
 		{
-			foreach (NodeList list in new NodeList[] { DetailNodes, Nodes })
-				foreach (object node in list)
-				{
-					LanguageElement child = node as LanguageElement;
-					if (child == null)
-						continue;
-					if (child.ElementType == type)
-						return child;
-					LanguageElement found = child.FindChildByElementType(type);
-					if (found != null)
-						return found;
-				}
+			foreach (LanguageElement child in Descendants)
+				if (child.ElementType == type)
+					return child;
 			return null;
 		}
 		/// <summary>The elements inside this one that pass the test, in text order.</summary>
 		internal void CollectDescendants(ArrayList result, Predicate<LanguageElement> test)
 		{
-			foreach (NodeList list in new NodeList[] { DetailNodes, Nodes })
-				foreach (object node in list)
-				{
-					LanguageElement child = node as LanguageElement;
-					if (child == null)
-						continue;
-					if (test(child))
-						result.Add(child);
-					child.CollectDescendants(result, test);
-				}
+			foreach (LanguageElement child in Descendants)
+				if (test(child))
+					result.Add(child);
 		}
 	}
 

@@ -115,7 +115,7 @@ namespace DevExpress.SolriNex.StructuralParser
 					parent = BuildType(collector, parentType) as LiteMetaDataTypeElement;
 				if (parent == null)
 					return null;
-				return AddNestedType(parent, type);
+				return AddNestedType(parent, CreateTypeElement(type));
 			}
 			LiteMetaDataTypeElement element = CreateTypeElement(type);
 			if (element == null)
@@ -132,9 +132,8 @@ namespace DevExpress.SolriNex.StructuralParser
 			return LiteModelUtils.PlaceElementToCollector(collector, ns, element);
 		}
 
-		LiteMetaDataTypeElement AddNestedType(LiteMetaDataTypeElement parent, ITypeInfo type)
+		LiteMetaDataTypeElement AddNestedType(LiteMetaDataTypeElement parent, LiteMetaDataTypeElement element)
 		{
-			LiteMetaDataTypeElement element = CreateTypeElement(type);
 			if (element == null)
 				return null;
 			LiteMetaDataTypeElement old = LiteModelUtils.FindElement(parent.Members, LiteModelUtils.GetSignaturePart(element), true) as LiteMetaDataTypeElement;
@@ -269,7 +268,7 @@ namespace DevExpress.SolriNex.StructuralParser
 					LiteMetaDataTypeElement nested = CreateTypeElement((ITypeInfo)member);
 					if (filter != null && !filter.Apply(nested))
 						continue;
-					AddNestedType(type, (ITypeInfo)member);
+					AddNestedType(type, nested);
 					continue;
 				}
 				LiteMetaDataMemberElement element = BuildMember(type, member, isInterface, isEnum);

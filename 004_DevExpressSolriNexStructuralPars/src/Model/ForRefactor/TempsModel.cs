@@ -227,17 +227,6 @@ namespace DevExpress.SolriNex.StructuralParser
 		}
 	}
 
-	public abstract partial class BaseVariable
-	{
-		// C++ storage and declaration specifiers; the C# and Basic parsers set none of them.
-		public bool IsAuto { get; set; }
-		public bool IsRegister { get; set; }
-		public bool IsMutable { get; set; }
-		public bool IsInline { get; set; }
-		public bool IsExplicit { get; set; }
-		public bool IsFriend { get; set; }
-	}
-
 	public abstract partial class ReferenceExpressionBase : IReferenceExpression
 	{
 		string IReferenceExpression.FullSignature { get { return CSharpGenerator.Expr(this); } }

@@ -490,11 +490,14 @@ namespace DevExpress.SolriNex.StructuralParser
 			directive.InnerRange = new SourceRange(directive.Range.End, directive.Range.End);
 			directive.IsEmptyTag = true;
 			HtmlAttribute language = directive.Attributes["language"];
-			if (language != null && file != null && !(directive is RegisterDirective) && directive.GetType() != typeof(AspDirective))
-				file.AspPageLanguage = GetLanguage(language.Value);
 			HtmlAttribute inherits = directive.Attributes["inherits"];
-			if (inherits != null && file != null && !(directive is RegisterDirective) && directive.GetType() != typeof(AspDirective))
-				file.AspPageBaseType = inherits.Value;
+			if (file != null && !(directive is RegisterDirective) && directive.GetType() != typeof(AspDirective))
+			{
+				if (language != null)
+					file.AspPageLanguage = GetLanguage(language.Value);
+				if (inherits != null)
+					file.AspPageBaseType = inherits.Value;
+			}
 			return directive;
 		}
 		#endregion

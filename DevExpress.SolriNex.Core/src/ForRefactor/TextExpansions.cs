@@ -295,7 +295,7 @@ namespace DevExpress.SolriNex.Core
 				list.Add(new SourceRange(PointAt(start, inserted, at), PointAt(start, inserted, at + name.Length)));
 			}
 			if (caret >= 0)
-				document.Select(anchor >= 0 ? PointAt(start, inserted, anchor) : PointAt(start, inserted, caret), PointAt(start, inserted, caret));
+				document.Select(new SourceRange(anchor >= 0 ? PointAt(start, inserted, anchor) : PointAt(start, inserted, caret), PointAt(start, inserted, caret)));
 			else
 				document.Caret = range.End;
 			return range;
@@ -331,16 +331,6 @@ namespace DevExpress.SolriNex.Core
 					lineStart = i + 1;
 				}
 			return line == start.Line ? new SourcePoint(line, start.Offset + index) : new SourcePoint(line, index - lineStart + 1);
-		}
-	}
-
-	public partial class TextDocument
-	{
-		/// <summary>Selects from the anchor to the active point (the caret).</summary>
-		internal void Select(SourcePoint anchor, SourcePoint active)
-		{
-			_Document.Selection.MoveToLineAndOffset(anchor.Line, anchor.Offset, false);
-			_Document.Selection.MoveToLineAndOffset(active.Line, active.Offset, true);
 		}
 	}
 

@@ -221,7 +221,8 @@ namespace DevExpress.SolriNex.Core
 			if (document == null || expansion == null)
 				return SourceRange.Empty;
 			SourcePoint start = document.Caret;
-			string newLine = document.Text.IndexOf("\r\n", StringComparison.Ordinal) >= 0 || document.Text.IndexOf('\n') < 0 ? "\r\n" : "\n";
+			string documentText = document.Text;
+			string newLine = documentText.IndexOf("\r\n", StringComparison.Ordinal) >= 0 || documentText.IndexOf('\n') < 0 ? "\r\n" : "\n";
 			expansion = expansion.Replace("\r\n", "\n");
 			if (expansion.IndexOf(DevExpress.ZenmeRix.Constants.TextCommands.GotoInsertionPoint, StringComparison.Ordinal) >= 0 && SolriNex.Refactoring.GetInsertionPoint() != null)
 			{

@@ -19,13 +19,7 @@ namespace DevExpress.Refactor.Core.ASP
 		/// <summary>The language id of a page or script language ("CSharp", "Basic", "JavaScript"); empty when unknown.</summary>
 		public static string GetAspPageLanguageID(DotNetLanguageType language)
 		{
-			switch (language)
-			{
-				case DotNetLanguageType.CSharp: return "CSharp";
-				case DotNetLanguageType.VisualBasic: return "Basic";
-				case DotNetLanguageType.JavaScript: return "JavaScript";
-			}
-			return String.Empty;
+			return SolriNex.Language.GetLanguageID(language);
 		}
 		/// <summary>The code-behind path of a page in the language: "D.aspx" gives "D.aspx.cs" (or ".vb").
 		/// A path without the page extension gets it first.</summary>

@@ -3,8 +3,6 @@ using DevExpress.SolriNex.Core;
 
 namespace DevExpress.Refactor.Core.ASP
 {
-	using SolriNex = DevExpress.SolriNex.Core.SolriNex;
-
 	/// <summary>The settings of Move to Code-behind (the page has none yet).</summary>
 	public class MoveToCodeBehindOptions
 	{
@@ -26,8 +24,7 @@ namespace DevExpress.Refactor.Core.ASP
 		/// <summary>The page's settings as saved.</summary>
 		public static MoveToCodeBehindOptions LoadOptions()
 		{
-			using (DecoupledStorage storage = SolriNex.Options.GetStorage(GetCategory(), GetPageName()))
-				return new MoveToCodeBehindOptions();
+			return new MoveToCodeBehindOptions();
 		}
 	}
 }

@@ -255,17 +255,12 @@ namespace DevExpress.ZenmeRix.Loader
                         // loaded. One left unloaded (refused or failed) is passed over.
                         if (plugInAssembly.Loaded)
                             return plugInAssembly;
-                        if ((i < collection.Count) && (plugInAssembly == collection[i]))
-                            i++;
                     }
-                    else
-                    {
-                        // The index advances only if the same assembly still sits at slot i; a
-                        // load can add to or remove from the collection, and then slot i is looked
-                        // at again instead of skipping an entry.
-                        if ((i < collection.Count) && (plugInAssembly == collection[i]))
-                            i++;
-                    }
+                    // The index advances only if the same assembly still sits at slot i; a
+                    // load can add to or remove from the collection, and then slot i is looked
+                    // at again instead of skipping an entry.
+                    if ((i < collection.Count) && (plugInAssembly == collection[i]))
+                        i++;
                 }
             }
             return null;

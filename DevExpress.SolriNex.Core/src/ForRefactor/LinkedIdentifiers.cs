@@ -135,9 +135,6 @@ namespace DevExpress.SolriNex.Core
 			readonly ArrayList _Ranges = new ArrayList();
 			readonly LinkedIdentifierServices _Owner;
 			LinkedIdentifierListOptions _Options;
-			public LinkedIdentifierList(TextDocument document) : this(document, null)
-			{
-			}
 			public LinkedIdentifierList(TextDocument document, LinkedIdentifierServices owner)
 			{
 				_Document = document;
@@ -154,8 +151,7 @@ namespace DevExpress.SolriNex.Core
 						range.Range.RemoveAllBindings();
 						break;
 					}
-				if (_Owner != null)
-					_Owner.Removed(this);
+				_Owner.Removed(this);
 			}
 			public IList Ranges { get { return _Ranges; } }
 			public void Add(SourceRange range)

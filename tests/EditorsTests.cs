@@ -126,6 +126,12 @@ namespace ZenmeRix.Tests
                 OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0));
                 OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0));
             }
+            public void Drag(Point from, Point to)
+            {
+                OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, from.X, from.Y, 0));
+                OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, to.X, to.Y, 0));
+                OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, to.X, to.Y, 0));
+            }
             public void Wheel(int delta) { OnMouseWheel(new MouseEventArgs(MouseButtons.None, 0, 5, 5, delta)); }
         }
 
@@ -209,6 +215,8 @@ namespace ZenmeRix.Tests
                 list.Click(at(1));
                 Assert.Equal("2 3", selected());
                 Assert.Equal(new[] { 2, 3 }, list.ViewInfo.VisibleItems.Cast<BaseListBoxViewInfo.ItemInfo>().Where(item => (item.State & DrawItemState.Selected) != 0).Select(item => item.Index));
+                list.Drag(at(0), at(5));
+                Assert.Equal("0 2 3", selected());
 
                 list.SelectionMode = SelectionMode.MultiExtended;
                 list.Click(at(4));
@@ -224,6 +232,19 @@ namespace ZenmeRix.Tests
                 Assert.Equal("1 3 4 5", selected());
                 list.Click(at(0));
                 Assert.Equal("0", selected());
+                list.Key(Keys.Down);
+                Assert.Equal("1", selected());
+                Hold(list, 0xffe1, true);
+                list.Key(Keys.Down);
+                list.Key(Keys.Down);
+                Hold(list, 0xffe1, false);
+                Assert.Equal("1 2 3", selected());
+                list.Drag(at(4), at(2));
+                Assert.Equal("2 3 4", selected());
+
+                list.SelectionMode = SelectionMode.One;
+                list.Drag(at(1), at(3));
+                Assert.Equal("3", selected());
             }
         }
 

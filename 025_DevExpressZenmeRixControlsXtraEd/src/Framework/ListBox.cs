@@ -292,14 +292,21 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors.ListControls {
 		public override void MouseDown(int index) { ListBox.SelectedIndices.Toggle(index); SelectionChanged(index); }
 	}
 	/// <summary>
-	/// A click selects the item alone, Ctrl+click toggles it, Shift+click selects the range from the
-	/// last item clicked without Shift.
+	/// A click or an arrow selects the item alone, Ctrl+click toggles it, Shift+click, Shift+arrow and a drag
+	/// select the range from the last item clicked or reached without Shift.
 	/// </summary>
 	public class MultiExtendedSelectionHelper : SelectionHelper {
 		int anchor = -1;
+		bool dragging;
 		public MultiExtendedSelectionHelper(BaseListBoxControl listBox) : base(listBox) { }
-		public override void MouseDown(int index) {
-			Keys keys = Control.ModifierKeys;
+		public override void NavigateCurrent(int delta) {
+			if(ListBox.ItemCount == 0 || delta == 0) return;
+			Select(Math.Max(0, Math.Min(ListBox.ItemCount - 1, Math.Max(Current, 0) + delta)), dragging ? Keys.Shift : Control.ModifierKeys & Keys.Shift);
+		}
+		public override void MouseDown(int index) { Select(index, Control.ModifierKeys); dragging = true; }
+		public override void MouseMove(int index) { if(index != Current) Select(index, Keys.Shift); }
+		public override void MouseUp() { dragging = false; }
+		void Select(int index, Keys keys) {
 			if((keys & Keys.Shift) != 0 && anchor >= 0) ListBox.SelectedIndices.SetRange(anchor, index);
 			else {
 				if((keys & Keys.Control) != 0) ListBox.SelectedIndices.Toggle(index);

@@ -129,9 +129,13 @@ namespace ZenmeRix.Tests
             "            \"|\" + (i.ReferencedProject == null ? \"-\" : i.ReferencedProject.Name)); } }\n" +
             "    } else if (ea.Name == \"VCFiles\") {\n" +
             "      foreach (EnvDTE.Project p in Manager.DTE.Solution.Projects)\n" +
-            "        if (Manager.VCProjects.IsVCProject(p))\n" +
-            "          foreach (VCFileInfo f in Manager.VCProjects.CreateProjectInfo(p).Files)\n" +
-            "            Console.WriteLine(\"vcfile \" + System.IO.Path.GetFileName(f.FullPath) + \"|\" + string.Join(\",\", f.PreprocessorDefinitions) + \"|\" + string.Join(\",\", f.IncludeDirectories)); } } }\n";
+            "        if (Manager.VCProjects.IsVCProject(p)) {\n" +
+            "          VCProjectInfo i = Manager.VCProjects.CreateProjectInfo(p);\n" +
+            "          foreach (VCFileInfo f in i.Files)\n" +
+            "            Console.WriteLine(\"vcfile \" + System.IO.Path.GetFileName(f.FullPath) + \"|\" + string.Join(\",\", f.PreprocessorDefinitions) + \"|\" + string.Join(\",\", f.IncludeDirectories));\n" +
+            "          string[] m = new string[i.PredefinedMacros.Count]; i.PredefinedMacros.Keys.CopyTo(m, 0); Array.Sort(m, StringComparer.Ordinal);\n" +
+            "          Console.WriteLine(\"vcproject \" + string.Join(\",\", i.PreprocessorDefinitions) + \"|\" + string.Join(\",\", m) + \"|\" + i.CompileAsNative + \"|\" +\n" +
+            "            string.Join(\",\", i.IncludeDirectories) + \"|\" + string.Join(\",\", i.AdditionalIncludeDirectories) + \"|\" + i.OutputFilePath); } } } }\n";
 
         static Sandbox NewMachineWithProbe()
         {
@@ -155,7 +159,8 @@ namespace ZenmeRix.Tests
                 Directory.CreateDirectory(Path.Combine(sln, "Native"));
                 File.WriteAllText(Path.Combine(sln, "Native", "Native.vcproj"),
                     "<VisualStudioProject ProjectType=\"Visual C++\" Version=\"9.00\" Name=\"Native\"><Configurations>" +
-                    "<Configuration Name=\"Debug|Win32\"><Tool Name=\"VCCLCompilerTool\" PreprocessorDefinitions=\"WIN32;_DEBUG\" AdditionalIncludeDirectories=\"$(ProjectDir)inc\"/></Configuration>" +
+                    "<Configuration Name=\"Debug|Win32\" ManagedExtensions=\"1\"><Tool Name=\"VCCLCompilerTool\" PreprocessorDefinitions=\"WIN32;_DEBUG\" AdditionalIncludeDirectories=\"$(ProjectDir)inc\" CompileAs=\"1\"/>" +
+                    "<Tool Name=\"VCLinkerTool\" OutputFile=\"$(ProjectDir)$(ConfigurationName)\\$(ProjectName).exe\" TargetMachine=\"1\"/></Configuration>" +
                     "<Configuration Name=\"Release|Win32\"><Tool Name=\"VCCLCompilerTool\" PreprocessorDefinitions=\"NDEBUG\"/></Configuration></Configurations><Files>" +
                     "<Filter Name=\"Source Files\"><File RelativePath=\".\\main.cpp\"><FileConfiguration Name=\"Debug|Win32\"><Tool Name=\"VCCLCompilerTool\" PreprocessorDefinitions=\"MAIN\"/>" +
                     "</FileConfiguration></File></Filter></Files></VisualStudioProject>");
@@ -165,6 +170,7 @@ namespace ZenmeRix.Tests
                 File.WriteAllText(Path.Combine(sln, "Site", "Default.aspx"), "<html></html>");
                 Compile(Path.Combine(sln, "Site", "Bin", "App.dll"), "public class Lib {}");
                 File.WriteAllText(Path.Combine(sln, "Site", "Bin", "Broken.dll"), "not an assembly");
+                box.SetKey("LocalMachine", @"Software\Microsoft\VisualStudio\9.0\VC\VC_OBJECTS_PLATFORM_INFO\Win32\Directories", "Include Dirs", @"C:\sdk\$(PlatformName)");
                 File.WriteAllText(Path.Combine(sln, "All.sln"), "Microsoft Visual Studio Solution File, Format Version 10.00\r\n" +
                     "Project(\"{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}\") = \"App\", \"App\\App.csproj\", \"{11111111-1111-1111-1111-111111111111}\"\r\nEndProject\r\n" +
                     "Project(\"{8BC9CEB8-8B4A-11D0-8D11-00A0C91BC942}\") = \"Native\", \"Native\\Native.vcproj\", \"{22222222-2222-2222-2222-222222222222}\"\r\nEndProject\r\n" +
@@ -178,6 +184,8 @@ namespace ZenmeRix.Tests
                 // The VC project's files in its active configuration, a file's own settings before the configuration's.
                 string inc = Path.Combine(sln, "Native", "inc");
                 Assert.Contains("vcfile main.cpp|MAIN|" + inc + Environment.NewLine + "vcfile util.cpp|WIN32,_DEBUG|" + inc, output);
+                // Its own settings there: compiled as managed C (no __cplusplus) for x86, the IDE's include folders for its platform.
+                Assert.Contains("vcproject WIN32,_DEBUG|_M_IX86,_WIN32|False|C:\\sdk\\Win32|" + inc + "|" + Path.Combine(sln, "Native", "Debug\\Native.exe"), output);
                 Assert.Contains("reference Site|App|App.dll||App", output);
                 // An unreadable strong name leaves the other fields filled.
                 Assert.Contains("reference Site|Broken|Broken.dll||-", output);

@@ -4,19 +4,23 @@
 // whose Object is the VC project (Microsoft.VisualStudio.VCProjectEngine.VCProject); and the VC
 // engine, whose events (VCProjectEngineEvents) tell of the files added to a VC project. A C/C++
 // file's tool in a configuration is the compiler (VCCLCompilerTool): the configuration's Tool
-// element, its attributes overridden by the file's FileConfiguration of that name.
+// element, its attributes overridden by the file's FileConfiguration of that name. A configuration's
+// tools are that compiler and, when it has one, its linker (VCLinkerTool); choices are numbers, as
+// the .vcproj writes them. Its platform (VCPlatform) takes its include directories from the IDE's
+// settings in the registry (VC\VC_OBJECTS_PLATFORM_INFO\<platform>\Directories, "Include Dirs").
 using System;
 using System.Collections;
 using System.IO;
 using System.Xml;
 using EnvDTE;
 using Microsoft.VisualStudio.VCProjectEngine;
+using Microsoft.Win32;
 
 namespace VisualStudio
 {
 	public class DteVCProject
 	{
-		readonly Dte dte;
+		internal readonly Dte dte;
 		readonly string fullName;
 		readonly XmlDocument document = new XmlDocument();
 		readonly ArrayList files = new ArrayList();
@@ -147,9 +151,74 @@ namespace VisualStudio
 		}
 		internal DteVCProject Project { get { return project; } }
 		internal XmlElement Compiler { get { return (XmlElement)element.SelectSingleNode("Tool[@Name='VCCLCompilerTool']"); } }
+		internal string ManagedExtensions { get { return element.GetAttribute("ManagedExtensions"); } }
+		internal static int Number(string value) { return value.Length == 0 ? 0 : int.Parse(value); }
 		public string Name { get { return element.GetAttribute("Name"); } }
 		public string ConfigurationName { get { return Name.Split('|')[0]; } }
 		public string PlatformName { get { return Name.IndexOf('|') < 0 ? "Win32" : Name.Substring(Name.IndexOf('|') + 1); } }
+		object CompilerTool { get { return ComProxy.Create(new DteVCFileConfiguration(null, this, null), typeof(VCCLCompilerTool)); } }
+		public IVCCollection FileTools { get { return (IVCCollection)DteVCCollection.Of(new ArrayList { CompilerTool }); } }
+		public object Tools
+		{
+			get
+			{
+				ArrayList tools = new ArrayList { CompilerTool };
+				XmlElement linker = (XmlElement)element.SelectSingleNode("Tool[@Name='VCLinkerTool']");
+				if (linker != null)
+					tools.Add(ComProxy.Create(new DteVCLinkerTool(linker), typeof(VCLinkerTool)));
+				return DteVCCollection.Of(tools);
+			}
+		}
+		public object Platform { get { return ComProxy.Create(new DteVCPlatform(this), typeof(VCPlatform)); } }
+
+		/// <summary>One macro, "$(Name)": the project's and the configuration's names and folders,
+		/// else the environment variable of that name.</summary>
+		public string Evaluate(string bstrIn)
+		{
+			string name = bstrIn.Substring(2, bstrIn.Length - 3);
+			switch (name)
+			{
+				case "ProjectDir": return Project.Folder + System.IO.Path.DirectorySeparatorChar;
+				case "ProjectName": return Project.Name;
+				case "ConfigurationName": return ConfigurationName;
+				case "PlatformName": return PlatformName;
+			}
+			return Environment.GetEnvironmentVariable(name) ?? string.Empty;
+		}
+	}
+
+	/// <summary>A configuration's linker: its Tool element's settings.</summary>
+	public class DteVCLinkerTool
+	{
+		readonly XmlElement element;
+
+		internal DteVCLinkerTool(XmlElement element)
+		{
+			this.element = element;
+		}
+		public string OutputFile { get { return element.GetAttribute("OutputFile"); } }
+		public machineTypeOption TargetMachine { get { return (machineTypeOption)DteVCConfiguration.Number(element.GetAttribute("TargetMachine")); } }
+	}
+
+	/// <summary>A configuration's platform: the IDE's include directories for it (empty when none
+	/// are set), its macros the configuration's.</summary>
+	public class DteVCPlatform
+	{
+		readonly DteVCConfiguration configuration;
+
+		internal DteVCPlatform(DteVCConfiguration configuration)
+		{
+			this.configuration = configuration;
+		}
+		public string IncludeDirectories
+		{
+			get
+			{
+				using (RegistryKey key = Registry.LocalMachine.OpenSubKey(configuration.Project.dte.RegistryKey + @"\VC\VC_OBJECTS_PLATFORM_INFO\" + configuration.PlatformName + @"\Directories"))
+					return key == null ? string.Empty : key.GetValue("Include Dirs", string.Empty) as string;
+			}
+		}
+		public string Evaluate(string bstrIn) { return configuration.Evaluate(bstrIn); }
 	}
 
 	/// <summary>A VC collection (IVCCollection) of files, configurations or file configurations.</summary>
@@ -168,7 +237,8 @@ namespace VisualStudio
 	}
 
 	/// <summary>A file in one configuration: excluded from the build or not, and its tool (the
-	/// compiler for a C/C++ file), whose settings are the configuration's where the file sets none.</summary>
+	/// compiler for a C/C++ file), whose settings are the configuration's where the file sets none.
+	/// With no file, the configuration's own compiler.</summary>
 	public class DteVCFileConfiguration
 	{
 		static readonly string[] CompiledExtensions = { ".c", ".cpp", ".cxx", ".cc" };
@@ -202,22 +272,27 @@ namespace VisualStudio
 		}
 		public string PreprocessorDefinitions { get { return Setting("PreprocessorDefinitions"); } }
 		public string AdditionalIncludeDirectories { get { return Setting("AdditionalIncludeDirectories"); } }
+		public CompileAsOptions CompileAs { get { return (CompileAsOptions)DteVCConfiguration.Number(Setting("CompileAs")); } }
+		/// <summary>The file's own choice, else the configuration's ManagedExtensions.</summary>
+		public compileAsManagedOptions CompileAsManaged
+		{
+			get
+			{
+				string own = Setting("CompileAsManaged");
+				return (compileAsManagedOptions)DteVCConfiguration.Number(own.Length > 0 ? own : configuration.ManagedExtensions);
+			}
+		}
 
-		/// <summary>One macro, "$(Name)": the project's, the configuration's and the file's names and
-		/// folders, else the environment variable of that name.</summary>
+		/// <summary>One macro, "$(Name)": the file's name and folder, else the configuration's.</summary>
 		public string Evaluate(string bstrIn)
 		{
 			string name = bstrIn.Substring(2, bstrIn.Length - 3);
 			switch (name)
 			{
-				case "ProjectDir": return configuration.Project.Folder + System.IO.Path.DirectorySeparatorChar;
-				case "ProjectName": return configuration.Project.Name;
-				case "ConfigurationName": return configuration.ConfigurationName;
-				case "PlatformName": return configuration.PlatformName;
 				case "InputDir": return System.IO.Path.GetDirectoryName(file.FullPath) + System.IO.Path.DirectorySeparatorChar;
 				case "InputName": return System.IO.Path.GetFileNameWithoutExtension(file.FullPath);
 			}
-			return Environment.GetEnvironmentVariable(name) ?? string.Empty;
+			return configuration.Evaluate(bstrIn);
 		}
 	}
 

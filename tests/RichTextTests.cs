@@ -187,8 +187,10 @@ namespace ZenmeRix.Tests
         [Fact]
         public void RtfExportThenImportGivesTheSameDocument()
         {
-            DocumentManager dm = Import(@"{\rtf1\ansi{\fonttbl{\f0 Arial;}}\pard Gr\u252?\u223?e {\b caf\'e9}\par\pard\tab x\par}");
+            DocumentManager dm = Import(@"{\rtf1\ansi{\fonttbl{\f0 Arial;}}\pard\qc\li480\ri240\sb120\sa240\fi-240 Gr\u252?\u223?e {\b caf\'e9}\par\pard\tab x\par}");
             string rtf = new RtfExporter(dm, null).Export();
+            Assert.Contains(@"\pard\qc\li480\ri240\sb120\sa240\fi-240{", rtf);
+            Assert.Contains(@"\par\pard\ql{", rtf);                          // \pard resets them
             DocumentManager again = Import(rtf);
             Assert.Equal("Gr\u00fc\u00dfe caf\u00e9" + Environment.NewLine + "\tx", TextManipulatorHelper.GetText(again.PieceTable));
             Assert.Equal(2, again.PieceTable.Paragraphs.Count);
@@ -196,10 +198,10 @@ namespace ZenmeRix.Tests
         }
 
         [Fact]
-        public void ThreeParagraphsWrapAndDrawInATwoInchColumn()
+        public void ThreeParagraphsWrapAndDrawAlignedAndIndentedInATwoInchColumn()
         {
-            string rtf = @"{\rtf1\ansi{\fonttbl{\f0 Arial;}}\pard First paragraph has quite a few words that wrap.\par " +
-                @"Second paragraph also has quite a few words.\par Third paragraph with more words that wrap.\par}";
+            string rtf = @"{\rtf1\ansi{\fonttbl{\f0 Arial;}}\pard\qc First paragraph has quite a few words that wrap.\par " +
+                @"\pard\li480 Second paragraph also has quite a few words.\par\pard Third paragraph with more words that wrap.\par}";
             RichTextBrick brick = new RichTextBrick(new MemoryStream(Encoding.ASCII.GetBytes(rtf)), new SizeF(600, 0));
             GraphicsDocumentPrinter printer = new GraphicsDocumentPrinter(Import(rtf));
             printer.Format(new SizeF(600, 0));
@@ -213,15 +215,24 @@ namespace ZenmeRix.Tests
                     g.Clear(Color.White);
                     brick.Draw(new GdiGraphics(g), brick.Rect);
                 }
-                for(int p = 0; p < 3; p++)
+                int[] left = new int[6], right = new int[6];
+                for(int r = 0; r < 6; r++)
                 {
                     int ink = 0;
-                    for(int y = rows[2 * p].Bounds.Top * 96 / 300; y < rows[2 * p + 1].Bounds.Bottom * 96 / 300; y++)
+                    left[r] = bitmap.Width;
+                    for(int y = rows[r].Bounds.Top * 96 / 300; y < rows[r].Bounds.Bottom * 96 / 300; y++)
                         for(int x = 0; x < bitmap.Width; x++)
                             if(bitmap.GetPixel(x, y).R < 128)
+                            {
                                 ink++;
-                    Assert.True(ink > 100, "paragraph " + p);
+                                left[r] = Math.Min(left[r], x);
+                                right[r] = Math.Max(right[r], x);
+                            }
+                    Assert.True(ink > 50, "row " + r);
                 }
+                Assert.InRange(left[1] - (192 - right[1]), -4, 4);             // centered: as much room on either side
+                Assert.True(left[2] >= 32 && left[3] >= 32);                    // \li480 is a third of an inch, 32 px
+                Assert.True(left[4] < 4);                                       // \pard: back at the left
             }
         }
 

@@ -134,7 +134,8 @@ namespace DevExpress.ZenmeRix.Controls.XtraRichTextEdit {
 		}
 	}
 	/// <summary>
-	/// Reads RTF into the document: paragraphs (\par ends one), text runs with font, size, bold, italic,
+	/// Reads RTF into the document: paragraphs (\par ends one) with alignment, indents and spacing (\pard
+	/// resets them), text runs with font, size, bold, italic,
 	/// underline, strikeout, caps and colors, tabs and line breaks, \'hh and \u characters. Groups
 	/// it does not know that hold no document text (style sheet, info, pictures, ignorable \*
 	/// destinations) are skipped.
@@ -143,6 +144,8 @@ namespace DevExpress.ZenmeRix.Controls.XtraRichTextEdit {
 		class State {
 			public bool Skip, Bold, Italic, Caps, Underline, UnderlineWords, Strike;
 			public int FontSize, FontNumber = -1, ColorIndex, BackColorIndex;
+			public ParagraphAlignment Alignment;
+			public int LeftIndent, RightIndent, SpacingBefore, SpacingAfter, FirstLineIndent;
 			public string Destination;
 			public State Clone() { return (State)MemberwiseClone(); }
 		}
@@ -155,6 +158,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraRichTextEdit {
 		StringBuilder text = new StringBuilder();
 		Dictionary<int, string> fonts = new Dictionary<int, string>();
 		List<Color> colors = new List<Color>();
+		Dictionary<string, int> paragraphStyles = new Dictionary<string, int>();
 		int fontTableNumber, red, green, blue;
 		bool hasColor;
 		int defaultFont;
@@ -308,6 +312,19 @@ namespace DevExpress.ZenmeRix.Controls.XtraRichTextEdit {
 					pos += Math.Min(skipAfterUnicode, input.Length - pos);
 					return;
 				case "par": ParagraphEnd(); return;
+				case "pard":
+					state.Alignment = ParagraphAlignment.Left;
+					state.LeftIndent = state.RightIndent = state.SpacingBefore = state.SpacingAfter = state.FirstLineIndent = 0;
+					return;
+				case "ql": state.Alignment = ParagraphAlignment.Left; return;
+				case "qc": state.Alignment = ParagraphAlignment.Center; return;
+				case "qr": state.Alignment = ParagraphAlignment.Right; return;
+				case "qj": state.Alignment = ParagraphAlignment.Justify; return;
+				case "li": state.LeftIndent = FromTwips(param); return;
+				case "ri": state.RightIndent = FromTwips(param); return;
+				case "sb": state.SpacingBefore = FromTwips(param); return;
+				case "sa": state.SpacingAfter = FromTwips(param); return;
+				case "fi": state.FirstLineIndent = FromTwips(param); return;
 				case "tab": AddChar('\t'); return;
 				case "line": AddChar('\v'); return;
 				case "b": ChangeFormat(delegate { state.Bold = on; }); return;
@@ -341,7 +358,27 @@ namespace DevExpress.ZenmeRix.Controls.XtraRichTextEdit {
 				return;
 			FlushText();
 			AppendPendingParagraph();
+			SetParagraphStyle();
 			paragraphPending = true;
+		}
+		static int FromTwips(int twips) { return (int)Math.Round(twips * 300 / 1440.0); }
+		/// <summary>The last paragraph takes a style, one per set of values, with the paragraph properties now in effect.</summary>
+		void SetParagraphStyle() {
+			string key = String.Join(" ", state.Alignment, state.LeftIndent, state.RightIndent, state.SpacingBefore, state.SpacingAfter, state.FirstLineIndent);
+			int index;
+			if(!paragraphStyles.TryGetValue(key, out index)) {
+				Style style = new Style(documentManager);
+				style.ParagraphStyle.Alignment = state.Alignment;
+				style.ParagraphStyle.LeftIndent = state.LeftIndent;
+				style.ParagraphStyle.RightIndent = state.RightIndent;
+				style.ParagraphStyle.SpacingBefore = state.SpacingBefore;
+				style.ParagraphStyle.SpacingAfter = state.SpacingAfter;
+				style.ParagraphStyle.FirstLineIndentType = state.FirstLineIndent > 0 ? ParagraphFirstLineIndent.Indented : state.FirstLineIndent < 0 ? ParagraphFirstLineIndent.Hanging : ParagraphFirstLineIndent.None;
+				style.ParagraphStyle.FirstLineIndent = Math.Abs(state.FirstLineIndent);
+				paragraphStyles[key] = index = documentManager.Styles.Add(style);
+			}
+			PieceTable pieceTable = documentManager.PieceTable;
+			pieceTable.Ranges[pieceTable.Paragraphs[pieceTable.Paragraphs.Count - 1].EndRangeIndex].StyleIndex = index;
 		}
 		/// <summary>A \par ends the last paragraph; the next one starts only when more follows (the last \par is the document's last mark).</summary>
 		void AppendPendingParagraph() {
@@ -359,6 +396,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraRichTextEdit {
 				return;
 			}
 			AppendPendingParagraph();
+			SetParagraphStyle();
 			TextRange range = documentManager.PieceTable.AppendText(text.ToString());
 			text.Length = 0;
 			string fontName;

@@ -80,7 +80,11 @@ namespace ZenmeRix.Tests
             MethodCallExpression letCall = Call(Source(orderByCall), "Select");
             Assert.Equal("xs", Source(letCall).Name);
             LambdaExpression letLambda = (LambdaExpression)letCall.Arguments[0];
-            Assert.IsType<ObjectCreationExpression>(letLambda.Nodes[0]);
+            ObjectCreationExpression creation = Assert.IsType<ObjectCreationExpression>(letLambda.Nodes[0]);
+            // new { x, y = x }: the let keeps its name
+            AssignmentExpression named = Assert.IsType<AssignmentExpression>(creation.ObjectInitializer.Initializers[1]);
+            Assert.Equal("y", named.LeftSide.Name);
+            Assert.Equal("x", named.RightSide.Name);
             // the later clauses read y and x as members of the hidden range variable
             LambdaExpression selector = (LambdaExpression)selectCall.Arguments[0];
             string it = selector.Parameters[0].Name;

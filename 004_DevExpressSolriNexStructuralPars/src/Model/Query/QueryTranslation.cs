@@ -191,8 +191,9 @@ namespace DevExpress.SolriNex.StructuralParser.Query
 				Expression value = ToValue(element);
 				if (value == null)
 					continue;
+				bool named = element is QueryIdent && ((QueryIdent)element).Expression != null;
 				Detach(value);
-				if (element is QueryIdent && ((QueryIdent)element).Expression != null)
+				if (named)
 					value = new AssignmentExpression(new ElementReferenceExpression(element.Name, element.NameRange), null, value);
 				initializer.AddInitializer(value);
 			}

@@ -195,8 +195,8 @@ namespace ZenmeRix.Tests
 
         /// <summary>Shop references Catalog; in devenv with the add-in, Shop's references resolve to their
         /// declarations (types of the same project, the other project, the library and primitives, members of
-        /// List&lt;Product&gt; and int?, implicitly typed locals, a partial class's members from both files), and Find
-        /// All References finds Product and WithTax in both projects.</summary>
+        /// List&lt;Product&gt; and int?, implicitly typed locals, a partial class's members from both files, System.Core's
+        /// methods through a framework reference), and Find All References finds Product and WithTax in both projects.</summary>
         [Fact]
         public void InASolutionOfTwoProjectsReferencesResolveAndAreFound()
         {
@@ -213,7 +213,7 @@ namespace ZenmeRix.Tests
                     "    public decimal Price;\r\n    public decimal WithTax() { return Price; }\r\n    Product Twice() { WithTax(); return this; }\r\n  }\r\n" +
                     "  public static class Lists { public static T Pick<T>(this System.Collections.Generic.List<T> list) { return list[0]; } }\r\n}\r\n");
                 File.WriteAllText(Path.Combine(box.Folder, "Shop", "Shop.csproj"), string.Format(Project, "Shop",
-                    "<ProjectReference Include=\"..\\Catalog\\Catalog.csproj\"><Name>Catalog</Name></ProjectReference><Compile Include=\"Checkout.cs\" /><Compile Include=\"Checkout.Part.cs\" />"));
+                    "<Reference Include=\"System.Core\" /><ProjectReference Include=\"..\\Catalog\\Catalog.csproj\"><Name>Catalog</Name></ProjectReference><Compile Include=\"Checkout.cs\" /><Compile Include=\"Checkout.Part.cs\" />"));
                 File.WriteAllText(Path.Combine(box.Folder, "Shop", "Checkout.cs"), "using System.Collections.Generic;\r\nusing Catalog;\r\n" +
                     "namespace Shop {\r\n  public partial class Checkout {\r\n" +
                     "    List<Product> items = new List<Product>();\r\n" +
@@ -228,7 +228,8 @@ namespace ZenmeRix.Tests
                     "      s = f.Name + c.Name + e.Name + a[0].Name + k.CompareTo(1) + items.Pick().Name;\r\n" +
                     "      Label();\r\n" +
                     "      return p.WithTax();\r\n    }\r\n  }\r\n}\r\n");
-                File.WriteAllText(Path.Combine(box.Folder, "Shop", "Checkout.Part.cs"), "namespace Shop {\r\n  public partial class Checkout {\r\n    void Label() { Count(); var big = from r in items where r.Price > 10 select r.Name; }\r\n  }\r\n}\r\n");
+                File.WriteAllText(Path.Combine(box.Folder, "Shop", "Checkout.Part.cs"), "using System.Linq; namespace Shop {\r\n  public partial class Checkout {\r\n    void Label() { Count(); var big = from r in items where r.Price > 10 select r.Name; }\r\n" +
+                    "    string Cheap() { return items.Where(x => x.Price > 1).First().Name; }\r\n  }\r\n}\r\n");
 
                 int rc = box.Run("devenv.exe", "\"" + Path.Combine(box.Folder, "All.sln") + "\" /command \"SolriNex.Refactor Resolve\"", 120000);
                 string output = box.Output.Result;
@@ -247,6 +248,9 @@ namespace ZenmeRix.Tests
                     // a call into the other project; the partial class's members in either file
                     "WithTax(16,16) Catalog.Product.WithTax Product.cs(5,20)", "Label(15,7) Shop.Checkout.Label Checkout.Part.cs(3,10)",
                     "Count(3,20) Shop.Checkout.Count Checkout.cs(6,9)", "Price(3,63) Catalog.Product.Price Product.cs(4,20)",
+                    // System.Core (a framework reference): a query's translation and extension methods of Enumerable
+                    "Where(0,0) System.Linq.Enumerable.Where`1 (0,0)", "Select(0,0) System.Linq.Enumerable.Select`2 (0,0)",
+                    "Where(4,35) System.Linq.Enumerable.Where`1 (0,0)", "First(4,59) System.Linq.Enumerable.First`1 (0,0)", "Name(4,67) Catalog.Product.Name Product.cs(3,19)",
                     "found Product Checkout.cs(5,10)", "found Product Checkout.cs(7,19)", "found Product Product.cs(6,5)",
                     "found WithTax Checkout.cs(16,16)", "found WithTax Product.cs(6,23)" })
                     Assert.Contains(line + System.Environment.NewLine, output);

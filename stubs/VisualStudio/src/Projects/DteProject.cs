@@ -1,7 +1,8 @@
 // Stands in for the IDE (Visual Studio): a project (EnvDTE.Project, VSLangProj.VSProject) kept as
 // its real MSBuild project file, which every change rewrites at once. Properties are the elements
 // of the first unconditioned PropertyGroup, a configuration's properties those of the PropertyGroup
-// whose Condition names it; references are Reference items (HintPath, Private), items are Compile
+// whose Condition names it; references are Reference items (HintPath, Private; without a HintPath the
+// framework's library of the name), items are Compile
 // (code files) or Content items with their files in the project's folder; ProjectReference items
 // are references to another project of the solution.
 using System;
@@ -380,7 +381,7 @@ namespace VisualStudio
 				if (IsProjectReference)
 					return ProjectReferenceOutput;
 				XmlElement hintPath = Child("HintPath");
-				return hintPath == null ? string.Empty : hintPath.InnerText;
+				return hintPath == null ? FrameworkFile : hintPath.InnerText;
 			}
 		}
 

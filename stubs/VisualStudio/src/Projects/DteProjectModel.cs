@@ -98,6 +98,21 @@ namespace VisualStudio
 			}
 		}
 
+		/// <summary>The framework's library of the name Include gives, as the running runtime holds it (the
+		/// folder of its mscorlib, or the Facades below it); empty when it holds none.</summary>
+		string FrameworkFile
+		{
+			get
+			{
+				AssemblyName name = Identify();
+				string folder = System.IO.Path.GetDirectoryName(typeof(object).Assembly.Location);
+				foreach (string candidate in new string[] { folder, System.IO.Path.Combine(folder, "Facades") })
+					if (name != null && File.Exists(System.IO.Path.Combine(candidate, name.Name + ".dll")))
+						return System.IO.Path.Combine(candidate, name.Name + ".dll");
+				return string.Empty;
+			}
+		}
+
 		Version ReferenceVersion
 		{
 			get

@@ -175,7 +175,7 @@ namespace ZenmeRix.Tests
         }
 
         /// <summary>A plug-in that, on the refactor command Resolve, prints each reference of Shop's files with its
-        /// declaration, then the references Find All References gives for Product and for its WithTax.</summary>
+        /// declaration, then the references Find All References gives for Product, its WithTax and its Price.</summary>
         const string ResolveProbe =
             "using System; using DevExpress.SolriNex.Common; using DevExpress.SolriNex.Core; using DevExpress.SolriNex.StructuralParser;\n" +
             "[assembly: ZenmeRixAssembly(\"Probe\", ZenmeRixAssemblyType.ZenmeRixPlugIn, PlugInLoadType.Startup)]\n" +
@@ -189,14 +189,15 @@ namespace ZenmeRix.Tests
             "    ProjectElement shop = solution.GetProject(\"Shop\");\n" +
             "    foreach (SourceFile file in shop.DiskFiles) foreach (IElement e in ((FileReferencesCache)shop.SourceModel.FileTables[file]).LiteElements) Walk(e);\n" +
             "    IElement product = (IElement)solution.GetProject(\"Catalog\").ProjectSymbols[\"Catalog.Product\"];\n" +
-            "    foreach (IElement declaration in new IElement[] { product, product.Children.FindElementByFullName(\"Catalog.Product.WithTax\", true) })\n" +
+            "    foreach (IElement declaration in new IElement[] { product, product.Children.FindElementByFullName(\"Catalog.Product.WithTax\", true), product.Children.FindElementByFullName(\"Catalog.Product.Price\", true) })\n" +
             "      foreach (IElement reference in declaration.FindAllReferences()) Console.WriteLine(\"found \" + declaration.Name + \" \" + Place(reference)); }; }\n" +
             "  public void FinalizePlugIn() {} }\n";
 
         /// <summary>Shop references Catalog; in devenv with the add-in, Shop's references resolve to their
         /// declarations (types of the same project, the other project, the library and primitives, members of
         /// List&lt;Product&gt; and int?, implicitly typed locals, a partial class's members from both files, System.Core's
-        /// methods through a framework reference), and Find All References finds Product and WithTax in both projects.</summary>
+        /// methods through a framework reference, a lambda's parameter in an extension method's call), and Find All References
+        /// finds Product, WithTax and Price in both projects.</summary>
         [Fact]
         public void InASolutionOfTwoProjectsReferencesResolveAndAreFound()
         {
@@ -251,6 +252,8 @@ namespace ZenmeRix.Tests
                     // System.Core (a framework reference): a query's translation and extension methods of Enumerable
                     "Where(0,0) System.Linq.Enumerable.Where`1 (0,0)", "Select(0,0) System.Linq.Enumerable.Select`2 (0,0)",
                     "Where(4,35) System.Linq.Enumerable.Where`1 (0,0)", "First(4,59) System.Linq.Enumerable.First`1 (0,0)", "Name(4,67) Catalog.Product.Name Product.cs(3,19)",
+                    // the lambda's parameter of an extension method with overloads (Where) is typed
+                    "Price(4,48) Catalog.Product.Price Product.cs(4,20)", "found Price Checkout.Part.cs(4,48)", "found Price Checkout.cs(10,52)",
                     "found Product Checkout.cs(5,10)", "found Product Checkout.cs(7,19)", "found Product Product.cs(6,5)",
                     "found WithTax Checkout.cs(16,16)", "found WithTax Product.cs(6,23)" })
                     Assert.Contains(line + System.Environment.NewLine, output);

@@ -393,7 +393,11 @@ namespace DevExpress.SolriNex.StructuralParser
                     break;
                 IParameterElement lambdaParam = lambdaParams[i];
                 ITypeReferenceExpression paramType = parameterTypes[i];
+                IElement delegateParam = paramType.Parent;
                 lambdaParam.SetType(paramType);
+                // The type stays the delegate's: its type parameters resolve through the delegate.
+                if (paramType is IElementModifier)
+                    ((IElementModifier)paramType).SetParent(delegateParam);
             }
             return result;
         }

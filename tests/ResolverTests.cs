@@ -175,7 +175,8 @@ namespace ZenmeRix.Tests
         }
 
         /// <summary>A plug-in that, on the refactor command Resolve, prints each reference of Shop's files with its
-        /// declaration, then the references Find All References gives for Product, its WithTax and its Price.</summary>
+        /// declaration, then the references Find All References gives for Product and for its WithTax, and for Price
+        /// of the parsed Product.cs with the full declaration its use there restores to.</summary>
         const string ResolveProbe =
             "using System; using DevExpress.SolriNex.Common; using DevExpress.SolriNex.Core; using DevExpress.SolriNex.StructuralParser;\n" +
             "[assembly: ZenmeRixAssembly(\"Probe\", ZenmeRixAssemblyType.ZenmeRixPlugIn, PlugInLoadType.Startup)]\n" +
@@ -189,15 +190,19 @@ namespace ZenmeRix.Tests
             "    ProjectElement shop = solution.GetProject(\"Shop\");\n" +
             "    foreach (SourceFile file in shop.DiskFiles) foreach (IElement e in ((FileReferencesCache)shop.SourceModel.FileTables[file]).LiteElements) Walk(e);\n" +
             "    IElement product = (IElement)solution.GetProject(\"Catalog\").ProjectSymbols[\"Catalog.Product\"];\n" +
-            "    foreach (IElement declaration in new IElement[] { product, product.Children.FindElementByFullName(\"Catalog.Product.WithTax\", true), product.Children.FindElementByFullName(\"Catalog.Product.Price\", true) })\n" +
-            "      foreach (IElement reference in declaration.FindAllReferences()) Console.WriteLine(\"found \" + declaration.Name + \" \" + Place(reference)); }; }\n" +
+            "    foreach (IElement declaration in new IElement[] { product, product.Children.FindElementByFullName(\"Catalog.Product.WithTax\", true) })\n" +
+            "      foreach (IElement reference in declaration.FindAllReferences()) Console.WriteLine(\"found \" + declaration.Name + \" \" + Place(reference));\n" +
+            "    LanguageElement price = null, use = null;\n" +
+            "    foreach (LanguageElement e in ((SourceFile)solution.GetProject(\"Catalog\").DiskFiles[0]).GetParsedFile(true).Descendants) if (e.Name == \"Price\") { if (e is Property) price = e; else use = e; }\n" +
+            "    foreach (IElement reference in price.FindAllReferences()) Console.WriteLine(\"found parsed Price \" + Place(reference));\n" +
+            "    IElement restored = use.GetDeclaration(true); Console.WriteLine(\"restored \" + restored.GetType().Name + \" \" + Place(restored)); }; }\n" +
             "  public void FinalizePlugIn() {} }\n";
 
         /// <summary>Shop references Catalog; in devenv with the add-in, Shop's references resolve to their
         /// declarations (types of the same project, the other project, the library and primitives, members of
         /// List&lt;Product&gt; and int?, implicitly typed locals, a partial class's members from both files, System.Core's
         /// methods through a framework reference, a lambda's parameter in an extension method's call), and Find All References
-        /// finds Product, WithTax and Price in both projects.</summary>
+        /// finds Product and WithTax in both projects, and Price taken from the parsed Product.cs.</summary>
         [Fact]
         public void InASolutionOfTwoProjectsReferencesResolveAndAreFound()
         {
@@ -211,7 +216,7 @@ namespace ZenmeRix.Tests
                     "Project(\"{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}\") = \"Catalog\", \"Catalog\\Catalog.csproj\", \"{22222222-2222-2222-2222-222222222222}\"\r\nEndProject\r\n");
                 File.WriteAllText(Path.Combine(box.Folder, "Catalog", "Catalog.csproj"), string.Format(Project, "Catalog", "<Compile Include=\"Product.cs\" />"));
                 File.WriteAllText(Path.Combine(box.Folder, "Catalog", "Product.cs"), "namespace Catalog {\r\n  public class Product {\r\n    public string Name;\r\n" +
-                    "    public decimal Price;\r\n    public decimal WithTax() { return Price; }\r\n    Product Twice() { WithTax(); return this; }\r\n  }\r\n" +
+                    "    public decimal Price { get { return 2; } }\r\n    public decimal WithTax() { return Price; }\r\n    Product Twice() { WithTax(); return this; }\r\n  }\r\n" +
                     "  public static class Lists { public static T Pick<T>(this System.Collections.Generic.List<T> list) { return list[0]; } }\r\n}\r\n");
                 File.WriteAllText(Path.Combine(box.Folder, "Shop", "Shop.csproj"), string.Format(Project, "Shop",
                     "<Reference Include=\"System.Core\" /><ProjectReference Include=\"..\\Catalog\\Catalog.csproj\"><Name>Catalog</Name></ProjectReference><Compile Include=\"Checkout.cs\" /><Compile Include=\"Checkout.Part.cs\" />"));
@@ -253,9 +258,12 @@ namespace ZenmeRix.Tests
                     "Where(0,0) System.Linq.Enumerable.Where`1 (0,0)", "Select(0,0) System.Linq.Enumerable.Select`2 (0,0)",
                     "Where(4,35) System.Linq.Enumerable.Where`1 (0,0)", "First(4,59) System.Linq.Enumerable.First`1 (0,0)", "Name(4,67) Catalog.Product.Name Product.cs(3,19)",
                     // the lambda's parameter of an extension method with overloads (Where) is typed
-                    "Price(4,48) Catalog.Product.Price Product.cs(4,20)", "found Price Checkout.Part.cs(4,48)", "found Price Checkout.cs(10,52)",
+                    "Price(4,48) Catalog.Product.Price Product.cs(4,20)",
                     "found Product Checkout.cs(5,10)", "found Product Checkout.cs(7,19)", "found Product Product.cs(6,5)",
-                    "found WithTax Checkout.cs(16,16)", "found WithTax Product.cs(6,23)" })
+                    "found WithTax Checkout.cs(16,16)", "found WithTax Product.cs(6,23)",
+                    "found parsed Price Checkout.cs(10,52)", "found parsed Price Checkout.Part.cs(3,63)", "found parsed Price Checkout.Part.cs(4,48)",
+                    "found parsed Price Product.cs(5,39)",
+                    "restored Property Product.cs(4,20)" })
                     Assert.Contains(line + System.Environment.NewLine, output);
             }
         }

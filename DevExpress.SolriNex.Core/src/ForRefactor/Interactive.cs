@@ -109,12 +109,12 @@ namespace DevExpress.SolriNex.Core
 	}
 
 	/// <summary>The insertion point a target picker shows while it runs; the refactorings' shared state and searches in the code;
-	/// the references of a declaration (ParserServices.RefactoringService), found by the ReferenceSearcher.</summary>
+	/// the references of a declaration (ParserServices.RefactoringService; one of a parsed file through its symbol), found by the ReferenceSearcher.</summary>
 	public class RefactoringServices : IRefactoringService
 	{
 		public IElementCollection FindAllReferences(IElement scope, IElement element)
 		{
-			return new ReferenceSearcher().FindLiteReferences(scope, element);
+			return new ReferenceSearcher().FindLiteReferences(scope, SolriNex.Source.GetSymbol(element));
 		}
 		SourcePoint _InsertionPoint = SourcePoint.Empty;
 		EnvDTE.EditPoint _InsertionEditPoint;

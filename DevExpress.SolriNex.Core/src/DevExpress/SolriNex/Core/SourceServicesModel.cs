@@ -35,8 +35,8 @@ namespace DevExpress.SolriNex.Core
 			}
 		}
 
-		/// <summary>The declaration the registered resolver finds for element; with restore, a lite
-		/// declaration is given as the full element it was converted from.</summary>
+		/// <summary>The declaration the registered resolver finds for element (an element of a parsed file
+		/// through its symbol); with restore, a lite declaration is given as the full element it was converted from.</summary>
 		public IElement GetDeclaration(IElement element)
 		{
 			return GetDeclaration(element, false);
@@ -45,11 +45,22 @@ namespace DevExpress.SolriNex.Core
 		{
 			if (element == null || !ParserServices.HasSourceTreeResolver)
 				return null;
-			IElement declaration = ParserServices.SourceTreeResolver.FindFirstElementDeclaration(element);
+			IElement declaration = ParserServices.SourceTreeResolver.FindFirstElementDeclaration(GetSymbol(element));
 			if (!restore || declaration == null)
 				return declaration;
 			LanguageElement full = declaration.ToLanguageElement();
 			return full != null ? full : declaration;
+		}
+		/// <summary>An element of a parsed file as its lite counterpart in its project's symbols, which are built
+		/// when first asked, once the parser thread has read what they need; any other element as it is.</summary>
+		internal IElement GetSymbol(IElement element)
+		{
+			ProjectElement project = element is LanguageElement ? element.Project as ProjectElement : null;
+			if (project == null)
+				return element;
+			project.BuildProjectSymbols();
+			project.SyncProjectSymbolsAfterWait();
+			return LiteModelUtils.FindElementInSnapshotStructure(element) ?? element;
 		}
 
 		/// <summary>The type's base types and theirs, each once, nearest first.</summary>

@@ -205,6 +205,16 @@ namespace ZenmeRix.Tests
                 DevEnv(box, "", "File.OpenFile C.cs", "Edit.GoTo 7 7", "SolriNex.Refactor Replace Temp with Query", "Keys {ENTER}");
                 Assert.Equal("class C\n{\n\tint x;\n\tint T;\n\tint F()\n\t{\n\t\treturn T1;\n\t}\n\n\tprivate int T1\n\t{\n\t\tget\n\t\t{\n\t\t\treturn x * 2;\n\t\t}\n\t}\n}\n",
                     Read(box, "C.cs"));
+                // In a project: a struct temp whose member is assigned is refused (a query's result could not be
+                // assigned to), its type resolved through the project's symbols; a class temp is offered.
+                string geo = "struct Pt { public int X; }\nclass Box { public int X; }\nclass Geo { Pt Make() { return new Pt(); } Box New() { return new Box(); }\n" +
+                    "\tpublic int Move() { Pt p = Make(); p.X = 5; return p.X; }\n\tpublic int Put() { Box b = New(); b.X = 5; return b.X; } }\n";
+                Files(box, "Geo.cs", geo, "Geo.csproj", "<Project xmlns=\"http://schemas.microsoft.com/developer/msbuild/2003\"><ItemGroup><Compile Include=\"Geo.cs\" /></ItemGroup></Project>",
+                    "Geo.sln", "Microsoft Visual Studio Solution File, Format Version 10.00\r\nProject(\"{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}\") = \"Geo\", \"Geo.csproj\", \"{11111111-2222-3333-4444-555555555555}\"\r\nEndProject\r\n");
+                output = DevEnv(box, "Geo.sln", "File.OpenFile Geo.cs", "Edit.GoTo 4 25", "SolriNex.Refactor", "SolriNex.Refactor Replace Temp with Query", "Edit.GoTo 5 25", "SolriNex.Refactor");
+                Assert.Contains("No refactoring is available here." + Environment.NewLine + "The refactoring \"Replace Temp with Query\" is not available here." + Environment.NewLine +
+                    "Replace Temp with Query" + Environment.NewLine, output);
+                Assert.Equal(geo, Read(box, "Geo.cs"));
             }
         }
 

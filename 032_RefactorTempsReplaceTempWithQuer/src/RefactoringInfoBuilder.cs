@@ -742,7 +742,8 @@ namespace Refactor_Temps.ReplaceTempWithQuery
       Variable initVariable = element as Variable;
       if (initVariable == null)
         return;
-      info.ReturnType = initVariable.MemberTypeReference;
+      // A copy: the new member takes the return type as its own, which must not take it from the temp's declaration.
+      info.ReturnType = initVariable.MemberTypeReference == null ? null : (TypeReferenceExpression)initVariable.MemberTypeReference.Clone();
       // An implicitly typed local has no written type, so the type is inferred from its
       // initializer; that can be null when inference fails.
       if (initVariable is ImplicitVariable)

@@ -159,8 +159,8 @@ namespace ZenmeRix.Tests
                 Directory.CreateDirectory(Path.Combine(sln, "Native"));
                 File.WriteAllText(Path.Combine(sln, "Native", "Native.vcproj"),
                     "<VisualStudioProject ProjectType=\"Visual C++\" Version=\"9.00\" Name=\"Native\"><Configurations>" +
-                    "<Configuration Name=\"Debug|Win32\" ManagedExtensions=\"1\"><Tool Name=\"VCCLCompilerTool\" PreprocessorDefinitions=\"WIN32;_DEBUG\" AdditionalIncludeDirectories=\"$(ProjectDir)inc\" CompileAs=\"1\"/>" +
-                    "<Tool Name=\"VCLinkerTool\" OutputFile=\"$(ProjectDir)$(ConfigurationName)\\$(ProjectName).exe\" TargetMachine=\"1\"/></Configuration>" +
+                    "<Configuration Name=\"Debug|Win32\" OutputDirectory=\"$(SolutionDir)$(ConfigurationName)\" ManagedExtensions=\"1\"><Tool Name=\"VCCLCompilerTool\" PreprocessorDefinitions=\"WIN32;_DEBUG\" AdditionalIncludeDirectories=\"$(ProjectDir)inc\" CompileAs=\"1\"/>" +
+                    "<Tool Name=\"VCLinkerTool\" OutputFile=\"$(OutDir)\\$(ProjectName).exe\" TargetMachine=\"1\"/></Configuration>" +
                     "<Configuration Name=\"Release|Win32\"><Tool Name=\"VCCLCompilerTool\" PreprocessorDefinitions=\"NDEBUG\"/></Configuration></Configurations><Files>" +
                     "<Filter Name=\"Source Files\"><File RelativePath=\".\\main.cpp\"><FileConfiguration Name=\"Debug|Win32\"><Tool Name=\"VCCLCompilerTool\" PreprocessorDefinitions=\"MAIN\"/>" +
                     "</FileConfiguration></File></Filter></Files></VisualStudioProject>");
@@ -185,7 +185,7 @@ namespace ZenmeRix.Tests
                 string inc = Path.Combine(sln, "Native", "inc");
                 Assert.Contains("vcfile main.cpp|MAIN|" + inc + Environment.NewLine + "vcfile util.cpp|WIN32,_DEBUG|" + inc, output);
                 // Its own settings there: compiled as managed C (no __cplusplus) for x86, the IDE's include folders for its platform.
-                Assert.Contains("vcproject WIN32,_DEBUG|_M_IX86,_WIN32|False|C:\\sdk\\Win32|" + inc + "|" + Path.Combine(sln, "Native", "Debug\\Native.exe"), output);
+                Assert.Contains("vcproject WIN32,_DEBUG|_M_IX86,_WIN32|False|C:\\sdk\\Win32|" + inc + "|" + Path.Combine(sln, "Debug\\Native.exe"), output);
                 Assert.Contains("reference Site|App|App.dll||App", output);
                 // An unreadable strong name leaves the other fields filled.
                 Assert.Contains("reference Site|Broken|Broken.dll||-", output);

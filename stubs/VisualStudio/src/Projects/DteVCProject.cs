@@ -11,6 +11,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Text.RegularExpressions;
 using System.Xml;
 using EnvDTE;
 using Microsoft.VisualStudio.VCProjectEngine;
@@ -171,13 +172,17 @@ namespace VisualStudio
 		}
 		public object Platform { get { return ComProxy.Create(new DteVCPlatform(this), typeof(VCPlatform)); } }
 
-		/// <summary>One macro, "$(Name)": the project's and the configuration's names and folders,
-		/// else the environment variable of that name.</summary>
+		/// <summary>One macro, "$(Name)": the solution's, the project's and the configuration's names and
+		/// folders (the output and intermediate ones with their own macros expanded), else the environment
+		/// variable of that name.</summary>
 		public string Evaluate(string bstrIn)
 		{
 			string name = bstrIn.Substring(2, bstrIn.Length - 3);
 			switch (name)
 			{
+				case "SolutionDir": return System.IO.Path.GetDirectoryName(Project.dte.Solution.FileName) + System.IO.Path.DirectorySeparatorChar;
+				case "OutDir": return Regex.Replace(element.GetAttribute("OutputDirectory"), @"\$\(\w+\)", m => Evaluate(m.Value));
+				case "IntDir": return Regex.Replace(element.GetAttribute("IntermediateDirectory"), @"\$\(\w+\)", m => Evaluate(m.Value));
 				case "ProjectDir": return Project.Folder + System.IO.Path.DirectorySeparatorChar;
 				case "ProjectName": return Project.Name;
 				case "ConfigurationName": return ConfigurationName;

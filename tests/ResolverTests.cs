@@ -176,7 +176,7 @@ namespace ZenmeRix.Tests
 
         /// <summary>A plug-in that, on the refactor command Resolve, prints each reference of Shop's files with its
         /// declaration, then the references Find All References gives for Product and for its WithTax, and for Price
-        /// of the parsed Product.cs with the full declaration its use there restores to.</summary>
+        /// of the editor's open Product.cs with the full declaration its use there restores to.</summary>
         const string ResolveProbe =
             "using System; using DevExpress.SolriNex.Common; using DevExpress.SolriNex.Core; using DevExpress.SolriNex.StructuralParser;\n" +
             "[assembly: ZenmeRixAssembly(\"Probe\", ZenmeRixAssemblyType.ZenmeRixPlugIn, PlugInLoadType.Startup)]\n" +
@@ -193,7 +193,7 @@ namespace ZenmeRix.Tests
             "    foreach (IElement declaration in new IElement[] { product, product.Children.FindElementByFullName(\"Catalog.Product.WithTax\", true) })\n" +
             "      foreach (IElement reference in declaration.FindAllReferences()) Console.WriteLine(\"found \" + declaration.Name + \" \" + Place(reference));\n" +
             "    LanguageElement price = null, use = null;\n" +
-            "    foreach (LanguageElement e in ((SourceFile)solution.GetProject(\"Catalog\").DiskFiles[0]).GetParsedFile(true).Descendants) if (e.Name == \"Price\") { if (e is Property) price = e; else use = e; }\n" +
+            "    foreach (LanguageElement e in SolriNex.Documents.ActiveTextDocument.FileNode.Descendants) if (e.Name == \"Price\") { if (e is Property) price = e; else use = e; }\n" +
             "    foreach (IElement reference in price.FindAllReferences()) Console.WriteLine(\"found parsed Price \" + Place(reference));\n" +
             "    IElement restored = use.GetDeclaration(true); Console.WriteLine(\"restored \" + restored.GetType().Name + \" \" + Place(restored)); }; }\n" +
             "  public void FinalizePlugIn() {} }\n";
@@ -202,7 +202,7 @@ namespace ZenmeRix.Tests
         /// declarations (types of the same project, the other project, the library and primitives, members of
         /// List&lt;Product&gt; and int?, implicitly typed locals, a partial class's members from both files, System.Core's
         /// methods through a framework reference, a lambda's parameter in an extension method's call), and Find All References
-        /// finds Product and WithTax in both projects, and Price taken from the parsed Product.cs.</summary>
+        /// finds Product and WithTax in both projects, and Price taken from the editor's open Product.cs.</summary>
         [Fact]
         public void InASolutionOfTwoProjectsReferencesResolveAndAreFound()
         {
@@ -237,7 +237,7 @@ namespace ZenmeRix.Tests
                 File.WriteAllText(Path.Combine(box.Folder, "Shop", "Checkout.Part.cs"), "using System.Linq; namespace Shop {\r\n  public partial class Checkout {\r\n    void Label() { Count(); var big = from r in items where r.Price > 10 select r.Name; }\r\n" +
                     "    string Cheap() { return items.Where(x => x.Price > 1).First().Name; }\r\n  }\r\n}\r\n");
 
-                int rc = box.Run("devenv.exe", "\"" + Path.Combine(box.Folder, "All.sln") + "\" /command \"SolriNex.Refactor Resolve\"", 120000);
+                int rc = box.Run("devenv.exe", "\"" + Path.Combine(box.Folder, "All.sln") + "\" /command \"File.OpenFile Catalog/Product.cs\" /command \"SolriNex.Refactor Resolve\"", 120000);
                 string output = box.Output.Result;
                 Assert.True(rc == 0, output + box.Error.Result);
                 foreach (string line in new string[] {

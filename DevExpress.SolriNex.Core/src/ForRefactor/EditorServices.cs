@@ -182,7 +182,7 @@ namespace DevExpress.SolriNex.Core
 			}
 		}
 
-		/// <summary>The solution's project that holds the file; null when none does.</summary>
+		/// <summary>The solution's project that holds the file (the solution model's, while it holds the same files); null when none does.</summary>
 		public ProjectElement FindProject(string fileName)
 		{
 			EnvDTE.DTE dte = Manager.DTE;
@@ -198,7 +198,9 @@ namespace DevExpress.SolriNex.Core
 						holds = true;
 				if (!holds)
 					continue;
-				ProjectElement element = _Projects[project.FullName] as ProjectElement;
+				ProjectElement element = ActiveSolution.GetProjectByFullName(project.FullName);
+				if (element == null || element.AllFilesCount != files.Count)
+					element = _Projects[project.FullName] as ProjectElement;
 				if (element == null || element.AllFilesCount != files.Count)
 				{
 					element = NewProject(project, files);

@@ -265,6 +265,8 @@ namespace ZenmeRix.Tests
                     "found parsed Price Product.cs(5,39)",
                     "restored Property Product.cs(4,20)" })
                     Assert.Contains(line + System.Environment.NewLine, output);
+                // the query's translation types its lambdas' parameters too: Where((r) => r.Price > 10) resolves r.Price
+                Assert.DoesNotContain("Price(3,63) null", output);
             }
         }
 

@@ -145,11 +145,12 @@ namespace DevExpress.SolriNex.StructuralParser.Query
 			LambdaExpression lambda = new LambdaExpression();
 			for (int i = 0; i < paramNames.Length; i++)
 			{
-				Param param = new Param();
+				bool typed = paramTypes != null && i < paramTypes.Length && paramTypes[i] != null;
+				Param param = typed ? new Param() : new LambdaImplicitlyTypedParam(paramNames[i]);
 				param.Name = paramNames[i];
 				if (paramNameRanges != null && i < paramNameRanges.Length && paramNameRanges[i] != null)
 					param.NameRange = paramNameRanges[i];
-				if (paramTypes != null && i < paramTypes.Length && paramTypes[i] != null)
+				if (typed)
 					param.MemberTypeReference = paramTypes[i];
 				lambda.AddParameter(param);
 			}

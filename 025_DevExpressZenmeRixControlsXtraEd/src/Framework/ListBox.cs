@@ -267,9 +267,10 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors.ListControls {
 		public virtual void SpaceDown() { }
 		public virtual void NavigateCurrent(int delta) {
 			if(listBox.ItemCount == 0 || delta == 0) return;
-			int index = Math.Max(0, Math.Min(listBox.ItemCount - 1, Math.Max(current, 0) + delta));
-			listBox.SelectedIndex = index;
+			NavigateTo(Math.Max(0, Math.Min(listBox.ItemCount - 1, Math.Max(current, 0) + delta)));
 		}
+		/// <summary>The keys reached the item: it becomes the selected one.</summary>
+		protected virtual void NavigateTo(int index) { listBox.SelectedIndex = index; }
 		public virtual void MouseDown(int index) { listBox.SelectedIndex = index; }
 		public virtual void MouseMove(int index) { listBox.SelectedIndex = index; }
 		public virtual void MouseUp() { }
@@ -299,10 +300,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors.ListControls {
 		int anchor = -1;
 		bool dragging;
 		public MultiExtendedSelectionHelper(BaseListBoxControl listBox) : base(listBox) { }
-		public override void NavigateCurrent(int delta) {
-			if(ListBox.ItemCount == 0 || delta == 0) return;
-			Select(Math.Max(0, Math.Min(ListBox.ItemCount - 1, Math.Max(Current, 0) + delta)), dragging ? Keys.Shift : Control.ModifierKeys & Keys.Shift);
-		}
+		protected override void NavigateTo(int index) { Select(index, dragging ? Keys.Shift : Control.ModifierKeys & Keys.Shift); }
 		public override void MouseDown(int index) { Select(index, Control.ModifierKeys); dragging = true; }
 		public override void MouseMove(int index) { if(index != Current) Select(index, Keys.Shift); }
 		public override void MouseUp() { dragging = false; }

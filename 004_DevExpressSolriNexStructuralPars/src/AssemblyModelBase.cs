@@ -442,6 +442,9 @@ namespace DevExpress.SolriNex.StructuralParser
             _StrongName = reference.StrongName;
             _Type = reference.Type;
             _Version = reference.Version;
+            _FullName = reference.FullName;
+            _IsBroken = reference.IsBroken;
+            _SourceProjectFullName = reference.SourceProjectFullName;
         }
 
         /// <summary>

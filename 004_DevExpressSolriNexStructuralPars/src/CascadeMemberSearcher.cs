@@ -193,7 +193,7 @@ namespace DevExpress.SolriNex.StructuralParser
                 scope = overriden.Project as LanguageElement;
             if (scope == null)
                 return;
-            if ((overriden.Project.Solution != null) && (_Searcher.Scope == null))
+            if ((_Searcher.Scope == null) && (overriden.Project.Solution != null))
                 scope = overriden.Project.Solution as LanguageElement;
             IElementCollection overridingElements = _Searcher.OverridenSearcher.Search(scope, overriden);
             if (overridingElements == null)

@@ -30,8 +30,8 @@ namespace DevExpress.SolriNex.StructuralParser {
 
             string text = string.Empty;
             using (StreamReader reader = new StreamReader(path, true)) {
-                encoding = reader.CurrentEncoding;
                 text = reader.ReadToEnd();
+                encoding = reader.CurrentEncoding;
             }
 
             return text;

@@ -1301,8 +1301,20 @@ namespace DevExpress.SolriNex.StructuralParser {
 
 
 		#region Clone()
+		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options) {
+			if(source == null)
+				return;
+			base.CloneDataFrom(source, options);
+
+			if(!(source is ElifDirective))
+				return;
+
+			ElifDirective dc = (ElifDirective)source;
+			this._Expression = dc._Expression;
+		}
+
 		/// <summary>
-		/// Only the data handled by the inherited CloneDataFrom is copied here.
+		/// The inherited data and Expression are copied here.
 		/// </summary>
 		public override BaseElement Clone(ElementCloneOptions options) {
 			ElifDirective d = new ElifDirective();

@@ -732,6 +732,8 @@ namespace DevExpress.SolriNex.StructuralParser {
             if (queue.Count > 0) {
               sourceRangeClose = queue.Dequeue();
             }
+            if (sourceRangeClose == null)
+              sourceRangeClose = queue.LastDequeuedToken;
             // With parseBounds, each bound list replaces the previous one, so the rank comes from
             // the last list parsed. Without bounds, the rank is the comma count plus one.
             if (expressions != null && expressions.Count > 0) {
@@ -740,9 +742,9 @@ namespace DevExpress.SolriNex.StructuralParser {
               result = new TypeReferenceExpression(result, count);
             }
             result.SetStart(expression.Range);
-            result.SetEnd(token.Range);
-            // NameRange covers the bracket pair. sourceRangeClose is still null if the queue ran
-            // out before "]".
+            result.SetEnd(sourceRangeClose.Range);
+            // NameRange covers the bracket pair. If the queue ran out before "]", it ends at the
+            // last dequeued token.
             result.NameRange = new SourceRange(sourceRangeOpen.Range.Start, sourceRangeClose.Range.End);
             result = ParseTypeReferenceTail(queue, result);
           }

@@ -84,7 +84,7 @@ namespace DevExpress.SolriNex.StructuralParser
             {
                 // DeepClone copies the expressions, so the clone and the source never share child
                 // nodes.
-                _SizeInitializers = sourceAst._SizeInitializers.DeepClone() as LiteExpressionCollection;
+                _SizeInitializers = sourceAst._SizeInitializers.DeepClone(options) as LiteExpressionCollection;
                 SetParent(_SizeInitializers);
             }
         }

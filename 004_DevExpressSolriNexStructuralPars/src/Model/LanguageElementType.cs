@@ -25,6 +25,7 @@ namespace DevExpress.SolriNex.StructuralParser
 		BaseReferenceExpression,
 		BinaryOperatorExpression,
 		BitFieldConst,
+		BitFieldVariable,
 		CaseClause,
 		CastTargetExpression,
 		Catch,

@@ -252,7 +252,7 @@ namespace DevExpress.SolriNex.StructuralParser
 
 		public ITypeElement ParentType { get { return GetParent(LanguageElementType.Class, LanguageElementType.ManagedClass, LanguageElementType.ValueClass, LanguageElementType.InterfaceClass, LanguageElementType.Struct, LanguageElementType.ManagedStruct, LanguageElementType.ValueStruct, LanguageElementType.Interface, LanguageElementType.Delegate, LanguageElementType.Module, LanguageElementType.Enum, LanguageElementType.Union) as ITypeElement; } }
 		public IEventElement ParentEvent { get { return GetParent(LanguageElementType.Event) as IEventElement; } }
-		public IMemberElement ParentMember { get { return GetParent(LanguageElementType.Property, LanguageElementType.Event) as IMemberElement; } }
+		public IMemberElement ParentMember { get { return GetParent(LanguageElementType.Method, LanguageElementType.Property, LanguageElementType.Event) as IMemberElement; } }
 		public IMethodElement ParentMethod { get { return GetParent(LanguageElementType.Method) as IMethodElement; } }
 		public IPropertyElement ParentProperty { get { return GetParent(LanguageElementType.Property) as IPropertyElement; } }
 		public INamespaceElement ParentNamespace { get { return GetParent(LanguageElementType.Namespace) as INamespaceElement; } }
@@ -271,9 +271,8 @@ namespace DevExpress.SolriNex.StructuralParser
 					|| (ElementType == LanguageElementType.EventRaise)
 				)
 					return this;
-				// Method is not in this list, so a node inside a method body but outside any
-				// accessor gets null here.
-				return GetParent(LanguageElementType.PropertyAccessorGet, LanguageElementType.PropertyAccessorSet, LanguageElementType.EventAdd, LanguageElementType.EventRemove, LanguageElementType.EventRaise);
+				// Otherwise the nearest enclosing method or accessor is returned.
+				return GetParent(LanguageElementType.Method, LanguageElementType.PropertyAccessorGet, LanguageElementType.PropertyAccessorSet, LanguageElementType.EventAdd, LanguageElementType.EventRemove, LanguageElementType.EventRaise);
 			}
 		}
 		public IElement ParentMethodOrPropertyOrEvent

@@ -57,6 +57,8 @@ namespace DevExpress.SolriNex.StructuralParser {
 			_Name = sourceMember._Name;
 			_Visibility = sourceMember._Visibility;
 			_Specifiers = sourceMember._Specifiers;
+			_IsDefaultVisibility = sourceMember._IsDefaultVisibility;
+			_HasDelimitedBlock = sourceMember._HasDelimitedBlock;
 			if (sourceMember._AttributeList != null) {
 				_AttributeList = sourceMember._AttributeList.DeepClone(options) as LiteAttributeElementCollection;
 				SetParent(_AttributeList);

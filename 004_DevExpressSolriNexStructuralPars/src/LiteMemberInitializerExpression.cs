@@ -60,7 +60,7 @@ namespace DevExpress.SolriNex.StructuralParser
 		public override void ReplaceChild(LiteElement oldElement, LiteElement newElement)
 		{
 			if (oldElement == _Value)
-				_Value = newElement as LiteExpression;
+				SetValue(newElement as LiteExpression);
 		}
 
 		#endregion

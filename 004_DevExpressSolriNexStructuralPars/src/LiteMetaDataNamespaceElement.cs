@@ -49,29 +49,25 @@ namespace DevExpress.SolriNex.StructuralParser
                 return;
             LiteMetaDataNamespaceElement clone = (LiteMetaDataNamespaceElement)source;
             _Name = clone._Name;
-            // Reads through the lazy property, so cloning a source with no types also creates an
-            // empty list on that source.
-            if (clone.TypesList != null)
-            {
-                _TypesList = clone.TypesList.DeepClone(options) as LiteTypeElementCollection;
-                // The cloned lists are reparented to this namespace so their elements don't keep
-                // pointing at the source.
-                SetParent(_TypesList);
-            }
-            if (clone._NamespacesList != null)
-            {
-                _NamespacesList = clone._NamespacesList.DeepClone(options) as LiteNamespaceElementCollection;
-                SetParent(_NamespacesList);
-            }
-            if (clone._GlobalsList != null)
-            {
-                _GlobalsList = clone._GlobalsList.DeepClone(options);
-                SetParent(_GlobalsList);
-            }
+            // ChildrenList is cloned once and the typed lists are filled from those copies, so the
+            // clone's children and its typed lists hold the same objects in the source's order.
             if (clone._ChildrenList != null)
             {
                 _ChildrenList = clone._ChildrenList.DeepClone(options);
                 SetParent(_ChildrenList);
+                for (int i = 0; i < _ChildrenList.Count; i++)
+                {
+                    LiteElement element = _ChildrenList[i] as LiteElement;
+                    LiteElement sourceElement = clone._ChildrenList[i] as LiteElement;
+                    if (element == null || sourceElement == null)
+                        continue;
+                    if (LiteElementHelper.Contains(clone._TypesList, sourceElement))
+                        LiteElementHelper.AddElement(this, TypesList, element);
+                    else if (LiteElementHelper.Contains(clone._NamespacesList, sourceElement))
+                        LiteElementHelper.AddElement(this, NamespacesList, element);
+                    else if (LiteElementHelper.Contains(clone._GlobalsList, sourceElement))
+                        LiteElementHelper.AddElement(this, GlobalsList, element);
+                }
             }
         }
 

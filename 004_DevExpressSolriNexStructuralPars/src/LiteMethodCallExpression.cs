@@ -74,7 +74,7 @@ namespace DevExpress.SolriNex.StructuralParser {
     /// </summary>
     public override void ReplaceChild(LiteElement oldElement, LiteElement newElement) {
       if (_Source == oldElement) {
-        SetSource(newElement as LiteTypeReferenceExpression);
+        SetSource(newElement as LiteExpression);
         return;
       }
       if (LiteElementHelper.Contains(_ArgumentsList, oldElement)) {

@@ -1078,7 +1078,7 @@ namespace DevExpress.SolriNex.StructuralParser
             {
 
                 if (types.ContainsKey(baseType))
-                    break;
+                    continue;
 
                 types.Add(baseType, null);
 

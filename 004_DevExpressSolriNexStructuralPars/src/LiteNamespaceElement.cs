@@ -54,27 +54,25 @@ namespace DevExpress.SolriNex.StructuralParser
 				return;
 			LiteNamespaceElement src = (LiteNamespaceElement)source;
 			_Name = src._Name;
-			if (src.TypesList != null)
-			{
-				_TypesList = src.TypesList.DeepClone(options) as LiteTypeElementCollection;
-				SetParent(_TypesList);
-			}
-			if (src._NamespacesList != null)
-			{
-				_NamespacesList = src._NamespacesList.DeepClone(options) as LiteNamespaceElementCollection;
-				SetParent(_NamespacesList);
-			}
-			if (src._GlobalsList != null)
-			{
-				_GlobalsList = src._GlobalsList.DeepClone(options);
-				SetParent(_GlobalsList);
-			}
-			// ChildrenList is cloned separately from the typed lists, so the clone's children are
-			// separate copies from those in its typed lists and no longer the same objects.
+			// ChildrenList is cloned once and the typed lists are filled from those copies, so the
+			// clone's children and its typed lists hold the same objects.
 			if (src._ChildrenList != null)
 			{
 				_ChildrenList = src._ChildrenList.DeepClone(options);
 				SetParent(_ChildrenList);
+				for (int i = 0; i < _ChildrenList.Count; i++)
+				{
+					LiteElement child = _ChildrenList[i] as LiteElement;
+					LiteElement srcChild = src._ChildrenList[i] as LiteElement;
+					if (child == null || srcChild == null)
+						continue;
+					if (LiteElementHelper.Contains(src._TypesList, srcChild))
+						LiteElementHelper.AddElement(this, TypesList, child);
+					else if (LiteElementHelper.Contains(src._NamespacesList, srcChild))
+						LiteElementHelper.AddElement(this, NamespacesList, child);
+					else if (LiteElementHelper.Contains(src._GlobalsList, srcChild))
+						LiteElementHelper.AddElement(this, GlobalsList, child);
+				}
 			}
 		}
 		public override void ReplaceChild(LiteElement oldElement, LiteElement newElement)

@@ -145,10 +145,10 @@ namespace DevExpress.SolriNex.StructuralParser {
 			_IsModified = reference._IsModified;
 		}
 		/// <summary>
-		/// A plain name reference has no children of its own to replace. Name qualifier and type
-		/// arguments are not replaced through this path.
+		/// A plain name reference has no children of its own to replace. The name qualifier is
+		/// replaced through the base handling; type arguments are not replaced through this path.
 		/// </summary>
-		public override void ReplaceChild(LiteElement oldElement, LiteElement newElement) { }
+		public override void ReplaceChild(LiteElement oldElement, LiteElement newElement) { base.ReplaceChild(oldElement, newElement); }
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public override LiteElement Clone(ElementCloneOptions options) {
 			LiteElementReferenceExpression result =new LiteElementReferenceExpression();
@@ -219,7 +219,7 @@ namespace DevExpress.SolriNex.StructuralParser {
 		}
 		public override void ReplaceChild(LiteElement oldElement, LiteElement newElement) {
 			// The source is matched first. Anything else falls through to the base handling, which
-			// does nothing for plain name references.
+			// replaces the name qualifier.
 			if(oldElement == _Source) {
 				SetSource(newElement as LiteExpression);
 				return;

@@ -88,6 +88,11 @@ namespace DevExpress.SolriNex.StructuralParser
 			LitePropertyElement litePropertyElement = (LitePropertyElement)source;
 			if (litePropertyElement._Type != null)
 				SetType(litePropertyElement._Type.Clone(options) as LiteTypeReferenceExpression);
+			if (litePropertyElement._GetMethod != null)
+				SetGetMethod(litePropertyElement._GetMethod.Clone(options) as LiteMethodElement);
+			if (litePropertyElement._SetMethod != null)
+				SetSetMethod(litePropertyElement._SetMethod.Clone(options) as LiteMethodElement);
+			_Flags = litePropertyElement._Flags;
 		}
 		public override void ReplaceChild(LiteElement oldElement, LiteElement newElement)
 		{

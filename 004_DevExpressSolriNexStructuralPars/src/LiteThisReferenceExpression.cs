@@ -22,8 +22,7 @@ namespace DevExpress.SolriNex.StructuralParser
         }
 
         /// <summary>
-        /// There is no state to copy, and the base copy is not called, so a clone carries no base
-        /// data.
+        /// There is no state of its own to copy; only the base data is copied.
         /// </summary>
         protected override void CloneDataFrom(LiteElement source, ElementCloneOptions options)
         {
@@ -31,6 +30,7 @@ namespace DevExpress.SolriNex.StructuralParser
                 return;
             if (!(source is LiteThisReferenceExpression))
                 return;
+            base.CloneDataFrom(source, options);
         }
         /// <summary>
         /// Nothing to replace because this node never has children.

@@ -65,8 +65,7 @@ namespace DevExpress.SolriNex.StructuralParser {
                 SetParent(_ConstraintsList);
             }
             if(sourceTyped._ConstraintReference != null) {
-                _ConstraintReference = sourceTyped._ConstraintReference.Clone(options) as LiteTypeReferenceExpression;
-                SetParent(_ConstraintReference);
+                SetConstraintReference(sourceTyped._ConstraintReference.Clone(options) as LiteTypeReferenceExpression);
             }
         }
 

@@ -65,7 +65,7 @@ namespace DevExpress.SolriNex.StructuralParser
                 return;
             LiteXmlNamedContentParticle real = (LiteXmlNamedContentParticle)source;
             if (real != null)
-                SetParticleName(real.mParticleName);
+                SetParticleName(real.mParticleName == null ? null : (LiteXmlName)real.mParticleName.Clone(options));
         }
 
         public override void ReplaceChild(LiteElement oldElement, LiteElement newElement)

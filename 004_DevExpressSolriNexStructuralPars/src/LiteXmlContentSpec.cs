@@ -109,6 +109,9 @@ namespace DevExpress.SolriNex.StructuralParser {
 
 		    if (!(source is LiteXmlChildrenContentSpec))
                 return;
+		    LiteXmlChildrenContentSpec lSource = (LiteXmlChildrenContentSpec)source;
+		    if (lSource.mSource != null)
+		        SetSource(lSource.mSource.Clone(options) as LiteXmlContentParticle);
 		}
 
 		/// <summary>

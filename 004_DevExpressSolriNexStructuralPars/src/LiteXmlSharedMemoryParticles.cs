@@ -77,11 +77,15 @@ namespace DevExpress.SolriNex.StructuralParser {
 		public void AddParticles(LiteElementCollection coll) {
 			if (coll == null)
 				return;
+			if (_Particles == null)
+				_Particles = new LiteXmlContentParticleCollection();
 			LiteElementHelper.AddElements(this, _Particles, coll);
 		}
 		public void AddParticle(LiteXmlContentParticle element) {
 			if (element == null)
 				return;
+			if (_Particles == null)
+				_Particles = new LiteXmlContentParticleCollection();
 			LiteElementHelper.AddElement(this, _Particles, element);
 		}
 		/// <summary>

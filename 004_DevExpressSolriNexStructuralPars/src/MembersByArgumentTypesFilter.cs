@@ -65,6 +65,10 @@ namespace DevExpress.SolriNex.StructuralParser
 			{
 				return false;
 			}
+			if (!CheckLambdaReturnType(resolver, type, lambda, mode))
+			{
+				return false;
+			}
 			return true;
 		}
 		private static bool CheckLamdaParameters(ISourceTreeResolver resolver, IParameterElementCollection parameters, IAnonymousMethodExpression lambda)
@@ -100,9 +104,10 @@ namespace DevExpress.SolriNex.StructuralParser
 				return false;
 			}
 			IExpression returnExpression = TypeInferenceHelper.InferLambdaOrAnonymousMethodReturnTypeExpression(lambda);
+			// A body that returns nothing rules out no candidate.
 			if (returnExpression == null)
 			{
-				return false;
+				return true;
 			}
 			// A returned nested lambda is checked against the delegate of the declared return type
 			// instead of through a type conversion.
@@ -117,7 +122,14 @@ namespace DevExpress.SolriNex.StructuralParser
 				return HasLambdaConversion(resolver, lambdaDelegate, innerLambda, mode);
 			}
 			IElement from = TypeInferenceHelper.ResolveExpressionType(returnExpression);
-			return TypeComparer.HasConversion(resolver, from, type, mode);
+			ITypeElement to = TypeInferenceHelper.GetDeclaration(type);
+			// A return type that is unknown, left to type inference or void (which drops the value)
+			// rules out no candidate.
+			if (from == null || to == null || to.IsTypeParameter || to.FullName == "System.Void")
+			{
+				return true;
+			}
+			return TypeComparer.HasConversion(resolver, from, to, mode);
 		}
 		private IExpression GetInnerExpression(IExpression expr)
 		{
@@ -233,6 +245,10 @@ namespace DevExpress.SolriNex.StructuralParser
 						return false;
 					}
 				}
+			}
+			if (arguments != null && arguments.Count > parameters.Count)
+			{
+				return false;
 			}
 			return true;
 		}

@@ -278,7 +278,7 @@ namespace DevExpress.SolriNex.StructuralParser
             // Starts at -1 so that any failure while reading the header leaves a version that
             // never equals the current one, and the cache is refused.
             Int32 version = -1;
-            Boolean wasChanged = false;
+            Boolean wasChanged = true;
             try
             {
                 using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read))
@@ -343,9 +343,8 @@ namespace DevExpress.SolriNex.StructuralParser
                 // The cache is rewritten only after a real metadata load, and the library's size
                 // and write time are recorded first so the saved header describes the file that
                 // was just read.
-                if (!isLoaded)
+                if (!isLoaded && LoadFromMetaData())
                 {
-                    LoadFromMetaData();
                     StoreAssemblyInfo();
                     SolutionElement solution = Solution;
                     AssemblyReferenceManager.Instance.SaveAssembly(solution, Assembly);
@@ -401,8 +400,8 @@ namespace DevExpress.SolriNex.StructuralParser
         {
             lock (this)
             {
-                // Read failures are swallowed, so a partly read file can leave some elements
-                // loaded.
+                // On a read failure any partly read elements are cleared and the error is passed
+                // on to the caller.
                 try
                 {
                     Byte[] bytes = DevExpress.ZenmeRix.IO.FileUtilities.ReadFile(file);
@@ -415,6 +414,8 @@ namespace DevExpress.SolriNex.StructuralParser
                 }
                 catch
                 {
+                    Clear();
+                    throw;
                 }
             }
         }

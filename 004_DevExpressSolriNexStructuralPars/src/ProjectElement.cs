@@ -2502,7 +2502,10 @@ namespace DevExpress.SolriNex.StructuralParser
 					!ParserServices.LanguageService.SupportsCLRSettings)
 					return;
 
-				CLRSupport = CLRSupportType.ManagedWithOldSyntax;
+				if (value)
+					CLRSupport = CLRSupportType.ManagedWithOldSyntax;
+				else if (CLRSupport == CLRSupportType.ManagedWithOldSyntax)
+					CLRSupport = CLRSupportType.ManagedWithMixedAssembly;
 			}
 		}
 

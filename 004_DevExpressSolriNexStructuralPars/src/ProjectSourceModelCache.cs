@@ -2806,7 +2806,7 @@ namespace DevExpress.SolriNex.StructuralParser
 			if (file == null)
 				return;
 
-			lock (file)
+			lock (this)
 			{
 				// A file is queued only once, and its symbols are rebuilt lazily by
 				// SyncProjectSymbols.

@@ -16,7 +16,7 @@ namespace DevExpress.SolriNex.StructuralParser.Query {
             FromExpression from = queryComponents[0] as FromExpression;
             // The ElementType check turns away subclasses of FromExpression that report a
             // different element type.
-            if (from == null || from.ElementType != LanguageElementType.FromExpression)
+            if (from == null || from.ElementType != LanguageElementType.FromExpression || from.InExpressions.Count == 0)
                 return false;
             SelectExpression select = queryComponents[1] as SelectExpression;
             if (select == null) return false;
@@ -28,7 +28,7 @@ namespace DevExpress.SolriNex.StructuralParser.Query {
             NodeList queryComponents = expr.DetailNodes;
             FromExpression from = queryComponents[0] as FromExpression;
             SelectExpression select = queryComponents[1] as SelectExpression;
-            // Only the first range variable of the from clause is used; Supports does not check
+            // Only the first range variable of the from clause is used; Supports checks
             // that one exists.
             InExpression ie = from.InExpressions[0] as InExpression;
             MethodCallExpression termExpr = CreateExtensionMethodCallExpression(ie.Expression, "Select", SourceRange.Empty, new TypeReferenceExpression[] { });

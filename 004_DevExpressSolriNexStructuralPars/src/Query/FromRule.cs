@@ -11,8 +11,8 @@ namespace DevExpress.SolriNex.StructuralParser.Query {
         }
         /// <summary>
         /// The first lambda maps the outer variable to the inner source; the second maps both
-        /// variables to the result. With no select but a let, the result is both range variables
-        /// plus the first let declaration.
+        /// variables to the result. With no select, the result is both range variables plus the
+        /// first let declaration, if there is a let.
         /// </summary>
         void AddArguments(MethodCallExpression call, InExpression firstInExpr, InExpression secondInExpr, LetExpression letExpr, LanguageElementCollection returnDeclarations) {
             // Nothing is added unless both range variables exist.
@@ -21,11 +21,12 @@ namespace DevExpress.SolriNex.StructuralParser.Query {
             string firstArg = firstInExpr.QueryIdent.Name;
             string secondArg = secondInExpr.QueryIdent.Name;
             LanguageElementCollection elementsForResSel = returnDeclarations;
-            if (elementsForResSel == null && letExpr != null && letExpr.Declarations.Count > 0) {
+            if (elementsForResSel == null) {
                 elementsForResSel = new LanguageElementCollection();
                 elementsForResSel.Add(firstInExpr);
                 elementsForResSel.Add(secondInExpr);
-                elementsForResSel.Add(letExpr.Declarations[0]);
+                if (letExpr != null && letExpr.Declarations.Count > 0)
+                    elementsForResSel.Add(letExpr.Declarations[0]);
             }
             call.AddArgument(CreateLambdaExpression(firstInExpr.QueryIdent.MemberTypeReference, firstArg, firstInExpr.QueryIdent.NameRange, secondInExpr.Expression));
             call.AddArgument(CreateLambdaExpression(

@@ -414,6 +414,9 @@ namespace DevExpress.SolriNex.StructuralParser
                   }
                 }
             }
+
+            _Lines = null;
+            _File = null;
         }
 
         /// <summary>

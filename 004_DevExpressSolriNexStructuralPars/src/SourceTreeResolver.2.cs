@@ -44,10 +44,10 @@ namespace DevExpress.SolriNex.StructuralParser
                     continue;
                 string argument = (string)expr.Value;
                 argument = argument.Trim();
-                // Only an argument that begins with the project name followed directly by a comma
-                // matches, as in "Other, PublicKey=...". A bare "Other" or "Other2, ..." does not
+                // Only an argument that equals the project name or begins with it followed directly
+                // by a comma matches, as in "Other" or "Other, PublicKey=...". "Other2, ..." does not
                 // match, and the comparison is case-sensitive after trimming.
-                if (argument.StartsWith(value + ","))
+                if ((argument == value) || argument.StartsWith(value + ","))
                     return true;
             }
             return false;
@@ -539,8 +539,8 @@ namespace DevExpress.SolriNex.StructuralParser
             {
                 IElement current = elements[i];
                 bool useTypeArguments = LiteModelUtils.HasGenericNameSeparator(name);
-                IElementCollection members = GetVisibleMembers(element, filter);
-                // The same visible-member list is searched on each pass of this loop.
+                IElementCollection members = GetVisibleMembers(current, filter);
+                // The visible members of each resolved declaration are searched in turn.
                 IElementCollection matches = LiteModelUtils.FindElements(members, name, IsLanguageCaseSensitive(element), useTypeArguments);
                 if ((matches != null) && (matches.Count > 0))
                     return GenericElementActivator.ActivateGenericElements(this, matches, expr);
@@ -649,7 +649,7 @@ namespace DevExpress.SolriNex.StructuralParser
                 }
 
                 // Nameless nested types are searched only when the language supports root members.
-                if (languageService.SupportsRootMembers())
+                if ((languageService != null) && languageService.SupportsRootMembers())
                 {
                     matches = FindFieldsInNestedTypes(element, expr, name);
                     if ((matches != null) && (matches.Count > 0))

@@ -650,8 +650,8 @@ namespace DevExpress.SolriNex.StructuralParser {
             // A declaration that matches itself is not taken as its own resolution, which avoids
             // self-reference, for example in an initializer.
             if(element != null && element != start) {
-                GenericElementActivator.ActivateGenericElementIfNeeded(element, expr);
-                result.Add(element);
+                IElement activated = GenericElementActivator.ActivateGenericElementIfNeeded(this, element, expr);
+                result.Add(activated);
                 IVariableDeclarationStatement decl = element as IVariableDeclarationStatement;
                 // For an implicitly declared variable, same-named members are returned alongside
                 // it, since the name may refer to either.

@@ -67,7 +67,7 @@ namespace DevExpress.SolriNex.StructuralParser {
 							return fromScopeResult;
 						}
 
-						if(referenceExpression.IsMulOperator) {
+						if(referenceExpression != null && referenceExpression.IsMulOperator) {
 							string filter = LiteModelUtils.GetSignaturePart(expression);
 							return FindDeclarations(expression, expression, filter, false);
 						}

@@ -445,10 +445,10 @@ namespace DevExpress.SolriNex.StructuralParser {
 				return null;
 
 			// When this member access sits inside the With expression itself, the enclosing With
-			// is the one that qualifies it, so the search restarts from the expression's own With
-			// parent.
+			// is the one that qualifies it, so the search restarts from the parent of that inner
+			// With.
 			if (expression.IsParentedBy(withExpr))	// NOTE: inner with us
-				withStmt = expression.GetParent(LanguageElementType.With) as IWithStatement;
+				withStmt = withStmt.GetParent(LanguageElementType.With) as IWithStatement;
 
 			if (withStmt == null) return null;
 			withExpr = withStmt.Expression;

@@ -384,8 +384,8 @@ namespace DevExpress.SolriNex.StructuralParser
             // returned, not the reduced one or the clone.
             if ((lambdaParams == null) || (lambdaParams.Count == 0))
                 return original;
-            // parameterTypes must not be null at this point, because its Count is read directly.
-            int inputTypesCount = parameterTypes.Count;
+            // A null parameterTypes collection is treated as holding no types.
+            int inputTypesCount = (parameterTypes == null) ? 0 : parameterTypes.Count;
             int lambdaParamsCount = lambdaParams.Count;
             for (int i = 0; i < lambdaParamsCount; ++i)
             {

@@ -123,7 +123,7 @@ namespace DevExpress.SolriNex.Menus {
 			
 			// Equality is by bar name, while GetHashCode uses InstanceId. Two wrappers are equal
 			// only if they also share an instance id for hashed lookups to agree.
-			return this.Bar.Name == ((MenuBar70) obj).Bar.Name;
+			return this.Bar.Name == ((MenuBar70) obj).Bar.Name && this.Bar.InstanceId == ((MenuBar70) obj).Bar.InstanceId;
 		}
 
 		public override Int32 GetHashCode() {

@@ -720,7 +720,7 @@ namespace DevExpress.SolriNex.Menus
 			get {return this.ComboBox.ListCount;}
 		}
 		/// <summary>
-		/// The write is applied only to built-in Combo or DropdownCombo controls; in any other case
+		/// The write is applied only to custom Combo or DropdownCombo controls; in any other case
 		/// it is silently dropped.
 		/// </summary>
 		public int DropDownLines
@@ -728,7 +728,7 @@ namespace DevExpress.SolriNex.Menus
 			get {return this.ComboBox.DropDownLines;}
 			set
 			{
-				if (this.BuiltIn)
+				if (!this.BuiltIn)
 					if (this.Type == ControlType.Combo || this.Type == ControlType.DropdownCombo)
 						this.ComboBox.DropDownLines = value;
 			}
@@ -738,7 +738,7 @@ namespace DevExpress.SolriNex.Menus
 			get {return this.ComboBox.DropDownWidth;}
 			set
 			{
-				if (this.BuiltIn)
+				if (!this.BuiltIn)
 					if (this.Type == ControlType.Combo || this.Type == ControlType.DropdownCombo)
 						this.ComboBox.DropDownWidth = value;
 			}

@@ -90,7 +90,7 @@ namespace DevExpress.SolriNex.Menus
 			get { return ComboBox.ListCount; }
 		}
 		/// <summary>
-		/// The value is written only when the control is built in and is a combo box or dropdown.
+		/// The value is written only when the control is not built in and is a combo box or dropdown.
 		/// Otherwise the write is silently ignored.
 		/// </summary>
 		public int DropDownLines
@@ -98,7 +98,7 @@ namespace DevExpress.SolriNex.Menus
 			get { return ComboBox.DropDownLines; }
 			set
 			{
-				if (BuiltIn)
+				if (!BuiltIn)
 					if (Type == ControlType.MSOControlComboBox
 						|| Type == ControlType.MSOControlDropdown)
 						ComboBox.DropDownLines = value;
@@ -109,7 +109,7 @@ namespace DevExpress.SolriNex.Menus
 			get { return ComboBox.DropDownWidth; }
 			set
 			{
-				if (BuiltIn)
+				if (!BuiltIn)
 					if (Type == ControlType.MSOControlComboBox
 						|| Type == ControlType.MSOControlDropdown)
 						ComboBox.DropDownWidth = value;

@@ -211,7 +211,7 @@ namespace DevExpress.SolriNex.Wizards
 			if(_PageIndex == -1)
 				return;
 			_Pages[_PageIndex].NextClicked();
-			int offset = _PageIndex + _Pages[_PageIndex].BackPageOffset;
+			int offset = _PageIndex + _Pages[_PageIndex].NextPageOffset;
 			ChangePage( offset );
 		}
 

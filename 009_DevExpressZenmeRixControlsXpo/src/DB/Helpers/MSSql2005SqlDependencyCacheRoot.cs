@@ -283,6 +283,9 @@ namespace DevExpress.ZenmeRix.Controls.Xpo.DB.Helpers {
 							info.LastTimeTimeToEstablishDependency = time;
 						}
 						PerformanceCounters.MSSql2005CacheRootDependencyEstablished.Increment() ;
+					} catch {
+						info.Dependency = null;
+						throw;
 					} finally {
 						if(command != null) {
 							((IDisposable)command).Dispose();

@@ -52,11 +52,10 @@ namespace DevExpress.ZenmeRix.Installer {
 		}
 
 		/// <summary>
-		/// Only updates an existing count file; it never creates one, so a count that is absent
-		/// stays absent.
+		/// Writes the count, creating the count file when it does not exist yet.
 		/// </summary>
 		private void WriteRefCount(string countFile, int value) {
-			if((countFile == null) || (!File.Exists(countFile)))
+			if(countFile == null)
 				return;
 			using(StreamWriter writer = new StreamWriter(countFile)) {
 				writer.WriteLine(value);

@@ -26,9 +26,9 @@ namespace DevExpress.ZenmeRix.Controls.XtraRichTextEdit {
 		#endregion
 		protected internal override DocumentManager DocumentManager { get { return owner.DocumentManager; } }
 		/// <summary>
-		/// This requires the owner to have a parent style. A null ParentStyle throws here.
+		/// Returns null when the owner has no parent style.
 		/// </summary>
-		TabStyle ParentStyle { get { return owner.ParentStyle.TabStyle; } }
+		TabStyle ParentStyle { get { return owner.ParentStyle != null ? owner.ParentStyle.TabStyle : null; } }
 		#region Events
 		public event EventHandler Changing { add { onChanging += value; } remove { onChanging -= value; } }
 		public event EventHandler Changed { add { onChanged += value; } remove { onChanged -= value; } }
@@ -45,7 +45,10 @@ namespace DevExpress.ZenmeRix.Controls.XtraRichTextEdit {
 		}
 		#endregion
 		public override TabFormattingInfo GetTabs() {
-			return TabFormattingInfo.Merge(this.FormattingInfo, this.ParentStyle.FormattingInfo);
+			TabStyle parent = this.ParentStyle;
+			if (parent == null)
+				return GetOwnTabs();
+			return TabFormattingInfo.Merge(this.FormattingInfo, parent.FormattingInfo);
 		}
 		/// <summary>
 		/// BeginUpdate and EndUpdate do nothing, so changes between them still raise Changing and

@@ -45,9 +45,9 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors {
 			base.DoShowPopup();
 		}
 		public override bool DoValidate(PopupCloseMode closeMode) {
-			// The pop-up is closed first, so an accepting close copies the checks into Properties
+			// An open pop-up is closed first, so an accepting close copies the checks into Properties
 			// before base validation runs.
-			DoClosePopup(closeMode);
+			if(IsPopupOpen) DoClosePopup(closeMode);
 			return base.DoValidate(closeMode);
 		}
 		void CalcPopupHeight() {

@@ -112,7 +112,9 @@ namespace Refactor_ExtractScript
             string basedName = Path.GetDirectoryName(projectName);
             // Cuts the project folder and one separator off the full name. For example,
             // "C:\p\app.csproj" and "C:\p\js\a.js" give "js\a.js". This assumes the file sits
-            // under the project folder.
+            // under the project folder; a file outside it keeps its full name.
+            if (basedName == null || !name.StartsWith(basedName + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
+                return name;
             return name.Remove(0, basedName.Length + 1);
         }
         StringCollection GetProjectScriptFiles(ProjectElement project) { 

@@ -266,7 +266,11 @@ namespace Refactor_ExtractStyle {
                 return;
 
             StyleDefinition styleDef = CreateStyleDefinition(ea.TextDocument, attribute, ea.TextView.Selection);
+            if (styleDef == null)
+                return;
             AttributeDefinition attributeDef = CreateAttributeDefinition(styleDef.StyleName);
+            if (attributeDef == null)
+                return;
 
             if (!_HandlingEditorForegroundPaint) {
                 _HandlingEditorForegroundPaint = true;

@@ -190,10 +190,10 @@ namespace MergeStyles
             SourcePoint ipInsert = parent.Range.Start;
             document.DeleteText(parent.Range);
             SourceRange newTextRange = document.InsertText(ipInsert, newStyleFirstCode);
-            // The second rule goes on the line where the first insert ended, at the first rule's
-            // starting column, so it sits directly below the first rule.
+            // The second rule goes exactly where the first insert ended, so it starts on the line
+            // after the first rule.
             SourceRange fullTextRange = document.InsertText(
-                new SourcePoint(newTextRange.End.Line, newTextRange.Start.Offset),
+                newTextRange.End,
                 newStyleSecondCode);
             SourceRange fullInsertedRange = new SourceRange(newTextRange.Start, fullTextRange.End);
             // Only the newly inserted text is reformatted, so the rest of the document keeps its
@@ -313,10 +313,11 @@ namespace MergeStyles
             LanguageElement active = this.GetActiveElement(ea.CodeActive);
             if (active == null)
                 return RefactoringAvailability.Unavailable;
-            // A valid multi-property selection is enough on its own. The caret rules below apply
+            // A valid multi-property selection only needs the reference check. The caret rules below apply
             // only when there is no such selection.
             if( this.IsValidSelection(ea.SelectedNodes, active.Parent as CssStyleRule, out SelectedProperties))
-                return RefactoringAvailability.Available;
+                return new LinkFinder().ParentHaveReferenses(ea.ActiveLanguage, ea.Element.FileNode, (CssStyleRule)active.Parent, 0)
+                    ? RefactoringAvailability.Unavailable : RefactoringAvailability.Available;
             if (textSelection.IsEmpty == false)
                 return RefactoringAvailability.Unavailable;
             if (!(active is CssPropertyDeclaration))

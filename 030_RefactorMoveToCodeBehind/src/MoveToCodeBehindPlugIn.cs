@@ -397,10 +397,16 @@ namespace Refactor_MoveToCodeBehind {
         if (!Path.IsPathRooted(filePath))
           filePath = projectNode.GetFullPath(filePath);
 
+        bool createFile = !File.Exists(filePath);
+        if (createFile) {
+          filePath = GetCodeBehindFilePath(fileNode);
+          if (!Path.IsPathRooted(filePath))
+            filePath = projectNode.GetFullPath(filePath);
+          codebehind.Value = Path.GetFileName(filePath);
+        }
         RegenerateElement(aspDirective, aspLngID);
 
-        if (!File.Exists(filePath)) {
-          codebehind.Value = Path.GetFileName(filePath);
+        if (createFile) {
           CreateCodeBehind(fileNode, codeBehindClassName, initialCode);
         }
       }

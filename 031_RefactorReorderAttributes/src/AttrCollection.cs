@@ -83,7 +83,7 @@ namespace Refactor_ReorderAttributes
 			attributeIndex = attributeIndex + 1;
 			if (attributeIndex > Count - 1)
 			{
-				if (useCycle)
+				if (useCycle && Count > 0)
 					attributeIndex = 0;
 				else
 					attributeIndex = Count - 1;
@@ -103,7 +103,7 @@ namespace Refactor_ReorderAttributes
 				if (useCycle)
 					attributeIndex = Count - 1;
 				else
-					attributeIndex = 0;
+					attributeIndex = Math.Min(0, Count - 1);
 			}
 			return this[attributeIndex];
 		}

@@ -427,6 +427,9 @@ namespace Refactor_ReorderAttributes
 
         if (value.ToLower().Contains("id"))
         {
+          id = newAttributesOrder.ToLower().IndexOf("id=");
+          if(skinId >= 0 && skinId < id)
+            id = newAttributesOrder.ToLower().IndexOf("id=", skinId+7);
           int newId = value.ToLower().IndexOf("id=");
           startIndex = newAttributesOrder.ToLower().IndexOf("\"", id) + 1;
           stopIndex = value.ToLower().IndexOf("\"", newId) + 1;

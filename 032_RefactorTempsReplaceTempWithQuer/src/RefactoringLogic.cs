@@ -50,11 +50,14 @@ namespace Refactor_Temps.ReplaceTempWithQuery
                     if (isScript)
                     {
                         expansion.Append("</script>" + "\r\n");
-                        // The script case emits a parameterized EndFormat before the closing one,
-                        // so the formatted block is closed with both flags set.
+                        // The script case closes the formatted block with a parameterized EndFormat
+                        // with both flags set.
                         expansion.Append(SolriNex.TextCommands.Format("EndFormat", "true", "true"));
                     }
-                    expansion.Append(DevExpress.ZenmeRix.Constants.TextCommands.EndFormat);
+                    else
+                    {
+                        expansion.Append(DevExpress.ZenmeRix.Constants.TextCommands.EndFormat);
+                    }
                 }
                 return expansion.ToString();
             }
@@ -702,6 +705,10 @@ namespace Refactor_Temps.ReplaceTempWithQuery
             // insert the new method -- certain things need to be made link-able, namely params and the method name
             // returns LIDList if LIDs are in place. Passed to delete/insert for method list later
             ILinkedIdentifierList methList = InsertQueryExpansion(document, info, location, isScript);
+            if (methList == null)
+            {
+                methList = SolriNex.LinkedIdentifiers.ActiveStorage.NewList();
+            }
 
             // delete the temporary and insert reference to new method
             ReplaceLocalReferences(document, ranges, methList, info);

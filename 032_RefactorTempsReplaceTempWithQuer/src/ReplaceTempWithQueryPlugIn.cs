@@ -308,6 +308,7 @@ namespace Refactor_Temps.ReplaceTempWithQuery {
                 !IsSimpleExpression(expression) &&
                 !IsStackAllocCreation(expression) &&
                 !(expression is ObjectCreationExpression) &&
+                !(expression is ArrayCreateExpression) &&
                 !(expression is ArrayInitializerExpression);
         }
         /// <summary>

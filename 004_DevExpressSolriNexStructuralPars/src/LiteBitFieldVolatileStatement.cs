@@ -103,7 +103,7 @@ namespace DevExpress.SolriNex.StructuralParser
 		
 		public override LanguageElementType ElementType
 		{ 
-			get { return LanguageElementType.BitFieldConst; } 
+			get { return LanguageElementType.BitFieldVolatile; } 
 		}
 
 		public override bool IsBitField

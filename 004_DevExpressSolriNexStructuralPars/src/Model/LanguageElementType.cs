@@ -26,6 +26,7 @@ namespace DevExpress.SolriNex.StructuralParser
 		BinaryOperatorExpression,
 		BitFieldConst,
 		BitFieldVariable,
+		BitFieldVolatile,
 		CaseClause,
 		CastTargetExpression,
 		Catch,

@@ -330,6 +330,10 @@ namespace ZenmeRix.Tests
             Class empty = Node<Class>(file, 1);
             Assert.Equal(0, empty.NodeCount);
             Assert.Equal(new SourceRange(13, 14, 13, 15), empty.BlockCodeRange);
+
+            // a file that ends inside an array's rank still gives the members before it
+            SourceFile cut = Parse("class C { int Z; }\r\nclass D { int[,");
+            Assert.Equal("Z", ((LanguageElement)Node<Class>(cut, 0).Nodes[0]).Name);
         }
 
         /// <summary>

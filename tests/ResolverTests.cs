@@ -113,6 +113,12 @@ namespace ZenmeRix.Tests
                 IElement field = FindReference(lite, "count").GetDeclaration();
                 Assert.IsAssignableFrom<IFieldElement>(field);
                 Assert.Equal("N.C.count", field.FullName);
+
+                // a lambda returned by a method takes its parameter's type from the method's return type
+                IElement lambda = ParseLite("l.cs", "namespace N {\r\n  delegate int Get(C c);\r\n  class C {\r\n    int count;\r\n    Get Pick() { return x => x.count; }\r\n  }\r\n}\r\n");
+                IElement inLambda = FindReference(lambda, "count").GetDeclaration();
+                Assert.IsAssignableFrom<IFieldElement>(inLambda);
+                Assert.Equal("N.C.count", inLambda.FullName);
             }
             finally
             {

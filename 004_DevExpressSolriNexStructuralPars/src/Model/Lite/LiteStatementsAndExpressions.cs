@@ -2383,6 +2383,7 @@ namespace DevExpress.SolriNex.StructuralParser
 		{
 			if (oldElement == null)
 				return;
+			base.ReplaceChild(oldElement, newElement);
 		}
 		public override LiteElement Clone(ElementCloneOptions options)
 		{
@@ -2417,6 +2418,7 @@ namespace DevExpress.SolriNex.StructuralParser
 		{
 			if (oldElement == null)
 				return;
+			base.ReplaceChild(oldElement, newElement);
 		}
 		public override LiteElement Clone(ElementCloneOptions options)
 		{
@@ -2450,6 +2452,7 @@ namespace DevExpress.SolriNex.StructuralParser
 		{
 			if (oldElement == null)
 				return;
+			base.ReplaceChild(oldElement, newElement);
 		}
 		public override LiteElement Clone(ElementCloneOptions options)
 		{

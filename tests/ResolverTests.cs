@@ -321,5 +321,31 @@ namespace ZenmeRix.Tests
                 ParserServices.UnregisterSourceTreeResolver();
             }
         }
+
+        [Fact]
+        public void AnInheritedMemberIsFoundBehindABaseAlreadyReachedThroughAnotherPath()
+        {
+            // ID reaches IA through IB first; IC lists IA again before IFind, which declares Find
+            const string code =
+                "namespace N {\r\n" +
+                "  interface IFind { void Find(); }\r\n" +
+                "  interface IA { }\r\n" +
+                "  interface IB : IA { }\r\n" +
+                "  interface IC : IA, IFind { }\r\n" +
+                "  interface ID : IB, IC { }\r\n" +
+                "}\r\n";
+            IElement lite = ParseLite("d.cs", code);
+            ParserServices.RegisterSourceTreeResolver(new SourceTreeResolver(new SourceTreeResolverOptions()));
+            try
+            {
+                ITypeElement id = (ITypeElement)FindChild(lite, "ID", typeof(ITypeElement));
+                IMemberElement find = id.FindMember("Find", true);
+                Assert.Equal("N.IFind.Find", find == null ? null : find.FullName);
+            }
+            finally
+            {
+                ParserServices.UnregisterSourceTreeResolver();
+            }
+        }
     }
 }

@@ -221,9 +221,10 @@ namespace ZenmeRix.Tests
                     "Project(\"{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}\") = \"Shop\", \"Shop\\Shop.csproj\", \"{11111111-1111-1111-1111-111111111111}\"\r\nEndProject\r\n" +
                     "Project(\"{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}\") = \"Catalog\", \"Catalog\\Catalog.csproj\", \"{22222222-2222-2222-2222-222222222222}\"\r\nEndProject\r\n");
                 File.WriteAllText(Path.Combine(box.Folder, "Catalog", "Catalog.csproj"), string.Format(Project, "Catalog", "<Compile Include=\"Product.cs\" />"));
-                File.WriteAllText(Path.Combine(box.Folder, "Catalog", "Product.cs"), "namespace Catalog {\r\n  public class Product {\r\n    public string Name;\r\n" +
+                File.WriteAllText(Path.Combine(box.Folder, "Catalog", "Product.cs"), "using System; namespace Catalog {\r\n  public class Product {\r\n    public string Name;\r\n" +
                     "    public decimal Price { get { return 2; } }\r\n    public decimal WithTax() { return Price; }\r\n    Product Twice() { WithTax(); return this; }\r\n  }\r\n" +
-                    "  public static class Lists { public static T Pick<T>(this System.Collections.Generic.List<T> list) { return list[0]; } }\r\n}\r\n");
+                    "  public static class Lists { public static T Pick<T>(this System.Collections.Generic.List<T> list) { return list[0]; }\r\n" +
+                    "    public static int Run(Func<string> f) { return 0; } public static int Run(Func<int> f) { return 1; } }\r\n}\r\n");
                 File.WriteAllText(Path.Combine(box.Folder, "Shop", "Shop.csproj"), string.Format(Project, "Shop",
                     "<Reference Include=\"System.Core\" /><ProjectReference Include=\"..\\Catalog\\Catalog.csproj\"><Name>Catalog</Name></ProjectReference><Compile Include=\"Checkout.cs\" /><Compile Include=\"Checkout.Part.cs\" />"));
                 File.WriteAllText(Path.Combine(box.Folder, "Shop", "Checkout.cs"), "using System.Collections.Generic;\r\nusing Catalog;\r\n" +
@@ -238,7 +239,7 @@ namespace ZenmeRix.Tests
                     "      var k = n.Value;\r\n" +
                     "      var f = items.Find(x => true); var c = (Product)o; var e = items[0]; var a = new[] { (Product)o };\r\n" +
                     "      s = f.Name + c.Name + e.Name + a[0].Name + k.CompareTo(1) + items.Pick().Name;\r\n" +
-                    "      Label();\r\n" +
+                    "      Label(); Lists.Run(() => 1);\r\n" +
                     "      return p.WithTax();\r\n    }\r\n  }\r\n}\r\n");
                 File.WriteAllText(Path.Combine(box.Folder, "Shop", "Checkout.Part.cs"), "using System.Linq; namespace Shop {\r\n  public partial class Checkout {\r\n    void Label() { Count(); var big = from r in items where r.Price > 10 select r.Name; }\r\n" +
                     "    string Cheap() { return items.Where(x => x.Price > 1).First().Name; }\r\n  }\r\n}\r\n");
@@ -259,6 +260,8 @@ namespace ZenmeRix.Tests
                     "CompareTo(14,52) System.Int32.CompareTo (0,0)", "Name(14,80) Catalog.Product.Name Product.cs(3,19)",
                     // a call into the other project; the partial class's members in either file
                     "WithTax(16,16) Catalog.Product.WithTax Product.cs(5,20)", "Label(15,7) Shop.Checkout.Label Checkout.Part.cs(3,10)",
+                    // of two overloads, the one whose delegate returns what the lambda returns
+                    "Run(15,22) Catalog.Lists.Run Product.cs(9,75)",
                     "Count(3,20) Shop.Checkout.Count Checkout.cs(6,9)", "Price(3,63) Catalog.Product.Price Product.cs(4,20)",
                     // System.Core (a framework reference): a query's translation and extension methods of Enumerable
                     "Where(0,0) System.Linq.Enumerable.Where`1 (0,0)", "Select(0,0) System.Linq.Enumerable.Select`2 (0,0)",

@@ -94,5 +94,46 @@ namespace ZenmeRix.Tests
             LambdaExpression secondKey = (LambdaExpression)thenBy.Arguments[0];
             Assert.Equal(it + ".x", secondKey.Nodes[0].ToString());
         }
+
+        [Fact]
+        public void TwoFromsFollowedByWhereSelectManyIntoBothRangeVariables()
+        {
+            // from x in xs from y in ys where x > y select y
+            QueryExpression query = new QueryExpression();
+            query.AddDetailNode(From("x", new ElementReferenceExpression("xs")));
+            query.AddDetailNode(From("y", new ElementReferenceExpression("ys")));
+            WhereExpression where = new WhereExpression();
+            where.WhereClause = new BinaryOperatorExpression(new ElementReferenceExpression("x"), BinaryOperatorType.GreaterThan, new ElementReferenceExpression("y"));
+            query.AddDetailNode(where);
+            SelectExpression select = new SelectExpression();
+            select.AddReturnedElement(new ElementReferenceExpression("y"));
+            query.AddDetailNode(select);
+            // the language service the add-in registers (its language decides the hidden variable's typing)
+            ParserServices.RegisterLanguageService(DevExpress.SolriNex.Core.SolriNex.Language);
+
+            MethodCallExpression selectCall = Call(new QueryExpressionTranslator().Translate(query), "Select");
+            MethodCallExpression whereCall = Call(Source(selectCall), "Where");
+            MethodCallExpression selectMany = Call(Source(whereCall), "SelectMany");
+            Assert.Equal("xs", Source(selectMany).Name);
+            // (x, y) => new { x, y }, and the later clauses read x and y as its members
+            LambdaExpression resultSelector = Assert.IsType<LambdaExpression>(selectMany.Arguments[1]);
+            ObjectCreationExpression creation = Assert.IsType<ObjectCreationExpression>(resultSelector.Nodes[0]);
+            Assert.Equal(2, creation.ObjectInitializer.Initializers.Count);
+            LambdaExpression selector = (LambdaExpression)selectCall.Arguments[0];
+            Assert.Equal(selector.Parameters[0].Name + ".y", selector.Nodes[0].ToString());
+        }
+
+        [Fact]
+        public void AFromWithoutARangeVariableIsLeftUntranslated()
+        {
+            // from select x, as while the from clause is being typed
+            QueryExpression query = new QueryExpression();
+            query.AddDetailNode(new FromExpression());
+            SelectExpression select = new SelectExpression();
+            select.AddReturnedElement(new ElementReferenceExpression("x"));
+            query.AddDetailNode(select);
+
+            Assert.Same(query, new QueryExpressionTranslator().Translate(query));
+        }
     }
 }

@@ -198,6 +198,9 @@ namespace ZenmeRix.Tests
             "    IElement product = (IElement)solution.GetProject(\"Catalog\").ProjectSymbols[\"Catalog.Product\"];\n" +
             "    foreach (IElement declaration in new IElement[] { product, product.Children.FindElementByFullName(\"Catalog.Product.WithTax\", true) })\n" +
             "      foreach (IElement reference in declaration.FindAllReferences()) Console.WriteLine(\"found \" + declaration.Name + \" \" + Place(reference));\n" +
+            "    IElementCollection scopes = new IElementCollection(); scopes.Add(shop); scopes.Add(product);\n" +
+            "    foreach (IElement reference in new ReferenceSearcher(ParserServices.SourceTreeResolver).FindLiteReferences(scopes, product.Children.FindElementByFullName(\"Catalog.Product.WithTax\", true)))\n" +
+            "      Console.WriteLine(\"found in Shop and Product \" + Place(reference));\n" +
             "    LanguageElement price = null, use = null;\n" +
             "    foreach (LanguageElement e in SolriNex.Documents.ActiveTextDocument.FileNode.Descendants) if (e.Name == \"Price\") { if (e is Property) price = e; else use = e; }\n" +
             "    foreach (IElement reference in price.FindAllReferences()) Console.WriteLine(\"found parsed Price \" + Place(reference));\n" +
@@ -270,6 +273,8 @@ namespace ZenmeRix.Tests
                     "Price(4,48) Catalog.Product.Price Product.cs(4,20)",
                     "found Product Checkout.cs(5,10)", "found Product Checkout.cs(7,19)", "found Product Product.cs(6,5)",
                     "found WithTax Checkout.cs(16,16)", "found WithTax Product.cs(6,23)",
+                    // a search over the Shop project and then the Product class (in the other project's file)
+                    "found in Shop and Product Checkout.cs(16,16)", "found in Shop and Product Product.cs(6,23)",
                     "found parsed Price Checkout.cs(10,52)", "found parsed Price Checkout.Part.cs(3,63)", "found parsed Price Checkout.Part.cs(4,48)",
                     "found parsed Price Product.cs(5,39)",
                     "restored Property Product.cs(4,20)" })

@@ -126,6 +126,59 @@ namespace ZenmeRix.Tests
             }
         }
 
+        /// <summary>namespace N { class D { E e; } class E { } class C { D d; void M() { With d / With .e / End With / End With } } }:
+        /// the inner With's own expression ".e" is qualified by the outer With.</summary>
+        [Fact]
+        public void AMemberAccessInANestedWithsExpressionIsQualifiedByTheOuterWith()
+        {
+            SourceFile file = new SourceFile("w.vb");
+            Namespace ns = new Namespace("N");
+            ns.SetRange(new SourceRange(1, 1, 12, 2));
+            file.AddNode(ns);
+            Class d = new Class("D");
+            d.SetRange(new SourceRange(2, 3, 2, 19));
+            ns.AddNode(d);
+            Variable e = new Variable("E", "e");
+            e.SetRange(new SourceRange(2, 13, 2, 17));
+            d.AddNode(e);
+            Class eType = new Class("E");
+            eType.SetRange(new SourceRange(3, 3, 3, 14));
+            ns.AddNode(eType);
+            Class c = new Class("C");
+            c.SetRange(new SourceRange(4, 3, 11, 4));
+            ns.AddNode(c);
+            Variable field = new Variable("D", "d");
+            field.SetRange(new SourceRange(5, 5, 5, 9));
+            c.AddNode(field);
+            Method m = new Method("void", "M");
+            m.SetRange(new SourceRange(6, 5, 10, 6));
+            c.AddNode(m);
+            With outer = new With();
+            outer.SetRange(new SourceRange(7, 7, 9, 8));
+            outer.Expression = new ElementReferenceExpression("d", new SourceRange(7, 12, 7, 13));
+            m.AddNode(outer);
+            With inner = new With();
+            inner.SetRange(new SourceRange(8, 9, 8, 30));
+            MemberAccessExpression dot = new MemberAccessExpression();
+            dot.SetRange(new SourceRange(8, 14, 8, 15));
+            inner.Expression = new QualifiedElementReference(dot, "e", new SourceRange(8, 15, 8, 16));
+            outer.AddNode(inner);
+            IElement lite = new LiteConverter().ConvertElement(ns);
+            ParserServices.RegisterLanguageService(DevExpress.SolriNex.Core.SolriNex.Language);
+            ParserServices.RegisterSourceModelService(DevExpress.SolriNex.Core.SolriNex.Source);
+            ParserServices.RegisterSourceTreeResolver(new SourceTreeResolver(new SourceTreeResolverOptions()));
+            try
+            {
+                IElement declaration = FindReference(lite, "e").GetDeclaration();
+                Assert.NotNull(declaration);
+                Assert.Equal("N.D.e", declaration.FullName);
+            }
+            finally
+            {
+                ParserServices.UnregisterSourceTreeResolver();
+            }
+        }
+
         static IElement FindChild(IElement scope, string name, System.Type kind)
         {
             foreach (IElement child in scope.AllChildren)

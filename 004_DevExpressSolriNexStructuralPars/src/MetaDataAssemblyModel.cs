@@ -371,12 +371,15 @@ namespace DevExpress.SolriNex.StructuralParser
                 {
                     // A null byte array means the library is opened from its path on disk.
                     if (bytes == null)
-                        LoadFromMetaDataBase(options);
+                        isLoaded = LoadFromMetaDataBase(options);
                     else
-                        LoadFromMetaDataBase(bytes, options);
-                    StoreAssemblyInfo();
-                    SolutionElement solution = Solution;
-                    AssemblyReferenceManager.Instance.SaveAssembly(solution, Assembly);
+                        isLoaded = LoadFromMetaDataBase(bytes, options);
+                    if (isLoaded)
+                    {
+                        StoreAssemblyInfo();
+                        SolutionElement solution = Solution;
+                        AssemblyReferenceManager.Instance.SaveAssembly(solution, Assembly);
+                    }
                 }
                 _IsLoaded = true;
             }

@@ -1,8 +1,10 @@
 using System;
 using System.CodeDom.Compiler;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using DevExpress.SolriNex.StructuralParser;
 using DevExpress.ZenmeRix.MetaData;
 using Microsoft.CSharp;
@@ -315,6 +317,24 @@ namespace Lib { internal class Secret { } }
                 File.SetLastWriteTime(_Library, DateTime.Now.AddMinutes(1));
                 Assert.Equal(first, Dump(load()));
                 Assert.NotEqual(old, File.GetLastWriteTime(cache));
+                // a cache cut short after its header is read again from the library
+                using (FileStream stream = new FileStream(cache, FileMode.Open))
+                    stream.SetLength(stream.Length / 2);
+                Assert.Equal(first, Dump(load()));
+                // so is a cache whose time was written under another culture
+                File.SetLastWriteTime(_Library, new DateTime(2020, 12, 25, 10, 0, 0));
+                CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+                try
+                {
+                    Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+                    load();
+                    Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                    Assert.Equal(first, Dump(load()));
+                }
+                finally
+                {
+                    Thread.CurrentThread.CurrentCulture = culture;
+                }
             }
             finally
             {

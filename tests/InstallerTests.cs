@@ -49,6 +49,13 @@ namespace ZenmeRix.Tests
 					Assert.DoesNotContain(@"C:\Addins\bin\", vsdir);
 				}
 
+				// Installed once more (a second user), the first uninstall leaves the files for the other.
+				Assert.Equal(0, box.Run("InstallUtil.exe", Options(box, "")));
+				Assert.Equal(0, box.Run("InstallUtil.exe", Options(box, "/u")));
+				foreach (string version in new[] { "7.0", "7.1" })
+					foreach (string file in files)
+						Assert.True(File.Exists(Path.Combine(box.Folder, "vs", version, file)), version + "/" + file);
+
 				Assert.Equal(0, box.Run("InstallUtil.exe", Options(box, "/u")));
 				foreach (string version in new[] { "7.0", "7.1" })
 				{

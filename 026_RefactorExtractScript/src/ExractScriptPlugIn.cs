@@ -194,9 +194,11 @@ namespace Refactor_ExtractScript
             buf.SetText(endPont, endPont, "\r\n" + code);           
         }
         void LinkScriptFile(string fileName, string projectPath) {
-            // Makes the src value relative to the project folder. This needs fileName to start
-            // with projectPath plus one separator.
-            string name = fileName.Remove(0, projectPath.Length + 1);
+            // Makes the src value relative to the project folder; a file outside it keeps its full
+            // name.
+            string name = fileName;
+            if (name.StartsWith(projectPath + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
+                name = fileName.Remove(0, projectPath.Length + 1);
             // A clone keeps the original tag's other attributes. Only src is added and the body is
             // emptied, so the tag becomes an external reference.
             HtmlScriptDefinition def = _Script.Clone() as HtmlScriptDefinition;

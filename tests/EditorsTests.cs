@@ -60,6 +60,9 @@ namespace ZenmeRix.Tests
             using (Form form = Show(edit))
             {
                 Assert.Equal("A, C", edit.EditValue);
+                // Validating before the pop-up was ever opened keeps the value.
+                Assert.True(edit.DoValidate(PopupCloseMode.Normal));
+                Assert.Equal("A, C", edit.EditValue);
                 edit.SetEditValue("B, C");
                 Assert.Equal(new[] { CheckState.Unchecked, CheckState.Checked, CheckState.Checked },
                     Enumerable.Range(0, 3).Select(i => edit.Properties.Items[i].CheckState).ToArray());
@@ -75,6 +78,10 @@ namespace ZenmeRix.Tests
                 list.ToggleItem(1);
                 buttons.Single(b => b.Text == "Cancel").PerformClick();
                 Assert.False(edit.IsPopupOpen);
+                Assert.Equal("B, C", edit.EditValue);
+                Assert.Equal(CheckState.Unchecked, edit.Properties.Items[0].CheckState);
+                // Validating with the pop-up closed does not take the cancelled checks.
+                Assert.True(edit.DoValidate(PopupCloseMode.Normal));
                 Assert.Equal("B, C", edit.EditValue);
                 Assert.Equal(CheckState.Unchecked, edit.Properties.Items[0].CheckState);
 

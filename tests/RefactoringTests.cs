@@ -131,6 +131,11 @@ namespace ZenmeRix.Tests
                 string output = DevEnv(box, "Web.sln", "File.OpenFile site.css", "Edit.GoTo 1 5", "SolriNex.Refactor", "Edit.GoTo 1 15", "SolriNex.Refactor Split Style");
                 Assert.DoesNotContain("Split Style", output);
                 Assert.Equal(".divStyle3 {padding: 0;}\n.divStyle4 {border: 0;}\n", Read(box, "site.css"));
+                // Selected properties are split off only from a rule that no page uses: x is used by the other page.
+                Files(box, "site.css", ".x{padding:0;border:0;margin:0}\n.y{padding:0;border:0;margin:0}\n");
+                output = DevEnv(box, "Web.sln", "File.OpenFile site.css", "Edit.GoTo 1 4", "Edit.CharRightExtend 18", "SolriNex.Refactor",
+                    "Edit.GoTo 2 4", "Edit.CharRightExtend 18", "SolriNex.Refactor");
+                Assert.Equal(1, output.Split(new[] { "Split Style" }, StringSplitOptions.None).Length - 1);
             }
         }
             [Fact]

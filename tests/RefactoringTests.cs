@@ -220,6 +220,12 @@ namespace ZenmeRix.Tests
                 Assert.Contains("No refactoring is available here." + Environment.NewLine + "The refactoring \"Replace Temp with Query\" is not available here." + Environment.NewLine +
                     "Replace Temp with Query" + Environment.NewLine, output);
                 Assert.Equal(geo, Read(box, "Geo.cs"));
+                // An array creation is refused: each call would make a new array, so the references would not share one.
+                string array = "class C\n{\n\tint F(int a)\n\t{\n\t\tint[] t = new int[1];\n\t\tt[0] = a;\n\t\treturn t[0];\n\t}\n}\n";
+                Files(box, "C.cs", array);
+                output = DevEnv(box, "", "File.OpenFile C.cs", "Edit.GoTo 5 9", "SolriNex.Refactor Replace Temp with Query");
+                Assert.Contains("The refactoring \"Replace Temp with Query\" is not available here." + Environment.NewLine, output);
+                Assert.Equal(array, Read(box, "C.cs"));
             }
         }
 

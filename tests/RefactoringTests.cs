@@ -190,6 +190,11 @@ namespace ZenmeRix.Tests
                 Assert.Contains("No refactoring is available here." + Environment.NewLine + "Reorder Attributes" + Environment.NewLine, output);
                 Assert.Equal("<html><body>\n<p id=\"a\" title=\"t\" class=\"c\"\n lang=\"en\">x</p>\n<p id=\"b\" title=\"t\" class=\"c\" lang=\"en\">y</p>\n" +
                     "<p title=\"t\" class=\"c\">z</p>\n</body></html>\n", Read(box, "page.aspx"));
+                // A sibling keeps its own skinid and id, its skinid longer than the active tag's.
+                Files(box, "page.aspx", "<html><body>\n<p skinid=\"s\" id=\"a\" class=\"c\" title=\"t\">x</p>\n<p skinid=\"long\" id=\"b\" class=\"c\" title=\"t\">y</p>\n</body></html>\n");
+                DevEnv(box, "Web.sln", "File.OpenFile page.aspx", "Edit.GoTo 2 23", "SolriNex.Refactor Reorder Attributes", "Keys {RIGHT}", "Keys {ENTER}");
+                Assert.Equal("<html><body>\n<p skinid=\"s\" id=\"a\" title=\"t\" class=\"c\">x</p>\n<p skinid=\"long\" id=\"b\" title=\"t\" class=\"c\">y</p>\n</body></html>\n",
+                    Read(box, "page.aspx"));
             }
         }
 

@@ -477,7 +477,7 @@ namespace DevExpress.SolriNex.StructuralParser {
 			AddConvertedElements(lite, le, collector, addStatement);
 		}
 
-		private bool IsLoalvoBexble(LanguageElement element) {
+		private bool IsLocalVariable(LanguageElement element) {
 			return element != null && 
 				element is BaseVariable &&
 				((BaseVariable)element).IsLocal;
@@ -516,7 +516,7 @@ namespace DevExpress.SolriNex.StructuralParser {
 					continue;
 				}
 				if (ElementCanBeConverted(element)) {
-					if (IsLoalvoBexble(element) || IsUsingDeclaration(element)) {
+					if (IsLocalVariable(element) || IsUsingDeclaration(element)) {
 						result = true;
 					}
 					LiteElement convertedElem = ConvertElement(element) as LiteElement;

@@ -322,11 +322,11 @@ namespace DevExpress.SolriNex.StructuralParser
             }
             return result;
         }
-        private IElement FindLoalvoBexble(IElement element)
+        private IElement FindLocalVariable(IElement element)
         {
             return FindLocalDeclaration(element);
         }
-        private IElement FindLoalvoBexble(IElement element, string name)
+        private IElement FindLocalVariable(IElement element, string name)
         {
             return FindLocalDeclaration(element, name);
         }

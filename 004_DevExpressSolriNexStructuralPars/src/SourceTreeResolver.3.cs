@@ -646,7 +646,7 @@ namespace DevExpress.SolriNex.StructuralParser {
                     return result;
                 }
             }
-            element = FindLoalvoBexble(start, name);
+            element = FindLocalVariable(start, name);
             // A declaration that matches itself is not taken as its own resolution, which avoids
             // self-reference, for example in an initializer.
             if(element != null && element != start) {

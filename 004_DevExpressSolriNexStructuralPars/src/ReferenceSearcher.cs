@@ -24,8 +24,8 @@ namespace DevExpress.SolriNex.StructuralParser
         /// </summary>
         public ReferenceSearcher(ISourceModelService sourceModelService, ILanguageService languageService)
         {
-            SourceTreeResolverOptions rszOptins = new SourceTreeResolverOptions();
-            ISourceTreeResolver resolver = new SourceTreeResolver(rszOptins, sourceModelService, languageService);
+            SourceTreeResolverOptions options = new SourceTreeResolverOptions();
+            ISourceTreeResolver resolver = new SourceTreeResolver(options, sourceModelService, languageService);
             Initialize(resolver);
         }
         public ReferenceSearcher(ISourceTreeResolver resolver)

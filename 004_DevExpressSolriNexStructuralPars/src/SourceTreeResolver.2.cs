@@ -968,14 +968,14 @@ namespace DevExpress.SolriNex.StructuralParser
                 return null;
             // The expression is first re-parented to the file for conversion, then to the given
             // context for resolution. Both parent changes are undone before returning.
-            IExpression ConvertXpression = ConvertExpression(file, expression);
-            IElement oldParent = ConvertXpression.Parent;
-            IElementModifier modifier = ConvertXpression as IElementModifier;
+            IExpression convertedExpression = ConvertExpression(file, expression);
+            IElement oldParent = convertedExpression.Parent;
+            IElementModifier modifier = convertedExpression as IElementModifier;
             if (modifier != null)
                 modifier.SetParent(context);
             try
             {
-                return ResolveExpression(ConvertXpression);
+                return ResolveExpression(convertedExpression);
             }
             finally
             {

@@ -1,5 +1,5 @@
-// A namespace of 004 that its files name in using lines and whose classes come with part 2 of the
-// parser (the editor helpers). It holds only this marker until then.
+// Namespaces that 004's files name in using lines and that hold no compiled class; each holds only
+// this marker.
 namespace DevExpress.SolriNex.StructuralParser.EditorHelpers { internal static class ImportMarker { } }
 namespace DevExpress.SolriNex.StructuralParser.Hidden { internal static class ImportMarker { } }
 namespace DevExpress.SolriNex.Patterns { internal static class ImportMarker { } }

@@ -40,7 +40,7 @@ namespace DevExpress.SolriNex.StructuralParser {
 			// A null list is written as a zero count, so reading it back yields an empty
 			// collection rather than null.
 			if(list == null) {
-				writer.Write((int)0);
+				writer.Write(0);
 				return;
 			}
 			int count = list.Count;

@@ -216,7 +216,7 @@ namespace DevExpress.SolriNex.StructuralParser
 			{
 				int index = _Parameters.IndexOf(oldNode);
 				if (newNode is LanguageElement)
-					_Parameters[index] = (LanguageElement)newNode;
+					_Parameters[index] = newNode;
 				else
 					_Parameters.RemoveAt(index);
 			}

@@ -1006,7 +1006,7 @@ namespace DevExpress.SolriNex.StructuralParser
 			{
 				int index = _Modifiers.IndexOf(oldNode);
 				if (newNode is LanguageElement)
-					_Modifiers[index] = (LanguageElement)newNode;
+					_Modifiers[index] = newNode;
 				else
 					_Modifiers.RemoveAt(index);
 			}
@@ -1486,7 +1486,7 @@ namespace DevExpress.SolriNex.StructuralParser
 			{
 				int index = _Parameters.IndexOf(oldNode);
 				if (newNode is LanguageElement)
-					_Parameters[index] = (LanguageElement)newNode;
+					_Parameters[index] = newNode;
 				else
 					_Parameters.RemoveAt(index);
 			}
@@ -1562,7 +1562,7 @@ namespace DevExpress.SolriNex.StructuralParser
 			{
 				int index = _Parameters.IndexOf(oldNode);
 				if (newNode is LanguageElement)
-					_Parameters[index] = (LanguageElement)newNode;
+					_Parameters[index] = newNode;
 				else
 					_Parameters.RemoveAt(index);
 			}
@@ -1840,7 +1840,7 @@ namespace DevExpress.SolriNex.StructuralParser
 			{
 				int index = _ReturnedElements.IndexOf(oldNode);
 				if (newNode is LanguageElement)
-					_ReturnedElements[index] = (LanguageElement)newNode;
+					_ReturnedElements[index] = newNode;
 				else
 					_ReturnedElements.RemoveAt(index);
 			}
@@ -2036,7 +2036,7 @@ namespace DevExpress.SolriNex.StructuralParser
 			{
 				int index = _GroupList.IndexOf(oldNode);
 				if (newNode is LanguageElement)
-					_GroupList[index] = (LanguageElement)newNode;
+					_GroupList[index] = newNode;
 				else
 					_GroupList.RemoveAt(index);
 			}
@@ -2044,7 +2044,7 @@ namespace DevExpress.SolriNex.StructuralParser
 			{
 				int index = _ByList.IndexOf(oldNode);
 				if (newNode is LanguageElement)
-					_ByList[index] = (LanguageElement)newNode;
+					_ByList[index] = newNode;
 				else
 					_ByList.RemoveAt(index);
 			}
@@ -2052,7 +2052,7 @@ namespace DevExpress.SolriNex.StructuralParser
 			{
 				int index = _IntoElements.IndexOf(oldNode);
 				if (newNode is LanguageElement)
-					_IntoElements[index] = (LanguageElement)newNode;
+					_IntoElements[index] = newNode;
 				else
 					_IntoElements.RemoveAt(index);
 			}
@@ -2192,7 +2192,7 @@ namespace DevExpress.SolriNex.StructuralParser
 			{
 				int index = _IntoElements.IndexOf(oldNode);
 				if (newNode is LanguageElement)
-					_IntoElements[index] = (LanguageElement)newNode;
+					_IntoElements[index] = newNode;
 				else
 					_IntoElements.RemoveAt(index);
 			}
@@ -2392,7 +2392,7 @@ namespace DevExpress.SolriNex.StructuralParser
 			{
 				int index = _IntoElements.IndexOf(oldNode);
 				if (newNode is LanguageElement)
-					_IntoElements[index] = (LanguageElement)newNode;
+					_IntoElements[index] = newNode;
 				else
 					_IntoElements.RemoveAt(index);
 			}
@@ -2700,7 +2700,7 @@ namespace DevExpress.SolriNex.StructuralParser
 			{
 				int index = _Parameters.IndexOf(oldNode);
 				if (newNode is LanguageElement)
-					_Parameters[index] = (LanguageElement)newNode;
+					_Parameters[index] = newNode;
 				else
 					_Parameters.RemoveAt(index);
 			}

@@ -742,7 +742,7 @@ namespace DevExpress.SolriNex.StructuralParser
 			{
 				int index = _Initializers.IndexOf(oldNode);
 				if (newNode is LanguageElement)
-					_Initializers[index] = (LanguageElement)newNode;
+					_Initializers[index] = newNode;
 				else
 					_Initializers.RemoveAt(index);
 			}
@@ -750,7 +750,7 @@ namespace DevExpress.SolriNex.StructuralParser
 			{
 				int index = _Incrementors.IndexOf(oldNode);
 				if (newNode is LanguageElement)
-					_Incrementors[index] = (LanguageElement)newNode;
+					_Incrementors[index] = newNode;
 				else
 					_Incrementors.RemoveAt(index);
 			}
@@ -758,7 +758,7 @@ namespace DevExpress.SolriNex.StructuralParser
 			{
 				int index = _NextExpressionList.IndexOf(oldNode);
 				if (newNode is LanguageElement)
-					_NextExpressionList[index] = (LanguageElement)newNode;
+					_NextExpressionList[index] = newNode;
 				else
 					_NextExpressionList.RemoveAt(index);
 			}
@@ -959,7 +959,7 @@ namespace DevExpress.SolriNex.StructuralParser
 			{
 				int index = _Initializers.IndexOf(oldNode);
 				if (newNode is LanguageElement)
-					_Initializers[index] = (LanguageElement)newNode;
+					_Initializers[index] = newNode;
 				else
 					_Initializers.RemoveAt(index);
 			}
@@ -1369,7 +1369,7 @@ namespace DevExpress.SolriNex.StructuralParser
 			{
 				int index = _Parameters.IndexOf(oldNode);
 				if (newNode is LanguageElement)
-					_Parameters[index] = (LanguageElement)newNode;
+					_Parameters[index] = newNode;
 				else
 					_Parameters.RemoveAt(index);
 			}

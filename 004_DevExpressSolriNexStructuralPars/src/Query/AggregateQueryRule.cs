@@ -54,7 +54,7 @@ namespace DevExpress.SolriNex.StructuralParser.Query {
             if (query == null) return null;
             ImplicitVariable tempVar = new ImplicitVariable("tempVar", query);
             AddDetailNodeIfNeeded(tempVar, query);
-            return (ImplicitVariable)tempVar;
+            return tempVar;
         }
         /// <summary>
         /// Builds a separate query from the aggregate's sources plus its operators in order, and

@@ -336,7 +336,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraRichTextEdit {
 			this.image = image;
 			float dpiX = image.HorizontalResolution > 0 ? image.HorizontalResolution : 96f;
 			float dpiY = image.VerticalResolution > 0 ? image.VerticalResolution : 96f;
-			this.originalSize = new Size((int)Math.Round(image.Width * 300f / dpiX), (int)Math.Round(image.Height * 300f / dpiY));
+			this.originalSize = new Size((int)Math.Round(image.Width * Units.DocumentDpi / dpiX), (int)Math.Round(image.Height * Units.DocumentDpi / dpiY));
 		}
 		public Image Image { get { return image; } }
 		public Size OriginalSize { get { return originalSize; } set { originalSize = value; } }

@@ -81,7 +81,7 @@ namespace ZenmeRix.Tests
         {
             string addins = Path.Combine(Home, ".config/Microsoft/MSEnvShared/Addins");
             Directory.CreateDirectory(addins);
-            string addin = File.ReadAllText(Path.Combine(Root, "019_DevExpressZenmeRixInstaller/VSOrcas/DevExpressToolsOrcas.Addin"));
+            string addin = File.ReadAllText(Path.Combine(Root, "DevExpress.ZenmeRix.Installer/VSOrcas/DevExpressToolsOrcas.Addin"));
             File.WriteAllText(Path.Combine(addins, "DevExpressToolsOrcas.Addin"), addin.Replace("[InstallDir]", Path.Combine(Root, "bin")));
         }
 

@@ -634,8 +634,7 @@ namespace DevExpress.SolriNex.StructuralParser
                 System.Collections.Generic.IEnumerable<IElement> validScopes = PrepareScopes(scopes);
                 SearchInNodeList(validScopes);
 
-                IElementCollection result = _References;
-                return result;
+                return _References;
             
             } finally {
             

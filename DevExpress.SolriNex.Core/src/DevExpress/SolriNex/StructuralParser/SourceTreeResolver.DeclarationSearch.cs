@@ -750,8 +750,7 @@ namespace DevExpress.SolriNex.StructuralParser {
         IElementCollection FindDeclarations(IElement start, IExpression expr, string name, bool isNamespace) {
             lock(this) {
                 if(expr != null) {
-                    IElementCollection elements1 = SearchForDeclarations(start, expr, name, isNamespace);
-                    return elements1;
+                    return SearchForDeclarations(start, expr, name, isNamespace);
                 }
                 if(_DeclarationsCache != null) {
                     IProjectElement project = GetProject(start);

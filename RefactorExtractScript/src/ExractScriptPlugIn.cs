@@ -109,13 +109,15 @@ namespace Refactor_ExtractScript
         string GetRelativeName(string name, string projectName) {
             if(string.IsNullOrEmpty(name) || string.IsNullOrEmpty(projectName))
                 return name;
-            string basedName = Path.GetDirectoryName(projectName);
-            // Cuts the project folder and one separator off the full name. For example,
-            // "C:\p\app.csproj" and "C:\p\js\a.js" give "js\a.js". This assumes the file sits
-            // under the project folder; a file outside it keeps its full name.
-            if (basedName == null || !name.StartsWith(basedName + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
+            // For example, "C:\p\app.csproj" and "C:\p\js\a.js" give "js\a.js".
+            return GetNameInFolder(name, Path.GetDirectoryName(projectName));
+        }
+        // Cuts the folder and one separator off the full name of a file under it; a file outside
+        // it keeps its full name.
+        static string GetNameInFolder(string name, string folder) {
+            if (folder == null || !name.StartsWith(folder + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
                 return name;
-            return name.Remove(0, basedName.Length + 1);
+            return name.Remove(0, folder.Length + 1);
         }
         StringCollection GetProjectScriptFiles(ProjectElement project) { 
             if(project == null)
@@ -194,11 +196,8 @@ namespace Refactor_ExtractScript
             buf.SetText(endPont, endPont, "\r\n" + code);           
         }
         void LinkScriptFile(string fileName, string projectPath) {
-            // Makes the src value relative to the project folder; a file outside it keeps its full
-            // name.
-            string name = fileName;
-            if (name.StartsWith(projectPath + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
-                name = fileName.Remove(0, projectPath.Length + 1);
+            // Makes the src value relative to the project folder.
+            string name = GetNameInFolder(fileName, projectPath);
             // A clone keeps the original tag's other attributes. Only src is added and the body is
             // emptied, so the tag becomes an external reference.
             HtmlScriptDefinition def = _Script.Clone() as HtmlScriptDefinition;

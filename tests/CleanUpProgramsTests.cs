@@ -28,6 +28,18 @@ namespace ZenmeRix.Tests
                     Assert.False(box.KeyExists(hive, Addins + @"\ZenmeRix"));
                     Assert.True(box.KeyExists(hive, Addins + @"\Other"));
                 }
+
+                // A machine-wide key it may not delete (here one with a subkey) is reported in a
+                // message box, closed here; the per-user registration is still deleted.
+                box.SetKey("LocalMachine", Addins + @"\SolriNex\Sub");
+                box.SetKey("CurrentUser", Addins + @"\ZenmeRix", "LoadBehavior", "1");
+                string closer = Path.Combine(box.Folder, "CloseBoxes.exe");
+                Sandbox.Compile(closer, "using System.Windows.Forms; class P { [System.STAThread] static void Main() {"
+                    + " Timer t = new Timer(); t.Interval = 200; t.Tick += delegate { foreach (Form f in Application.OpenForms) { f.Close(); return; } }; t.Start();"
+                    + " new CleanUpVS2005Registration.Program().ClearRegistrationInRegistry(); } }", true, "CleanUpVS2005Registration.exe");
+                box.Variables["MONO_PATH"] = Path.Combine(Sandbox.Root, "bin");
+                Assert.Equal(0, box.Run(closer));
+                Assert.False(box.KeyExists("CurrentUser", Addins + @"\ZenmeRix"));
             }
         }
 

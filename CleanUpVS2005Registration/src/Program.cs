@@ -25,11 +25,26 @@ namespace CleanUpVS2005Registration
                 String storageZenmeRix = AddinsRegistryKey + "\\ZenmeRix";
                 // DeleteSubKey with false does nothing when the key is absent, so a machine
                 // without the add-ins passes cleanly. It still throws if the key has subkeys or
-                // access is denied, and the first throw skips every remaining deletion.
+                // access is denied; a machine-wide key that throws (as without administrator
+                // rights) is reported and the remaining deletions still run.
                 Registry.CurrentUser.DeleteSubKey(storageSolriNex, false);
-                Registry.LocalMachine.DeleteSubKey(storageSolriNex, false);
+                try
+                {
+                    Registry.LocalMachine.DeleteSubKey(storageSolriNex, false);
+                }
+                catch (Exception ex)
+                {
+                    LogException(ex);
+                }
                 Registry.CurrentUser.DeleteSubKey(storageZenmeRix, false);
-                Registry.LocalMachine.DeleteSubKey(storageZenmeRix, false);
+                try
+                {
+                    Registry.LocalMachine.DeleteSubKey(storageZenmeRix, false);
+                }
+                catch (Exception ex)
+                {
+                    LogException(ex);
+                }
             }
             catch (Exception ex)
             {

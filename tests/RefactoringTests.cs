@@ -158,9 +158,9 @@ namespace ZenmeRix.Tests
         {
             using (Sandbox box = NewMachine())
             {
-                Files(box, "page.aspx", "<%@ Page Language=\"C#\" %>\n<html>\n<head>\n<title>t</title>\n</head>\n<body>\n<form id=\"f\" runat=\"server\">\n" +
-                    "<asp:Label ID=\"l\" runat=\"server\" BackColor=\"Red\" Font-Bold=\"true\" Text=\"x\" />\n<asp:Label ID=\"m\" runat=\"server\"\n ForeColor=\"Blue\" />\n</form>\n</body>\n</html>\n",
-                    "site.css", ".LabelStyle1{color:blue}\n");
+                string page = "<%@ Page Language=\"C#\" %>\n<html>\n<head>\n<title>t</title>\n</head>\n<body>\n<form id=\"f\" runat=\"server\">\n" +
+                    "<asp:Label ID=\"l\" runat=\"server\" BackColor=\"Red\" Font-Bold=\"true\" Text=\"x\" />\n<asp:Label ID=\"m\" runat=\"server\"\n ForeColor=\"Blue\" />\n</form>\n</body>\n</html>\n";
+                Files(box, "page.aspx", page, "site.css", ".LabelStyle1{color:blue}\n");
                 Project(box, "page.aspx", "site.css");
                 // Offered on the first line of a tag whose last attribute ends at a lower column.
                 string output = DevEnv(box, "Web.sln", "File.OpenFile page.aspx", "Edit.GoTo 9 25", "SolriNex.Refactor", "Edit.GoTo 8 5", "SolriNex.Refactor Move Style to External CSS");
@@ -170,6 +170,10 @@ namespace ZenmeRix.Tests
                 Assert.Equal("<%@ Page Language=\"C#\" %>\n<html>\n<head>\n<link rel=\"stylesheet\" type=\"text/css\" href=\"site.css\" /><title>t</title>\n</head>\n<body>\n<form id=\"f\" runat=\"server\">\n" +
                     "<asp:Label CssClass=\"LabelStyle2\" ID=\"l\" runat=\"server\" Text=\"x\" />\n<asp:Label ID=\"m\" runat=\"server\"\n ForeColor=\"Blue\" />\n</form>\n</body>\n</html>\n", Read(box, "page.aspx"));
                 Assert.Equal(".LabelStyle1{color:blue}\n.LabelStyle2{background-color:Red;font-weight:bold;}\n", Read(box, "site.css"));
+                // Rules named like the class without its number, or with letters after a digit, leave the number as it is.
+                Files(box, "page.aspx", page, "site.css", ".LabelStyle{color:blue}\n.Label1Style{color:blue}\n");
+                DevEnv(box, "Web.sln", "File.OpenFile page.aspx", "Edit.GoTo 8 5", "SolriNex.Refactor Move Style to External CSS");
+                Assert.Equal(".LabelStyle{color:blue}\n.Label1Style{color:blue}\n.LabelStyle1{background-color:Red;font-weight:bold;}\n", Read(box, "site.css"));
             }
         }
                 [Fact]

@@ -302,8 +302,10 @@ namespace MoveStyleToExternalCss
 				{
 					// The suffix left after the digit-free name is parsed as the number. For
 					// example, with existing selectors "Label1" and "Label3", the name "Label"
-					// maps to 1 and 3.
-					itemData.Add(Convert.ToInt32(node.Name.Substring(primary.Length)));
+					// maps to 1 and 3. An empty or non-numeric suffix ("Label", "La1bel") is skipped.
+					int number;
+					if (int.TryParse(node.Name.Substring(primary.Length), out number))
+						itemData.Add(number);
 				}
 			}
 			if (itemData.Count > 0)

@@ -250,13 +250,18 @@ static class Host {
             using (Sandbox box = NewMachine(out install, out settings))
             {
                 Compile(Path.Combine(install, "PlugIns", "Lite.dll"), PlugIn("Lite", Attribute("Lite", "Startup") +
-                    "\n[assembly: ZenmeRixProductRestriction(7, RestrictionType.Whitelist)]"));
+                    "\n[assembly: ZenmeRixProductRestriction(7, RestrictionType.Whitelist)]",
+                    "loader.RegisterEvent(\"SolutionOpened\", \"Solution\"); loader.RegisterEvent(\"SolutionClosed\", \"Solution\");"));
                 Assert.Contains("create Lite\n", RunHost(box, "start unload"));
 
                 SetKeyValues(box, "LocalMachine", Root + @"\Products\Seven", "ID", "int", "7");
                 string output = RunHost(box, "start list unload");
                 Assert.DoesNotContain("create Lite", output);
                 Assert.Contains("plugins Lite Unloaded\n", output);
+                // Each event that it listens to is refused alike, also once the first has dropped it from its list.
+                string events = RunHost(box, "start event:SolutionOpened event:SolutionClosed unload");
+                Assert.DoesNotContain("create Lite", events);
+                Assert.Contains("event Granted\nevent Granted\n", events);
             }
         }
 

@@ -779,7 +779,8 @@ namespace DevExpress.ZenmeRix.Loader
 						if (IsRestricted)
 						{
 							DemandableItems.Clear();
-							_Collection.Remove(this);
+							if (_Collection != null)
+								_Collection.Remove(this);
 							ChangeState(PlugInState.Unloaded);
 							return FAILURE_HAS_RESTRICTIONS;
 						}

@@ -77,6 +77,14 @@ namespace ZenmeRix.Tests
 				Assert.Equal(0, box.Run("ToolBoxCreatorWhidbey.exe", "/Q /PLATFORM:SolriNex /PATH:" + folder + " /remove"));
 				Assert.Equal("[General]\nPointer\t\n" + Tab("Developer Express", folder) + "Label\tSystem.Windows.Forms.Label, System.Windows.Forms\n",
 					File.ReadAllText(ToolBox(box)));
+
+				// Outside platform mode a listed assembly that is missing (Extensions) makes loading throw;
+				// the IDE still quits (writing its command table).
+				string commands = Path.Combine(box.Home, ".devenv", "8.0", "Commands.txt");
+				Assert.True(File.Exists(commands));
+				File.Delete(commands);
+				Assert.Equal(0, box.Run("ToolBoxCreatorWhidbey.exe", "/Q /APP:SolriNex /PATH:" + folder));
+				Assert.True(File.Exists(commands));
 			}
 		}
 

@@ -373,79 +373,82 @@ namespace ToolBoxCreator
                     return;
                 }
 
-                // A throwaway project is created and removed again before the toolbox is used; the
-                // folder is cleared first because AddFromTemplate needs it absent.
-                string tempPath = Environment.CurrentDirectory + @"\tempProj";
-                if(System.IO.Directory.Exists(tempPath)) System.IO.Directory.Delete(tempPath, true);
-                // Template lookups are tried in order; the first non-empty result is used.
-                string fullName = ((Solution2) dte.Solution).GetProjectTemplate("WindowsApplication.zip", "CSharp");
-                if(fullName == null || fullName == string.Empty)
-                    fullName = ((Solution2) dte.Solution).GetProjectTemplate("WindowsApplication.zip", "VisualBasic");
-                if(fullName == null || fullName == string.Empty)
-                    fullName = ((Solution2) dte.Solution).GetProjectTemplate("WindowsApplication.zip", "csharp");
-                dte.Solution.AddFromTemplate(fullName, tempPath, "temp.cproj", false);
-                dte.Solution.Close(false);
-                System.IO.Directory.Delete(tempPath, true);
+                try {
+                    // A throwaway project is created and removed again before the toolbox is used; the
+                    // folder is cleared first because AddFromTemplate needs it absent.
+                    string tempPath = Environment.CurrentDirectory + @"\tempProj";
+                    if(System.IO.Directory.Exists(tempPath)) System.IO.Directory.Delete(tempPath, true);
+                    // Template lookups are tried in order; the first non-empty result is used.
+                    string fullName = ((Solution2) dte.Solution).GetProjectTemplate("WindowsApplication.zip", "CSharp");
+                    if(fullName == null || fullName == string.Empty)
+                        fullName = ((Solution2) dte.Solution).GetProjectTemplate("WindowsApplication.zip", "VisualBasic");
+                    if(fullName == null || fullName == string.Empty)
+                        fullName = ((Solution2) dte.Solution).GetProjectTemplate("WindowsApplication.zip", "csharp");
+                    dte.Solution.AddFromTemplate(fullName, tempPath, "temp.cproj", false);
+                    dte.Solution.Close(false);
+                    System.IO.Directory.Delete(tempPath, true);
 
-                dte.ExecuteCommand("View.PropertiesWindow", "");
-                // Gets the window by its GUID and casts its Object to ToolBox; a null cast result
-                // makes the next line throw into the outer catch.
-                EnvDTE.Window win = dte.Windows.Item("{B1E99781-AB81-11D0-B683-00AA00A3EE26}"); 
-                dte.Windows.Item("{EEFA5220-E298-11D0-8F78-00A0C9110057}");
-                win.Activate();
-                EnvDTE.ToolBox toolbox = win.Object as EnvDTE.ToolBox; 
-                ToolBoxTabs tabs = toolbox.ToolBoxTabs;
-                // With no /PATH switch, each product's folder is taken from its platform
-                // definition.
-                if(path == "") autoDetectPath = true;
+                    dte.ExecuteCommand("View.PropertiesWindow", "");
+                    // Gets the window by its GUID and casts its Object to ToolBox; a null cast result
+                    // makes the next line throw into the outer catch.
+                    EnvDTE.Window win = dte.Windows.Item("{B1E99781-AB81-11D0-B683-00AA00A3EE26}"); 
+                    dte.Windows.Item("{EEFA5220-E298-11D0-8F78-00A0C9110057}");
+                    win.Activate();
+                    EnvDTE.ToolBox toolbox = win.Object as EnvDTE.ToolBox; 
+                    ToolBoxTabs tabs = toolbox.ToolBoxTabs;
+                    // With no /PATH switch, each product's folder is taken from its platform
+                    // definition.
+                    if(path == "") autoDetectPath = true;
                 
-                components = GetAllComponents();
+                    components = GetAllComponents();
 
-                string tab = "";
-                dte.ExecuteCommand("View.PropertiesWindow", "");
-                // Old entries are removed from every target tab before registering, so running
-                // again does not create duplicates.
-                foreach (string it in GetTabNames(components)) {
-                    ToolBoxTab tgt = FindOrCreateTab(tabs, it, false);
-                    try{
+                    string tab = "";
+                    dte.ExecuteCommand("View.PropertiesWindow", "");
+                    // Old entries are removed from every target tab before registering, so running
+                    // again does not create duplicates.
+                    foreach (string it in GetTabNames(components)) {
+                        ToolBoxTab tgt = FindOrCreateTab(tabs, it, false);
+                        try{
+                            if(tgt != null) {
+                                tgt.Activate();
+                                DestroyItems(tgt, components);
+                                // A tab left with exactly one item is treated as emptied by this tool
+                                // and is deleted.
+                                if(tgt.ToolBoxItems.Count == 1) tgt.Delete();                                                      
+                            }
+                        }    catch {}
+                    }
+                    if (!RemoveAction) {
+                        foreach (ComponentInfo ci in components) {              
+                            if (this.autoDetectPath) path = GetPath (ci.AppName);
+                            tab = GetTabName(ci.AppName);                    
+                            ToolBoxTab ts = FindOrCreateTab(tabs, tab, true);
+                            // When a tab cannot be found or created, the whole run ends here; Quit and
+                            // Revoke still run.
+                            if(ts == null) return;
+                            ts.Activate();
+                            if (!RemoveAction && Path != "") RegisterComponent (ts, ci);
+                            try{
+                                if(ts.ToolBoxItems.Count == 1) ts.Delete();                                                 
+                            }    catch {}
+                        }
+                    }
+                    // Also cleans this tool's components from the "Developer Express" tab when another
+                    // tab was chosen.
+                    if (TabName != "Developer Express") {
+                        ToolBoxTab tgt = FindOrCreateTab(tabs, "Developer Express", false);
                         if(tgt != null) {
                             tgt.Activate();
                             DestroyItems(tgt, components);
-                            // A tab left with exactly one item is treated as emptied by this tool
-                            // and is deleted.
-                            if(tgt.ToolBoxItems.Count == 1) tgt.Delete();                                                      
+                            if(tgt.ToolBoxItems.Count == 1) tgt.Delete(); 
                         }
-                    }    catch {}
+                    } 
+                } finally {
+                    // Quit comes before Revoke so calls during shutdown still go through the retry
+                    // filter.
+                    dte.Quit();
+                    MessageFilter.Revoke();
                 }
-                if (!RemoveAction) {
-                    foreach (ComponentInfo ci in components) {              
-                        if (this.autoDetectPath) path = GetPath (ci.AppName);
-                        tab = GetTabName(ci.AppName);                    
-                        ToolBoxTab ts = FindOrCreateTab(tabs, tab, true);
-                        // When a tab cannot be found or created, the whole run ends here, skipping
-                        // Quit and Revoke.
-                        if(ts == null) return;
-                        ts.Activate();
-                        if (!RemoveAction && Path != "") RegisterComponent (ts, ci);
-                        try{
-                            if(ts.ToolBoxItems.Count == 1) ts.Delete();                                                 
-                        }    catch {}
-                    }
-                }
-                // Also cleans this tool's components from the "Developer Express" tab when another
-                // tab was chosen.
-                if (TabName != "Developer Express") {
-                    ToolBoxTab tgt = FindOrCreateTab(tabs, "Developer Express", false);
-                    if(tgt != null) {
-                        tgt.Activate();
-                        DestroyItems(tgt, components);
-                        if(tgt.ToolBoxItems.Count == 1) tgt.Delete(); 
-                    }
-                } 
-                // Quit comes before Revoke so calls during shutdown still go through the retry
-                // filter.
-                dte.Quit();
-                MessageFilter.Revoke();
             }
             catch {}
         }

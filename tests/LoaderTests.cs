@@ -287,6 +287,10 @@ static class Host {
                 Assert.DoesNotContain("create Free", machine);
                 Assert.DoesNotContain("create Lazy", machine);
                 Assert.Contains("plugins Free Unloaded\n", machine);
+                // A refused assembly keeps in its profile what was read of it in the helper domain.
+                string profile = File.ReadAllText(Path.Combine(settings, "Loader", "plugin-profiles.xml"));
+                string free = profile.Substring(profile.IndexOf("Free.dll"));
+                Assert.Contains("<assembly_version>1.2.3.4</assembly_version>", free.Substring(0, free.IndexOf("</plugin>")));
 
                 // The user's value overrides the machine's.
                 SetValues(box, "CurrentUser", "SettingsPath", "string", settings, "LoadDXPlugInsOnly", "int", "0");

@@ -1013,6 +1013,7 @@ namespace DevExpress.ZenmeRix.Loader
 			// The copied values become the cache, so the getters do not compute them again from
 			// this instance's assembly.
 			_ZenmeRixAssemblyFieldsValid = true;
+			_AssemblyFieldsValid = true;
 
 			_LoadType = manager.PlugInAssembly.DefaultLoadType;
 			_LoadAbility = manager.PlugInAssembly.LoadAbility;

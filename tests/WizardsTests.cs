@@ -146,6 +146,39 @@ namespace ZenmeRix.Tests
 		}
 
 		[Fact]
+		public void ToolWindowItemWizardClosedWithoutOKIsCancelledAndAddsNoItem()
+		{
+			using (Sandbox box = new Sandbox())
+			{
+				string project = NewProject(box, "CSharp", "Tools");
+				DTE dte = new VisualStudio.Dte71();
+				Project vsProject = dte.Solution.AddFromFile(project, true);
+				object[] context = { "{0F90E1D1-4999-11D1-B6D1-00A0C90F2744}", vsProject.Name, vsProject.ProjectItems, Path.GetDirectoryName(project), "ExplorerWindow", "", false };
+				object[] custom = new object[0];
+				wizardResult result = wizardResult.wizardResultSuccess;
+				// The caption dialog is closed (its close box) without OK.
+				Timer timer = new Timer();
+				timer.Interval = 200;
+				timer.Tick += delegate
+				{
+					foreach (Form form in Application.OpenForms)
+						if (form is ToolWindowItemForm)
+						{
+							timer.Stop();
+							form.Close();
+							return;
+						}
+				};
+				timer.Start();
+				((IDTWizard)new ToolWindowItemWizard()).Execute(dte, IntPtr.Zero, ref context, ref custom, ref result);
+				timer.Dispose();
+				Assert.Equal(wizardResult.wizardResultCancel, result);
+				Assert.False(File.Exists(Path.Combine(box.Folder, "Tools", "ExplorerWindow.cs")));
+				Assert.Empty(Items(project, "Compile"));
+			}
+		}
+
+		[Fact]
 		public void OptionsPageItemWizardFillsInTheCategoryAndPageNameItIsGiven()
 		{
 			using (Sandbox box = Registered())

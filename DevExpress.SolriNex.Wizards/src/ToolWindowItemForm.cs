@@ -121,16 +121,16 @@ namespace DevExpress.SolriNex.Wizards
 			base.Dispose( disposing );
 		}
 		/// <summary>
-		/// The dialog result is not checked. Closing without OK still returns whatever was typed,
-		/// possibly empty. Values are read before the form is disposed.
+		/// False when the dialog closes without OK. Values are read before the form is disposed.
 		/// </summary>
-		public static void GetInfo(System.Windows.Forms.IWin32Window aOwner, out string aCaption, out bool aEventsObject)
+		public static bool GetInfo(System.Windows.Forms.IWin32Window aOwner, out string aCaption, out bool aEventsObject)
 		{
 			using (ToolWindowItemForm dlg = new ToolWindowItemForm())
 			{
-				dlg.ShowDialog(aOwner);
+				bool ok = dlg.ShowDialog(aOwner) == DialogResult.OK;
 				aCaption = dlg.edtCaption.Text;
 				aEventsObject = dlg.chkEventsObject.Checked;
+				return ok;
 			}
 		}
 	}

@@ -82,8 +82,8 @@ namespace DevExpress.SolriNex.Wizards
 					title = className;
 				events = Convert.ToBoolean((string)customParams[1]);
 			}
-			else
-				ToolWindowItemForm.GetInfo(Owner, out title, out events);
+			else if (!ToolWindowItemForm.GetInfo(Owner, out title, out events))
+				return wizardResult.wizardResultCancel;
 
 			string templateFile = System.IO.Path.Combine(TemplatePath, "ToolWindow" + CodeFileExtension);
 			ProjectItem item = ProjectItems.AddFromTemplate(templateFile, System.IO.Path.ChangeExtension(NewItemName, CodeFileExtension));

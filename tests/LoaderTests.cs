@@ -198,6 +198,12 @@ static class Host {
                 string options = Path.Combine(settings, "Loader", "Options.ini");
                 File.WriteAllText(options, File.ReadAllText(options).Replace("LastZenmeRixVersion=3.2.3.0", "LastZenmeRixVersion=3.2.2.0"));
                 Assert.Contains("plugins Idle Loaded\n", RunHost(box, "start list unload"));
+
+                // A plug-in rebuilt under another assembly name is profiled again with its new name.
+                Compile(Path.Combine(box.Folder, "IdleNew.dll"), PlugIn("Idle", Attribute("Idle", "Idle")));
+                File.Copy(Path.Combine(box.Folder, "IdleNew.dll"), Path.Combine(install, "PlugIns", "Idle.dll"), true);
+                RunHost(box, "start unload");
+                Assert.Contains("<assembly_name>IdleNew</assembly_name>", File.ReadAllText(Path.Combine(settings, "Loader", "plugin-profiles.xml")));
             }
         }
 

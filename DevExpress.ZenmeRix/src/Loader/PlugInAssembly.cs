@@ -1399,7 +1399,7 @@ namespace DevExpress.ZenmeRix.Loader
 			writer.WriteElementString("default_load_type", DefaultLoadType.ToString());
 			// The value saved is the ability that applies after a restart, not the current one.
 			writer.WriteElementString("load_ability_type", Convert.ToString(_LoadAbilityAfterRestart.ToString()));
-			writer.WriteElementString("assembly_name", _AssemblyName);
+			writer.WriteElementString("assembly_name", AssemblyName);
 			writer.WriteElementString("assembly_title", AssemblyTitle);
 			writer.WriteElementString("assembly_description", AssemblyDescription);
 			writer.WriteElementString("assembly_product", AssemblyProduct);

@@ -174,6 +174,12 @@ namespace ZenmeRix.Tests
                 Files(box, "page.aspx", page, "site.css", ".LabelStyle{color:blue}\n.Label1Style{color:blue}\n");
                 DevEnv(box, "Web.sln", "File.OpenFile page.aspx", "Edit.GoTo 8 5", "SolriNex.Refactor Move Style to External CSS");
                 Assert.Equal(".LabelStyle{color:blue}\n.Label1Style{color:blue}\n.LabelStyle1{background-color:Red;font-weight:bold;}\n", Read(box, "site.css"));
+                // An identical rule is reused, and the page still links the style sheet.
+                Files(box, "page.aspx", page, "site.css", ".x{background-color:Red;font-weight:bold}\n");
+                DevEnv(box, "Web.sln", "File.OpenFile page.aspx", "Edit.GoTo 8 5", "SolriNex.Refactor Move Style to External CSS");
+                Assert.Equal("<%@ Page Language=\"C#\" %>\n<html>\n<head>\n<link rel=\"stylesheet\" type=\"text/css\" href=\"site.css\" /><title>t</title>\n</head>\n<body>\n<form id=\"f\" runat=\"server\">\n" +
+                    "<asp:Label CssClass=\"x\" ID=\"l\" runat=\"server\" Text=\"x\" />\n<asp:Label ID=\"m\" runat=\"server\"\n ForeColor=\"Blue\" />\n</form>\n</body>\n</html>\n", Read(box, "page.aspx"));
+                Assert.Equal(".x{background-color:Red;font-weight:bold}\n", Read(box, "site.css"));
             }
         }
                 [Fact]

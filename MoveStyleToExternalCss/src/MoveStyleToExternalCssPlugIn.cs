@@ -788,10 +788,11 @@ namespace MoveStyleToExternalCss
 				
 				string linkText;
 				// When an identical class already exists, the control now refers to it, and no
-				// rule, linked names or head link are added. This early return still closes the
-				// compound action in the finally block.
+				// rule or linked names are added, only the head link. This early return still
+				// closes the compound action in the finally block.
 				if (SolriNex.StrUtil.IsNullOrEmpty(similarStyle) == false)
 				{
+					UpdateLinkTag(out linkText);
 					return;
 				}
 				SourceRange srcRange = GetIDNameRange(attributeDef, NewAttributeSourcePoint);

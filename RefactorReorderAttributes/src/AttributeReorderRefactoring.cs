@@ -404,6 +404,7 @@ namespace Refactor_ReorderAttributes
 			finally
 			{
 				SetFlagsForExpansionChanges(lOldParamPos);
+				SetActiveAttributePosition(_ActiveAttribute);
 				RefreshDatas(direction);
 			}
 		}

@@ -537,6 +537,13 @@ namespace Refactor_ReorderAttributes
 				int newParamIndex = _Attributes.Find(_ActiveAttribute);
 				if (newParamIndex != oldParamIndex)
 					i++;
+				// A step before the last is written to the text at once, so the next one takes its
+				// ranges from the new parse; the last is left to ChangeActiveMethodCode.
+				if (i < positionsCount)
+				{
+					ApplyTemporaryChanges();
+					_HeaderWasChanged = false;
+				}
 			}
 		}
 		public void UpdateElement()

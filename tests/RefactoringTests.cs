@@ -66,8 +66,8 @@ namespace ZenmeRix.Tests
                     "Edit.GoTo 3 3", "SolriNex.Refactor Toggle ViewState for All Controls");
                 Assert.Contains("Toggle ViewState" + Environment.NewLine, output);
                 Assert.Equal("<%@ Page Language=\"C#\" %>\n<html><body>\n<form id=\"f\" runat=\"server\">\n" +
-                    "<asp:TextBox ID=\"t\" runat=\"server\" EnableViewState=\"false\" />\n" +
-                    "<asp:Label ID=\"l\" runat=\"server\" EnableViewState=\"true\" /> <asp:Button ID=\"b\" runat=\"server\" EnableViewState=\"true\" />\n" +
+                    "<asp:TextBox ID=\"t\" runat=\"server\" EnableViewState=\"true\" />\n" +
+                    "<asp:Label ID=\"l\" runat=\"server\" EnableViewState=\"true\" /> <asp:Button ID=\"b\" runat=\"server\" EnableViewState=\"false\" />\n" +
                     "</form>\n</body></html>\n", Read(box, "page.aspx"));
                 // A register directive never gets the attribute; the form's command needs a form tag.
                 Files(box, "page.aspx", "<%@ Register TagPrefix=\"x\" Namespace=\"N\" %>\n<p id=\"a\">x</p>\n");

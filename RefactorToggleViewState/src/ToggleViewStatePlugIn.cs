@@ -110,9 +110,9 @@ namespace Refactor_ToggleViewState {
       // ranges of the elements before it in place
       for (int i = elements.Count - 1; i >= 0; i--) {
         LanguageElement element = elements[i];
-        // A missing attribute counts as "false", so the first toggle on an element writes
-        // EnableViewState="true".
-        string existState = "false";
+        // A missing attribute counts as "true" (view state is on by default), so the first toggle
+        // on an element writes EnableViewState="false".
+        string existState = "true";
         HtmlAttribute existViewState = FindViewStateAttribute(element);
         if (existViewState != null)
           existState = GetExistViewStateValue(existViewState);
@@ -221,7 +221,7 @@ namespace Refactor_ToggleViewState {
         element = active.Parent as HtmlElement;
       #endregion
       #region Find ViewState
-      string existState = "false";
+      string existState = "true";
       HtmlAttribute existViewState = FindViewStateAttribute(element);
       if (existViewState != null)
         existState = GetExistViewStateValue(existViewState);

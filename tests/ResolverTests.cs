@@ -231,6 +231,9 @@ namespace ZenmeRix.Tests
             IElementCollection references = new ReferenceSearcher(resolver).FindLiteReferences(lite, field);
 
             Assert.Equal(new[] { new SourceRange(4, 18, 4, 23).ToString(), new SourceRange(4, 26, 4, 31).ToString(), new SourceRange(5, 29, 5, 34).ToString() }, Places(references));
+            // nor the uses of a field of the same full name declared in another file
+            IElement other = ParseLite("d.cs", code);
+            Assert.Empty(new ReferenceSearcher(resolver).FindLiteReferences(other, field));
         }
 
         /// <summary>A plug-in that, on the refactor command Resolve, prints each reference of Shop's files with its

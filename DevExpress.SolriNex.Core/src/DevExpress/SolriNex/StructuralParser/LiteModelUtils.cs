@@ -2121,9 +2121,9 @@ namespace DevExpress.SolriNex.StructuralParser
            
 
             ILanguageService languageService = ParserServices.LanguageService;
-            // Returns true only when the full names are equal and the combined project condition
-            // holds.
-            return (languageService.SupportsRootMembers() && firstProject == null || secondProject == null)
+            // Returns true only when the full names are equal, the language has root members and
+            // either element has no project.
+            return (languageService.SupportsRootMembers() && (firstProject == null || secondProject == null))
                         && firstFullName == secondFullName;
         }
 

@@ -26,6 +26,25 @@ namespace ZenmeRix.Tests
 			return box;
 		}
 
+		/// <summary>Starts a timer that answers the first TForm to open, for a dialog shown in process.</summary>
+		static Timer Answer<TForm>(Action<TForm> answer) where TForm : Form
+		{
+			Timer timer = new Timer();
+			timer.Interval = 200;
+			timer.Tick += delegate
+			{
+				foreach (Form form in Application.OpenForms)
+					if (form is TForm)
+					{
+						timer.Stop();
+						answer((TForm)form);
+						return;
+					}
+			};
+			timer.Start();
+			return timer;
+		}
+
 		static string Vs71(Sandbox box, string path) { return Path.Combine(box.Folder, "vs", "7.1", path); }
 
 		/// <summary>A project made from the wizards' own project template, as the project wizard makes it.</summary>
@@ -157,21 +176,8 @@ namespace ZenmeRix.Tests
 				object[] custom = new object[0];
 				wizardResult result = wizardResult.wizardResultSuccess;
 				// The caption dialog is closed (its close box) without OK.
-				Timer timer = new Timer();
-				timer.Interval = 200;
-				timer.Tick += delegate
-				{
-					foreach (Form form in Application.OpenForms)
-						if (form is ToolWindowItemForm)
-						{
-							timer.Stop();
-							form.Close();
-							return;
-						}
-				};
-				timer.Start();
-				((IDTWizard)new ToolWindowItemWizard()).Execute(dte, IntPtr.Zero, ref context, ref custom, ref result);
-				timer.Dispose();
+				using (Answer<ToolWindowItemForm>(form => form.Close()))
+					((IDTWizard)new ToolWindowItemWizard()).Execute(dte, IntPtr.Zero, ref context, ref custom, ref result);
 				Assert.Equal(wizardResult.wizardResultCancel, result);
 				Assert.False(File.Exists(Path.Combine(box.Folder, "Tools", "ExplorerWindow.cs")));
 				Assert.Empty(Items(project, "Compile"));
@@ -207,21 +213,8 @@ namespace ZenmeRix.Tests
 				object[] custom = new object[0];
 				wizardResult result = wizardResult.wizardResultFailure;
 				// The dialog opens on the plug-in type page with the name from the project; Enter (Finish) takes it.
-				Timer timer = new Timer();
-				timer.Interval = 200;
-				timer.Tick += delegate
-				{
-					foreach (Form form in Application.OpenForms)
-						if (form is SolriNexProjectForm)
-						{
-							timer.Stop();
-							form.AcceptButton.PerformClick();
-							return;
-						}
-				};
-				timer.Start();
-				((IDTWizard)new SolriNexProjectWizard()).Execute(dte, IntPtr.Zero, ref context, ref custom, ref result);
-				timer.Dispose();
+				using (Answer<SolriNexProjectForm>(form => form.AcceptButton.PerformClick()))
+					((IDTWizard)new SolriNexProjectWizard()).Execute(dte, IntPtr.Zero, ref context, ref custom, ref result);
 				Assert.Equal(wizardResult.wizardResultSuccess, result);
 
 				string project = Path.Combine(folder, "CR_Foo", "CR_Foo.csproj");
